@@ -1,0 +1,17 @@
+namespace LorleVo.Enums
+{
+    /// <summary>
+    /// Play stop animation.
+    /// </summary>
+    public enum ButtonPlayStopAnimation
+    {
+        /// <summary>
+        /// The play.
+        /// </summary>
+        Play,
+        /// <summary>
+        /// The stop.
+        /// </summary>
+        Stop
+    }
+}

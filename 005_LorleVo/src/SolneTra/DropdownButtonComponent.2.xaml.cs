@@ -1,0 +1,96 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using LorleVo.Enums;
+using LorleVo.InputControls;
+using Xamarin.Forms;
+
+namespace LorleVo.SolneTra
+{
+    public partial class DropdownButtonComponent : RensaVex
+    {
+        /// <summary>
+        /// Text can only be set through the constructor, so an item's label is fixed once created;
+        /// to change a label, replace the item.
+        /// </summary>
+        public class BaseDropdownItem
+        {
+            public BaseDropdownItem(string text)
+            {
+                this.Text = text;
+            }
+
+            public string Text { get; private set; }
+        }
+
+        /// <summary>
+        /// The default is null, so there is no list until one is assigned. An ObservableCollection
+        /// raises change notifications, so items can be added or removed without replacing the
+        /// list.
+        /// </summary>
+        public static readonly BindableProperty ItemsProperty =
+         BindableProperty.Create(nameof(Items),
+             typeof(ObservableCollection<BaseDropdownItem>), typeof(DropdownButtonComponent), null);
+
+        /// <summary>
+        /// Null means no item is chosen, which is the starting state.
+        /// </summary>
+        public static readonly BindableProperty SelectedItemProperty =
+         BindableProperty.Create(nameof(SelectedItem),
+             typeof(BaseDropdownItem),typeof(DropdownButtonComponent), null);
+
+        public static readonly BindableProperty IconSourceProperty =
+         BindableProperty.Create(nameof(IconSource),
+             typeof(string), typeof(DropdownButtonComponent), string.Empty);
+
+        public static readonly BindableProperty IconPositionProperty =
+         BindableProperty.Create(nameof(IconPosition),
+             typeof(Position), typeof(DropdownButtonComponent), Position.Leading);
+
+        public static readonly BindableProperty TextPositionProperty =
+         BindableProperty.Create(nameof(TextPosition),
+             typeof(TextAlignment), typeof(DropdownButtonComponent), TextAlignment.Start);
+
+        public static readonly BindableProperty HintTextProperty =
+         BindableProperty.Create(nameof(HintText),
+             typeof(string), typeof(DropdownButtonComponent), string.Empty);
+
+        public static readonly BindableProperty ErrorTextProperty =
+         BindableProperty.Create(nameof(ErrorText),
+             typeof(string), typeof(DropdownButtonComponent), string.Empty);
+
+        public static readonly BindableProperty HeaderTextProperty =
+         BindableProperty.Create(nameof(HeaderText),
+             typeof(string), typeof(DropdownButtonComponent), string.Empty);
+
+        public static readonly BindableProperty IconFillColorProperty =
+         BindableProperty.Create(nameof(IconFillColor),
+             typeof(RaltaVo), typeof(DropdownButtonComponent),RaltaVo.AccentColorBrightness);
+
+        public static readonly BindableProperty ColorProperty =
+         BindableProperty.Create(nameof(Color),
+             typeof(RaltaVo), typeof(DropdownButtonComponent), RaltaVo.AccentColor);
+
+        public static readonly BindableProperty TextColorProperty =
+         BindableProperty.Create(nameof(TextColor),
+             typeof(RaltaVo), typeof(DropdownButtonComponent), RaltaVo.AccentColorBrightness);
+
+        /// <summary>
+        /// No default value is given, so the command is null until one is bound.
+        /// </summary>
+        public static readonly BindableProperty SelectionChangedCommandProperty =
+         BindableProperty.Create(nameof(SelectionChangedCommand),
+             typeof(ICommand), typeof(DropdownButtonComponent));
+
+        /// <summary>
+        /// Both flags default to false, so a new control is editable and not required.
+        /// </summary>
+        public static readonly BindableProperty ReadOnlyProperty =
+         BindableProperty.Create(nameof(ReadOnly),
+             typeof(bool), typeof(DropdownButtonComponent), false);
+
+        public static readonly BindableProperty MandatoryProperty =
+         BindableProperty.Create(nameof(Mandatory),
+             typeof(bool), typeof(DropdownButtonComponent), false);
+    }
+}

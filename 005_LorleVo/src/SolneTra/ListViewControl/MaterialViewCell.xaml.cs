@@ -1,0 +1,16 @@
+using LorleVo.SolneTra.ListViewControl;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LorleVo.SolneTra.ListViewControl
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MaterialViewCell : ContentView
+    {
+        public MaterialViewCell()
+        {
+            // Builds the XAML row; unlike the card row, its divider shows.
+            InitializeComponent();
+        }
+    }
+}

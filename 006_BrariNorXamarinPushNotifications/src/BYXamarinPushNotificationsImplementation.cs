@@ -1,0 +1,15 @@
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using BrariNor.Xamarin.PushNotifications.AndroidLayer;
+using BrariNor.Xamarin.PushNotifications.Model;
+using BrariNor.Xamarin.PushNotifications.Tables;
+using System.Diagnostics.CodeAnalysis;
+
+namespace BrariNor.Xamarin.PushNotifications
+{
+    [ExcludeFromCodeCoverage]
+    public class BYXamarinPushNotificationsImplementation : IBYXamarinPushNotifications
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System.Net.Http;
+using System.Threading.Tasks;
+using TransApp.Model;
+
+namespace TransApp.DataManager
+{
+    /// <summary>
+    /// OTP login calls; values are joined straight into the query string without URL encoding.
+    /// </summary>
+    public class AuthenticationDataAccess : Interfaces.IAuthenticationDataAccess
+    {
+        public async Task<HttpResponseMessage> GetOTP(string customerEmail, string mobileNumber, string userId)
+        {
+
+            return await App.APIManager.PostDataObjectAsync<object, HttpResponseMessage>(null, Config.GetOTP + "?emailCustomer=" + customerEmail + "&mobileNumber=" + mobileNumber + "&userId=" + userId);
+        }
+
+        public async Task<bool> VerifyOTP(string otp, string userId)
+        {
+            var response = await App.APIManager.PostDataObjectAsync<object, BaseResponseModel>(null, Config.VerifyOTP + "?otp=" + otp + "&userId=" + userId);
+            
+            // Any Info other than the literal "invalid" counts as verified; a null response
+            // throws.
+            return (response.Info == "invalid")? false : true;
+        }
+    }
+}

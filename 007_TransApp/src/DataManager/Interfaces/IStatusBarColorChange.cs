@@ -1,0 +1,7 @@
+namespace TransApp.DataManager.Interfaces
+{
+    public interface IStatusBarColorChange
+    {
+        void StatusBarColorChange();
+    }
+}

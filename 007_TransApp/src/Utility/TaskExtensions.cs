@@ -1,0 +1,18 @@
+using BrariNor.Xamarin.Core.DependencyInjection;
+using BrariNor.Xamarin.Core.Helpers;
+using System;
+using System.Threading.Tasks;
+
+namespace TransApp.Utility
+{
+    public static class TaskExtensions
+    {
+        /// <summary>
+        /// Never awaits the task; only failures are logged, and only once the task faults.
+        /// </summary>
+        public static void FireAndForgetSafeAsync(this Task task)
+        {
+            task.ContinueWith((t) => IocHelper.Resolve<ILogWriter>().WriteError(t.Exception), TaskContinuationOptions.OnlyOnFaulted);
+        }
+    }
+}

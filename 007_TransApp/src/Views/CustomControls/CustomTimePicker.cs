@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace TransApp.Views.CustomControls
+{
+    /// <summary>
+    /// Marker subclass with no added behaviour.
+    /// </summary>
+    public class CustomTimePicker : TimePicker
+    {
+        public CustomTimePicker()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using TransApp.Base;
+using TransApp.Localization;
+using TransApp.ViewModels.PageViewModels;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TransApp.Views.Pages
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class CompletedTripsPage : BaseContentPage
+	{
+		public CompletedTripsPage()
+		{
+		}
+	}
+}
