@@ -21,7 +21,6 @@ using ZXing.Net.Mobile.Forms;
 using TransApp.Analytics;
 using Microsoft.Extensions.DependencyInjection;
 using TransApp.Services.XP;
-using CarouselView.FormsPlugin.Abstractions;
 using TransApp.Controls.XP.HomePage.Tare;
 using BrariNor.Xamarin.Core.Services.HttpRequestor;
 using TransApp.Views.XP.VolatileStock;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using TransApp.Utility;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace TransApp.Model

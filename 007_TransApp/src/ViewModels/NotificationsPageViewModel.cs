@@ -2,7 +2,6 @@ using BrariNor.Xamarin.Core.BYPlatformServices;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using BrariNor.Xamarin.Core.Logging;
 using BrariNor.Xamarin.PushNotifications;
-using CarouselView.FormsPlugin.Abstractions;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using BrariNor.Xamarin.Core.Logging;
-using Com.CarouselView.CarouselView.FormsPlugin.Abstractions;
 using Newtonsoft.Json.Linq;
 using TransApp.Base;
 using TransApp.Base.Enums;

@@ -6,7 +6,6 @@ using TransApp.DataManager.LocalDB;
 using TransApp.Helper;
 using TransApp.Utility.RestServices;
 using TransApp.Views.Pages;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

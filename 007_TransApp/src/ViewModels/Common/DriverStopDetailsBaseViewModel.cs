@@ -1,6 +1,5 @@
 using BrariNor.Xamarin.Core.Analytics;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using CarouselView.FormsPlugin.Abstractions;
 using TransApp.DataManager.Download;
 using TransApp.DataManager.LocalDB;
 using TransApp.DataManager.LocalDB.Tables;

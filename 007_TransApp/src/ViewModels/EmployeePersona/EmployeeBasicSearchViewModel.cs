@@ -11,7 +11,6 @@ namespace TransApp.ViewModels.EmployeePersona
     using Model;
     using Utility;
     using Views.Pages;
-    using Xamarin.CommunityToolkit.ObjectModel;
     using Xamarin.Forms;
 
     /// <summary>

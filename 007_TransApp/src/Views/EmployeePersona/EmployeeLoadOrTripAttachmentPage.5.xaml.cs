@@ -8,7 +8,6 @@ using TransApp.Localization;
 using TransApp.Onboarding;
 using TransApp.Services;
 using TransApp.ViewModels;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

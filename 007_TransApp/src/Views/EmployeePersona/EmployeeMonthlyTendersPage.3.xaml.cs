@@ -4,7 +4,6 @@ using TransApp.Views;
 using TransApp.Views.CustomControls;
 using TransApp.Views.MenuPopupManager;
 using TransApp.Views.PopupBehaviorPinCode;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static TransApp.Views.MenuPopupManager.PopupPage;

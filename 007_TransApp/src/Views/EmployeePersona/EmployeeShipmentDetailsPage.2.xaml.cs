@@ -17,7 +17,7 @@ namespace TransApp.Views.EmployeePersona
         private async Task<bool> OpenScanPopup()
         {
             var popup = new DocumentPage();
-            await PopupNavigation.PushAsync(popup);
+            await PopupNavigation.Instance.PushAsync(popup);
             // This finishes only once the popup closes, so the caller waits for the scan result.
             return await popup.PopupClosedTask;
         }

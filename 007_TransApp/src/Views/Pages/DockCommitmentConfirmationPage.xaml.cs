@@ -7,7 +7,6 @@ using TransApp.Localization;
 using TransApp.Views.ViewComponents;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace TransApp.Views.Pages
 {

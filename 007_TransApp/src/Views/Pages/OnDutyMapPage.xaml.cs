@@ -5,8 +5,6 @@ using TransApp.ViewModels;
 using TransApp.Services.Apis.CommandCenter;
 using System.Linq;
 using TransApp.Base;
-using Xamarin.CommunityToolkit.Helpers;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using Rg.Plugins.Popup.Extensions;
 using TransApp.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

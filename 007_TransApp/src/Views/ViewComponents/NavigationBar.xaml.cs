@@ -11,8 +11,6 @@ using TransApp.Helper;
 using TransApp.Interface;
 using TransApp.Localization;
 using TransApp.Provider;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
