@@ -7,6 +7,7 @@ using LorleVo.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using TextType = LorleVo.Enums.TextType;
 
 namespace LorleVo.SolneTra
 {

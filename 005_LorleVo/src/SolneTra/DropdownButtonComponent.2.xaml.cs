@@ -2,12 +2,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using LorleVo.Enums;
-using LorleVo.InputControls;
 using Xamarin.Forms;
 
 namespace LorleVo.SolneTra
 {
-    public partial class DropdownButtonComponent : RensaVex
+    public partial class DropdownButtonComponent : BaseBYContentView
     {
         /// <summary>
         /// Text can only be set through the constructor, so an item's label is fixed once created;
@@ -37,7 +36,8 @@ namespace LorleVo.SolneTra
         /// </summary>
         public static readonly BindableProperty SelectedItemProperty =
          BindableProperty.Create(nameof(SelectedItem),
-             typeof(BaseDropdownItem),typeof(DropdownButtonComponent), null);
+             typeof(BaseDropdownItem),typeof(DropdownButtonComponent), null, BindingMode.TwoWay,
+             propertyChanged: (bindable, oldValue, newValue) => ((DropdownButtonComponent)bindable).OnSelectedItemChanged());
 
         public static readonly BindableProperty IconSourceProperty =
          BindableProperty.Create(nameof(IconSource),
@@ -92,5 +92,89 @@ namespace LorleVo.SolneTra
         public static readonly BindableProperty MandatoryProperty =
          BindableProperty.Create(nameof(Mandatory),
              typeof(bool), typeof(DropdownButtonComponent), false);
+
+        public ObservableCollection<BaseDropdownItem> Items
+        {
+            get => (ObservableCollection<BaseDropdownItem>)GetValue(ItemsProperty);
+            set => SetValue(ItemsProperty, value);
+        }
+
+        public BaseDropdownItem SelectedItem
+        {
+            get => (BaseDropdownItem)GetValue(SelectedItemProperty);
+            set => SetValue(SelectedItemProperty, value);
+        }
+
+        public string IconSource
+        {
+            get => (string)GetValue(IconSourceProperty);
+            set => SetValue(IconSourceProperty, value);
+        }
+
+        public Position IconPosition
+        {
+            get => (Position)GetValue(IconPositionProperty);
+            set => SetValue(IconPositionProperty, value);
+        }
+
+        public TextAlignment TextPosition
+        {
+            get => (TextAlignment)GetValue(TextPositionProperty);
+            set => SetValue(TextPositionProperty, value);
+        }
+
+        public string HintText
+        {
+            get => (string)GetValue(HintTextProperty);
+            set => SetValue(HintTextProperty, value);
+        }
+
+        public string ErrorText
+        {
+            get => (string)GetValue(ErrorTextProperty);
+            set => SetValue(ErrorTextProperty, value);
+        }
+
+        public string HeaderText
+        {
+            get => (string)GetValue(HeaderTextProperty);
+            set => SetValue(HeaderTextProperty, value);
+        }
+
+        public RaltaVo IconFillColor
+        {
+            get => (RaltaVo)GetValue(IconFillColorProperty);
+            set => SetValue(IconFillColorProperty, value);
+        }
+
+        public RaltaVo Color
+        {
+            get => (RaltaVo)GetValue(ColorProperty);
+            set => SetValue(ColorProperty, value);
+        }
+
+        public RaltaVo TextColor
+        {
+            get => (RaltaVo)GetValue(TextColorProperty);
+            set => SetValue(TextColorProperty, value);
+        }
+
+        public ICommand SelectionChangedCommand
+        {
+            get => (ICommand)GetValue(SelectionChangedCommandProperty);
+            set => SetValue(SelectionChangedCommandProperty, value);
+        }
+
+        public bool ReadOnly
+        {
+            get => (bool)GetValue(ReadOnlyProperty);
+            set => SetValue(ReadOnlyProperty, value);
+        }
+
+        public bool Mandatory
+        {
+            get => (bool)GetValue(MandatoryProperty);
+            set => SetValue(MandatoryProperty, value);
+        }
     }
 }

@@ -11,9 +11,31 @@ namespace LorleVo.SolneTra
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DropdownButtonComponent : BaseBYContentView
     {
+        private DropdownButtonComponent @this;
+        private LabelComponent HeaderTextLabel;
+        private LabelComponent MandatoryLabel;
+        private CustomFrame FrameView;
+        private BYSvgCachedImage IconView;
+        private LabelComponent mainLabelView;
+        private BYSvgCachedImage ArrowIconView;
+        private LabelComponent hintView;
+        private Picker pickerView;
+
         public DropdownButtonComponent()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The chosen item's text replaces the header text in the box, and the header moves above it.
+        /// </summary>
+        private void OnSelectedItemChanged()
+        {
+            mainLabelView.Text = SelectedItem?.Text ?? HeaderText;
+            if (SelectionChangedCommand?.CanExecute(SelectedItem) == true)
+            {
+                SelectionChangedCommand.Execute(SelectedItem);
+            }
         }
 
         /// <summary>
@@ -88,6 +110,7 @@ namespace LorleVo.SolneTra
             Grid.SetColumn(MandatoryLabel, 0);
             Grid.SetColumnSpan(MandatoryLabel, 3);
             MandatoryLabel.SetBinding(AutomationIdProperty, new Binding("AutomationId", stringFormat: "ddb_{0}_mandatory_asterisk_text", source: this));
+            MandatoryLabel.SetBinding(IsVisibleProperty, new Binding("Mandatory", source: this));
             headerStack.Children.Add(MandatoryLabel);
 
             grid.Children.Add(headerStack);
@@ -221,16 +244,17 @@ namespace LorleVo.SolneTra
             // Native picker laid over the frame
             pickerView = new Picker
             {
-                BackgroundColor = Color.Transparent,
+                BackgroundColor = Xamarin.Forms.Color.Transparent,
                 ItemDisplayBinding = new Binding("Text"),
                 Opacity = 0.1,
-                TextColor = Color.Transparent
+                TextColor = Xamarin.Forms.Color.Transparent
             };
             Grid.SetRow(pickerView, 1);
             Grid.SetColumn(pickerView, 0);
             Grid.SetColumnSpan(pickerView, 4);
             pickerView.SetBinding(AutomationIdProperty, new Binding("AutomationId", stringFormat: "ddb_{0}_picker", source: this));
             pickerView.SetBinding(Picker.ItemsSourceProperty, new Binding("Items", source: this));
+            pickerView.SetBinding(Picker.SelectedItemProperty, new Binding("SelectedItem", BindingMode.TwoWay, source: this));
             grid.Children.Add(pickerView);
 
             Content = grid;

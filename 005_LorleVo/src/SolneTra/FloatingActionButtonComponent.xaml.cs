@@ -9,14 +9,14 @@ using Xamarin.Forms.Xaml;
 namespace LorleVo.SolneTra
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class FloatingActionButtonComponent : RensaVex
+    public partial class FloatingActionButtonComponent : BaseBYContentView
     {
         /// <summary>
         /// The assembly full name holds spaces and commas, so it is escaped before going into the
         /// resource URI query; the icon is looked up in the assembly that declares
-        /// FilledButtonComponent.
+        /// FilledIconButtonComponent.
         /// </summary>
-        private static string defaultImageSource = $"resource://LorleVo.Images.love.svg?assembly={Uri.EscapeUriString(typeof(FilledButtonComponent).Assembly.FullName)}";
+        private static string defaultImageSource = $"resource://LorleVo.Images.love.svg?assembly={Uri.EscapeUriString(typeof(FilledIconButtonComponent).Assembly.FullName)}";
 
         public static readonly BindableProperty IconSourceProperty = BindableProperty.Create(
             propertyName: "IconSource",
@@ -88,7 +88,7 @@ namespace LorleVo.SolneTra
         public static readonly BindableProperty ClickedCommandParameterProperty = BindableProperty.Create(
             nameof(ClickedCommandParameter),
             typeof(object),
-            typeof(CardComponent),
+            typeof(FloatingActionButtonComponent),
             default(object),
             BindingMode.OneWay);
 

@@ -14,7 +14,7 @@ using LorleVo.Utils;
 namespace LorleVo.SolneTra
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ImageCaptureComponent : RensaVex
+    public partial class ImageCaptureComponent : BaseBYContentView
     {
         /// <summary>
         /// Default 200 each. The XAML binds these to the frame's WidthRequest and HeightRequest, so

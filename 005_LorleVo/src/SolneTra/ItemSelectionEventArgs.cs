@@ -4,11 +4,11 @@ using System;
 namespace LorleVo.SolneTra
 {
     /// <summary>
-    /// Carries the chosen entry's text and the chosen component.
+    /// Carries the chosen entry and its text.
     /// </summary>
     public class ItemSelectionEventArgs : EventArgs
     {
         public string SelectedItemText { get; set; }
-        public ListItemControl.ListItemComponent SelectedItem { get; set; }
+        public ListItem SelectedItem { get; set; }
     }
 }

@@ -53,7 +53,7 @@ namespace LorleVo.SolneTra
                                                            validateValue: null, propertyChanged: (bindable, oldVal, newVal) =>
         {
             ((KPISmallComponent)bindable).UpdatelabelText((string)newVal);
-        }, null, null, null);
+        });
         /// <summary>
         /// Title label text.
         /// </summary>
@@ -85,7 +85,7 @@ namespace LorleVo.SolneTra
                                                            validateValue: null, propertyChanged: (bindable, oldVal, newVal) =>
         {
             ((KPISmallComponent)bindable).UpdatetitleText((string)newVal);
-        }, null, null, null);
+        });
         /// <summary>
         /// Value label text.
         /// </summary>
@@ -113,7 +113,7 @@ namespace LorleVo.SolneTra
                                                            validateValue: null, propertyChanged: (bindable, oldVal, newVal) =>
         {
             ((KPISmallComponent)bindable).UpdatetextText((string)newVal);
-        }, null, null, null);
+        });
         /// <summary>
         /// Secondary label text.
         /// </summary>

@@ -4,8 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace LorleVo.SolneTra
 {
-    [XamlFilePath("SolneTra/KPIComponent/KPISquireComponent.xaml")]
-    public partial class KPISquireComponent : BaseDradeRo
+    public partial class KPISquireComponent : BaseBYContentView
 	{
 		/// <summary>
 		/// Creates frBar, TitleLabel and ValueLabel, which the property-changed callbacks below

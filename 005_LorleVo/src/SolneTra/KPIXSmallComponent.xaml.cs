@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace LorleVo.SolneTra
 {
-    public partial class KPIXSmallComponent : RensaVex
+    public partial class KPIXSmallComponent : BaseBYContentView
     {
         public KPIXSmallComponent()
         {

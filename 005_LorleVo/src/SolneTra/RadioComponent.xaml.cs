@@ -7,6 +7,7 @@ using LorleVo.Theme;
 using LorleVo.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using TextType = LorleVo.Enums.TextType;
 
 namespace LorleVo.SolneTra
 {
@@ -108,7 +109,7 @@ namespace LorleVo.SolneTra
         BindableProperty.Create(
             propertyName: "FontAttributes",
             returnType: typeof(FontAttributes),
-            declaringType: typeof(BasePicker),
+            declaringType: typeof(RadioComponent),
             defaultValue: FontAttributes.None,
             defaultBindingMode: BindingMode.OneWay);
 

@@ -3,12 +3,7 @@ using LorleVo.SolneTra.BaseSolneTra;
 using LorleVo.Converters;
 using LorleVo.CustomRenderer;
 using LorleVo.Enums;
-using LorleVo.Managers;
 using LorleVo.Services;
-using LorleVo.Services.Analytics.Interfaces;
-using LorleVo.Services.Localization.Interface;
-using LorleVo.Services.Validator.Interface;
-using LorleVo.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

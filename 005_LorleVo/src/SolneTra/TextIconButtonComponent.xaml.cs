@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LorleVo.SolneTra
 {
-    [XamlFilePath("SolneTra/ButtonControl/TextIconButtonComponent.xaml")]
     public partial class TextIconButtonComponent : ButtonBaseComponent
     {
         public event EventHandler<EventArgs> ButtonClicked;

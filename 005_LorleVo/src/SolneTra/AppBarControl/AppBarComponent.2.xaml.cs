@@ -1,11 +1,9 @@
 using System.Linq;
 using System.Windows.Input;
-using LorleVo.SolneTra.ActionTabComponent;
 using LorleVo.SolneTra.ImageComponent;
 using LorleVo.SolneTra.PopupMenuButton;
 using LorleVo.Enums;
 using LorleVo.Utils;
-using FFImageLoading.Svg.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.ObjectModel;
@@ -13,53 +11,144 @@ using MenuItem = LorleVo.SolneTra.PopupMenuButton.MenuItem;
 
 namespace LorleVo.SolneTra.AppBarControl
 {
-        [XamlCompilation(XamlCompilationOptions.Compile)]
-        public partial class AppBarComponent : RensaVex
+        public partial class AppBarComponent : BaseBYContentView
         {
-                public ImageSource StartIconSource { get; set; }
-                public ImageSource ProfilePictureSource { get; set; }
+                public ImageSource StartIconSource
+                {
+                        get => (ImageSource)GetValue(StartIconSourceProperty);
+                        set => SetValue(StartIconSourceProperty, value);
+                }
+                public ImageSource ProfilePictureSource
+                {
+                        get => (ImageSource)GetValue(ProfilePictureSourceProperty);
+                        set => SetValue(ProfilePictureSourceProperty, value);
+                }
 
-                public ICommand ProfilePicClickCommand { get; set; }
+                public ICommand ProfilePicClickCommand
+                {
+                        get => (ICommand)GetValue(ProfilePicClickCommandProperty);
+                        set => SetValue(ProfilePicClickCommandProperty, value);
+                }
 
-                public ICommand StartIconCommand { get; set; }
+                public ICommand StartIconCommand
+                {
+                        get => (ICommand)GetValue(StartIconCommandProperty);
+                        set => SetValue(StartIconCommandProperty, value);
+                }
 
-                public object StartIconCommandParameter { get; set; }
+                public object StartIconCommandParameter
+                {
+                        get => GetValue(StartIconCommandParameterProperty);
+                        set => SetValue(StartIconCommandParameterProperty, value);
+                }
 
-                public ICommand BackButtonTapCommand { get; set; }
+                public ICommand BackButtonTapCommand
+                {
+                        get => (ICommand)GetValue(BackButtonTapCommandProperty);
+                        set => SetValue(BackButtonTapCommandProperty, value);
+                }
 
-                public bool IsBackButtonEnabled { get; set; }
+                public bool IsBackButtonEnabled
+                {
+                        get => (bool)GetValue(IsBackButtonEnabledProperty);
+                        set => SetValue(IsBackButtonEnabledProperty, value);
+                }
 
-                public ImageSource BackButtonIconSource { get; set; }
+                public ImageSource BackButtonIconSource
+                {
+                        get => (ImageSource)GetValue(BackButtonIconSourceProperty);
+                        set => SetValue(BackButtonIconSourceProperty, value);
+                }
 
-                public ObservableCollection<AppBarActionItem> ActionItems { get; set; }
+                public ObservableCollection<AppBarActionItem> ActionItems
+                {
+                        get => (ObservableCollection<AppBarActionItem>)GetValue(ActionItemsProperty);
+                        set => SetValue(ActionItemsProperty, value);
+                }
 
-                public ObservableCollection<MenuItem> OverFlowMenus { get; set; }
+                public ObservableCollection<MenuItem> OverFlowMenus
+                {
+                        get => (ObservableCollection<MenuItem>)GetValue(OverFlowMenusProperty);
+                        set => SetValue(OverFlowMenusProperty, value);
+                }
 
-                public ICommand OverFlowMenuSelectedCommand { get; set; }
+                public ICommand OverFlowMenuSelectedCommand
+                {
+                        get => (ICommand)GetValue(OverFlowMenuSelectedCommandProperty);
+                        set => SetValue(OverFlowMenuSelectedCommandProperty, value);
+                }
 
-                public ICommand ActionItemSelectedCommand { get; set; }
+                public ICommand ActionItemSelectedCommand
+                {
+                        get => (ICommand)GetValue(ActionItemSelectedCommandProperty);
+                        set => SetValue(ActionItemSelectedCommandProperty, value);
+                }
 
-                public Color TitleColor { get; set; }
+                public Color TitleColor
+                {
+                        get => (Color)GetValue(TitleColorProperty);
+                        set => SetValue(TitleColorProperty, value);
+                }
 
-                public Color SecondaryTitleColor { get; set; }
+                public Color SecondaryTitleColor
+                {
+                        get => (Color)GetValue(SecondaryTitleColorProperty);
+                        set => SetValue(SecondaryTitleColorProperty, value);
+                }
 
-                public Color BarBackgroundColor { get; set; }
+                public Color BarBackgroundColor
+                {
+                        get => (Color)GetValue(BarBackgroundColorProperty);
+                        set => SetValue(BarBackgroundColorProperty, value);
+                }
 
-                public string Title { get; set; }
+                public string Title
+                {
+                        get => (string)GetValue(TitleProperty);
+                        set => SetValue(TitleProperty, value);
+                }
 
-                public string SecondaryTitle { get; set; }
+                public string SecondaryTitle
+                {
+                        get => (string)GetValue(SecondaryTitleProperty);
+                        set => SetValue(SecondaryTitleProperty, value);
+                }
 
-                public TextAlignment HorizontalTextAlignment { get; set; }
+                public TextAlignment HorizontalTextAlignment
+                {
+                        get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty);
+                        set => SetValue(HorizontalTextAlignmentProperty, value);
+                }
 
-                public TextAlignment SecondaryTitleHorizontalTextAlignment { get; set; }
+                public TextAlignment SecondaryTitleHorizontalTextAlignment
+                {
+                        get => (TextAlignment)GetValue(SecondaryTitleHorizontalTextAlignmentProperty);
+                        set => SetValue(SecondaryTitleHorizontalTextAlignmentProperty, value);
+                }
 
-                public double TitleFontSize { get; set; }
+                public double TitleFontSize
+                {
+                        get => (double)GetValue(TitleFontSizeProperty);
+                        set => SetValue(TitleFontSizeProperty, value);
+                }
 
-                public double SecondaryTitleFontSize { get; set; }
+                public double SecondaryTitleFontSize
+                {
+                        get => (double)GetValue(SecondaryTitleFontSizeProperty);
+                        set => SetValue(SecondaryTitleFontSizeProperty, value);
+                }
 
-                public FontAttributes FontAttribute { get; set; }
+                public FontAttributes FontAttribute
+                {
+                        get => (FontAttributes)GetValue(FontAttributeProperty);
+                        set => SetValue(FontAttributeProperty, value);
+                }
 
-                public FontAttributes SecondaryTitleFontAttribute { get; set; }
+                public FontAttributes SecondaryTitleFontAttribute
+                {
+                        get => (FontAttributes)GetValue(SecondaryTitleFontAttributeProperty);
+                        set => SetValue(SecondaryTitleFontAttributeProperty, value);
+                }
 
                 /// <summary>
                 /// This is TwoWay by default, so a binding source for StartIconSource also receives
@@ -237,14 +326,5 @@ namespace LorleVo.SolneTra.AppBarControl
                 public static readonly BindableProperty FontAttributeProperty = BindableProperty.Create(nameof(FontAttribute), typeof(FontAttributes), typeof(AppBarComponent), FontAttributes.Bold);
 
                 public static readonly BindableProperty SecondaryTitleFontAttributeProperty = BindableProperty.Create(nameof(SecondaryTitleFontAttribute), typeof(FontAttributes), typeof(AppBarComponent), FontAttributes.None);
-
-                /// <summary>
-                /// The overflow button's initial visibility comes from the XAML until OverFlowMenus
-                /// is first assigned a collection.
-                /// </summary>
-                public AppBarComponent()
-                {
-                        InitializeComponent();
-                }
         }
 }

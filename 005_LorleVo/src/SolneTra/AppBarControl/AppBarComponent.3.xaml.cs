@@ -1,4 +1,3 @@
-using LorleVo.SolneTra.CommonComponent;
 using LorleVo.SolneTra.ImageComponent;
 using LorleVo.Converters;
 using Xamarin.Forms;
@@ -7,7 +6,6 @@ using ImageComponentView = LorleVo.SolneTra.ImageComponent.ImageComponent;
 
 namespace LorleVo.SolneTra.AppBarControl
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppBarComponent : BaseBYContentView
     {
         /// <summary>
@@ -42,7 +40,7 @@ namespace LorleVo.SolneTra.AppBarControl
                 iconImage.SetBinding(ImageComponentView.ColorProperty, new Binding("TitleColor", source: appBar));
                 // Padding enlarges the tap area around the 24x24 icon: 12 on each side and 16
                 // above and below.
-                iconImage.SetValue(Layout.PaddingProperty, new Thickness(12d, 16d));
+                iconImage.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(12d, 16d));
                 iconImage.SetBinding(ImageComponentView.SourceProperty, "IconSource");
                 // Every inflated item shares one handler, which must tell items apart through the
                 // tapped view's binding context.

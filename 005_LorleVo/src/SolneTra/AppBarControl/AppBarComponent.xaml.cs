@@ -9,11 +9,46 @@ using Xamarin.Forms.Xaml;
 namespace LorleVo.SolneTra.AppBarControl
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class AppBarComponent : RensaVex
+    public partial class AppBarComponent : BaseBYContentView
     {
+        private AppBarComponent appBar;
+        private ImageComponent.ImageComponent StartImage;
+        private ImageComponent.ImageComponent userIcon;
+        private Label titleLabel;
+        private StackLayout ActionItemsLayout;
+        private PopupMenuButtonComponent popupView;
+
         public AppBarComponent()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The start icon is the back button while IsBackButtonEnabled, else the menu icon.
+        /// </summary>
+        private void StartImageComponent_Tapped(object sender, EventArgs e)
+        {
+            if (IsBackButtonEnabled)
+            {
+                Execute(BackButtonTapCommand, null);
+            }
+            else
+            {
+                Execute(StartIconCommand, StartIconCommandParameter);
+            }
+        }
+
+        private void ActionItem_Tapped(object sender, EventArgs e)
+        {
+            Execute(ActionItemSelectedCommand, ((BindableObject)sender).BindingContext as AppBarActionItem);
+        }
+
+        private static void Execute(System.Windows.Input.ICommand command, object parameter)
+        {
+            if (command?.CanExecute(parameter) == true)
+            {
+                command.Execute(parameter);
+            }
         }
 
         /// <summary>
@@ -58,7 +93,7 @@ namespace LorleVo.SolneTra.AppBarControl
             StartImage.SetValue(ImageComponent.ImageComponent.HeightProperty, 24d);
             StartImage.SetValue(ImageComponent.ImageComponent.WidthProperty, 24d);
             StartImage.SetBinding(ImageComponent.ImageComponent.ColorProperty, new Binding("TitleColor", source: this));
-            StartImage.SetValue(Layout.PaddingProperty, new Thickness(16));
+            StartImage.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(16));
             StartImage.Tapped += StartImageComponent_Tapped;
             StartImage.SetBinding(ImageComponent.ImageComponent.SourceProperty, new Binding("StartIconSource", source: this));
             StartImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("StartIconSource", converter: nullToBoolConverter, source: this));
@@ -136,11 +171,7 @@ namespace LorleVo.SolneTra.AppBarControl
             Grid.SetColumn(ActionItemsLayout, 2);
             ActionItemsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ActionItems", source: this));
 
-            var actionItemTemplateLoader = new ActionItemTemplateLoader();
-            var actionItemTemplate = new DataTemplate(actionItemTemplateLoader.LoadDataTemplate);
-            actionItemTemplateLoader.parentValues = new object[] { actionItemTemplate, ActionItemsLayout, grid, this };
-            actionItemTemplateLoader.root = this;
-            BindableLayout.SetItemTemplate(ActionItemsLayout, actionItemTemplate);
+            BindableLayout.SetItemTemplate(ActionItemsLayout, CreateActionItemTemplate());
 
             grid.Children.Add(ActionItemsLayout);
 
@@ -152,7 +183,7 @@ namespace LorleVo.SolneTra.AppBarControl
                 HorizontalOptions = LayoutOptions.End
             };
             Grid.SetColumn(popupView, 3);
-            popupView.SetValue(Layout.PaddingProperty, new Thickness(12, 16));
+            popupView.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(12, 16));
             popupView.SetValue(PopupMenuButtonComponent.IsPopupExapndedProperty, true);
             popupView.SetBinding(PopupMenuButtonComponent.OverFlowMenuColorProperty, new Binding("TitleColor", source: this));
             popupView.SetBinding(PopupMenuButtonComponent.MenuSelectedCommandProperty, new Binding("OverFlowMenuSelectedCommand", source: this));

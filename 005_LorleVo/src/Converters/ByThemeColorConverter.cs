@@ -1,0 +1,24 @@
+using System;
+using System.Globalization;
+using LorleVo.Enums;
+using LorleVo.Utils;
+using Xamarin.Forms;
+
+namespace LorleVo.Converters
+{
+    /// <summary>
+    /// A theme key (RaltaVo) to its colour; any other value gives Color.Default.
+    /// </summary>
+    public class ByThemeColorConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is RaltaVo color ? color.ToFormsColor() : Color.Default;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
