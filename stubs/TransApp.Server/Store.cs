@@ -1,0 +1,120 @@
+// Stand-in for the servers' databases: the in-memory store of the registration server and the
+// transport server, loaded from seed.json (and labels.json) at start and changed by the requests.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace TransApp.Server
+{
+    public class Session
+    {
+        public JsonObject User { get; set; }
+        public string AccessToken { get; set; }
+        public string RefreshToken { get; set; }
+        public DateTime Expires { get; set; }
+    }
+
+    /// <summary>On-duty state of one driver: the entity worked and the stop being processed.</summary>
+    public class Duty
+    {
+        public JsonObject Entity { get; set; }
+        public string ActiveDriver { get; set; }
+        public string CurrentStopId { get; set; }
+    }
+
+    public class Store
+    {
+        public static readonly JsonNodeOptions NodeOptions = new JsonNodeOptions { PropertyNameCaseInsensitive = true };
+
+        public JsonObject Seed { get; }
+        public JsonObject Labels { get; }
+        public int TokenLifetimeSeconds { get; }
+        public readonly Dictionary<string, Session> Sessions = new();
+        public readonly Dictionary<string, Duty> Duties = new();
+        public readonly List<JsonObject> Attachments = new();
+        public readonly List<JsonObject> Activities = new();
+        public readonly List<JsonObject> Events = new();
+        public readonly Dictionary<string, byte[]> Pictures = new();
+        public readonly Dictionary<string, string> Otps = new();
+        public int NextId = 1;
+
+        public Store(string folder, int tokenLifetimeSeconds)
+        {
+            Seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "seed.json")), NodeOptions);
+            Labels = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "labels.json")));
+            TokenLifetimeSeconds = tokenLifetimeSeconds;
+        }
+
+        public IEnumerable<JsonObject> List(string name) => Seed[name].AsArray().Select(n => n.AsObject());
+
+        public JsonObject Customer(string code) =>
+            List("Customers").FirstOrDefault(c => string.Equals((string)c["Code"], code?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        public JsonObject UserByName(string name) =>
+            List("Users").FirstOrDefault(u => string.Equals((string)u["UserName"], name?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        public JsonObject UserByCode(string code) => List("Users").FirstOrDefault(u => (string)u["EntityCode"] == code);
+
+        public IEnumerable<JsonObject> Entities => List("Entities");
+
+        public JsonObject Entity(string id) =>
+            Entities.FirstOrDefault(e => !string.IsNullOrEmpty(id) && ((string)e["LoadID"] == id || (string)e["TripID"] == id));
+
+        public static string Id(JsonObject entity) =>
+            (string)entity["EntityType"] == "Trip" ? (string)entity["TripID"] : (string)entity["LoadID"];
+
+        public IEnumerable<(JsonObject Entity, JsonObject Stop)> Stops =>
+            Entities.SelectMany(e => e["Stops"].AsArray().Select(s => (e, s.AsObject())));
+
+        public (JsonObject Entity, JsonObject Stop) Stop(string stopId) => Stops.FirstOrDefault(x => (string)x.Stop["StopID"] == stopId);
+
+        public Session Issue(JsonObject user)
+        {
+            var session = new Session
+            {
+                User = user,
+                AccessToken = Guid.NewGuid().ToString("N"),
+                RefreshToken = Guid.NewGuid().ToString("N"),
+                Expires = DateTime.UtcNow.AddSeconds(TokenLifetimeSeconds)
+            };
+            Sessions[session.AccessToken] = session;
+            return session;
+        }
+
+        public Session ByAccessToken(string token) =>
+            token != null && Sessions.TryGetValue(token, out var s) && s.Expires > DateTime.UtcNow ? s : null;
+
+        public Session ByRefreshToken(string token) => Sessions.Values.FirstOrDefault(s => token != null && s.RefreshToken == token);
+
+        public static JsonNode Copy(JsonNode node) => node == null ? null : JsonNode.Parse(node.ToJsonString(), NodeOptions);
+
+        public static JsonArray Array(IEnumerable<JsonNode> items) => new JsonArray(items.Select(Copy).ToArray());
+    }
+
+    public static class Json
+    {
+        /// <summary>Reads the request body as JSON (names case-insensitive); an empty body gives an empty object.</summary>
+        public static async Task<JsonObject> Body(HttpRequest request)
+        {
+            using var reader = new StreamReader(request.Body);
+            var text = await reader.ReadToEndAsync();
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return new JsonObject(Store.NodeOptions);
+            }
+            var node = JsonNode.Parse(text, Store.NodeOptions);
+            return node as JsonObject ?? new JsonObject(Store.NodeOptions) { ["items"] = node };
+        }
+
+        public static string Str(this JsonObject o, string name) => o?[name] switch
+        {
+            null => null,
+            JsonValue v when v.TryGetValue(out string s) => s,
+            var n => n.ToJsonString()
+        };
+
+        public static bool Bool(this JsonObject o, string name) =>
+            o?[name] is JsonValue v && (v.TryGetValue(out bool b) ? b : string.Equals(v.ToString(), "true", StringComparison.OrdinalIgnoreCase));
+
+        public static IResult Ok(JsonNode node) => Results.Text(node?.ToJsonString() ?? "null", "application/json");
+    }
+}
