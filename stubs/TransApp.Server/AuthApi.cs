@@ -99,21 +99,22 @@ namespace TransApp.Server
 
             app.MapPost("/idp/token", async (HttpRequest request, Store store) =>
             {
-                var form = request.HasFormContentType ? request.Form.ToDictionary(f => f.Key, f => f.Value.ToString()) : null;
-                var body = form == null ? await Json.Body(request) : null;
-                string Field(string name) => form != null ? form.GetValueOrDefault(name) : body.Str(name);
-                var session = SignIn(store, Field("grant_type") ?? "password", Field("username"), Field("password"), Field("refresh_token"));
+                var body = await Json.Body(request);
+                var known = store.List("Customers").Any(c => c["AuthConfiguration"].AsObject().Bool("Enabled")
+                    && (string)c["AuthConfiguration"]["ClientId"] == body.Str("ClientId"));
+                var grant = body.Str("RefreshToken") != null ? "refresh_token" : "password";
+                var session = known ? SignIn(store, grant, body.Str("Username"), body.Str("Password"), body.Str("RefreshToken")) : null;
                 if (session == null)
                 {
-                    return Results.Json(new { error = "invalid_grant", error_description = "Invalid Credentials" }, statusCode: 400);
+                    var message = !known ? "Unknown client" : grant == "refresh_token" ? "Refresh Token Expired" : "Invalid Credentials";
+                    return Results.Json(new { Message = message }, statusCode: 401);
                 }
                 return Json.Ok(new JsonObject
                 {
-                    ["access_token"] = session.AccessToken,
-                    ["id_token"] = session.AccessToken,
-                    ["refresh_token"] = session.RefreshToken,
-                    ["expires_in"] = store.TokenLifetimeSeconds,
-                    ["token_type"] = "Bearer"
+                    ["IdToken"] = session.AccessToken,
+                    ["AccessToken"] = session.AccessToken,
+                    ["RefreshToken"] = session.RefreshToken,
+                    ["ExpiresIn"] = store.TokenLifetimeSeconds
                 });
             });
 

@@ -1,5 +1,6 @@
 // Stand-in for the registration server at BrariNor.Xamarin.Core.Constants.BASE_URL: registration by
-// customer key, CPS time stamp and language packs.
+// customer key, CPS time stamp and language packs; also the push hub (device registration and the
+// received/read times of push messages), which sits at the same base address.
 using System.Text.Json.Nodes;
 
 namespace TransApp.Server
@@ -7,6 +8,21 @@ namespace TransApp.Server
     public static class RegistrationApi
     {
         public static string Root(HttpRequest request) => $"{request.Scheme}://{request.Host}/";
+
+        static IResult Stamp(Store store, string messageId, string field)
+        {
+            var note = store.List("Notifications").FirstOrDefault(n => n["id"].ToString() == messageId);
+            if (note == null)
+            {
+                return Results.Json(new { Success = false, Message = "Unknown message" }, statusCode: 404);
+            }
+            note[field] = DateTime.UtcNow.ToString("s");
+            if (field == "readAt")
+            {
+                note["readStatus"] = true;
+            }
+            return Results.Json(new { Success = true, Message = "Saved" });
+        }
 
         public static void Map(WebApplication app)
         {
@@ -52,6 +68,33 @@ namespace TransApp.Server
                 return customer == null
                     ? Results.Json(new { Success = false, Message = "The customer key is not valid." }, statusCode: 404)
                     : Json.Ok(new JsonObject { ["LastUpdatedTime"] = customer["Updated"]?.DeepClone() });
+            });
+
+            app.MapPost("/notifications/register", async (HttpRequest request, Store store) =>
+            {
+                var body = await Json.Body(request);
+                if (store.Customer(body.Str("customerKey")) == null || store.UserByName(body.Str("username")) == null || string.IsNullOrEmpty(body.Str("token")))
+                {
+                    return Results.Json(new { Success = false, Message = "Unknown customer or user, or no token." }, statusCode: 400);
+                }
+                store.Devices.RemoveAll(d => d.Str("deviceId") == body.Str("deviceId"));
+                store.Devices.Add(body);
+                return Results.Json(new { Success = true, Message = "Registered" });
+            });
+
+            app.MapPost("/notification/pnreceived/{messageId}", (string messageId, Store store) => Stamp(store, messageId, "deliveredAt"));
+            app.MapPost("/notification/pnread/{messageId}", (string messageId, Store store) => Stamp(store, messageId, "readAt"));
+
+            app.MapPost("/notification/setting", async (HttpRequest request, Store store) =>
+            {
+                var body = await Json.Body(request);
+                var user = store.UserByName(body.Str("username"));
+                if (user == null)
+                {
+                    return Results.Json(new { Success = false, Message = "Unknown user" }, statusCode: 404);
+                }
+                user["Topics"] = Store.Copy(body["topics"]);
+                return Results.Json(new { Success = true, Message = "Saved" });
             });
 
             app.MapGet("/pages/{name}", (string name) =>

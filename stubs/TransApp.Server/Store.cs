@@ -33,6 +33,7 @@ namespace TransApp.Server
         public readonly List<JsonObject> Attachments = new();
         public readonly List<JsonObject> Activities = new();
         public readonly List<JsonObject> Events = new();
+        public readonly List<JsonObject> Devices = new();
         public readonly Dictionary<string, byte[]> Pictures = new();
         public readonly Dictionary<string, string> Otps = new();
         public int NextId = 1;
