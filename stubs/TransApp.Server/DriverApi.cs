@@ -206,6 +206,7 @@ namespace TransApp.Server
                 }
                 entity["CurrentOperationalStatus"] = "InTransit";
                 entity["navigationalStatus"] = "Execution";
+                Log(store, entity, "Duty started");
                 return Json.Ok(true);
             });
 
@@ -302,6 +303,7 @@ namespace TransApp.Server
                 }
                 var stop = store.Stop(duty.CurrentStopId).Stop;
                 stop["DisplayStatus"] = stop["TaskStatus"].AsObject().Any(t => (string)t.Value == "Pending") ? "Pending" : "Completed";
+                Log(store, duty.Entity, "Departed " + (string)stop["StopName"], stop);
                 foreach (var d in store.Duties.Values.Where(d => d.Entity == duty.Entity))
                 {
                     d.CurrentStopId = null;
@@ -318,6 +320,7 @@ namespace TransApp.Server
                 }
                 duty.Entity["status"] = AssignmentState(duty.Entity);
                 duty.Entity["CurrentOperationalStatus"] = (string)duty.Entity["status"] == "Completed" ? "Completed" : "InTransit";
+                Log(store, duty.Entity, "Assignment ended");
                 EndDuty(store, duty.Entity);
                 return Json.Ok(Reply("SUCCESS"));
             });
@@ -394,8 +397,22 @@ namespace TransApp.Server
             MapActivities(api);
         }
 
+        /// <summary>A tracking event of the entity (read back by load/trip getTrackingDetails).</summary>
+        public static void Log(Store store, JsonObject entity, string text, JsonObject stop = null)
+        {
+            store.Events.Add(new JsonObject
+            {
+                ["entityID"] = Store.Id(entity),
+                ["eventText"] = text,
+                ["reportedDate"] = DateTime.UtcNow.ToString("s"),
+                ["city"] = (string)stop?["StopCity"],
+                ["state"] = (string)stop?["StopState"]
+            });
+        }
+
         static void Arrive(Store store, Duty duty, JsonObject stop)
         {
+            Log(store, duty.Entity, "Arrived at " + (string)stop["StopName"], stop);
             stop["DisplayStatus"] = "Current";
             stop["TaskStatus"] = NewTasks(store, stop);
             foreach (var d in store.Duties.Values.Where(d => d.Entity == duty.Entity))

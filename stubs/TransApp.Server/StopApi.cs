@@ -108,6 +108,7 @@ namespace TransApp.Server
                     return Fail("Only an upcoming delivery can be skipped.");
                 }
                 stop["DisplayStatus"] = "Skipped";
+                DriverApi.Log(store, store.Stop((string)stop["StopID"]).Entity, "Skipped " + (string)stop["StopName"], stop);
                 return Json.Ok(DriverApi.Reply("SUCCESS"));
             });
 
@@ -245,21 +246,25 @@ namespace TransApp.Server
             {
                 return Fail("Unknown entity", 404);
             }
-            var events = store.Events.Where(e => e.Str("entityID") == id).Select(e => (JsonNode)new JsonObject
+            var statuses = new JsonArray(store.Events.Where(e => e.Str("entityID") == id).Select(e => (JsonNode)new JsonObject
             {
                 ["status"] = e.Str("eventText") ?? e.Str("eventCode"),
-                ["date"] = e.Str("reportedDate") ?? e.Str("updatedDateTime"),
+                ["updateDate"] = e.Str("reportedDate") ?? e.Str("updatedDateTime"),
+                ["city"] = e.Str("city"),
+                ["state"] = e.Str("state"),
                 ["latitude"] = e.Str("latitude"),
                 ["longitude"] = e.Str("longitude")
-            });
-            var stops = entity["Stops"].AsArray().Select(s => (JsonNode)new JsonObject
+            }).ToArray());
+            if ((string)entity["EntityType"] == "Load")
             {
-                ["stopID"] = (string)s["StopID"],
-                ["stopName"] = (string)s["StopName"],
-                ["status"] = (string)s["DisplayStatus"] ?? "Upcoming"
+                return Json.Ok(new JsonObject { ["loadId"] = id, ["statusList"] = statuses });
+            }
+            var loads = entity["Stops"].AsArray().Select(s => (string)s["LoadID"]).Where(l => l != null).Distinct();
+            return Json.Ok(new JsonObject
+            {
+                ["tripId"] = id,
+                ["loadEvents"] = new JsonArray(loads.Select(l => (JsonNode)new JsonObject { ["loadId"] = l, ["statusList"] = Store.Copy(statuses) }).ToArray())
             });
-            var key = (string)entity["EntityType"] == "Trip" ? "tripId" : "loadId";
-            return Json.Ok(new JsonObject { [key] = id, ["statusList"] = new JsonArray(events.ToArray()), ["stops"] = new JsonArray(stops.ToArray()) });
         }
 
         static void MapDock(RouteGroupBuilder api)
