@@ -2,7 +2,6 @@
 // provider (idp/) and the transport server (api/) that the app reaches. Listens on 127.0.0.1:
 //   dotnet run --project stubs/TransApp.Server -- --port 5080 [--token-lifetime 3600]
 // (or --urls http://127.0.0.1:5080). Answers are built from the in-memory Store.
-using System.Text.Json;
 using TransApp.Server;
 
 var port = Arg(args, "--port");
