@@ -47,7 +47,9 @@ namespace TransApp
     public partial class App : ByApplication
     {
         #region Public Properties
-        public static readonly NavigationPage Navigation;
+        public static readonly NavigationPage Navigation = PlatformCore.Navigation;
+
+        public static readonly Color GrayColor = Color.Gray;
 
         public static bool isFetchingLocation = false;
 

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using TransApp.Base;
-using TransApp.Helpers.Constants;
+using TransApp.ViewModels;
 
 
 namespace TransApp.Views.Pages
@@ -11,10 +11,11 @@ namespace TransApp.Views.Pages
     public partial class LoginPage : BaseContentPage
     {
         #region - Constructors -
-        public LoginPage()
+        public LoginPage(LoginViewModel viewModel)
         {
-            // Builds the controls declared in the XAML; named elements are null until this runs.
+            // Builds the controls in code; named elements are null until this runs.
             InitializeComponent();
+            BindingContext = viewModel;
         }
         #endregion
     }

@@ -8,6 +8,15 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages {
     public partial class LoginPage : TransApp.Base.BaseContentPage {
+        private Label UsernameLabel;
+        private CustomUnderlinedLoginEntry UsernameEntry;
+        private Label UsernameErrorLabel;
+        private Label PasswordLabel;
+        private CustomUnderlinedLoginEntry PasswordEntry;
+        private Label PasswordErrorLabel;
+        private Button LoginButton;
+        private ScrollView loginScroll;
+
         /// <summary>
         /// Builds the whole page in code: a 3:7 star grid puts the logo in row 0 and the form card
         /// in row 1, wrapped in an AbsoluteLayout so the LoadingView, added last, draws above
