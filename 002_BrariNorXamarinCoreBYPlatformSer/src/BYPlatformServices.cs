@@ -1,8 +1,6 @@
 using BrariNor.Xamarin.Core.Alert;
-using BrariNor.Xamarin.Core.ApiService.ClientApis.AnalyticsApi;
 using BrariNor.Xamarin.Core.ApiService.ClientApis.CPSTimeApi;
 using BrariNor.Xamarin.Core.ApiService.ClientApis.LangApi;
-using BrariNor.Xamarin.Core.ApiService.ClientApis.PushApi;
 using BrariNor.Xamarin.Core.ApiService.ClientApis.RegistrationApi;
 using BrariNor.Xamarin.Core.ApiService.ClientApis.SAMLApi;
 using BrariNor.Xamarin.Core.DataManager.Interfaces;

@@ -1,7 +1,3 @@
-using Android.Content;
-using Android.Graphics;
-using Android.OS;
-using BrariNor.Xamarin.PushNotifications.AndroidLayer;
 using BrariNor.Xamarin.PushNotifications.Model;
 using BrariNor.Xamarin.PushNotifications.Tables;
 using System.Diagnostics.CodeAnalysis;

@@ -1,4 +1,3 @@
-using BrariNor.Xamarin.PushNotifications.AndroidLayer;
 using BrariNor.Xamarin.PushNotifications.Model;
 using System.Threading.Tasks;
 using Xamarin.Forms;

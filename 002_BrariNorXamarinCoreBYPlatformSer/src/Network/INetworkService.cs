@@ -1,0 +1,7 @@
+namespace BrariNor.Xamarin.Core.Network
+{
+    public interface INetworkService
+    {
+        bool IsConnected { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrariNor.Xamarin.PushNotifications
+{
+    /// <summary>
+    /// The platform's push notification plugin.
+    /// </summary>
+    public interface IBYXamarinPushNotifications
+    {
+    }
+}
