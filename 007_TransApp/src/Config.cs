@@ -81,9 +81,9 @@ namespace TransApp
         public static ShipmentPodExceptionCodes SelectedShipmentPodException { get; set; }
 
         public static ObservableCollection<ShipmentPodExceptionCodes> ShipmentPodExceptionCodes { get; set; }
-        public static Shipment CurrentShipment { get; set; }
+        public static Model.Shipment CurrentShipment { get; set; }
         //Saving Details of Stop CurrentlyOnDuty
-        public static Stop OnDutyStop { get; set; }
+        public static Model.Stop OnDutyStop { get; set; }
 
         public static string OnDutyPageTitle { get; set; } = "";
 
@@ -97,6 +97,36 @@ namespace TransApp
         //By default it will be false
         public static bool IsDriverCheckedIn { get; set; } = false;
         public static bool IsDropBtnVisible { get; set; }
+
+        #endregion
+
+        #region Processing Stop
+
+        //Reply message of a call that went through
+        public static readonly string SUCCESS = "SUCCESS";
+
+        //Stop initials (Pick, Drop, Pick and Drop)
+        public static readonly string P = "P";
+        public static readonly string D = "D";
+        public static readonly string PD = "PD";
+
+        //POD_PROOFS_COMPUTATION_LEVEL values
+        public static readonly string STOP = "STOP";
+        public static readonly string SHIPMENT = "SHIPMENT";
+
+        //POD_STATUS_TRIGGER values
+        public static readonly string POD_STOP_LEVEL = "POD_STOP_LEVEL";
+        public static readonly string POD_WITH_SHIPMENT_ACTUALS = "POD_WITH_SHIPMENT_ACTUALS";
+
+        //Entity type of a shipment POD update
+        public static readonly string Shipment = "Shipment";
+
+        /// <summary>
+        /// Navigation parameter keys; the pages that receive them read the same texts.
+        /// </summary>
+        public static readonly string EntityViewModel = "EntityViewModel";
+        public static readonly string ShipmentId = "ShipmentId";
+        public static readonly string Stop = "Stop";
 
         #endregion
 
@@ -135,6 +165,11 @@ namespace TransApp
 
         #region Assignments
         public static List<Model.Assignment> OfferedAssignments { get; set; }
+        /// <summary>
+        /// True once the landing page has run TaskExecutionSerialToDOL, which it runs only before
+        /// the first offer is opened.
+        /// </summary>
+        public static bool SerialToDOLExecuted { get; set; }
         #endregion
 
         #region Constants For Map

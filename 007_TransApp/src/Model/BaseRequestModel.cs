@@ -1,0 +1,8 @@
+namespace TransApp.Model
+{
+    public class BaseRequestModel
+    {
+        public string userId { get; set; }
+        public string accessToken { get; set; }
+    }
+}

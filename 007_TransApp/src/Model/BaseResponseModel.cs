@@ -1,0 +1,7 @@
+namespace TransApp.Model
+{
+    public class BaseResponseModel
+    {
+        public string Info { get; set; }
+    }
+}
