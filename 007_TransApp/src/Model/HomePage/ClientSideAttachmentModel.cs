@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Plugin.FilePicker.Abstractions;
 using TransApp.Base.Enums;
 
 namespace TransApp.Model.HomePage
@@ -14,5 +15,6 @@ namespace TransApp.Model.HomePage
         public AttachmentFileType AttachmentFileType { get; set; }
         public MediaOption Media { get; set; }
         public List<string> FilePaths { get; set; }
+        public List<FileData> FileData { get; set; }
     }
 }
