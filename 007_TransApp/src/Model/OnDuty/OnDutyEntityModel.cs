@@ -26,7 +26,6 @@ namespace TransApp.Model.OnDuty
     public class OnDutyEntityStop
     {
         public string StopID { get; set; }
-        public string StopType { get; set; }
         public TaskStatus TaskStatus { get; set; }
     }
 
