@@ -3,7 +3,6 @@ using System.Windows.Input;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using TransApp.Base;
-using TransApp.Base.LiveTrip;
 using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.ViewModels.EmployeePersona;
@@ -202,14 +201,7 @@ namespace TransApp.Views.EmployeePersona
             tenderedList.SetBinding(ListView.RefreshCommandProperty, "TenderedTripsRefreshed");
             tenderedList.SetBinding(ListView.IsRefreshingProperty, "IsListRefreshing");
             AutomationProperties.SetIsInAccessibleTree(tenderedList, true);
-            var tenderedTemplate = new DataTemplate();
-            var tenderedTemplateLoader = new TenderedAssignmentTemplate
-            {
-                parentValues = new object[] { tenderedTemplate, tenderedList, stack_main, stack_gradient, rootLayout, this },
-                root = this
-            };
-            ((IDataTemplate)tenderedTemplate).LoadTemplate = tenderedTemplateLoader.LoadDataTemplate;
-            tenderedList.ItemTemplate = tenderedTemplate;
+            tenderedList.ItemTemplate = CreateAssignmentTemplate("TenderedItemClickCmd");
             stack_main.Children.Add(tenderedList);
 
             var acceptedList = new ListView(ListViewCachingStrategy.RecycleElement)
@@ -230,14 +222,7 @@ namespace TransApp.Views.EmployeePersona
             AutomationProperties.SetIsInAccessibleTree(acceptedList, true);
             acceptedList.SetBinding(ListView.RefreshCommandProperty, "AcceptedTripsRefreshed");
             acceptedList.SetBinding(ListView.IsRefreshingProperty, "IsListRefreshing");
-            var acceptedTemplate = new DataTemplate();
-            var acceptedTemplateLoader = new AcceptedAssignmentTemplate
-            {
-                parentValues = new object[] { acceptedTemplate, acceptedList, stack_main, stack_gradient, rootLayout, this },
-                root = this
-            };
-            ((IDataTemplate)acceptedTemplate).LoadTemplate = acceptedTemplateLoader.LoadDataTemplate;
-            acceptedList.ItemTemplate = acceptedTemplate;
+            acceptedList.ItemTemplate = CreateAssignmentTemplate("AcceptedItemClickCmd");
             stack_main.Children.Add(acceptedList);
 
             stack_gradient.Children.Add(stack_main);

@@ -5,7 +5,6 @@ using BrariNor.Xamarin.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TransApp.Helpers;
 
 namespace TransApp.Views.EmployeePersona
 {
@@ -13,6 +12,12 @@ namespace TransApp.Views.EmployeePersona
 	public partial class EmployeeLandingPage : BaseContentPage
 	{
 		readonly EmployeeHomeViewModel viewModel;
+		private EmployeeLandingPage @this;
+		private GradientColorStackLayout stack_gradient;
+		private StackLayout stack_main;
+		private Label lbl_Tendered_Tab;
+		private Label lbl_Accpeted_Tab;
+		private PeldavikHamburgerMenuControlView HamburgerControl;
 
 		public EmployeeLandingPage()
 		{
@@ -50,6 +55,53 @@ namespace TransApp.Views.EmployeePersona
 				stack_gradient.EndColor = App.PrimaryVariantColor;
 				stack_main.BackgroundColor = Color.Transparent;
 			}
+		}
+
+		/// <summary>
+		/// Assignment card: load id, origin to destination, departure and arrival; a tap sends the
+		/// item to the page view model's command named by itemClickCommand.
+		/// </summary>
+		private DataTemplate CreateAssignmentTemplate(string itemClickCommand)
+		{
+			return new DataTemplate(() =>
+			{
+				var loadId = new Label { Style = (Style)Resources["LoadIDLabelStyle"] };
+				loadId.SetBinding(Label.TextProperty, "Entity.LoadIDText");
+				loadId.SetBinding(AutomationIdProperty, "Entity.AID_AssignmentID");
+				var status = new Label { HorizontalOptions = LayoutOptions.End };
+				status.SetBinding(Label.TextProperty, "Entity.TranslatedCurrentOperationalStatus");
+				status.SetDynamicResource(Label.TextColorProperty, "OnSurfaceColor");
+				var origin = new Label { Style = (Style)Resources["FromAndToCityLabelStyle"] };
+				origin.SetBinding(Label.TextProperty, "Entity.OriginCityWithStopCount");
+				var destination = new Label { Style = (Style)Resources["FromAndToCityLabelStyle"] };
+				destination.SetBinding(Label.TextProperty, "Entity.DestinationCityWithStopCount");
+				var departure = new Label();
+				departure.SetBinding(Label.TextProperty, "Entity.ConvertedDepartureDate");
+				var arrival = new Label { HorizontalOptions = LayoutOptions.EndAndExpand };
+				arrival.SetBinding(Label.TextProperty, "Entity.ConvertedArrivalDate");
+
+				var card = new ElevatedFrame
+				{
+					CornerRadius = 10f,
+					Margin = new Thickness(0, 0, 0, 10),
+					Content = new StackLayout
+					{
+						Children =
+						{
+							new StackLayout { Orientation = StackOrientation.Horizontal, Children = { loadId, status } },
+							new StackLayout { Orientation = StackOrientation.Horizontal, Children = { origin, destination } },
+							new StackLayout { Orientation = StackOrientation.Horizontal, Children = { departure, arrival } }
+						}
+					}
+				};
+				card.SetDynamicResource(BackgroundColorProperty, "SurfaceColor");
+				card.SetBinding(AutomationIdProperty, "Entity.CardAutomationId");
+				var tap = new TapGestureRecognizer();
+				tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + itemClickCommand, source: this));
+				tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+				card.GestureRecognizers.Add(tap);
+				return new ViewCell { View = card };
+			});
 		}
 
 		private void PlanningAssignmentsList_ItemAppearing(object sender, ItemVisibilityEventArgs e)

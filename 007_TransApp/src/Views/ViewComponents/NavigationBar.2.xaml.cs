@@ -1,4 +1,3 @@
-using TransApp.Model;
 using TransApp.Utility;
 using Xamarin.Forms;
 
@@ -54,17 +53,6 @@ namespace TransApp.Views.ViewComponents
 
         public static readonly BindableProperty UserDetailProperty = BindableProperty.Create(nameof(UserDetail), typeof(string), typeof(NavigationBar), "123456", propertyChanged: UserDetailPropertyChanged);
 
-        /// <summary>
-        /// The default is null. Setting null again is not a change, so the handler does not run for
-        /// it.
-        /// </summary>
-        public static readonly BindableProperty ProfilePicProperty = BindableProperty.Create(nameof(ProfilePic), typeof(ImageSource), typeof(NavigationBar), null, propertyChanged: ProfilePicPropertyChanged);
-
-        /// <summary>
-        /// The default is null. The handler runs only when a different model instance is assigned.
-        /// </summary>
-        public static readonly BindableProperty UserProfileProperty = BindableProperty.Create(nameof(UserProfile), typeof(UserProfileModel), typeof(NavigationBar), null, propertyChanged: UserProfilePropertyChanged);
-
         public static readonly BindableProperty ShowActivityIconProperty = BindableProperty.Create(nameof(ShowActivityIcon), typeof(bool), typeof(ContentView), false, propertyChanged: ShowActivityIconPropertyChanged);
 
         /// <summary>
@@ -84,7 +72,7 @@ namespace TransApp.Views.ViewComponents
         /// No change callback is registered here, so, unlike the other properties, no handler runs
         /// when the font attributes change.
         /// </summary>
-        public static readonly BindableProperty TitlleLabelFontAttributesProperty = BindableProperty.Create(nameof(TitleLabelFontAttributes), typeof(FontAttributes), typeof(NavigationBar), FontAttributes.Bold);
+        public static readonly BindableProperty TitleLabelFontAttributesProperty = BindableProperty.Create(nameof(TitleLabelFontAttributes), typeof(FontAttributes), typeof(NavigationBar), FontAttributes.Bold);
 
         public static readonly BindableProperty ShowQRScanIconProperty = BindableProperty.Create(nameof(ShowQRScanIcon), typeof(bool), typeof(NavigationBar), false, propertyChanged: ShowQRScanIconPropertyChanged);
 
@@ -92,24 +80,210 @@ namespace TransApp.Views.ViewComponents
         /// Each command property has its own change handler, which runs only when a new command is
         /// set, not on each tap.
         /// </summary>
-        public static readonly BindableProperty MoreIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: MoreIconClickedCommandUpdated);
+        public static readonly BindableProperty MoreIconClickedCommandProperty = BindableProperty.Create(nameof(MoreIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: MoreIconClickedCommandUpdated);
 
-        public static readonly BindableProperty DeleteIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: DeleteIconClickedCommandUpdated);
+        public static readonly BindableProperty DeleteIconClickedCommandProperty = BindableProperty.Create(nameof(DeleteIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: DeleteIconClickedCommandUpdated);
 
-        public static readonly BindableProperty AddIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: AddIconClickedCommandUpdated);
+        public static readonly BindableProperty AddIconClickedCommandProperty = BindableProperty.Create(nameof(AddIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: AddIconClickedCommandUpdated);
 
-        public static readonly BindableProperty CancelIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: CancelIconClickedCommandUpdated);
+        public static readonly BindableProperty CancelIconClickedCommandProperty = BindableProperty.Create(nameof(CancelIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: CancelIconClickedCommandUpdated);
 
-        public static readonly BindableProperty DoneIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: DoneIconClickedCommandUpdated);
+        public static readonly BindableProperty DoneIconClickedCommandProperty = BindableProperty.Create(nameof(DoneIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: DoneIconClickedCommandUpdated);
 
-        public static readonly BindableProperty QrScanIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: QRScanIconClickedCommandUpdated);
+        public static readonly BindableProperty QrScanIconClickedCommandProperty = BindableProperty.Create(nameof(QrScanIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: QRScanIconClickedCommandUpdated);
 
-        public static readonly BindableProperty ActivityIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: ActivityIconClickedCommandUpdated);
+        public static readonly BindableProperty ActivityIconClickedCommandProperty = BindableProperty.Create(nameof(ActivityIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: ActivityIconClickedCommandUpdated);
 
-        public static readonly BindableProperty MenuIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: MenuIconClickedCommandUpdated);
+        public static readonly BindableProperty MenuIconClickedCommandProperty = BindableProperty.Create(nameof(MenuIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: MenuIconClickedCommandUpdated);
 
-        public static readonly BindableProperty AddActivityIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: AddActivityIconClickedCommandUpdated);
+        public static readonly BindableProperty AddActivityIconClickedCommandProperty = BindableProperty.Create(nameof(AddActivityIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: AddActivityIconClickedCommandUpdated);
 
-        public static readonly BindableProperty BellIconClickedCommandProperty = BindableProperty.Create("Command", typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: BellIconClickedCommandUpdated);
+        public static readonly BindableProperty BellIconClickedCommandProperty = BindableProperty.Create(nameof(BellIconClickedCommand), typeof(TrackCommand), typeof(NavigationBar), null, propertyChanged: BellIconClickedCommandUpdated);
+
+        public Color TitleBackgroundColor
+        {
+            get => (Color)GetValue(TitleBackgroundColorProperty);
+            set => SetValue(TitleBackgroundColorProperty, value);
+        }
+
+        public string Title
+        {
+            get => (string)GetValue(TitleProperty);
+            set => SetValue(TitleProperty, value);
+        }
+
+        public bool ShowNotificationIcon
+        {
+            get => (bool)GetValue(ShowNotificationIconProperty);
+            set => SetValue(ShowNotificationIconProperty, value);
+        }
+
+        public bool ShowSearchIcon
+        {
+            get => (bool)GetValue(ShowSearchIconProperty);
+            set => SetValue(ShowSearchIconProperty, value);
+        }
+
+        public bool ShowAddIcon
+        {
+            get => (bool)GetValue(ShowAddIconProperty);
+            set => SetValue(ShowAddIconProperty, value);
+        }
+
+        public bool ShowMoreIcon
+        {
+            get => (bool)GetValue(ShowMoreIconProperty);
+            set => SetValue(ShowMoreIconProperty, value);
+        }
+
+        public bool ShowDeleteIcon
+        {
+            get => (bool)GetValue(ShowDeleteIconProperty);
+            set => SetValue(ShowDeleteIconProperty, value);
+        }
+
+        public bool ShowCancelIcon
+        {
+            get => (bool)GetValue(ShowCancelIconProperty);
+            set => SetValue(ShowCancelIconProperty, value);
+        }
+
+        public bool ShowDoneIcon
+        {
+            get => (bool)GetValue(ShowDoneIconProperty);
+            set => SetValue(ShowDoneIconProperty, value);
+        }
+
+        public bool ShowTeaBreakIcon
+        {
+            get => (bool)GetValue(ShowTeaBreakIconProperty);
+            set => SetValue(ShowTeaBreakIconProperty, value);
+        }
+
+        public bool ShowTitle
+        {
+            get => (bool)GetValue(ShowTitleProperty);
+            set => SetValue(ShowTitleProperty, value);
+        }
+
+        public bool ShowUserPic
+        {
+            get => (bool)GetValue(ShowUserPicProperty);
+            set => SetValue(ShowUserPicProperty, value);
+        }
+
+        public bool ShowBackIcon
+        {
+            get => (bool)GetValue(ShowBackIconProperty);
+            set => SetValue(ShowBackIconProperty, value);
+        }
+
+        public string UserName
+        {
+            get => (string)GetValue(UserNameProperty);
+            set => SetValue(UserNameProperty, value);
+        }
+
+        public string UserDetail
+        {
+            get => (string)GetValue(UserDetailProperty);
+            set => SetValue(UserDetailProperty, value);
+        }
+
+        public bool ShowActivityIcon
+        {
+            get => (bool)GetValue(ShowActivityIconProperty);
+            set => SetValue(ShowActivityIconProperty, value);
+        }
+
+        public bool ShowInactiveActivityIcon
+        {
+            get => (bool)GetValue(ShowInactiveActivityIconProperty);
+            set => SetValue(ShowInactiveActivityIconProperty, value);
+        }
+
+        public bool ShowActivityLogIcon
+        {
+            get => (bool)GetValue(ShowActivityLogIconProperty);
+            set => SetValue(ShowActivityLogIconProperty, value);
+        }
+
+        public bool ShowAddActivityIcon
+        {
+            get => (bool)GetValue(ShowAddActivityIconProperty);
+            set => SetValue(ShowAddActivityIconProperty, value);
+        }
+
+        public FontAttributes TitleLabelFontAttributes
+        {
+            get => (FontAttributes)GetValue(TitleLabelFontAttributesProperty);
+            set => SetValue(TitleLabelFontAttributesProperty, value);
+        }
+
+        public bool ShowQRScanIcon
+        {
+            get => (bool)GetValue(ShowQRScanIconProperty);
+            set => SetValue(ShowQRScanIconProperty, value);
+        }
+
+        public TrackCommand MoreIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(MoreIconClickedCommandProperty);
+            set => SetValue(MoreIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand DeleteIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(DeleteIconClickedCommandProperty);
+            set => SetValue(DeleteIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand AddIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(AddIconClickedCommandProperty);
+            set => SetValue(AddIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand CancelIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(CancelIconClickedCommandProperty);
+            set => SetValue(CancelIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand DoneIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(DoneIconClickedCommandProperty);
+            set => SetValue(DoneIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand QrScanIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(QrScanIconClickedCommandProperty);
+            set => SetValue(QrScanIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand ActivityIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(ActivityIconClickedCommandProperty);
+            set => SetValue(ActivityIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand MenuIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(MenuIconClickedCommandProperty);
+            set => SetValue(MenuIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand AddActivityIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(AddActivityIconClickedCommandProperty);
+            set => SetValue(AddActivityIconClickedCommandProperty, value);
+        }
+
+        public TrackCommand BellIconClickedCommand
+        {
+            get => (TrackCommand)GetValue(BellIconClickedCommandProperty);
+            set => SetValue(BellIconClickedCommandProperty, value);
+        }
     }
 }

@@ -1,33 +1,30 @@
 using System;
-using System.Threading.Tasks;
+using System.Windows.Input;
+using BrariNor.Xamarin.Core.DependencyInjection;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using FFImageLoading.Transformations;
-using Microsoft.Extensions.DependencyInjection;
-using TransApp.Common;
-using TransApp.Common.Helpers;
-using TransApp.Custom;
 using TransApp.Helper;
-using TransApp.Interface;
 using TransApp.Localization;
-using TransApp.Provider;
-using Xamarin.Essentials;
+using TransApp.Views.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FileManager = TransApp.Common.FileManager;
-using Device = Xamarin.Forms.Device;
 
 namespace TransApp.Views.ViewComponents
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NavigationBar : ContentView
     {
+        private StackLayout imgBack, imgCancel, imgDone, slUserPic;
+        private SvgCachedImage imgMenu, imgSearch, imgActivity, inactiveimgActivity, imgMore, imgAdd, imgTeaBreak, imgDelete, ImgAddActivity, imgQRScan;
+        private Button btnHamburger, BtnActivityLog;
+        private Label lblUserName, lblUserDetail, lblTitle;
+        private Grid imgNotifications;
+        private Frame FrameAlertCount;
+
         public NavigationBar()
         {
-            IDatabaseContext dbContext = DependencyService.Get<IDatabaseContext>();
             InitializeComponent();
-            bool lstSetting = dbContext.IsLastShpSetting();
-            btnHamburger.IsVisible = lstSetting;
         }
 
         private void InitializeComponent()
@@ -386,353 +383,74 @@ namespace TransApp.Views.ViewComponents
             };
         }
 
-
-        private void GoToPreviousScreen(object sender, EventArgs e)
+        private async void GoToPreviousScreen(object sender, EventArgs e)
         {
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            if (FileManager.IsExtraNavgationStackExist)
-            {
-                
-                string IntentFrom = Settings.CurrentViewFromIntent;
-                                
-                if (!string.IsNullOrEmpty(IntentFrom))
-                {
-                    Settings.CurrentViewFromIntent = "";
-                    INavigationService _navService = DependencyService.Get<INavigationService>();
-                    GetDataForNavigation(IntentFrom, _navService);
-
-                }
-                else
-                if (CrossPlatformCommonTemplate.BackHandlingId == 1 || CrossPlatformCommonTemplate.ProcessPendingDialogOkButtonTapped)
-                {
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                }
-
-
-                else
-                {
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                }
-                
-            }
-            else
-            {
-                if (CrossPlatformCommonTemplate.BackHandlingId == 1 || CrossPlatformCommonTemplate.ProcessPendingDialogOkButtonTapped)
-                {
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                }
-                else
-                {
-                    navigationService.GoToPreviousScreen(CommonFunc.GetPageType(NavigationService.CurrentPage));
-                }
-            }
-        }
-
-        private void GetDataForNavigation(string IntentFrom, INavigationService _navService)
-        {
-            if (IntentFrom == AppConstants.PendingShipments)
-            {
-                ModelHandling.RenderPendingShipments(false);
-                _navService.NavigationToPage(PageTypes.PendingShipments, Settings.PendingShipmetsList);
-            }
-            else
-            if (IntentFrom == AppConstants.HistoryShipments)
-            {
-                ModelHandling.RenderHistoryShipments(false);
-                _navService.NavigationToPage(PageTypes.HistoryShipments, Settings.HistoryShipmetsList);
-            }
-        }
-
-        private async void Hamburger_Clicked(System.Object sender, System.EventArgs e)
-        {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            if (slUserPic.IsVisible)
-            {
-                if (Device.RuntimePlatform == Device.Android && MasterDetailPageNavigation.DashboardPage != null && (NavigationService.CurrentPage == PageTypes.Dashboard || NavigationService.CurrentPage == PageTypes.PendingShipments || NavigationService.CurrentPage == PageTypes.HistoryShipments))
-                {
-                    MasterDetailPageNavigation.DashboardPage.ShowAndroidMenu();
-                }
-                else if (MasterDetailPageNavigation.DetailPage != null && MasterDetailPageNavigation.DetailPage.Detail != null && (NavigationService.CurrentPage == PageTypes.Dashboard || NavigationService.CurrentPage == PageTypes.PendingShipments || NavigationService.CurrentPage == PageTypes.HistoryShipments))
-                {
-                    MasterDetailPageNavigation.MasterPage.IsPresented = !MasterDetailPageNavigation.MasterPage.IsPresented;
-                }
-                else
-                {
-                    navigationService.GoToPreviousScreen();
-                }
-            }
-            else
-            {
-                await navigationService.NavigationToPage(PageTypes.Dashboard);
-                if (Device.RuntimePlatform == Device.Android && MasterDetailPageNavigation.DashboardPage != null)
-                {
-                    MasterDetailPageNavigation.DashboardPage.ShowAndroidMenu();
-                }
-                else if (MasterDetailPageNavigation.MasterPage != null && MasterDetailPageNavigation.MasterPage.Master != null)
-                {
-                    MasterDetailPageNavigation.MasterPage.IsPresented = !MasterDetailPageNavigation.MasterPage.IsPresented;
-                }
-            }
+            await App.navigationService.PopAsync();
         }
 
         /// <summary>
-        /// Remove Unsync Data from Sqlite Database
+        /// The search icon has no command of its own; the page that shows it listens for this
+        /// message.
         /// </summary>
-        private void ClearUnSyncData()
-        {
-            Shipment shipment = new Shipment
-            {
-                ShipmentId = 0,
-                ShipmentStatusId = 0,
-                ShipmentBranchId = 0
-            };
-
-            ShipmentTransactionStatus transactionStatus = new ShipmentTransactionStatus
-            {
-                ShipmentTranStatusId = 0,
-                ShipmentTranStatusReasonId = 0,
-                ShipmentTransID = 0,
-                UploadStatus = false,
-                UploadValue = AppConstants.AddNew,
-                CreatedDate = Settings.GetDateTime
-            };
-
-            Task.Run(() => Utilities.DependencyContainer.Resolve<IShipmentRepository>().ClearAllUnSyncShipment());
-            Task.Run(() => Utilities.DependencyContainer.Resolve<IShipmentRepository>().SaveShipment(shipment));
-            Task.Run(() => Utilities.DependencyContainer.Resolve<IShipmentTransactionStatusRepository>().DeleteAndSaveUnSyncStatus(transactionStatus));
-            Task.Run(() => Utilities.DependencyContainer.Resolve<IShipmentPickupRepository>().DeleteAndSaveUnSyncShipmentAssignedUnits());
-            Task.Run(() => Utilities.DependencyContainer.Resolve<ISettingRepository>().DeleteSetting());
-        }
-
-        /// <summary>
-        /// Remove Subscription and Statuses , Unlock Subscribtion demo Mode
-        /// </summary>
-        private void UnlockSubscribtionDemo()
-        {
-            FileManager.SubscriptionDemo.IsLock = false;
-            FileManager.SubscriptionDemo.StatusesList.Clear();
-            FileManager.SubscriptionDemo.SubscriptionList = null;
-        }
-
-
-        private void OnPageUnloaded()
-        {
-            ClearUnSyncData();
-            UnlockSubscribtionDemo();
-            this.GetTopParent().Navigation.PopAsync();
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            navigationService.GoToPreviousScreen();
-        }
-
         private void SearchIcon_Clicked(object sender, EventArgs e)
         {
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            int PageType = (int)CommonFunc.GetPageType(NavigationService.CurrentPage);
-            FileManager.IsSearchClickFromNav = true;
-            if (PageType == 4)
-            {
-                MessagingCenter.Send(typeof(DashboardPage), AppConstants.LaunchSearchNavBarCommand);
-            }
-            else if (PageType == 13)
-            {
-                MessagingCenter.Send(typeof(PendingShipmentsPage), AppConstants.LaunchSearchNavBarCommand);
-            }
-            else if (PageType == 14)
-            {
-                MessagingCenter.Send(typeof(HistoryShipmentsPage), AppConstants.LaunchSearchNavBarCommand);
-            }
+            MessagingCenter.Send(this, AppConstants.LaunchSearchNavBarCommand);
         }
-
-        private async void ImgActivity_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                if (Device.RuntimePlatform == Device.Android)
-                {
-                    await MasterDetailPageNavigation.MasterPage.ViewModel.GoToMyActivity().ConfigureAwait(false);
-                    MasterDetailPageNavigation.RootPage.CloseMasterDetailAndNavigate(AppConstants.MyActivity);
-                }
-                else if (Device.RuntimePlatform == Device.iOS)
-                {
-                    await MasterDetailPageNavigation.MasterPage.ViewModel.GoToMyActivity().ConfigureAwait(false);
-                    if (MasterDetailPageNavigation.MasterPage != null)
-                        MasterDetailPageNavigation.MasterPage.IsPresented = false;
-                    if (MasterDetailPageNavigation.DetailPage != null && MasterDetailPageNavigation.DetailPage.CurrentPage != null)
-                        this.GetTopParent().Navigation.PopAsync();
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-
-        private void InactiveImgActivity_Tapped(object sender, EventArgs e)
-        {
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            IUserDialogs userDialogs = DependencyService.Get<IUserDialogs>();
-            userDialogs.LongAlert(StringConstants.MsgCC11ActivityMobile);
-            return;
-        }
-
-        private void ImgNotifications_Tapped(object sender, EventArgs e)
-        {
-
-            NotifyNumber();
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            if (FileManager.IsExtraNavgationStackExist && Application.Current.MainPage!=null)
-            {
-                if (Application.Current.MainPage is IndependentNavPage)
-                {
-                    Utilities.NotificationHandling.HandlePendingNotify(false,true);
-                }
-                else
-                {
-                    Utilities.NotificationHandling.HandlePendingNotify(true, true);
-                }                
-            }
-            else
-            {
-                Utilities.NotificationHandling.HandlePendingNotify(false, true);
-            }
-
-        }
-
-        async void NotifyNumber()
-        {
-            var status = await Permissions.RequestAsync<Permissions.Notification>();
-            if (status == Xamarin.Essentials.PermissionStatus.Granted)
-            {
-                MessagingCenter.Send(typeof(NotificationDashboardPage), AppConstants.RemoveNotificationNumber);
-            }
-        }
-        private async void FrameAlertCount_Tapped(object sender, EventArgs e)
-        {
-            if(Device.RuntimePlatform == Device.iOS)
-            {
-                switch (NavigationService.CurrentPage)
-                {
-                    case PageTypes.MasterDashboard:
-                    case PageTypes.Dashboard:
-                        if (MasterDetailPageNavigation.MasterPage != null)
-                            MasterDetailPageNavigation.MasterPage.IsPresented = false;
-                        if (MasterDetailPageNavigation.DetailPage != null && MasterDetailPageNavigation.DetailPage.CurrentPage != null)
-                            this.GetTopParent().Navigation.PopModalAsync();
-                        break;
-                    default:
-                        await MasterDetailPageNavigation.DetailPage.CurrentPage.Navigation.PopModalAsync();
-                        break;
-                }
-            }
-            else
-            {
-                CrossPlatformCommonTemplate.BackHandlingId = 1;
-                Utilities.NotificationHandling.HandlePendingNotify(true, true);
-            }
-        }
-
-        private void ImgMore_Tapped(object sender, EventArgs e)
-        {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            MoreOptionsSheetVisibility();
-        }           
-
-        private void BtnGoBack_OnClicked(object sender, EventArgs e)
-        {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-        }
-        
 
         private async void BtnActivityLog_OnClicked(object sender, EventArgs e)
         {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            try
-            {
+            await App.navigationService.PushAsync(IocHelper.Resolve<ActivityLogPage>());
+        }
 
-#if APPLE
-                if (MasterDetailPageNavigation.MasterPage != null)
-                    MasterDetailPageNavigation.MasterPage.IsPresented = false;
-                if (MasterDetailPageNavigation.DetailPage != null && MasterDetailPageNavigation.DetailPage.CurrentPage != null)
-#else
-                ShipmentSatatusTrackerPage shipmentSatatusTrackerPage = new ShipmentSatatusTrackerPage();
-                MasterDetailPageNavigation.RootPage.IsPresented = false;
-                INavigationService navigationService = DependencyService.Get<INavigationService>();
-                Application.Current.MainPage.Navigation.InsertPageBefore(shipmentSatatusTrackerPage, Application.Current.MainPage.Navigation.NavigationStack[0]);
-                await Task.Delay(100);
-                await navigationService.GoToPreviousScreen();
-#endif
-                IApiService apiService = DependencyService.Get<IApiService>();
-                var shipmentTran = await apiService.GetShipmentStatusTrack().ConfigureAwait(false);
-
-            }
-            catch (Exception ex)
+        /// <summary>
+        /// Makes a tap on the icon run the command; a null command leaves the icon inert.
+        /// </summary>
+        private static void SetTapCommand(View icon, ICommand command)
+        {
+            icon.GestureRecognizers.Clear();
+            if (command != null)
             {
-                Crashes.TrackError(ex);
+                icon.GestureRecognizers.Add(new TapGestureRecognizer { Command = command });
             }
         }
 
+        private static NavigationBar Bar(BindableObject bindable) => (NavigationBar)bindable;
 
+        private static void TitleBackgroundColorPropertyChanged(BindableObject b, object o, object n) => Bar(b).BackgroundColor = (Color)n;
+        private static void TitlePropertyChanged(BindableObject b, object o, object n) => Bar(b).lblTitle.Text = (string)n;
+        private static void ShowTitlePropertyChanged(BindableObject b, object o, object n) => Bar(b).lblTitle.IsVisible = (bool)n;
+        private static void ShowBackIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgBack.IsVisible = (bool)n;
+        private static void ShowUserPicPropertyChanged(BindableObject b, object o, object n) => Bar(b).slUserPic.IsVisible = (bool)n;
+        private static void UserNamePropertyChanged(BindableObject b, object o, object n) => Bar(b).lblUserName.Text = (string)n;
+        private static void UserDetailPropertyChanged(BindableObject b, object o, object n) => Bar(b).lblUserDetail.Text = (string)n;
+        private static void ShowNotificationIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgNotifications.IsVisible = (bool)n;
+        private static void ShowSearchIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgSearch.IsVisible = (bool)n;
+        private static void ShowAddIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgAdd.IsVisible = (bool)n;
+        private static void ShowMoreIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgMore.IsVisible = (bool)n;
+        private static void ShowDeleteIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgDelete.IsVisible = (bool)n;
+        private static void ShowCancelIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgCancel.IsVisible = (bool)n;
+        private static void ShowDoneIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgDone.IsVisible = (bool)n;
+        private static void ShowTeaBreakIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgTeaBreak.IsVisible = (bool)n;
+        private static void ShowActivityIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgActivity.IsVisible = (bool)n;
+        private static void ShowInactiveActivityIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).inactiveimgActivity.IsVisible = (bool)n;
+        private static void ShowActivityLogIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).BtnActivityLog.IsVisible = (bool)n;
+        private static void ShowAddActivityIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).ImgAddActivity.IsVisible = (bool)n;
+        private static void ShowQRScanIconPropertyChanged(BindableObject b, object o, object n) => Bar(b).imgQRScan.IsVisible = (bool)n;
 
-        private async void AddIcon_Clicked(object sender, EventArgs e)
+        private static void MoreIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgMore, (ICommand)n);
+        private static void DeleteIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgDelete, (ICommand)n);
+        private static void AddIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgAdd, (ICommand)n);
+        private static void CancelIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgCancel, (ICommand)n);
+        private static void DoneIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgDone, (ICommand)n);
+        private static void QRScanIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgQRScan, (ICommand)n);
+        private static void AddActivityIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).ImgAddActivity, (ICommand)n);
+        private static void BellIconClickedCommandUpdated(BindableObject b, object o, object n) => SetTapCommand(Bar(b).imgNotifications, (ICommand)n);
+        private static void MenuIconClickedCommandUpdated(BindableObject b, object o, object n) => Bar(b).btnHamburger.Command = (ICommand)n;
+
+        private static void ActivityIconClickedCommandUpdated(BindableObject b, object o, object n)
         {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            INavigationService navigationService = DependencyService.Get<INavigationService>();
-            await navigationService.NavigationToPage(PageTypes.AddNewShipment, FileManager.ShipmentDetail);
-        }
-
-       
-        private void TeaBreak_OnClicked(object sender, EventArgs e)
-        {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            SetTeabreakDropdown();
-        }
-
-        private void Delete_OnClicked(object sender, EventArgs e)
-        {
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            SetDeleteDropdown();
-        }
-       
-        private void MoreOptionsSheetVisibility()
-        {
-           
-            var stackGrid = this.GetTopParent().GetType().GetField("_allOptionDropDownStackGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(this.GetTopParent()) as Grid;
-            if (stackGrid == null) return;
-            if (Settings.ListOptions == null) return;
-            if (Settings.ListOptions.Count > 0)
-            {
-                if (stackGrid.IsVisible)
-                {
-                    SetAllDropDownInvisible();
-                }
-                else
-                {
-                    SetAllDropDownInvisible();
-                    stackGrid.IsVisible = !stackGrid.IsVisible;
-                }
-            }
-            else
-            {
-                SetAllDropDownInvisible();
-            }
-        }
-
-      
-
-        private void QRScanIcon_Clicked(object sender, EventArgs e)
-        {
-
-            CrossPlatformCommonTemplate.BackHandlingId = 1;
-            if (CrossPlatformCommonTemplate.ProcessPendingDialogOkButtonTapped || CrossPlatformCommonTemplate.IsPendingTransactionRunning ||
-                !CrossPlatformCommonTemplate.transactionType.Equals(StringConstants.PendingToDelivery)) return;
-            DependencyService.Get<IUserDialogs>()
-                .Alert(StringConstants.ActivityLogScanQRAlert, StringConstants.IUserDialogTitle, StringConstants.OkText);
-            Utilities.BiometricMAMPolicy.SetBiometricRequired();
-
+            SetTapCommand(Bar(b).imgActivity, (ICommand)n);
+            SetTapCommand(Bar(b).inactiveimgActivity, (ICommand)n);
         }
     }
 }
