@@ -3,6 +3,7 @@ using FFImageLoading.Svg.Forms;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Views.CustomControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,8 +11,27 @@ using static TransApp.Helper.AppConstants;
 
 namespace TransApp.Views.CarrierPersona
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarrierLandingPage : BaseContentPage
     {
+        private readonly CarrierHomeViewModel _viewModel;
+
+        public CarrierLandingPage(CarrierHomeViewModel viewModel)
+        {
+            InitializeComponent();
+            IsBackButtonDisabled = true;
+            BindingContext = _viewModel = viewModel;
+            tenderedList.ItemTemplate = CreateTenderedItemTemplate();
+        }
+
+        /// <summary>
+        /// A checked tender updates the selection count and the accept/decline bar.
+        /// </summary>
+        private void CheckBox_Changed(object sender, CheckedChangedEventArgs e)
+        {
+            _viewModel.CheckBoxChangedCommand.Execute(null);
+        }
+
         private DataTemplate CreateTenderedItemTemplate()
         {
             // The factory runs once for each cell the list creates, so the resource lookups and

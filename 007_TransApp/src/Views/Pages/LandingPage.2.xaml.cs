@@ -1,19 +1,12 @@
-using BrariNor.Logging.Client;
-using BrariNor.Server.Client.DataRequests;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using FFImageLoading;
-using FFImageLoading.Svg.Forms;
-using Microsoft.AppCenter.Crashes;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Model;
-using TransApp.Views.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Log = BrariNor.Logging.Client.Log;
 
 namespace TransApp.Views.Pages
 {

@@ -1,7 +1,5 @@
 using System;
 using BrariNor.Xamarin.Core.Analytics;
-using BrariNor.Xamarin.Core.Base.Mobile;
-using BrariNor.Xamarin.Core.Contracts;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.Base;
 using TransApp.Localization;
@@ -31,56 +29,6 @@ namespace TransApp.Views.Pages
                 BindingContext = _viewModel = viewModel;
                 _viewModel.LoadPopupActivities();
                 popupView.Content = _viewModel.Popup;
-            }
-        }
-
-        /// <summary>
-        /// Invoked when an offered load or trip is tapped
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private async void OfferedLoad_Tapped(object sender, EventArgs e)
-        {
-            var selectedLoadOrTrip = _viewModel.Offered_Assignments.SelectedLoadOrTrip;
-            if (selectedLoadOrTrip == null)
-            {
-                Alert.ShowToast(TransportResource.Rx("Load_Trip_Not_Available"));
-            }
-            else
-            {
-                // The offered path runs the serial-to-DOL step only once per Config flag, then
-                // forces the offered tab flag so the title below is an offered title.
-                if (!Config.SerialToDOLExecuted)
-                {
-                    await _viewModel.TaskExecutionSerialToDOL(selectedLoadOrTrip);
-                    App.IsOfferedTabSelected = true;
-                }
-                // Tries the LoadID first and falls back to TripID when it is null;
-                // GetNextPageTitle returns null when the id is null too, because Contains throws
-                // and the exception is logged.
-                var page = GetNextPageTitle(selectedLoadOrTrip?.LoadID ?? selectedLoadOrTrip?.TripID, App.IsOfferedTabSelected, selectedLoadOrTrip);
-                await _viewModel.GetLoadOrTripDetails(page, selectedLoadOrTrip, true);
-            }
-        }
-
-        /// <summary>
-        /// Invoked when an accepted load or trip is tapped
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        private async void AcceptedLoad_Tapped(object sender, EventArgs e)
-        {
-            LoadOrTrip selectedLoadOrTrip = _viewModel.Accepted_Assignments.SelectedLoadOrTrip;
-            if (selectedLoadOrTrip == null)
-            {
-                Alert.ShowToast(TransportResource.Rx("Load_Trip_Not_Available"));
-            }
-            else
-            {
-                // The offered flag is passed from App state, not fixed to false, so the accepted
-                // or offered title follows whichever tab was last selected.
-                var page = GetNextPageTitle(selectedLoadOrTrip?.LoadID ?? selectedLoadOrTrip?.TripID, App.IsOfferedTabSelected, selectedLoadOrTrip);
-                await _viewModel.GetLoadOrTripDetails(page, selectedLoadOrTrip, false);
             }
         }
 
