@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BrariNor.Xamarin.Core.BYPlatformServices;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using Xamarin.Forms;
@@ -11,6 +12,15 @@ namespace BrariNor.Xamarin.Core.View.Pages
     /// </summary>
     public class RegistrationPage : ContentPage
     {
+        /// <summary>
+        /// Texts for the codes that PerformRegistration puts in place of the server's message.
+        /// </summary>
+        private static readonly Dictionary<string, string> CodeTexts = new Dictionary<string, string>
+        {
+            ["CustomerKeyDeletedOrNotExists"] = "This customer key does not exist.",
+            ["NotAllowedToRegister"] = "The application is not available on this device."
+        };
+
         private readonly Page _nextPage;
         private readonly Entry _customerKey = new Entry { Placeholder = "Customer key" };
         private readonly Button _register = new Button { Text = "Register" };
@@ -49,7 +59,8 @@ namespace BrariNor.Xamarin.Core.View.Pages
                     await Navigation.PopAsync();
                     return;
                 }
-                _message.Text = response?.Message ?? "Registration failed.";
+                var message = response?.Message ?? "Registration failed.";
+                _message.Text = CodeTexts.TryGetValue(message, out var text) ? text : message;
             }
             catch (Exception ex)
             {
