@@ -1,5 +1,6 @@
 using TransApp.Base;
 using TransApp.Helper;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Views.CustomControls;
 using Xamarin.Forms;
 using FFImageLoading.Svg.Forms;
@@ -9,6 +10,13 @@ namespace TransApp.Views.CarrierPersona
 {
     public partial class CarrierLoadDetailsPage : BaseContentPage
     {
+        public CarrierLoadDetailsPage(CarrierLoadDetailsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+            BindableLayout.SetItemTemplate(stopsLayout, LoadDataTemplate());
+        }
+
         /// <summary>
         /// Builds the item template for the stop list; each item becomes a tappable card with a
         /// status badge, the stop initial, the name, location and location ID, a next arrow and a

@@ -3,21 +3,12 @@ using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using TransApp.Base;
 using TransApp.Helper;
-using TransApp.Models;
-using TransApp.ViewModels;
+using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CustomControls;
-using TransApp.Views.Popups;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
-using Stop = TransApp.Models.Stop;
-using PickupType = TransApp.Shared.Models.PickupType;
-using CarrierStatusType = TransApp.Shared.Models.CarrierStatusType;
-using Rg.Plugins.Popup.Services;
-using TransApp.Views.ErrorPages;
-using Shipment = TransApp.Models.Shipment;
-using System.Linq;
 
 namespace TransApp.Views.EmployeePersona
 {
@@ -26,100 +17,17 @@ namespace TransApp.Views.EmployeePersona
     {
         EmployeeLoadDetailsViewModel _employeeloaddetailsviewmodel;
 
-        public EmployeeLoadDetailsPage()
+        public EmployeeLoadDetailsPage(EmployeeLoadDetailsViewModel viewModel)
         {
             InitializeComponent();
-            // The view model is taken from the BindingContext that InitializeComponent sets up, so
-            // this line must run after it. If the context is not an EmployeeLoadDetailsViewModel,
-            // the cast throws here in the constructor.
-            _employeeloaddetailsviewmodel = (EmployeeLoadDetailsViewModel)BindingContext;
+            BindingContext = _employeeloaddetailsviewmodel = viewModel;
             On<iOS>().SetUseSafeArea(true);
+            BindableLayout.SetItemTemplate(stopsLayout, new DataTemplate(new StopCardTemplate(this).LoadDataTemplate));
 
-            // On tablets the frame width is capped so the card does not stretch across the whole
-            // screen.
-            if (Utilities.IsTablet)
+            if (Device.Idiom == TargetIdiom.Tablet)
                 frm.WidthRequest = AppConstants.FrameMaxWidth;
         }
 
-        async void Image_Tapped(object sender, System.EventArgs e)
-        {
-            try
-            {
-                // Count() - 1 >= 0 holds exactly when the list has at least one stop. It keeps Max
-                // from throwing on an empty sequence.
-                if (TransApp.Services.ConnectionTypeService.Current<Stop>.List.Count() - 1 >= 0)
-                {
-                    // The last stop is the highest Sequence, not the last list element. Stepping
-                    // stops there, so a tap on the final stop leaves the selection unchanged.
-                    var lastStop = TransApp.Services.ConnectionTypeService.Current<Stop>.List.Max(s => s.Sequence);
-                    // SelectedStop is read without a null check. A null selection throws here and
-                    // the catch hides it.
-                    if (_employeeloaddetailsviewmodel.SelectedStop.Sequence < lastStop)
-                    {
-                        // The stop is matched by Sequence, not by reference, so SelectedStop may
-                        // be a different instance from the list item. If several stops share a
-                        // Sequence, the first one in list order is used. If none matches,
-                        // FirstOrDefault yields null, IndexOf returns -1 and the step lands on
-                        // element 0.
-                        var indexOfStop = TransApp.Services.ConnectionTypeService.Current<Stop>.List.IndexOf(TransApp.Services.ConnectionTypeService.Current<Stop>.List.Where(element => element.Sequence == _employeeloaddetailsviewmodel.SelectedStop.Sequence).FirstOrDefault());
-                        // Stepping by list position assumes the list is ordered by Sequence. The
-                        // guard above only checks the maximum Sequence, so an unsorted list can
-                        // move to a stop that is not the next Sequence, or index past the end. An
-                        // out-of-range index throws and the catch below swallows it, so the tap
-                        // does nothing.
-                        _employeeloaddetailsviewmodel.SelectedStop = TransApp.Services.ConnectionTypeService.Current<Stop>.List[indexOfStop + 1];
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-
-            }
-        }
-
-        async void playButtonTap(object sender, EventArgs args)
-        {
-            try
-            {
-                // When every pickup and delivery is unloaded, the tap does nothing at all: there
-                // is no save and no navigation.
-                if (!_employeeloaddetailsviewmodel.IsPickupDeliveryAllUnloaded)
-                {
-                    // Progress is saved before either navigation, so the popup or the stop list
-                    // opens on saved state whichever branch runs.
-                    _employeeloaddetailsviewmodel.SaveData();
-                    // Only these three carrier statuses open the stop actions popup. Every other
-                    // status goes to the stop list instead.
-                    if (_employeeloaddetailsviewmodel.SelectedLoad.CarrierStatus == TransApp.Shared.Models.CarrierStatusType.InProgress ||
-                    _employeeloaddetailsviewmodel.SelectedLoad.CarrierStatus == CarrierStatusType.InRoute_FromHub ||
-                    _employeeloaddetailsviewmodel.SelectedLoad.CarrierStatus == CarrierStatusType.InRoute_FromYard_Deliver)
-                    {
-                        // The popup shares this page's view model as its BindingContext, so any
-                        // changes it makes show up on this page without copying. Its title is
-                        // PlayButtonText followed by a space and AddStopText.
-                        StopMenuOptionsPopup staticdetailspopup = new StopMenuOptionsPopup(_employeeloaddetailsviewmodel.PlayButtonText + " " + AppConstants.AddStopText, _employeeloaddetailsviewmodel.IsPickupDeliveryAllUnloaded, _employeeloaddetailsviewmodel.SelectedLoad)
-                        { BindingContext = _employeeloaddetailsviewmodel };
-                        await PopupNavigation.Instance.PushAsync(staticdetailspopup);
-                    }
-                    else
-                    {
-                        // IsPickupDeliveryAllUnloaded is always false on this path, because of the
-                        // check above.
-                        EmployeeStopListPage employeeStopListPage = new EmployeeStopListPage(_employeeloaddetailsviewmodel.IsPickupDeliveryAllUnloaded);
-                        await Shell.Current.Navigation.PushAsync(employeeStopListPage);
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-
-            }
-        }
-
-        /// <summary>
-        /// This builds the stop card view in code. It reads static resources from the owning page
-        /// first and then from the application.
-        /// </summary>
         private sealed class StopCardTemplate
         {
             readonly EmployeeLoadDetailsPage _page;

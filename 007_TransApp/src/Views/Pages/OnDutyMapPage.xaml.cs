@@ -1,8 +1,6 @@
 using System;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using TransApp.Services.Apis.Liam;
 using TransApp.ViewModels;
-using TransApp.Services.Apis.CommandCenter;
 using System.Linq;
 using TransApp.Base;
 using Xamarin.Forms;

@@ -1,11 +1,5 @@
-using BrariNor.Xamarin.Controls.Core;
-using BrariNor.Xamarin.PushNotifications.Models;
-using BrariNor.Xamarin.PushNotifications.Services;
-using Microsoft.Extensions.DependencyInjection;
 using TransApp.Base;
 using TransApp.ViewModels;
-using TransApp.ViewModels.ShipmentViewModel;
-using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
@@ -13,5 +7,10 @@ namespace TransApp.Views.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StopDetailsPage : BaseContentPage
     {
+        public StopDetailsPage(StopDetailsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
     }
 }
