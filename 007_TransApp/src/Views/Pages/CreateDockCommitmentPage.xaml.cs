@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -5,6 +6,7 @@ using FFImageLoading.Svg.Forms;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.Common;
 using TransApp.Views.CustomControls;
 using TransApp.Views.ViewComponents;
 
@@ -13,6 +15,28 @@ namespace TransApp.Views.Pages
     public partial class CreateDockCommitmentPage : BaseContentPage
     {
         private const string ExpandImageSource = "resource://TransApp.Resources.expand.svg";
+
+        private CustomDatePicker datePicker;
+        private CustomTimePicker timePicker;
+        private Slider slider;
+
+        public CreateDockCommitmentPage(CreateDockCommitmentBaseViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
+
+        /// <summary>
+        /// The duration label follows the slider once a drag ends: 135 minutes reads "2 Hour 15 Minutes".
+        /// </summary>
+        private void Slider_ValueChanged(object sender, EventArgs e)
+        {
+            if (BindingContext is CreateDockCommitmentBaseViewModel viewModel)
+            {
+                var minutes = Math.Round(slider.Value);
+                viewModel.SelectedValueForSlider = Math.Floor(minutes / 60) + " " + TransportResource.Rx("Hour") + " " + minutes % 60 + " " + TransportResource.Rx("Minutes");
+            }
+        }
 
         /// <summary>
         /// Builds the whole page in code. datePicker, timePicker and slider must exist before the
