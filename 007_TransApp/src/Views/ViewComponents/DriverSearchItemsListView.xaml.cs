@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.Localization;
 using TransApp.Model;
 using TransApp.ViewModels;
@@ -15,6 +16,26 @@ namespace TransApp.Views.ViewComponents
 {
     public partial class DriverSearchItemsListView : ContentView
     {
+        public static readonly BindableProperty ItemsSourceProperty =
+            BindableProperty.Create("ItemsSource", typeof(IEnumerable), typeof(DriverSearchItemsListView), default, BindingMode.OneWay, propertyChanged: OnItemsSourcePropertyChanged);
+        /// <summary>
+        /// OneWayToSource: the selection flows only from this view out to the host's bound
+        /// property. A value set on the host side is never pushed into the view.
+        /// </summary>
+        public static readonly BindableProperty SelectedItemProperty =
+            BindableProperty.Create("SelectedItem", typeof(object), typeof(DriverSearchItemsListView), default, BindingMode.OneWayToSource);
+        /// <summary>
+        /// Commands bind OneWay. The host supplies them and the view never writes them back.
+        /// </summary>
+        public static readonly BindableProperty LoadItemsCommandProperty =
+            BindableProperty.Create("LoadItemsCommand", typeof(ICommand), typeof(DriverSearchItemsListView), default, BindingMode.OneWay);
+        public static readonly BindableProperty DetailsCommandProperty =
+            BindableProperty.Create("DetailsCommand", typeof(ICommand), typeof(DriverSearchItemsListView), default, BindingMode.OneWay);
+        public static readonly BindableProperty IsFromSearchViewModelProperty =
+            BindableProperty.Create("IsFromSearchViewModel", typeof(bool), typeof(DriverSearchItemsListView), default, BindingMode.OneWay);
+        public static readonly BindableProperty ParentContextProperty =
+            BindableProperty.Create("ParentContext", typeof(object), typeof(DriverSearchItemsListView), default, BindingMode.OneWay, propertyChanged: OnParentContextPropertyChanged);
+
         /// <summary>
         /// Items source changed.
         /// </summary>
@@ -84,6 +105,7 @@ namespace TransApp.Views.ViewComponents
         public DriverSearchItemsListView()
         {
             InitializeComponent();
+            SetBinding(ParentContextProperty, new Binding("BindingContext", source: this));
             // Paging depends on this handler being attached when the view is constructed.
             SearchList.ItemAppearing += SearchList_ItemAppearing;
         }
@@ -164,31 +186,31 @@ namespace TransApp.Views.ViewComponents
         {
             // Status is compared with localized strings, ignoring case. A status that matches no
             // branch leaves the page where it is.
-            if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals("Offered".Rx(), StringComparison.OrdinalIgnoreCase) || selectedItemDetails.TranslatedDriverAssignmentStatus.Equals("Accepted".Rx(), StringComparison.OrdinalIgnoreCase))
+            if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals(TransportResource.Rx("Offered"), StringComparison.OrdinalIgnoreCase) || selectedItemDetails.TranslatedDriverAssignmentStatus.Equals(TransportResource.Rx("Accepted"), StringComparison.OrdinalIgnoreCase))
             {
-                var isOffered = selectedItemDetails.TranslatedDriverAssignmentStatus.Equals("Offered".Rx(), StringComparison.OrdinalIgnoreCase);
+                var isOffered = selectedItemDetails.TranslatedDriverAssignmentStatus.Equals(TransportResource.Rx("Offered"), StringComparison.OrdinalIgnoreCase);
                 Config.LoadOrTripDetailPageTitle = GetNextPageTitle(loadIdText, isOffered, selectedItemDetails);
                 Helper.GenericHelper.SetTeamAndRelay_WorkflowRelated_Flags(selectedItemDetails);
 
-                await App.navigationService.PushAsync(new TripDetailPage());
+                await App.navigationService.PushAsync(IocHelper.Resolve<TripDetailPage>());
                 // This is set to false only after the push has completed. The completed branch
                 // sets it to true before its push.
                 Config.CanEditAttachments = false;
             }
-            else if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals("Home_PartiallyCompletedText".Rx(), StringComparison.OrdinalIgnoreCase))
+            else if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals(TransportResource.Rx("Home_PartiallyCompletedText"), StringComparison.OrdinalIgnoreCase))
             {
                 Config.CurrentLoadType = selectedAssignment?.EntityType;
                 // Any EntityType other than "Load" takes the trip id.
                 Config.CurrentLoadOrTripId = Config.CurrentLoadType == "Load" ? selectedAssignment?.Entity?.LoadID : selectedAssignment?.Entity?.TripID;
                 Helper.GenericHelper.EnableOrDisable_PartiallyCompletedAssignment_Flags(true);
                 Helper.GenericHelper.SetTeamAndRelay_WorkflowRelated_Flags(selectedAssignment?.Entity);
-                await App.navigationService.PushAsync(new PartiallyCompletedAssignmentDetailsPage());
+                await App.navigationService.PushAsync(IocHelper.Resolve<PartiallyCompletedAssignmentDetailsPage>());
             }
-            else if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals("Completed".Rx(), StringComparison.OrdinalIgnoreCase))
+            else if (selectedItemDetails.TranslatedDriverAssignmentStatus.Equals(TransportResource.Rx("Completed"), StringComparison.OrdinalIgnoreCase))
             {
                 Config.LoadOrTripDetailPageTitle = GetNextPageTitleForCompleted(loadIdText, selectedItemDetails);
                 Config.CanEditAttachments = true;
-                await App.navigationService.PushAsync(new TripDetailPage());
+                await App.navigationService.PushAsync(IocHelper.Resolve<TripDetailPage>());
                 // This is set only after the push has completed.
                 Config.IsCompletedAssignment = true;
             }
@@ -207,29 +229,29 @@ namespace TransApp.Views.ViewComponents
                 // The id text is matched against the localized word for a trip, and trips are
                 // checked before loads. Text containing neither gives an empty title and leaves
                 // Config ids unchanged.
-                if (loadOrTripId.Contains("Trip".Rx()))
+                if (loadOrTripId.Contains(TransportResource.Rx("Trip")))
                 {
                     if (isOffered)
                     {
-                        headerText = "TripDetail_OfferedTrip_PageTitle".Rx();
+                        headerText = TransportResource.Rx("TripDetail_OfferedTrip_PageTitle");
                     }
                     else
                     {
-                        headerText = "TripDetail_AcceptedTrip_PageTitle".Rx();
+                        headerText = TransportResource.Rx("TripDetail_AcceptedTrip_PageTitle");
                     }
 
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip?.TripID;
                     Config.CurrentLoadType = "Trip";
                 }
-                else if (loadOrTripId.Contains("Load".Rx()))
+                else if (loadOrTripId.Contains(TransportResource.Rx("Load")))
                 {
                     if (isOffered)
                     {
-                        headerText = "TripDetail_OfferedLoad_PageTitle".Rx();
+                        headerText = TransportResource.Rx("TripDetail_OfferedLoad_PageTitle");
                     }
                     else
                     {
-                        headerText = "TripDetail_AcceptedLoad_PageTitle".Rx();
+                        headerText = TransportResource.Rx("TripDetail_AcceptedLoad_PageTitle");
                     }
 
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip?.LoadID;
@@ -242,7 +264,7 @@ namespace TransApp.Views.ViewComponents
             {
                 Helper.GenericHelper.LogExceptionInAppCenter(ex);
                 // The alert is not awaited, and the caller receives a null title.
-                Application.Current.MainPage.DisplayAlert("Message".Rx(), "Something_Went_Wrong".Rx(), "Ok".Rx());
+                Application.Current.MainPage.DisplayAlert(TransportResource.Rx("Message"), TransportResource.Rx("Something_Went_Wrong"), TransportResource.Rx("Ok"));
                 return null;
             }
         }
@@ -261,13 +283,13 @@ namespace TransApp.Views.ViewComponents
                 // null entity throws here and ends in the catch block.
                 if (loadOrTripId.Contains("Trip"))
                 {
-                    headerText = "TripDetail_CompletedTrip_PageTitle".Rx();
+                    headerText = TransportResource.Rx("TripDetail_CompletedTrip_PageTitle");
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip.TripID;
                     Config.CurrentLoadType = "Trip";
                 }
                 else if (loadOrTripId.Contains("Load"))
                 {
-                    headerText = "TripDetail_CompletedLoad_PageTitle".Rx();
+                    headerText = TransportResource.Rx("TripDetail_CompletedLoad_PageTitle");
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip.LoadID;
                     Config.CurrentLoadType = "Load";
                 }
@@ -277,7 +299,7 @@ namespace TransApp.Views.ViewComponents
             catch (Exception ex)
             {
                 Helper.GenericHelper.LogExceptionInAppCenter(ex);
-                Application.Current.MainPage.DisplayAlert("Message".Rx(), "Something_Went_Wrong".Rx(), "Ok".Rx());
+                Application.Current.MainPage.DisplayAlert(TransportResource.Rx("Message"), TransportResource.Rx("Something_Went_Wrong"), TransportResource.Rx("Ok"));
                 return null;
             }
         }
