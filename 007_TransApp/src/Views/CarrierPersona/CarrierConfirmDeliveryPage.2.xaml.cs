@@ -1,6 +1,6 @@
 using System;
 using TransApp.Helper;
-using TransApp.ViewModels;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Base;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -8,15 +8,43 @@ using Xamarin.Forms.Internals;
 using Rg.Plugins.Popup.Services;
 using TransApp.Views.ViewComponents;
 using TransApp.Localization;
-using ZXing.Mobile;
-using ZXing.Net.Mobile.Forms;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 
 namespace TransApp.Views.CarrierPersona
 {
+[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 public partial class CarrierConfirmDeliveryPage : BaseContentPage
 {
+private readonly CarrierConfirmDeliveryViewModel _viewModel;
+
+public CarrierConfirmDeliveryPage(CarrierConfirmDeliveryViewModel viewModel)
+{
+    InitializeComponent();
+    BindingContext = _viewModel = viewModel;
+    shipmentsList.ItemTemplate = new DataTemplate(() => new ViewCell { View = (View)LoadShipmentDataTemplate() });
+}
+
+/// <summary>
+/// The row's shipment is the binding context of the tapped icon.
+/// </summary>
+private async void ShipmentAttachmentIcon_Tapped(object sender, EventArgs e)
+{
+    if ((sender as BindableObject)?.BindingContext is Model.Shipment shipment)
+    {
+        await _viewModel.OnShipmentAttachIconTapped(shipment);
+    }
+}
+
+private void ViewDetails_Tapped(object sender, EventArgs e)
+{
+    if ((sender as BindableObject)?.BindingContext is Model.Shipment shipment)
+    {
+        _viewModel.ShipmentId = shipment.ShipmentId;
+        _viewModel.ViewDetailsTappedCommand?.Execute(shipment);
+    }
+}
+
 private object FindTemplateResource(string key)
 {
     // Keys defined on this page take precedence over application-wide ones; a key missing from

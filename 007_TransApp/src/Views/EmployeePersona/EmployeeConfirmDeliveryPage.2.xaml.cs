@@ -4,7 +4,6 @@ using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.ViewModels.EmployeePersona;
-using TransApp.Views.EmployeeHomePage;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,57 +13,33 @@ namespace TransApp.Views.EmployeePersona
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeConfirmDeliveryPage : BaseContentPage
     {
+        private readonly EmployeeConfirmDeliveryViewModel _viewModel;
+
         public EmployeeConfirmDeliveryPage(EmployeeConfirmDeliveryViewModel employeeConfirmDeliveryViewModel)
         {
             InitializeComponent();
-            BindingContext = employeeConfirmDeliveryViewModel;
-        }
-        //Router.Back does not navigate properly on Android
-        private async void ImageBackButton_Tapped(object sender, System.EventArgs e)
-        {
-            // The fade gives tap feedback only on Android. Each step takes 100 ms, so navigation
-            // starts about 200 ms after the tap.
-            if (Device.RuntimePlatform == Device.Android)
-            {
-                await Label_BackButton.FadeTo(0.5, 100);
-                await Label_BackButton.FadeTo(1, 100);
-            }
-
-            // If the binding context is not this view model, the tap does nothing.
-            if (BindingContext is EmployeeConfirmDeliveryViewModel viewModel)
-            {
-                var shipmentId = viewModel.ShipmentId;
-                var shipmentNumber = viewModel.ShipmentNumber;
-                var referenceNumberValue = viewModel.ReferenceNumberValue;
-                // Values are joined into the query string without escaping, so a shipment or
-                // reference number that contains '&', '=' or '?' would break the parameters. A
-                // null value becomes an empty string.
-                await viewModel.NavigationService.NavigateAsync(
-                    nameof(ShipmentDetailsPage) + "?ShipmentId=" + shipmentId
-                    + "&ShipmentNumber=" + shipmentNumber
-                    + "&ReferenceNumberValue=" + referenceNumberValue,
-                    useModalNavigation: false,
-                    animated: false);
-            }
+            BindingContext = _viewModel = employeeConfirmDeliveryViewModel;
+            shipmentsList.ItemTemplate = CreateShipmentHeaderTemplate();
         }
 
         /// <summary>
-        /// Public because the template's gesture recognizer attaches it directly. Commands run with
-        /// a null parameter and only when the context is the expected view model.
+        /// Public because the template's gesture recognizer attaches it directly. The row's
+        /// shipment is the binding context of the tapped icon.
         /// </summary>
-        public void ShipmentAttachmentIcon_Tapped(object sender, System.EventArgs e)
+        public async void ShipmentAttachmentIcon_Tapped(object sender, System.EventArgs e)
         {
-            if (BindingContext is EmployeeConfirmDeliveryViewModel viewModel)
+            if ((sender as BindableObject)?.BindingContext is Model.Shipment shipment)
             {
-                viewModel.ShipmentAttachmentCommand.Execute(null);
+                await _viewModel.ShipmentAttachIconTapped(shipment, _viewModel);
             }
         }
 
         public void ViewDetails_Tapped(object sender, System.EventArgs e)
         {
-            if (BindingContext is EmployeeConfirmDeliveryViewModel viewModel)
+            if ((sender as BindableObject)?.BindingContext is Model.Shipment shipment)
             {
-                viewModel.ViewDetailsCommand.Execute(null);
+                _viewModel.ShipmentId = shipment.ShipmentId;
+                _viewModel.ViewDetailsTappedCommand?.Execute(shipment);
             }
         }
 
