@@ -1,6 +1,5 @@
 using TransApp.Base;
-using TransApp.Views.ViewModels;
-using Xamarin.Forms;
+using TransApp.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
@@ -8,5 +7,10 @@ namespace TransApp.Views.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PartiallyCompletedAssignmentsPage : BaseContentPage
     {
+        public PartiallyCompletedAssignmentsPage(PartiallyCompletedAssignmentsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
     }
 }

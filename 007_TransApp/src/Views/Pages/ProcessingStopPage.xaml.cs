@@ -1,8 +1,5 @@
-using BrariNor.Xamarin.Core.Data.Database;
-using BrariNor.Xamarin.UIControls.ExtendedEntry;
-using BrariNor.Xamarin.UIControls.ExtendedPicker;
 using TransApp.Base;
-using Xamarin.Forms;
+using TransApp.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
@@ -10,5 +7,10 @@ namespace TransApp.Views.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProcessingStopPage : BaseContentPage
     {
+        public ProcessingStopPage(ProcessingStopViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
     }
 }

@@ -1,8 +1,16 @@
-using Xamarin.Forms;
+using TransApp.Base;
+using TransApp.ViewModels;
+using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
 {
-    public partial class ShipmentsPage : Base.BaseContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ShipmentsPage : BaseContentPage
     {
+        public ShipmentsPage(ShipmentsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
     }
 }

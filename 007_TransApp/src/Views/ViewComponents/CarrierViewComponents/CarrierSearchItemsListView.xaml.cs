@@ -37,7 +37,7 @@ namespace TransApp.Views.ViewComponents.CarrierViewComponents
             defaultBindingMode: BindingMode.TwoWay);
 
         public static readonly BindableProperty ParentContextProperty =
-            BindableProperty.Create(nameof(ParentContext), typeof(object), typeof(CarrierSearchListView),
+            BindableProperty.Create(nameof(ParentContext), typeof(object), typeof(CarrierSearchItemsListView),
             defaultBindingMode: BindingMode.TwoWay,
             defaultValue: default(object),
             propertyChanged: OnParentContextPropertyChanged);
