@@ -1,14 +1,10 @@
 using System;
 using Xamarin.Forms;
-using Newtonsoft.Json;
 using TransApp.ViewModels.CarrierPersona;
-using BrariNor.Xamarin.Analytics;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using TransApp.AnalyticsMaintainance;
 using TransApp.Model;
-using TransApp.Assets.Services;
+using TransApp.Model.TripDetail;
 using TransApp.Base;
-using TransApp.Views.CarrierPersona.Popup;
 
 namespace TransApp.Views.CarrierPersona
 {
@@ -34,6 +30,23 @@ namespace TransApp.Views.CarrierPersona
             // sender throws on the cast.
             var attachment = (sender as Xamarin.Forms.StackLayout).BindingContext as AttachmentGroup;
             _viewModel.OnHeaderSelectClicked(attachment);
+        }
+
+        /// <summary>
+        /// A tapped group header selects its group; a tapped document in selection mode is checked
+        /// or unchecked.
+        /// </summary>
+        private void Handle_Tapped(object sender, EventArgs e)
+        {
+            var item = (sender as BindableObject)?.BindingContext;
+            if (item is AttachmentGroup group)
+            {
+                _viewModel.OnHeaderSelectClicked(group);
+            }
+            else if (item is AttachmentDocumentModel document && document.IsSelectionModeEnabled)
+            {
+                document.IsChecked = !document.IsChecked;
+            }
         }
     }
 }

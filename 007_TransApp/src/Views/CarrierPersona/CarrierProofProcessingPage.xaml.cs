@@ -1,5 +1,6 @@
 using TransApp.Base;
 using TransApp.Localization;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -17,15 +18,34 @@ namespace TransApp.Views.CarrierPersona
         private Label lblStopLocation;
         private ContentView bottomAttachmentsView;
 
-        public CarrierProofProcessingPage()
+        public CarrierProofProcessingPage(CarrierProofProcessingViewModel viewModel)
         {
-            // Builds the whole view tree in code, so it must run before
-            // UIHelpers.ApplyAlignmentOnNewPage, which adjusts the controls it creates.
+            // The document rows bind their commands through the page registered as "this".
+            var nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("this", this);
             InitializeComponent();
-
-            //apply alignmnet of some items on newly created page w.r.to RTL support.
-            UIHelpers.ApplyAlignmentOnNewPage(this);
+            BindingContext = viewModel;
         }
+
+        private sealed partial class aia
+        {
+            internal object[] parentValues;
+        }
+
+        private object LoadItemTemplate() => new aia { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadGroupHeaderTemplate()
+        {
+            var heading = new Label { Margin = new Thickness(10), AutomationId = "AID_AttachHeading" };
+            heading.SetBinding(Label.TextProperty, "Heading");
+            heading.SetDynamicResource(Label.TextColorProperty, "OnSurfaceColor");
+            return new ViewCell { View = heading };
+        }
+
+        private object LoadSelectionModeTemplate() => new AttachmentsSelectionModeTemplate();
+
+        private object LoadNonSelectionModeTemplate() => new Attachments_NonSelectionMode_Template();
 
         /// <summary>
         /// Overlay and loading view are added after RootLayout so they draw above it.
