@@ -9,11 +9,6 @@ namespace TransApp.Views.EmployeePersona
 {
     public partial class EmployeeLoadOrTripAttachmentPage : BaseContentPage
     {
-        public EmployeeLoadOrTripAttachmentPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the page in code. Styles must be added to Resources before later lookups, since
         /// DetailLabelStyle's BasedOn reads HeadingLabelStyle through GetResource.
@@ -23,14 +18,10 @@ namespace TransApp.Views.EmployeePersona
             var resources = new ResourceDictionary();
             Resources = resources;
 
-            var selectionModeLoader = new SelectionModeTemplateLoader { root = this };
-            var selectionModeTemplate = new DataTemplate(selectionModeLoader.LoadDataTemplate);
-            selectionModeLoader.parentValues = new object[] { selectionModeTemplate, resources, this };
+            var selectionModeTemplate = CreateSelectionModeItemTemplate();
             resources.Add("SelectionModeTemplate", selectionModeTemplate);
 
-            var nonSelectionModeLoader = new NonSelectionModeTemplateLoader { root = this };
-            var nonSelectionModeTemplate = new DataTemplate(nonSelectionModeLoader.LoadDataTemplate);
-            nonSelectionModeLoader.parentValues = new object[] { nonSelectionModeTemplate, resources, this };
+            var nonSelectionModeTemplate = CreateNonSelectionModeItemTemplate();
             resources.Add("NonSelectionModeTemplate", nonSelectionModeTemplate);
 
             var headingLabelStyle = new Style(typeof(Label));
@@ -232,14 +223,10 @@ namespace TransApp.Views.EmployeePersona
             attachmentsList.SetDynamicResource(BackgroundColorProperty, "BackgroundColor");
             attachmentsList.SetBinding(ListView.ItemsSourceProperty, new Binding("CarrierAttachmentsGroups"));
 
-            var groupHeaderLoader = new GroupHeaderTemplateLoader { root = this };
-            var groupHeaderTemplate = new DataTemplate(groupHeaderLoader.LoadDataTemplate);
-            groupHeaderLoader.parentValues = new object[] { groupHeaderTemplate, attachmentsList, RootLayout, absoluteLayout, this };
+            var groupHeaderTemplate = new DataTemplate(CreateAttachmentsHeaderCell);
             attachmentsList.GroupHeaderTemplate = groupHeaderTemplate;
 
-            var attachmentItemLoader = new AttachmentItemTemplateLoader { root = this };
-            var attachmentItemTemplate = new DataTemplate(attachmentItemLoader.LoadDataTemplate);
-            attachmentItemLoader.parentValues = new object[] { attachmentItemTemplate, attachmentsList, RootLayout, absoluteLayout, this };
+            var attachmentItemTemplate = CreateSelectionModeItemTemplate();
             attachmentsList.ItemTemplate = attachmentItemTemplate;
 
             RootLayout.Children.Add(attachmentsList);

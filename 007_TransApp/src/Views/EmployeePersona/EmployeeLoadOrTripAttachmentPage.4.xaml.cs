@@ -11,11 +11,6 @@ namespace TransApp.Views.EmployeePersona
 {
     public partial class EmployeeLoadOrTripAttachmentPage : BaseContentPage
     {
-        public EmployeeLoadOrTripAttachmentPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks in the page's own resources first, then the application's. A key missing from both
         /// makes the application lookup throw, and the callers' casts throw if the resource has a

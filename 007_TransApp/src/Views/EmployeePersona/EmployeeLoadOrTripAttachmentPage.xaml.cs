@@ -1,13 +1,6 @@
 using System;
-using System.Runtime.CompilerServices;
-using BrariNor.Xamarin.Core.Analytics;
-using BrariNor.Xamarin.Core.DependencyInjection;
-using Microsoft.AppCenter.Analytics;
 using TransApp.Base;
-using TransApp.Interfaces;
 using TransApp.Model;
-using TransApp.Resources;
-using TransApp.ViewComponents;
 using TransApp.Views.ViewComponents;
 using TransApp.ViewModels.EmployeePersona;
 using Xamarin.Forms;
@@ -15,23 +8,21 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
 {
-    [XamlFilePath("Views/EmployeePersona/EmployeeLoadOrTripAttachmentPage.xaml")]
     public partial class EmployeeLoadOrTripAttachmentPage : BaseContentPage
     {
         private readonly EmployeeLoadOrTripAttachmentViewModel _viewModel;
+        private EmployeeLoadOrTripAttachmentPage @this;
+        private NavigationBar NavBar;
+        private AttachmentsTopNavBar attachmentsTopBar;
+        private StackLayout RootLayout;
+        private Label lblTotalDistance;
+        private ContentView bottomAttachmentsView;
 
-
-        public EmployeeLoadOrTripAttachmentPage()
+        public EmployeeLoadOrTripAttachmentPage(EmployeeLoadOrTripAttachmentViewModel viewModel)
         {
-            // Under a test project the page skips XAML loading and view model resolution, so
-            // _viewModel stays unset.
-            if (!App.IsTestProject)
-            {
-                InitializeComponent();
-
-                // The bound view model is kept in a field so header taps reach the same instance.
-                BindingContext = _viewModel = IocHelper.Resolve<EmployeeLoadOrTripAttachmentViewModel>();
-            }
+            InitializeComponent();
+            // The bound view model is kept in a field so header taps reach the same instance.
+            BindingContext = _viewModel = viewModel;
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
+using System;
 using TransApp.Base;
+using TransApp.Model;
+using TransApp.ViewModels.EmployeePersona;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -144,21 +144,5 @@ namespace TransApp.Views.EmployeePersona {
             label.SetDynamicResource(Label.TextColorProperty, textColorKey);
             return label;
         }
-
-        /// <summary>
-        /// Page resources are checked before application resources, so a page-level key shadows an
-        /// app-wide one. Returns null when neither has the key, which makes the casts in
-        /// CreateLabel throw for a missing font size and leaves converters unset.
-        /// </summary>
-        private object FindResource(string key) {
-            object value;
-            if (Resources != null && Resources.TryGetValue(key, out value)) {
-                return value;
-            }
-            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value)) {
-                return value;
-            }
-            return null;
-        }
     }
 }

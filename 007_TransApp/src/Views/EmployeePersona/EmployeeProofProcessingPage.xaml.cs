@@ -19,22 +19,13 @@ namespace TransApp.Views.EmployeePersona
         private Label lblStopLocation;
         private ContentView bottomAttachmentsView;
 
-        public EmployeeProofProcessingPage()
-        {
-            // The view model is created and bound before the layout is built, so bindings set
-            // during construction resolve against it immediately.
-            BaseContext = new EmployeeProofProcessingViewModel(Navigation);
-            BindingContext = BaseContext;
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             var resources = new ResourceDictionary();
             Resources = resources;
 
-            resources.Add("SelectionModeTemplate", new DataTemplate(new SelectionModeTemplateLoader { root = this }.LoadDataTemplate));
-            resources.Add("NonSelectionModeTemplate", new DataTemplate(new NonSelectionModeTemplateLoader { root = this }.LoadDataTemplate));
+            resources.Add("SelectionModeTemplate", new DataTemplate(() => new AttachmentsSelectionModeTemplate()));
+            resources.Add("NonSelectionModeTemplate", new DataTemplate(() => new Attachments_NonSelectionMode_Template()));
 
             var headingLabelStyle = new Style(typeof(Label));
             headingLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("OnSurfaceColor") });
@@ -201,8 +192,8 @@ namespace TransApp.Views.EmployeePersona
             };
             attachmentsListView.SetDynamicResource(BackgroundColorProperty, "BackgroundColor");
             attachmentsListView.SetBinding(ListView.ItemsSourceProperty, "AttachmentsGroups");
-            attachmentsListView.GroupHeaderTemplate = new DataTemplate(new GroupHeaderTemplateLoader { root = this }.LoadDataTemplate);
-            attachmentsListView.ItemTemplate = new DataTemplate(new AttachmentItemTemplateLoader { root = this }.LoadDataTemplate);
+            attachmentsListView.GroupHeaderTemplate = CreateAttachmentsHeaderTemplate();
+            attachmentsListView.ItemTemplate = new DataTemplate(CreateProofDocumentCell);
             RootLayout.Children.Add(attachmentsListView);
 
             var completeLayout = new StackLayout
