@@ -5,7 +5,6 @@ using FFImageLoading.Svg.Forms;
 using TransApp.Base;
 using TransApp.Converters;
 using TransApp.Localization;
-using TransApp.Models.EmployeePersona;
 using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CustomControls;
 using TransApp.Views.ViewComponents;
@@ -18,12 +17,6 @@ namespace TransApp.Views.EmployeePersona
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeMonthlyTendersPage : BaseContentPage
     {
-        public EmployeeMonthlyTendersPage()
-        {
-            InitializeComponent();
-            NavigationPage.SetHasBackButton(this, false);
-        }
-
         /// <summary>
         /// Builds the page in code. The no-offers label and the tenders grid bind to the same
         /// NoMonthlyOffersVisible flag, one through InverseBool, so exactly one of them shows.
@@ -247,14 +240,7 @@ namespace TransApp.Views.EmployeePersona
             tendersList.SetBinding(ListView.IsRefreshingProperty, "IsListRefreshing");
             AutomationProperties.SetIsInAccessibleTree(tendersList, true);
 
-            var tenderTemplate = new DataTemplate();
-            var templateLoader = new TenderTemplateLoader
-            {
-                parentValues = new object[] { tenderTemplate, tendersList, tendersStack, tendersGrid, contentStack, rootLayout, this },
-                root = this
-            };
-            ((IDataTemplate)tenderTemplate).LoadTemplate = templateLoader.LoadDataTemplate;
-            tendersList.ItemTemplate = tenderTemplate;
+            tendersList.ItemTemplate = CreateTenderTemplate();
             tendersStack.Children.Add(tendersList);
 
             tendersGrid.Children.Add(tendersStack);

@@ -1,6 +1,7 @@
-using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.Base;
 using TransApp.ViewModels.EmployeePersona;
+using TransApp.Views.CustomControls;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
