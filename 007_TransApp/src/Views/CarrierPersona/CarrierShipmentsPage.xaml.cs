@@ -1,6 +1,7 @@
 using FFImageLoading.Forms;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,12 +11,41 @@ namespace TransApp.Views.CarrierPersona
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarrierShipmentsPage : Base.BaseContentPage
     {
-        [Helper.AppEntryPoint]
-        public CarrierShipmentsPage()
+        private CarrierShipmentsPage @this;
+        private ContentView popupView;
+
+        public CarrierShipmentsPage(CarrierShipmentsViewModel viewModel)
         {
             // The page's whole view tree is built in code here, so there is no XAML-loaded layout
             // to fall back on.
             InitializeComponent();
+            BindingContext = viewModel;
+        }
+
+        /// <summary>
+        /// Shipment row: sequence, shipment number and reference; a tap opens the shipment.
+        /// </summary>
+        private object CreateShipmentItem()
+        {
+            var seq = new Label { AutomationId = "AID_ShipmentSeq" };
+            seq.SetBinding(Label.TextProperty, "Seq");
+            var number = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
+            number.SetBinding(Label.TextProperty, "ShipmentNumber");
+            number.SetBinding(AutomationIdProperty, "AID_ShipmentNumber");
+            number.SetDynamicResource(Label.TextColorProperty, "OnBackgroundColor");
+            var reference = new Label();
+            reference.SetBinding(Label.TextProperty, "ReferenceCodeValue");
+            reference.SetBinding(AutomationIdProperty, "AID_ReferenceCodeValue");
+            var row = new StackLayout
+            {
+                Padding = new Thickness(10, 0),
+                Children = { new StackLayout { Orientation = StackOrientation.Horizontal, Children = { seq, number } }, reference }
+            };
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ShipmentItemClicked", source: this));
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "ShipmentId");
+            row.GestureRecognizers.Add(tap);
+            return row;
         }
 
         /// <summary>
@@ -182,10 +212,7 @@ namespace TransApp.Views.CarrierPersona
             BindableLayout.SetItemsSource(pickShipmentsLayout, null);
             pickShipmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "CurrentProcessingStop.PickShipments");
             pickShipmentsLayout.SetBinding(IsVisibleProperty, "IsPickShipmentVisible_ShipmentsPage");
-            var pickTemplateLoader = new PickShipmentItemTemplate { root = this };
-            var pickShipmentsTemplate = new DataTemplate(pickTemplateLoader.LoadDataTemplate);
-            pickTemplateLoader.parentValues = new object[] { pickShipmentsTemplate, pickShipmentsLayout, contentLayout, scrollView, mainLayout, rootLayout, this };
-            BindableLayout.SetItemTemplate(pickShipmentsLayout, pickShipmentsTemplate);
+            BindableLayout.SetItemTemplate(pickShipmentsLayout, new DataTemplate(CreateShipmentItem));
             contentLayout.Children.Add(pickShipmentsLayout);
 
             contentLayout.Children.Add(CreateSectionHeader("Drop_Shipments", "DropShipmentsCount", "IsDropShipmentVisible_ShipmentsPage"));
@@ -197,10 +224,7 @@ namespace TransApp.Views.CarrierPersona
             };
             dropShipmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "CurrentProcessingStop.DropShipments");
             dropShipmentsLayout.SetBinding(IsVisibleProperty, "IsDropShipmentVisible_ShipmentsPage");
-            var dropTemplateLoader = new DropShipmentItemTemplate { root = this };
-            var dropShipmentsTemplate = new DataTemplate(dropTemplateLoader.LoadDataTemplate);
-            dropTemplateLoader.parentValues = new object[] { dropShipmentsTemplate, dropShipmentsLayout, contentLayout, scrollView, mainLayout, rootLayout, this };
-            BindableLayout.SetItemTemplate(dropShipmentsLayout, dropShipmentsTemplate);
+            BindableLayout.SetItemTemplate(dropShipmentsLayout, new DataTemplate(CreateShipmentItem));
             contentLayout.Children.Add(dropShipmentsLayout);
 
             scrollView.Content = contentLayout;

@@ -2,14 +2,24 @@ using System.Linq;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeShipmentsPage : BaseContentPage
     {
+        private EmployeeShipmentsPage @this;
+
+        public EmployeeShipmentsPage(EmployeeShipmentsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
+
         /// <summary>
         /// Builds the page in code; popup and loading overlay are added after mainLayout so they
         /// draw on top.
@@ -173,10 +183,7 @@ namespace TransApp.Views.EmployeePersona
             };
             pickShipmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("CurrentProcessingStop.PickShipments"));
             pickShipmentsLayout.SetBinding(IsVisibleProperty, new Binding("IsPickShipmentVisible_ShipmentsPage"));
-            var pickShipmentsTemplate = new PickShipmentsTemplate();
-            pickShipmentsTemplate.parentValues = new object[] { pickShipmentsLayout, contentLayout, scrollView, mainLayout, rootLayout, this };
-            pickShipmentsTemplate.root = this;
-            BindableLayout.SetItemTemplate(pickShipmentsLayout, new DataTemplate(pickShipmentsTemplate.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(pickShipmentsLayout, new DataTemplate(LoadShipmentItemTemplate));
             contentLayout.Children.Add(pickShipmentsLayout);
 
             // Drop shipments
@@ -215,10 +222,7 @@ namespace TransApp.Views.EmployeePersona
             };
             dropShipmentsLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("CurrentProcessingStop.DropShipments"));
             dropShipmentsLayout.SetBinding(IsVisibleProperty, new Binding("IsDropShipmentVisible_ShipmentsPage"));
-            var dropShipmentsTemplate = new DropShipmentsTemplate();
-            dropShipmentsTemplate.parentValues = new object[] { dropShipmentsLayout, contentLayout, scrollView, mainLayout, rootLayout, this };
-            dropShipmentsTemplate.root = this;
-            BindableLayout.SetItemTemplate(dropShipmentsLayout, new DataTemplate(dropShipmentsTemplate.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(dropShipmentsLayout, new DataTemplate(LoadShipmentItemTemplate));
             contentLayout.Children.Add(dropShipmentsLayout);
 
             scrollView.Content = contentLayout;
