@@ -2,6 +2,7 @@ using LorleVo.Behavior;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.EmployeePersona;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,11 +11,14 @@ namespace TransApp.Views.EmployeePersona
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeShipmentDetailsPage : BaseContentPage
     {
-        public EmployeeShipmentDetailsPage()
+        public EmployeeShipmentDetailsPage(EmployeeShipmentDetailsViewModel viewModel)
         {
             // Content only exists after InitializeComponent, so the padding below must come after
             // it.
             InitializeComponent();
+            BindingContext = viewModel;
+            BindableLayout.SetItemTemplate(itemsLayout, CreateShipmentItemTemplate());
+            BindableLayout.SetItemTemplate(refNumbersLayout, new DataTemplate(TemplateForPalletsEntry));
 
             // The page's Content must be a Layout, otherwise this cast throws. On iOS the content
             // is pushed 40 units down from the top.

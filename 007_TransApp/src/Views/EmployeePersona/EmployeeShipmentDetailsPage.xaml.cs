@@ -1,3 +1,4 @@
+using System.Linq;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -75,6 +76,14 @@ namespace TransApp.Views.EmployeePersona
             touchGesture.Tapped += DamagedQuantity_Tapped;
             root.GestureRecognizers.Add(touchGesture);
             return root;
+        }
+
+        /// <summary>
+        /// The row's entry ignores touches, so a tap on the row focuses it.
+        /// </summary>
+        private void DamagedQuantity_Tapped(object sender, System.EventArgs e)
+        {
+            (sender as Grid)?.Children.OfType<Entry>().FirstOrDefault()?.Focus();
         }
     }
 }
