@@ -9,6 +9,8 @@ using Java.Util;
 
 using Xamarin.Essentials;
 
+// Registered with DependencyService, where Core looks up INativeHelpers.
+[assembly: Xamarin.Forms.Dependency(typeof(BrariNor.Xamarin.PlatformSpecificHelpers.PlatformSpecificHelpersImplementation))]
 namespace BrariNor.Xamarin.PlatformSpecificHelpers
 {
     /// <summary>
