@@ -81,9 +81,9 @@ namespace TransApp
         public static ShipmentPodExceptionCodes SelectedShipmentPodException { get; set; }
 
         public static ObservableCollection<ShipmentPodExceptionCodes> ShipmentPodExceptionCodes { get; set; }
-        public static Model.Shipment CurrentShipment { get; set; }
+        public static Shipment CurrentShipment { get; set; }
         //Saving Details of Stop CurrentlyOnDuty
-        public static Model.Stop OnDutyStop { get; set; }
+        public static Stop OnDutyStop { get; set; }
 
         public static string OnDutyPageTitle { get; set; } = "";
 
