@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using BrariNor.Xamarin.Core.Analytics;
+using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Localization;
 using TransApp.Model;
@@ -27,6 +29,14 @@ namespace TransApp.Helper
         public static bool AreNotEqual(this string first, string second)
         {
             return !AreEqual(first, second);
+        }
+
+        /// <summary>
+        /// Sends the exception, with the given properties, to the crash and error log.
+        /// </summary>
+        public static void LogExceptionInAppCenter(this Exception exception, IDictionary<string, string> properties = null)
+        {
+            IocHelper.Resolve<IAnalyticsFactory>()?.LogException(exception, properties);
         }
 
         /// <summary>

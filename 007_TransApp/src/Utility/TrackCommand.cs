@@ -1,0 +1,87 @@
+using System;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using TransApp.Base;
+
+namespace TransApp.Utility
+{
+    /// <summary>
+    /// A command owned by a view model: the views may run it only while its owner is not busy (so
+    /// a second tap during a load does nothing) and its own condition, if any, holds. Code that
+    /// calls Execute runs it regardless. An asynchronous action runs without being awaited.
+    /// </summary>
+    public class TrackCommand : ICommand
+    {
+        readonly BaseViewModel owner;
+        readonly Func<object, Task> execute;
+        readonly Func<bool> canExecute;
+
+        public event EventHandler CanExecuteChanged;
+
+        public TrackCommand(BaseViewModel owner, Action execute, Func<bool> canExecute = null)
+            : this(owner, parameter => { execute(); return Task.CompletedTask; }, canExecute)
+        {
+        }
+
+        public TrackCommand(BaseViewModel owner, Func<Task> execute, Func<bool> canExecute = null)
+            : this(owner, parameter => execute(), canExecute)
+        {
+        }
+
+        public TrackCommand(BaseViewModel owner, Action<object> execute, Func<bool> canExecute = null)
+            : this(owner, parameter => { execute(parameter); return Task.CompletedTask; }, canExecute)
+        {
+        }
+
+        public TrackCommand(BaseViewModel owner, Func<object, Task> execute, Func<bool> canExecute = null)
+        {
+            this.owner = owner;
+            this.execute = execute;
+            this.canExecute = canExecute;
+            if (owner != null)
+            {
+                owner.PropertyChanged += OnOwnerPropertyChanged;
+            }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return owner?.IsBusy != true && (canExecute?.Invoke() ?? true);
+        }
+
+        public void Execute(object parameter)
+        {
+            _ = execute(parameter);
+        }
+
+        public void ChangeCanExecute()
+        {
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        void OnOwnerPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(BaseViewModel.IsBusy))
+            {
+                ChangeCanExecute();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A TrackCommand whose action takes the command parameter as T (default when it is not a T).
+    /// </summary>
+    public class TrackCommand<T> : TrackCommand
+    {
+        public TrackCommand(BaseViewModel owner, Action<T> execute, Func<bool> canExecute = null)
+            : base(owner, parameter => execute(parameter is T value ? value : default(T)), canExecute)
+        {
+        }
+
+        public TrackCommand(BaseViewModel owner, Func<T, Task> execute, Func<bool> canExecute = null)
+            : base(owner, parameter => execute(parameter is T value ? value : default(T)), canExecute)
+        {
+        }
+    }
+}
