@@ -11,7 +11,7 @@ using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Helper;
 using TransApp.Model;
 using TransApp.Utility;
-using TransApp.Base.Enums;
+using static TransApp.Base.Enums;
 
 namespace TransApp.DataManager
 {
