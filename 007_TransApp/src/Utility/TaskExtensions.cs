@@ -1,5 +1,5 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.Helpers;
+using TransApp.DataManager.Interfaces;
 using System;
 using System.Threading.Tasks;
 
