@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.Analytics;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using Xamarin.Forms;
@@ -54,9 +55,32 @@ namespace TransApp.Base
 			TrackScreen(screenName);
 		}
 
-		protected override void OnAppearing()
+		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
+			await OnAppearingAsync();
+		}
+
+		protected override async void OnDisappearing()
+		{
+			base.OnDisappearing();
+			await OnDisappearingAsync();
+		}
+
+		/// <summary>
+		/// Runs each time the page appears; pages override it for their asynchronous set-up.
+		/// </summary>
+		public virtual Task OnAppearingAsync()
+		{
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Runs each time the page disappears.
+		/// </summary>
+		public virtual Task OnDisappearingAsync()
+		{
+			return Task.CompletedTask;
 		}
 
 		protected void TrackScreen(string screenName)
