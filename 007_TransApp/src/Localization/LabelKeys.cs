@@ -82,9 +82,9 @@ namespace TransApp.Localization
     }
 
     /// <summary>
-    /// Labels read as text (already looked up in the language pack).
+    /// Labels read as text (already looked up in the language pack), for C# and for XAML's x:Static.
     /// </summary>
-    public static class AppResource
+    public class AppResources
     {
         public static string Alert => TransportResource.Rx(nameof(Alert));
         public static string ConfirmDelivery => TransportResource.Rx(nameof(ConfirmDelivery));
@@ -95,5 +95,29 @@ namespace TransApp.Localization
         public static string Tendered => TransportResource.Rx(nameof(Tendered));
         public static string Trailer_Number_label => TransportResource.Rx(nameof(Trailer_Number_label));
         public static string Trailer_not_assigned_label => TransportResource.Rx(nameof(Trailer_not_assigned_label));
+        public static string Nearby_Dock => TransportResource.Rx(nameof(Nearby_Dock));
+        public static string EXACT_MATCH => TransportResource.Rx(nameof(EXACT_MATCH));
+        public static string CarrierShipmentSortByShipmentNumberKey => TransportResource.Rx(nameof(CarrierShipmentSortByShipmentNumberKey));
+        public static string CarrierShipmentFilterBy => TransportResource.Rx(nameof(CarrierShipmentFilterBy));
+        public static string WithoutInternet => TransportResource.Rx(nameof(WithoutInternet));
+        public static string WithoutInternetContent => TransportResource.Rx(nameof(WithoutInternetContent));
+        public static string TryAgainKey => TransportResource.Rx(nameof(TryAgainKey));
+        public static string CarrierShipment_NoShipmentAssigned => TransportResource.Rx(nameof(CarrierShipment_NoShipmentAssigned));
+        public static string CarrierShipment_NoShipmentAssingedContent => TransportResource.Rx(nameof(CarrierShipment_NoShipmentAssingedContent));
+    }
+
+    /// <summary>
+    /// The same labels under the name the view models use.
+    /// </summary>
+    public class AppResource : AppResources
+    {
+    }
+
+    /// <summary>
+    /// Labels that XAML reads with x:Static under this name.
+    /// </summary>
+    public static class Translation
+    {
+        public static string Pick_Shipments => TransportResource.Rx(nameof(Pick_Shipments));
     }
 }
