@@ -9,7 +9,8 @@ namespace TransApp.Utility
     /// <summary>
     /// A command owned by a view model: the views may run it only while its owner is not busy (so
     /// a second tap during a load does nothing) and its own condition, if any, holds. Code that
-    /// calls Execute runs it regardless. An asynchronous action runs without being awaited.
+    /// calls Execute runs it regardless. An asynchronous action runs without being awaited; its
+    /// failure is logged.
     /// </summary>
     public class TrackCommand : ICommand
     {
@@ -52,7 +53,7 @@ namespace TransApp.Utility
 
         public void Execute(object parameter)
         {
-            _ = execute(parameter);
+            execute(parameter).FireAndForgetSafeAsync();
         }
 
         public void ChangeCanExecute()
