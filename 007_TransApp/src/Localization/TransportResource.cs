@@ -34,4 +34,15 @@ namespace TransApp.Localization
             return GetResource(key) ?? key;
         }
     }
+
+    /// <summary>
+    /// <c>"Key".Rx()</c>: the same as TransportResource.Rx("Key").
+    /// </summary>
+    public static class LabelExtensions
+    {
+        public static string Rx(this string key)
+        {
+            return TransportResource.Rx(key);
+        }
+    }
 }
