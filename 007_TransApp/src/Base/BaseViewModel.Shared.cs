@@ -48,6 +48,16 @@ namespace TransApp.Base
             set => App.UserPersonaData = value;
         }
 
+        /// <summary>
+        /// The driver drives the assignment as one of a team (set when the assignment was opened).
+        /// </summary>
+        public bool IsTeamDriverEnabled => App.IsTeamDriver;
+
+        /// <summary>
+        /// The driver is a relay driver of a team.
+        /// </summary>
+        public bool IsRelayDriverEnabled => App.IsRelayDriver;
+
         public bool IsDriverOnDuty
         {
             get => isDriverOnDuty;

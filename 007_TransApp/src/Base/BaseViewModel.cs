@@ -21,8 +21,6 @@ namespace TransApp.Base
         List<PopupListItem> popUpList;
         bool isActiveDriver;
         bool isInactiveDriver;
-        bool isTeamDriverEnabled;
-        bool isRelayDriverEnabled;
         bool canSendGeoLocation;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -70,18 +68,6 @@ namespace TransApp.Base
         {
             get => isInactiveDriver;
             set => SetProperty(ref isInactiveDriver, value);
-        }
-
-        public bool IsTeamDriverEnabled
-        {
-            get => isTeamDriverEnabled;
-            set => SetProperty(ref isTeamDriverEnabled, value);
-        }
-
-        public bool IsRelayDriverEnabled
-        {
-            get => isRelayDriverEnabled;
-            set => SetProperty(ref isRelayDriverEnabled, value);
         }
 
         /// <summary>
