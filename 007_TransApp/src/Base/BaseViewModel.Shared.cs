@@ -20,6 +20,7 @@ using TransApp.Views.CarrierPersona;
 using TransApp.Views.EmployeePersona;
 using TransApp.Views.Pages;
 using Xamarin.Essentials;
+using Xamarin.Forms;
 
 namespace TransApp.Base
 {
@@ -494,6 +495,16 @@ namespace TransApp.Base
             }
             var setting = await App.SharedPreferences.GetSecureAsync(App.UserPersonaData.Name + "-CanSendGeoLocation");
             return setting == true.ToString();
+        }
+
+        /// <summary>
+        /// The signed-in user's picture; null when the user has none.
+        /// </summary>
+        public async Task<ImageSource> GetUserProfilePic()
+        {
+            var request = new BaseRequestModel { userId = Config.LoggedInUserName, accessToken = App.AccessToken };
+            var bytes = await _userProfileDataAcess.GetUserProfilePic(request);
+            return bytes?.Length > 0 ? ImageSource.FromStream(() => new System.IO.MemoryStream(bytes)) : null;
         }
 
         /// <summary>
