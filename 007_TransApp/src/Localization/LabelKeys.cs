@@ -95,8 +95,6 @@ namespace TransApp.Localization
         public static string Tendered => TransportResource.Rx(nameof(Tendered));
         public static string Trailer_Number_label => TransportResource.Rx(nameof(Trailer_Number_label));
         public static string Trailer_not_assigned_label => TransportResource.Rx(nameof(Trailer_not_assigned_label));
-        public static string Nearby_Dock => TransportResource.Rx(nameof(Nearby_Dock));
-        public static string EXACT_MATCH => TransportResource.Rx(nameof(EXACT_MATCH));
         public static string CarrierShipmentSortByShipmentNumberKey => TransportResource.Rx(nameof(CarrierShipmentSortByShipmentNumberKey));
         public static string CarrierShipmentFilterBy => TransportResource.Rx(nameof(CarrierShipmentFilterBy));
         public static string WithoutInternet => TransportResource.Rx(nameof(WithoutInternet));
@@ -111,13 +109,5 @@ namespace TransApp.Localization
     /// </summary>
     public class AppResource : AppResources
     {
-    }
-
-    /// <summary>
-    /// Labels that XAML reads with x:Static under this name.
-    /// </summary>
-    public static class Translation
-    {
-        public static string Pick_Shipments => TransportResource.Rx(nameof(Pick_Shipments));
     }
 }
