@@ -17,7 +17,7 @@ namespace TransApp.DataManager.Interfaces
         /// <summary>
         /// Sets the read state of one notification, with the time of the update passed as a string.
         /// </summary>
-        Task<HttpResponseMessage> UpdateNotificationReadStatus(string notificationId, string updatedDate, bool readStatus);
+        Task<HttpResponseMessage> UpdateNotificationReadStatus(string notificationId, string updatedDate, bool readStatus = true);
         Task<EntityStatusModel> GetNotificationEntityStatus(string entityType, string entityId);
     }
 }
