@@ -5,7 +5,7 @@ using TransApp.DataManager.Interfaces;
 using TransApp.DataManager.InterfacesTripDetails;
 using TransApp.Helper;
 using TransApp.Model;
-using static TransApp.Base.Enums;
+using TransApp.Base.Enums;
 
 namespace TransApp.DataManager
 {

@@ -11,7 +11,7 @@ using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Helper;
 using TransApp.Model;
 using TransApp.Utility;
-using static TransApp.Base.Enums;
+using TransApp.Base.Enums;
 
 namespace TransApp.DataManager
 {

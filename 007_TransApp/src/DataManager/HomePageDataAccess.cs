@@ -13,7 +13,6 @@ using TransApp.DataManager.Interfaces;
 using TransApp.Helper;
 using TransApp.Model;
 using TransApp.Model.HomePage;
-using TransApp.Model.Login;
 using TransApp.Model.TripDetail;
 using TransApp.Utility;
 using Microsoft.Extensions.DependencyInjection;
