@@ -53,9 +53,7 @@ namespace TransApp.Tests
             var platform = await RegisterAsync();
             var preferences = new PrefrencesService();
             var api = new ApiManager(new Utility.RestServices.HttpClientHandler(), preferences, platform, null);
-            var login = await api.PostDataObjectAsync_ForLogin<LoginRequestModel, HttpResponseMessage>(
-                new LoginRequestModel { username = "driver1", password = "Drive#2026", grantType = "password" }, platform.ApiBaseUrl + "oauth/login");
-            var tokens = JsonConvert.DeserializeObject<LoginResponseModel>(await login.Content.ReadAsStringAsync());
+            var tokens = await SignInAsync(api, platform);
             preferences.Set("AccessToken", "stale");
             preferences.Set("RefreshToken", tokens.RefreshToken);
 
@@ -66,6 +64,21 @@ namespace TransApp.Tests
             Assert.NotEqual(tokens.RefreshToken, preferences.Get("RefreshToken", string.Empty));
             preferences.Set("RefreshToken", tokens.RefreshToken);
             Assert.False(await api.GenerateNewAccessToken());
+        }
+
+        [Fact]
+        public async Task RefusalAnswersTheDefaultButAnApiResponseKeepsTheServersReason()
+        {
+            var platform = await RegisterAsync();
+            var preferences = new PrefrencesService();
+            var api = new ApiManager(new Utility.RestServices.HttpClientHandler(), preferences, platform, null);
+            preferences.Set("AccessToken", (await SignInAsync(api, platform)).AccessToken);
+
+            var stop = await api.GetDataObjectFromAPI<JObject>(platform.ApiBaseUrl + "stop/getStopDetails/NOSTOP");
+            var arrival = await api.PostDataObjectAsync<JObject, Model.ApiResponse>(new JObject(), platform.ApiBaseUrl + "driver/arriveAtStop");
+
+            Assert.Null(stop);
+            Assert.Equal("No upcoming stop to arrive at.", arrival?.Message);
         }
 
         [Fact]
@@ -121,6 +134,13 @@ namespace TransApp.Tests
                 await Task.Delay(200);
             }
             return platform;
+        }
+
+        private static async Task<LoginResponseModel> SignInAsync(ApiManager api, BYPlatformServices platform)
+        {
+            var login = await api.PostDataObjectAsync_ForLogin<LoginRequestModel, HttpResponseMessage>(
+                new LoginRequestModel { username = "driver1", password = "Drive#2026", grantType = "password" }, platform.ApiBaseUrl + "oauth/login");
+            return JsonConvert.DeserializeObject<LoginResponseModel>(await login.Content.ReadAsStringAsync());
         }
 
         private class EnglishDevice : INativeHelpers
