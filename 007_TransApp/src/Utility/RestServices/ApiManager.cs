@@ -149,9 +149,23 @@ namespace TransApp.Utility.RestServices
 
         /// <summary>
         /// Trades the refresh token for a new pair (the old pair ends on the server) and keeps it
-        /// where the sign-in put it.
+        /// where the sign-in put it. One exchange at a time, since the first one ends the pair
+        /// that a second would send.
         /// </summary>
         public async Task<bool> GenerateNewAccessToken()
+        {
+            await _refreshLock.WaitAsync();
+            try
+            {
+                return await ExchangeRefreshToken();
+            }
+            finally
+            {
+                _refreshLock.Release();
+            }
+        }
+
+        private async Task<bool> ExchangeRefreshToken()
         {
             try
             {
@@ -226,14 +240,14 @@ namespace TransApp.Utility.RestServices
         }
 
         /// <summary>
-        /// One renewal at a time: a call that waited finds the token already renewed.
+        /// A call that waited for another exchange finds the token already renewed.
         /// </summary>
         private async Task<bool> RenewAccessToken(string tokenSent)
         {
             await _refreshLock.WaitAsync();
             try
             {
-                return AccessToken != tokenSent || await GenerateNewAccessToken();
+                return AccessToken != tokenSent || await ExchangeRefreshToken();
             }
             finally
             {
