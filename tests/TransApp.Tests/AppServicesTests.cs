@@ -15,10 +15,12 @@ using TransApp.DataManager.Interfaces;
 using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Helper.EventArg;
 using TransApp.Model.TripDetail;
+using TransApp.Services;
 using TransApp.Services.BackgroundServices;
 using TransApp.Services.Interfaces;
 using TransApp.Utility.RestServices;
 using Xamarin.Essentials;
+using Xamarin.Forms;
 using Xunit;
 
 namespace TransApp.Tests
@@ -83,6 +85,22 @@ namespace TransApp.Tests
             Assert.Empty(_uploader.Uploads);
         }
 
+        [Fact]
+        public async Task NavigationServiceHandsTheParameterToNavigatedToAndPopTo()
+        {
+            var service = new NavigationService();
+            var first = new RecordingViewModel();
+            var firstParameter = new Dictionary<string, object> { { "LoadId", "L1" } };
+            await service.PushAsync(new ContentPage { BindingContext = first }, firstParameter);
+            await service.PushAsync(new ContentPage { BindingContext = new RecordingViewModel() }, "second");
+
+            await service.PopAsync();
+
+            Assert.Same(firstParameter, first.NavigatedWith);
+            Assert.Same(firstParameter, first.PoppedToWith);
+            await service.PopToRootAsync();
+        }
+
         private Task<int> Queue(string url, APIMethodType method, string json)
         {
             return _db.InsertAsync(new OfflineTransactionTable { ApiUrl = url, MethodType = method, JsonDataObject = json });
@@ -95,6 +113,16 @@ namespace TransApp.Tests
                 await Task.Delay(50);
             }
             Assert.True(await condition());
+        }
+
+        private class RecordingViewModel : BaseViewModel
+        {
+            public object NavigatedWith { get; private set; }
+            public object PoppedToWith { get; private set; }
+
+            public override void NavigatedTo(object parameter = null) => NavigatedWith = parameter;
+
+            public override void PopTo(object parameter = null) => PoppedToWith = parameter;
         }
 
         private class RecordingUploader : IEntityAttachmentService
