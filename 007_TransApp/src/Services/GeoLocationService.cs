@@ -22,7 +22,8 @@ namespace TransApp.Services
             var status = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
             if (status != PermissionStatus.Granted)
             {
-                status = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
+                // The system asks the user on the main thread only.
+                status = await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => Permissions.RequestAsync<Permissions.LocationWhenInUse>());
             }
             if (status != PermissionStatus.Granted)
             {
