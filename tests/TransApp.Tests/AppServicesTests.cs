@@ -152,7 +152,7 @@ namespace TransApp.Tests
             public Task<TResult> PostDataObjectAsync<TRequest, TResult>(TRequest objectToPost, string url)
             {
                 Record("POST", url, objectToPost);
-                return Task.FromResult(default(TResult));
+                return Task.FromResult((TResult)(object)new HttpResponseMessage(HttpStatusCode.OK));
             }
 
             public Task<HttpResponseMessage> PostDataObjectAndGetHTTPResnponseAsync<TRequest>(TRequest objectToPost, string url)

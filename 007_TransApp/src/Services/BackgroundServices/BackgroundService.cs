@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using TransApp.Base;
@@ -106,25 +107,26 @@ namespace TransApp.Services.BackgroundServices
             return true;
         }
 
+        /// <summary>
+        /// A call counts as sent once the server answered it; an answer other than success is
+        /// logged, as sending it again would not change it.
+        /// </summary>
         private async Task<bool> Replay(OfflineTransactionTable transaction)
         {
+            HttpResponseMessage response;
             switch (transaction.MethodType)
             {
                 case APIMethodType.PostDataObjectAsync:
-                    await _apiManager.PostDataObjectAsync<JToken, JToken>(ParseJson(transaction.JsonDataObject), transaction.ApiUrl);
-                    return true;
+                    response = await _apiManager.PostDataObjectAsync<JToken, HttpResponseMessage>(ParseJson(transaction.JsonDataObject), transaction.ApiUrl);
+                    break;
 
                 case APIMethodType.PostDataObjectAndGetHTTPResnponseAsync:
-                    var response = await _apiManager.PostDataObjectAndGetHTTPResnponseAsync(ParseJson(transaction.JsonDataObject), transaction.ApiUrl);
-                    if (response != null && !response.IsSuccessStatusCode)
-                    {
-                        _logWriter?.WriteError($"{transaction.ApiUrl} answered {(int)response.StatusCode} to a queued call", nameof(Replay));
-                    }
-                    return response != null;
+                    response = await _apiManager.PostDataObjectAndGetHTTPResnponseAsync(ParseJson(transaction.JsonDataObject), transaction.ApiUrl);
+                    break;
 
                 case APIMethodType.GetDataObjectFromAPI:
-                    await _apiManager.GetDataObjectFromAPI<JToken>(transaction.ApiUrl);
-                    return true;
+                    response = await _apiManager.GetDataObjectFromAPI<HttpResponseMessage>(transaction.ApiUrl);
+                    break;
 
                 case APIMethodType.PostMultiPartContentAsync:
                     var attachments = JsonConvert.DeserializeObject<List<BaseEntityAttachmentModel>>(transaction.JsonDataObject);
@@ -133,6 +135,12 @@ namespace TransApp.Services.BackgroundServices
                 default:
                     return false;
             }
+
+            if (response != null && !response.IsSuccessStatusCode)
+            {
+                _logWriter?.WriteError($"{transaction.ApiUrl} answered {(int)response.StatusCode} to a queued call", nameof(Replay));
+            }
+            return response != null;
         }
 
         private static JToken ParseJson(string json)
