@@ -11,11 +11,9 @@ using TransApp.Utility;
 using TransApp.ViewModels.Common;
 using TransApp.Views.Pages;
 using Xamarin.Forms;
-using BrariNor.Xamarin.Core.ViewModel;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.Localization;
 using System.Globalization;
-using TransApp.DataAccess;
 
 namespace TransApp.ViewModels
 {

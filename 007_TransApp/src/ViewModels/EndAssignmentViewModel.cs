@@ -14,7 +14,7 @@ using TransApp.Model;
 using TransApp.Utility;
 using TransApp.Views.Pages;
 using Xamarin.Forms;
-using static TransApp.Base.Enums;
+using TransApp.Base.Enums;
 
 namespace TransApp.ViewModels
 {

@@ -7,7 +7,6 @@ using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.Model;
 using TransApp.Model.TripDetail;
-using TransApp.Setting;
 using TransApp.Utility;
 using TransApp.ViewModels.Common;
 using TransApp.Views.ViewComponents;

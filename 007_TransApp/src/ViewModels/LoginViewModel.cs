@@ -18,7 +18,6 @@ using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.DataManager.Interfaces;
 using TransApp.Model.UserProfile;
 using TransApp.Views.Pages;
-using Config = TransApp.Helper.Config;
 using System.Collections.Generic;
 using BrariNor.Xamarin.Core.Analytics;
 using TransApp.Model;
@@ -438,7 +437,7 @@ namespace TransApp.ViewModels
         /// <summary>
         /// This method will get the persona of the logged in user and navigate to its landing page.
         /// </summary>
-        public async Task GetLoggedInUserPersona(string userName)
+        public async Task GetLoggedInUserPersona(string userName = null)
         {
             try
             {

@@ -1,6 +1,5 @@
 using BrariNor.Xamarin.Core.BYPlatformServices;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.Logging;
 using BrariNor.Xamarin.PushNotifications;
 using Rg.Plugins.Popup.Pages;
 using System;

@@ -1,5 +1,4 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.Logger;
 using System.Threading.Tasks;
 using TransApp.Base;
 using TransApp.Helper;

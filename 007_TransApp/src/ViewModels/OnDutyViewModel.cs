@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using TransApp.Base;
 using TransApp.Base.Enums;
-using TransApp.Cache;
 using TransApp.CustomControls;
 using TransApp.DataManager.Interfaces;
 using TransApp.DataManager.LocalDB.Tables;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.UI;
 using TransApp.Base;
 using TransApp.Base.Enums;
 using TransApp.DataManager.Interfaces;

@@ -1,5 +1,4 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.UI;
 using TransApp.DataManager.Interfaces;
 using TransApp.Helper;
 using TransApp.Localization;

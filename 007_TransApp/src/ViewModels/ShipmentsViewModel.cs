@@ -1,5 +1,4 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.UI;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using TransApp.Localization;

@@ -1,4 +1,5 @@
 using System;
+using BrariNor.Xamarin.Core.DependencyInjection;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net.Http;

@@ -1,17 +1,7 @@
 using BrariNor.Xamarin.Core;
-using BrariNor.Xamarin.Core.Commands;
-using BrariNor.Xamarin.Core.Validators;
 using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
-using TransApp.DataManager.API;
 using TransApp.DataManager.Interfaces;
-using TransApp.Helpers;
-using TransApp.Helpers.Converters;
-using TransApp.Helpers.Exceptions;
-using TransApp.Helpers.UIHelpers;
-using TransApp.LocalizedResources;
-using TransApp.Models;
-using TransApp.Models.SyncModels;
 using TransApp.Services.Interfaces;
 using TransApp.ViewModels.Common;
 using Xamarin.Forms;

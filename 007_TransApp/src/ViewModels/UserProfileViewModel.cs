@@ -9,7 +9,6 @@ namespace TransApp.ViewModels
     using TransApp.DataManager.Interfaces;
     using TransApp.Localization;
     using TransApp.Model;
-    using TransApp.Resources;
     using TransApp.Base;
     using TransApp.Helper;
     using TransApp.Utility;

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using TransApp.DataManager.Interfaces;
 using TransApp.ViewModels.Common;
-using Xamarin.CommunityToolkit.Markup;
 using Command = Xamarin.Forms.Command;
 
 namespace TransApp.ViewModels.CarrierPersona

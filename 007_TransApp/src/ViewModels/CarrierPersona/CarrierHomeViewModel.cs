@@ -806,9 +806,7 @@ namespace TransApp.ViewModels.CarrierPersona
             IsNoTenderedTextVisible = false;
             IsNoAcceptedTextVisible = false;
 
-            // The data access field used here differs from the one set in the constructor, which
-            // is the only place _carrierHomePageDataAccess is assigned.
-            TenderModel res = await _carrierHomeDataAccess.GetAcceptedOffers(App.UserPersonaData?.EntityCode);
+            TenderModel res = await _carrierHomePageDataAccess.GetAcceptedOffers(App.UserPersonaData?.EntityCode);
             AcceptedLoad = res;
 
             if (AcceptedLoad != null)

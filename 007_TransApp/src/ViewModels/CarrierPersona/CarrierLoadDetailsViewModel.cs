@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using TransApp.DataManager.Implementations;
 using TransApp.DataManager.InterfacesTripDetails;
 using TransApp.Helper;
 using TransApp.Model.TripDetail;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using TransApp;
-using TransApp.DataManager.Implementations;
 using TransApp.DataManager.Interfaces;
 using TransApp.Helper;
 using TransApp.Model;

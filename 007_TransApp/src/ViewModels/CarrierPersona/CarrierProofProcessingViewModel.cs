@@ -2,15 +2,12 @@ using BrariNor.Xamarin.Core.Analytics;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using System.Linq;
 using TransApp.DataManager.Interfaces;
-using TransApp.DataManager.LoadTenderDataAccess.Interfaces;
 using TransApp.Model;
 using TransApp.Model.TripDetail;
-using TransApp.Resources.Localization;
 using TransApp.Utility;
 using TransApp.ViewModels.Common;
 using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CarrierPersona;
-using TransApp.Views.Common;
 
 namespace TransApp.ViewModels.CarrierPersona
 {

@@ -6,7 +6,6 @@ using TransApp.Model;
 using TransApp.Model.TripDetail;
 using TransApp.Utility;
 using TransApp.ViewModels.Common;
-using TransApp.Views.Common;
 using TransApp.Views.ViewComponents;
 using Xamarin.Essentials;
 using Xamarin.Forms;

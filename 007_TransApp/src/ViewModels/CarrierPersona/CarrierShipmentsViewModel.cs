@@ -4,7 +4,6 @@ using TransApp.Helper;
 using TransApp.Model;
 using TransApp.Utility;
 using TransApp.Views.CarrierPersona;
-using TransApp.Views.Common;
 using Xamarin.Forms;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using System.Threading.Tasks;

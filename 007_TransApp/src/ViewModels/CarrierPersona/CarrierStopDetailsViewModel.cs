@@ -1,16 +1,13 @@
 using System;
-using TransApp.IPlatformService;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using TransApp.Utility;
 using TransApp.Helper;
 using TransApp.Model;
 using TransApp.DataManager.Interfaces;
-using TransApp.Views.Common;
 using System.Runtime.CompilerServices;
 using TransApp.ViewModels.Common;
 using System.Diagnostics.CodeAnalysis;
-using TransApp.DataManager.LoadTenderDataAccess.Interfaces;
 using BrariNor.Xamarin.Core;
 using TransApp.Views.ViewComponents;
 

@@ -12,6 +12,7 @@ using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.Model;
 using TransApp.Model.Carrier;
+using TransApp.Model.OnDuty;
 using TransApp.Model.UserProfile;
 using TransApp.Utility;
 using TransApp.Views.CarrierPersona;

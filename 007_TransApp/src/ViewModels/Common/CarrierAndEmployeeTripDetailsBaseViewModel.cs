@@ -1,4 +1,3 @@
-using BrariNor.Xamarin.Core.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,10 +10,7 @@ using TransApp.Base.Enums;
 using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.Model;
-using TransApp.Model.common;
 using TransApp.Model.HomePage;
-using TransApp.Resources;
-using TransApp.Storage.DataAccess;
 using TransApp.Utility;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;

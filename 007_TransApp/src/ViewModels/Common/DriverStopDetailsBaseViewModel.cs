@@ -1,6 +1,5 @@
 using BrariNor.Xamarin.Core.Analytics;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using TransApp.DataManager.Download;
 using TransApp.DataManager.LocalDB;
 using TransApp.DataManager.LocalDB.Tables;
 using Microsoft.Extensions.DependencyInjection;
@@ -10,7 +9,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using TransApp.Model;
-using TransApp.Config;
 using TransApp.Views.Pages;
 using TransApp.Utility;
 using TransApp.Base.Enums;
@@ -18,7 +16,6 @@ using TransApp.Model.OnDuty;
 using Xamarin.Essentials;
 using System.Linq;
 using TransApp.Helper;
-using TransApp.ViewModels.Pages.Drivers;
 using TransApp.Base;
 
 namespace TransApp.ViewModels.Common
@@ -486,7 +483,7 @@ namespace TransApp.ViewModels.Common
                     var stop = navigationParamData["Stop"] as Stop;
                     // _serverParam falls back to an empty ServerParameters, so the POD trigger
                     // checks in OnPODClicked read a default object rather than null.
-                    _serverParam = App.UserPersonaData?.ServerParameters ?? new UserProfile.ServerParameters();
+                    _serverParam = App.UserPersonaData?.ServerParameters ?? new Model.UserProfile.ServerParameters();
                     // The stop is also stored in Config, so later screens such as the dock
                     // commitment and POD pages can read it without a navigation parameter.
                     Config.CurrentStop = stop;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TransApp.Base;
+using TransApp.Base.Enums;
 using TransApp.DataManager.Interfaces;
 using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Helper;
@@ -40,7 +41,7 @@ namespace TransApp.ViewModels.Common
         }
         private string _stopTypeInitial;
         private ProcessingStopModel _currentProcessingStop;
-        internal UserProfile.ServerParameters _serverParam;
+        internal Model.UserProfile.ServerParameters _serverParam;
 
         private bool _isCreateDockCommitmentVisible;
         private bool _isDockAppointmentVisible;
@@ -411,7 +412,7 @@ namespace TransApp.ViewModels.Common
                 ShowDrop = true;
                 // When no persona data is loaded an empty parameter set is used, so stop-level
                 // attachments and QR scan stay off.
-                var serverParameters = App.UserPersonaData?.ServerParameters ?? new UserProfile.ServerParameters();
+                var serverParameters = App.UserPersonaData?.ServerParameters ?? new Model.UserProfile.ServerParameters();
                 if (serverParameters?.POD_PROOFS_COMPUTATION_LEVEL == "STOP")
                 {
                     IsStopAttachVisible = true;
@@ -440,7 +441,7 @@ namespace TransApp.ViewModels.Common
             var indexString = string.Empty;
             // Drivers see My Assignments; carriers and employees see My Tenders. An unknown or
             // missing user type leaves the item name empty.
-            switch (App.UserPersonaData?.UserType)
+            switch (Config.UserType)
             {
                 case UserType.Driver:
                     indexString = TransportResource.Rx(Constant.My_Assignments);
@@ -477,7 +478,7 @@ namespace TransApp.ViewModels.Common
             }
             // Drivers get the whole stack cleared back to the landing page; carriers and employees
             // pop back to their own landing page already in the stack.
-            switch (App.UserPersonaData?.UserType)
+            switch (Config.UserType)
             {
                 case UserType.Driver:
                     await NavigationHelper.RemoveAllPages_And_NavigateToLandingPage();

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using TransApp.Translation.Utils;
 using TransApp.Utility;
 using TransApp.Model;
 using TransApp.DataManager.Interfaces;
-using TransApp.ServiceManager;
-using TransApp.Constants;
 using Xamarin.Forms;
-using TransApp.Repository.Interfaces;
-using TransApp.Utility.Plugins.Implementations.Sql;
-using TransApp.DataManager.Implementations;
 using TransApp.Base;
 using TransApp.ViewModels.Common;
 

@@ -13,7 +13,6 @@ using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.Model;
 using TransApp.Model.Employee;
-using TransApp.Model.Registration;
 using TransApp.Services.Interfaces;
 using TransApp.Utility;
 using TransApp.ViewModels.Common;

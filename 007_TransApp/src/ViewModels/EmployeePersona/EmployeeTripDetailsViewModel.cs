@@ -8,7 +8,6 @@ using TransApp.Helper;
 using TransApp.Localization;
 using TransApp.Model;
 using TransApp.Model.HomePage;
-using TransApp.Model.TripDetails;
 using TransApp.Utility;
 using TransApp.ViewModels.Common;
 using TransApp.Views.EmployeePersona;
