@@ -101,7 +101,7 @@ namespace TransApp.ViewModels
             {
                 string eventTime = Utils.SendStandardDateTime(DateTime.Now);
                 IsBusy = true;
-                await _notificationDataAccess.UpdateNotificationReadStatus(message.Id, eventTime);
+                await _notificationDataAccess.UpdateNotificationReadStatus(message.Id, eventTime, true);
                 IsBusy = false;
             }
             await NotificationNavigateToPage(null, null, message.EntityId, message.EntityType);
