@@ -77,6 +77,7 @@ namespace TransApp.ViewModels.Common
 
             ConfirmCommand = new TrackCommand(this, OnConfirmClickedAsync);
             StopAttachIconClicked = new TrackCommand(this, OnStopAttachIconClicked);
+            ViewDetailsTappedCommand = new TrackCommand(this, () => OnViewDetailsTapped(ShipmentId));
             Config.CanEditAttachments = true;
             ShowAttachOptions = false;
         }
