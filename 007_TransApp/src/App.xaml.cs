@@ -32,7 +32,6 @@ using TransApp.Services.BackgroundServices;
 using BrariNor.Xamarin.Core.BYPlatformServices;
 using TransApp.DataManager;
 using TransApp.DataManager.Interfaces;
-using BrariNor.Xamarin.UIControls.EntityCaptureControls;
 using System.Linq.Expressions;
 using TransApp.Base;
 using TransApp.Utility;

@@ -1,5 +1,4 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.Types;
 using TransApp.Base;
 using TransApp.ViewModels.CarrierPersona;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using TransApp.Base;
 using Xamarin.Forms;
 using TransApp.Helper;
 using ZXing;
-using TransApp.Models.Carrier;
 using TransApp.Localization;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms.Xaml;

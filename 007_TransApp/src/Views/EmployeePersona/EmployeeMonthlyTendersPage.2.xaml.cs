@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeMonthlyTendersPage : BaseContentPage
     {
         /// <summary>

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeProofProcessingPage : Base.BaseContentPage
     {
         private DataTemplate CreateAttachmentsHeaderTemplate()

@@ -1,7 +1,6 @@
 using TransApp.Base;
 using TransApp.Localization;
 using TransApp.ViewModels;
-using TransApp.AppLog;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

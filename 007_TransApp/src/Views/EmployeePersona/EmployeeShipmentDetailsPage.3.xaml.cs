@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeShipmentDetailsPage : BaseContentPage
     {
         public EmployeeShipmentDetailsPage(EmployeeShipmentDetailsViewModel viewModel)

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LandingPage : BaseContentPage
     {
         private async void TapAccepted_EventHandler(object sender, EventArgs e)

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 namespace TransApp.Views.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/Pages/LandingPage.xaml")]
     public partial class LandingPage : BaseContentPage
     {
         // Holds the view model for the page
