@@ -1,6 +1,6 @@
 using TransApp.Base;
 using TransApp.Localization;
-using TransApp.ViewModels.PageViewModels;
+using TransApp.ViewModels;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,8 +10,10 @@ namespace TransApp.Views.Pages
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class CompletedTripsPage : BaseContentPage
 	{
-		public CompletedTripsPage()
+		public CompletedTripsPage(CompletedTripsViewModel viewModel)
 		{
+			InitializeComponent();
+			BindingContext = viewModel;
 		}
 	}
 }

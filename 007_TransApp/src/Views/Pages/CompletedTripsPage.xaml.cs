@@ -16,18 +16,6 @@ namespace TransApp.Views.Pages {
         
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent() {
-            if (global::Xamarin.Forms.Internals.ResourceLoader.IsEnabled) {
-                var resourceLoader = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery { AssemblyName = typeof(CompletedTripsPage).GetTypeInfo().Assembly.GetName(), ResourcePath = "Views/Pages/CompletedTripsPage.xaml", Instance = this };
-                if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(resourceLoader)) {
-                    __InitComponentRuntime();
-                    return;
-                }
-            }
-            if (global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(this.GetType()) != null) {
-                __InitComponentRuntime();
-                return;
-            }
-
             var nameScope = global::Xamarin.Forms.Internals.NameScope.GetNameScope(this) ?? new global::Xamarin.Forms.Internals.NameScope();
             global::Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
             nameScope.RegisterName("deliveredAssignments", this);
@@ -229,16 +217,7 @@ namespace TransApp.Views.Pages {
             itemsStack.Padding = new global::Xamarin.Forms.Thickness(0, 0, 5, 0);
             itemsStack.HorizontalOptions = global::Xamarin.Forms.LayoutOptions.FillAndExpand;
             itemsStack.VerticalOptions = global::Xamarin.Forms.LayoutOptions.Fill;
-            var itemTemplate = new global::Xamarin.Forms.DataTemplate();
-            ((global::Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = new global::System.Func<object>(new CompletedTripsPage.DeliveredAssignmentTemplate {root = this, parentValues = new object[] {
-                        itemTemplate,
-                        itemsStack,
-                        contentStack,
-                        scroll,
-                        refreshView,
-                        pageStack,
-                        absolute,
-                        this}}.LoadDataTemplate);
+            var itemTemplate = new global::Xamarin.Forms.DataTemplate(CreateDeliveredAssignmentCard);
             global::Xamarin.Forms.BindableLayout.SetItemTemplate(itemsStack, itemTemplate);
             contentStack.Children.Add(itemsStack);
 
@@ -257,6 +236,23 @@ namespace TransApp.Views.Pages {
         /// page-level key shadows an app-wide one; a key in neither returns null, and the casts at
         /// the call sites then fail or yield null.
         /// </summary>
+        private object CreateDeliveredAssignmentCard() {
+            var loadId = new global::Xamarin.Forms.Label();
+            loadId.SetBinding(global::Xamarin.Forms.Label.TextProperty, "Entity.LoadIDText");
+            loadId.SetBinding(global::Xamarin.Forms.Element.AutomationIdProperty, "Entity.AID_AssignmentID");
+            var route = new global::Xamarin.Forms.Label();
+            route.SetBinding(global::Xamarin.Forms.Label.TextProperty, "Entity.StopsInfo");
+            var dates = new global::Xamarin.Forms.Label();
+            dates.SetBinding(global::Xamarin.Forms.Label.TextProperty, "Entity.ConvertedArrivalDate");
+            var card = new global::TransApp.Views.CustomControls.ElevatedFrame {
+                CornerRadius = 10f,
+                Margin = new global::Xamarin.Forms.Thickness(10, 5),
+                Content = new global::Xamarin.Forms.StackLayout { Children = { loadId, route, dates } }
+            };
+            card.SetDynamicResource(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, "SurfaceColor");
+            return card;
+        }
+
         private object LookupStaticResource(string key) {
             object value;
             if (this.Resources != null && this.Resources.TryGetValue(key, out value)) {

@@ -57,7 +57,7 @@ namespace TransApp.Views.ViewComponents.CarrierViewComponents
                 VerticalOptions = LayoutOptions.Center
             };
             profileImage.SetValue(CachedImage.SourceProperty, new FFImageLoading.Forms.ImageSourceConverter()
-                .ConvertFromInvariantString("http://homepages.cae.wisc.edu/~ece533/images/cat.png"));
+                .ConvertFromInvariantString(ImageConstants.ProfileIcon));
             profileImage.Transformations.Add(new RoundedTransformation { Radius = 250d });
             imgProfilePic = profileImage;
             driverRow.Children.Add(profileImage);

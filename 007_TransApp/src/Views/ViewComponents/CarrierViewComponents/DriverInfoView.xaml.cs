@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using TransApp.Helpers.Constants;
+using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -12,8 +12,19 @@ namespace TransApp.Views.ViewComponents.CarrierViewComponents {
         /// </summary>
         public static readonly BindableProperty DriverInfoArrowClickedCommandProperty =
             BindableProperty.Create(nameof(DriverInfoArrowClickedCommand), typeof(ICommand), typeof(DriverInfoView));
+        public static readonly BindableProperty IsDriverInfoVisibleProperty =
+            BindableProperty.Create(nameof(IsDriverInfoVisible), typeof(bool), typeof(DriverInfoView), true);
+
+        private DriverInfoView @this;
+        private CachedImage imgProfilePic;
+
         public DriverInfoView() {
             InitializeComponent();
+        }
+
+        public bool IsDriverInfoVisible {
+            set { SetValue(IsDriverInfoVisibleProperty, value); }
+            get { return (bool)GetValue(IsDriverInfoVisibleProperty); }
         }
 
         public ICommand DriverInfoArrowClickedCommand {
