@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.ViewComponents.EmployeeViewComponents
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeeSearchItemsListView : ContentView
     {
         public ICommand LoadItemsCommand { get; set; }

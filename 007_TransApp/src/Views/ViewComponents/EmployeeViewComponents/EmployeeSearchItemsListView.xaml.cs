@@ -3,10 +3,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
-using TransApp.ModelClass.MobileDeliveryPlanModel;
-using System.Globalization;
-using TransApp.PageModels;
-using System;
+using TransApp.Views.CustomControls;
 
 namespace TransApp.Views.ViewComponents.EmployeeViewComponents
 {
@@ -90,87 +87,9 @@ namespace TransApp.Views.ViewComponents.EmployeeViewComponents
             this.Content = EmpSearchList;
         }
 
-        public EmployeeSearchItemsListView()
-        {
-            InitializeComponent();
-            SystemDetails();
-        }
-
-        private void SystemDetails()
-        {
-            CultureInfo cultureinfo = new CultureInfo(TransApp.Helper.AppConstants.SystemLanguage);
-            CustomAppResource CAR = new CustomAppResource(cultureinfo);
-            var langResPath = Device.RuntimePlatform == Device.UWP ? "TransApp.Views.ViewModels." : "TransApp.Resource.AppResource";
-            var imageSourcePath = Device.RuntimePlatform == Device.UWP ? "TransApp.Assets." : "TransApp.Resource.";
-        }
-
-        VehicleCurrentInfo selectedItem;
-        public VehicleCurrentInfo SelectedInfo
-        {
-            get
-            {
-                return selectedItem;
-            }
-            set
-            {
-                try
-                {
-                    // A null value, such as a tap on an item that is not a VehicleCurrentInfo,
-                    // falls back to the current selectedItem instead of clearing the selection.
-                    if (value != null)
-                    {
-                        TemporarySelectedInfo = value;
-                    }
-                    else
-                    {
-                        TemporarySelectedInfo = selectedItem;
-                    }
-                }
-                catch (Exception e)
-                {
-                    // The failure is written to the shared serviceComments before it is traced,
-                    // which overwrites that value.
-                    TransApp.Helper.AppConstants.serviceComments = "EmployeeSearchItemsListView/SelectedInfo" + ":" + e.Message + ":" + "EmployeeSearchItemsListView" + ":" + "SelectedInfo";
-                    TransApp.Helper.AppConstants.TraceLog(TransApp.Helper.AppConstants.serviceComments);
-                }
-            }
-        }
-        private void EmpSearchList_ItemTapped(System.Object sender, System.EventArgs e)
-        {
-            var args = e as ItemTappedEventArgs;
-            // Only tap events carry the tapped item, so other event args are ignored.
-            if (args != null)
-                SelectedInfo = args.Item as VehicleCurrentInfo;
-        }
-
-        private void EmpSearchList_Refreshing(System.Object sender, System.EventArgs e)
-        {
-            try
-            {
-                // Exceptions are logged and swallowed so a failed pull does not crash the screen.
-                Refresh(sender);
-            }
-            catch (Exception ec)
-            {
-                TransApp.Helper.AppConstants.serviceComments = "EmployeeSearchItemsListView/EmpSearchList_Refreshing" + ":" + ec.Message + ":" + "EmployeeSearchItemsListView" + ":" + "EmpSearchList_Refreshing";
-                TransApp.Helper.AppConstants.TraceLog(TransApp.Helper.AppConstants.serviceComments);
-            }
-        }
-
-        private void Refresh(System.Object sender)
-        {
-            // The sender must be a ListView and BindingContext an EmployeeSearchViewModel, or the
-            // cast throws and the caller logs it.
-            var temp = (ListView)sender;
-            bool isRefreshing = temp.IsRefreshing;
-            // The refresh command runs only when the view model is not busy and the list reports
-            // it is refreshing, so a pull during a running refresh does nothing. Both operands are
-            // always evaluated because of the non-short-circuit &.
-            if (!((EmployeeSearchViewModel)BindingContext).IsBusy & isRefreshing)
-            {
-                oldSelectedItem = null;
-                ((EmployeeSearchViewModel)BindingContext).RefreshCommand.Execute(null);
-            }
-        }
+        /// <summary>
+        /// Each search result shows as an assignment card.
+        /// </summary>
+        private object LoadDataTemplate() => new SearchItemsView();
     }
 }
