@@ -13,12 +13,12 @@ namespace TransApp.Views.CarrierPersona
     {
         private NavigationBar NavBar;
 
-        public CarrierDockCommitmentConfirmationPage()
+        public CarrierDockCommitmentConfirmationPage(CarrierDockCommitmentConfirmationViewModel viewModel)
         {
             InitializeComponent();
             // The view model is assigned after the tree is built, so every binding set in
             // InitializeComponent resolves against it rather than against a null context.
-            BindingContext = new CarrierDockCommitmentConfirmationViewModel();
+            BindingContext = viewModel;
         }
 
         private void InitializeComponent()

@@ -2,13 +2,22 @@ using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
 using TransApp.Base;
 using TransApp.Helper;
+using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CustomControls;
 using Xamarin.Forms;
 
 namespace TransApp.Views.EmployeePersona
 {
+    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class EmployeeTripDetailsPage : BaseContentPage
     {
+        public EmployeeTripDetailsPage(EmployeeTripDetailsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+            BindableLayout.SetItemTemplate(stopsLayout, new DataTemplate(LoadDataTemplate));
+        }
+
         /// <summary>
         /// LoadDataTemplate
         /// </summary>

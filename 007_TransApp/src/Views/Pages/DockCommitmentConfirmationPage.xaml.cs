@@ -4,6 +4,7 @@ using Xamarin.Forms.Xaml;
 using TransApp.Base;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.ViewModels.Common;
 using TransApp.Views.ViewComponents;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
@@ -13,9 +14,12 @@ namespace TransApp.Views.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DockCommitmentConfirmationPage : BaseContentPage
     {
-        public DockCommitmentConfirmationPage()
+        private NavigationBar NavBar;
+
+        public DockCommitmentConfirmationPage(DockCommitmentConfirmationBaseViewModel viewModel)
         {
             InitializeComponent();
+            BindingContext = viewModel;
         }
 
         /// <summary>

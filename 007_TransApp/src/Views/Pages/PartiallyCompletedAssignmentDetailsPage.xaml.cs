@@ -1,16 +1,24 @@
 using System;
-using TransApp.Animations;
 using TransApp.Base;
-using TransApp.Models;
-using TransApp.Views.CustomViewCells;
+using TransApp.ViewModels;
 using TransApp.Views.ViewComponents;
 using Xamarin.Forms;
-using Xamarin.Forms.Shapes;
+using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.Pages
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PartiallyCompletedAssignmentDetailsPage : BaseContentPage
     {
+        private readonly PartiallyCompletedAssignmentDetailsViewModel _viewModel;
+
+        public PartiallyCompletedAssignmentDetailsPage(PartiallyCompletedAssignmentDetailsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = _viewModel = viewModel;
+            BindableLayout.SetItemTemplate(stopsLayout, CreateStopDetailTemplate());
+        }
+
         /// <summary>
         /// Builds the item template for the stop list. The factory runs once per realized item, so
         /// each row gets its own tap recognizer and view.
