@@ -140,7 +140,7 @@ private object LoadShipmentDataTemplate()
         WidthRequest = 24,
         HeightRequest = 24
     };
-    nameScope.RegisterName("ShipmentAttachIcon", attachIcon);
+    ((INameScope)nameScope).RegisterName("ShipmentAttachIcon", attachIcon);
     attachIcon.StyleId = "ShipmentAttachIcon";
     // A Binding with an explicit Source and no Path binds to that constant itself, so the
     // converter turns the fixed icon path into an image source without reading the row's data.
@@ -211,7 +211,7 @@ private object LoadShipmentDataTemplate()
     // This hidden label only carries the row's ShipmentId under a registered name, so a tap
     // handler can find it in the row's name scope.
     var shipmentIdLabel = new Label { IsVisible = false };
-    nameScope.RegisterName("lbl_ShipmentId", shipmentIdLabel);
+    ((INameScope)nameScope).RegisterName("lbl_ShipmentId", shipmentIdLabel);
     shipmentIdLabel.StyleId = "lbl_ShipmentId";
     shipmentIdLabel.SetBinding(Label.TextProperty, new Binding("ShipmentId"));
     detailsLayout.Children.Add(shipmentIdLabel);

@@ -6,8 +6,6 @@ using TransApp.Helper;
 using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CustomControls;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.EmployeePersona
@@ -21,7 +19,6 @@ namespace TransApp.Views.EmployeePersona
         {
             InitializeComponent();
             BindingContext = _employeeloaddetailsviewmodel = viewModel;
-            On<iOS>().SetUseSafeArea(true);
             BindableLayout.SetItemTemplate(stopsLayout, new DataTemplate(new StopCardTemplate(this).LoadDataTemplate));
 
             if (Device.Idiom == TargetIdiom.Tablet)

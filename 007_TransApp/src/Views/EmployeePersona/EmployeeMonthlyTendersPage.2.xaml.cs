@@ -53,7 +53,7 @@ namespace TransApp.Views.EmployeePersona
             circleFrameStyle.Setters.Add(new Setter { Property = VisualElement.WidthRequestProperty, Value = ByIdiom(12d, 14d) });
             circleFrameStyle.Setters.Add(new Setter { Property = Frame.CornerRadiusProperty, Value = ByIdiom(6f, 7f) });
             circleFrameStyle.Setters.Add(new Setter { Property = Frame.HasShadowProperty, Value = false });
-            circleFrameStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0) });
+            circleFrameStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0) });
             circleFrameStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0) });
             circleFrameStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             resources.Add("CircleFrameStyle", circleFrameStyle);
@@ -72,7 +72,7 @@ namespace TransApp.Views.EmployeePersona
 
             var stopsInfoFrameStyle = new Style(typeof(Frame));
             stopsInfoFrameStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = new DynamicResource("PrimaryVariantColor") });
-            stopsInfoFrameStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0) });
+            stopsInfoFrameStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0) });
             stopsInfoFrameStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 35d });
             stopsInfoFrameStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Fill });
             stopsInfoFrameStyle.Setters.Add(new Setter { Property = Frame.CornerRadiusProperty, Value = 0f });
