@@ -1,16 +1,33 @@
-using TransApp.ViewModels;
+using System;
+using System.Linq;
+using TransApp.ViewModels.CarrierPersona;
 using TransApp.Base;
 using Xamarin.Forms;
 using TransApp.Helper;
-using ZXing;
 using TransApp.Localization;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms.Xaml;
 
 namespace TransApp.Views.CarrierPersona
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CarrierShipmentDetailsPage : BaseContentPage
     {
+        public CarrierShipmentDetailsPage(CarrierShipmentDetailsViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+            BindableLayout.SetItemTemplate(itemsLayout, new DataTemplate(buildItemUI));
+        }
+
+        /// <summary>
+        /// A damaged-quantity row's entry ignores touches, so a tap on the row focuses it.
+        /// </summary>
+        private void DamagedQuantity_Tapped(object sender, EventArgs e)
+        {
+            (sender as Grid)?.Children.OfType<Entry>().FirstOrDefault()?.Focus();
+        }
+
         /// <summary>
         /// Builds one shipment line: a bold description, then item number, quantity and weight in
         /// three columns, then a divider. Value labels bind by property name, so the BindingContext
