@@ -23,7 +23,7 @@ namespace TransApp.Views.CarrierPersona
             // The document rows bind their commands through the page registered as "this".
             var nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
-            nameScope.RegisterName("this", this);
+            ((INameScope)nameScope).RegisterName("this", this);
             InitializeComponent();
             BindingContext = viewModel;
         }

@@ -26,7 +26,7 @@ namespace TransApp.Views.EmployeePersona
 			{
 				InitializeComponent();
 				IsBackButtonDisabled = true;
-				this.BindingContext = viewModel = DependencyInjection.IocHelper.Resolve<EmployeeHomeViewModel>();
+				this.BindingContext = viewModel = BrariNor.Xamarin.Core.DependencyInjection.IocHelper.Resolve<EmployeeHomeViewModel>();
 			}
 		}
 

@@ -18,11 +18,25 @@ namespace TransApp.Views.EmployeePersona
     {
         #region Constructors
 
-        public EmployeeProofProcessingPage()
+        private readonly EmployeeProofProcessingViewModel _viewModel;
+
+        public EmployeeProofProcessingPage(EmployeeProofProcessingViewModel viewModel)
         {
-            // Builds the compiled XAML tree; named elements like NavBar and lblType stay null
-            // until this runs.
+            // Builds the page in code; named elements like NavBar and lblType stay null until
+            // this runs.
             InitializeComponent();
+            BindingContext = _viewModel = viewModel;
+        }
+
+        /// <summary>
+        /// The header's select label switches its group's documents into or out of selection.
+        /// </summary>
+        private void Handle_HeaderSelectTapped(object sender, EventArgs e)
+        {
+            if ((sender as BindableObject)?.BindingContext is AttachmentGroup group)
+            {
+                _viewModel.OnHeaderSelectClicked(group);
+            }
         }
 
         #endregion

@@ -127,7 +127,7 @@ namespace TransApp.Views.EmployeePersona {
                 VerticalOptions = LayoutOptions.Center,
                 WidthRequest = size
             };
-            nameScope.RegisterName(name, icon);
+            ((INameScope)nameScope).RegisterName(name, icon);
             // The binding source is the fixed image path string, not the row item, so "." yields
             // that path and the "imagetosvg" converter turns it into an image source.
             icon.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty,
