@@ -1,4 +1,5 @@
 using System.Reflection;
+using Xamarin.Forms;
 
 namespace TransApp.Views.Pages {
     
@@ -18,18 +19,18 @@ namespace TransApp.Views.Pages {
         private void InitializeComponent() {
             var nameScope = global::Xamarin.Forms.Internals.NameScope.GetNameScope(this) ?? new global::Xamarin.Forms.Internals.NameScope();
             global::Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
-            nameScope.RegisterName("deliveredAssignments", this);
+            ((global::Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("deliveredAssignments", this);
             if (this.StyleId == null) {
                 this.StyleId = "deliveredAssignments";
             }
 
             var monthPicker = new global::TransApp.Views.CustomControls.BorderlessPicker();
             var yearPicker = new global::TransApp.Views.CustomControls.BorderlessPicker();
-            nameScope.RegisterName("MonthPicker", monthPicker);
+            ((global::Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("MonthPicker", monthPicker);
             if (monthPicker.StyleId == null) {
                 monthPicker.StyleId = "MonthPicker";
             }
-            nameScope.RegisterName("YearPicker", yearPicker);
+            ((global::Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("YearPicker", yearPicker);
             if (yearPicker.StyleId == null) {
                 yearPicker.StyleId = "YearPicker";
             }
