@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,6 +8,9 @@ using SQLite;
 using TransApp.Base.Enums;
 using TransApp.DataManager.LocalDB;
 using TransApp.DataManager.LocalDB.Tables;
+using TransApp.Localization;
+using TransApp.Model;
+using TransApp.Model.TripDetail;
 using Xunit;
 
 namespace TransApp.Tests
@@ -39,6 +43,19 @@ namespace TransApp.Tests
             var attachment = Assert.Single(await database.GetAllAsync<AttachmentsTable>());
             Assert.Equal((AttachmentEntityType.STOP, AttachmentCategory.POD_IMG), (attachment.EntityType, attachment.Category));
             Assert.Equal(new byte[] { 1, 2, 3 }, attachment.FileBytes);
+        }
+
+        [Fact]
+        public void ChargeNamesAndDeclineReasonsShowTheLanguagePackLabel()
+        {
+            TransportResource.UpdateResources(new Dictionary<string, string> { ["Tendered_Gross"] = "Brutto", ["LATE"] = "Zu spät" });
+
+            Assert.Equal("Brutto", new ItemModel { Name = "Gross" }.Name);
+            Assert.Equal("Fuel", new ItemModel { Name = "Fuel" }.Name);
+            Assert.Equal("Zu spät", new DeclineReasonCodes { Code = "LATE", Description = "Too late" }.TranslatedDescription);
+            Assert.Equal("No driver", new DeclineReasonCodes { Code = "NODRV", Description = "No driver" }.TranslatedDescription);
+
+            TransportResource.UpdateResources(null);
         }
     }
 }

@@ -26,5 +26,10 @@ namespace TransApp.Helper
         /// </summary>
         public static readonly double LoadIdHeightRequest = 40;
         public static readonly double LoadIdTranslationY = -1;
+
+        /// <summary>
+        /// Width of the content card on tablets.
+        /// </summary>
+        public static readonly double FrameMaxWidth = 600;
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using TransApp.Helper;
+using TransApp.Localization;
 
 namespace TransApp.Model
 {
@@ -15,6 +16,11 @@ namespace TransApp.Model
         /// The activity's icon, named after the lowercased code.
         /// </summary>
         public string ImgResource => ImageConstants.IconPath + "." + ActivityCode?.ToLower() + ".svg";
+
+        /// <summary>
+        /// The label of the button that starts the activity.
+        /// </summary>
+        public string ActionButtonText => TransportResource.Rx("Start");
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace TransApp.Model
     /// <summary>
     /// The details of one shipment: quantities, status, reference numbers and its items.
     /// </summary>
-    public class ShipmentModel
+    public partial class ShipmentModel
     {
         public string ShipmentId { get; set; }
         public string ShipmentStatus { get; set; }

@@ -11,6 +11,7 @@ namespace TransApp.Base.Enums
         POD_IMG,
         POD_FILE,
         DOCK_RCPT,
-        OTHER
+        OTHER,
+        POD
     }
 }

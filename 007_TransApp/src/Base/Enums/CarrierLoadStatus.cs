@@ -1,7 +1,7 @@
 namespace TransApp.Base.Enums
 {
     /// <summary>
-    /// None is last (6), so default(CarrierLoadStatus) is Tendered, not None.
+    /// default(CarrierLoadStatus) is Tendered, not None.
     /// </summary>
     public enum CarrierLoadStatus
     {
@@ -11,6 +11,7 @@ namespace TransApp.Base.Enums
         Planned,
         Completed,
         Open,
-        None
+        None,
+        Accepted
     }
 }

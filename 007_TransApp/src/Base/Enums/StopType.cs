@@ -9,6 +9,9 @@ namespace TransApp.Base.Enums
         Drop,
         PickDrop,
         PICK_AND_DROP,
-        DropPick
+        DropPick,
+        HubStop,
+        Live_Load,
+        Live_Unload
     }
 }

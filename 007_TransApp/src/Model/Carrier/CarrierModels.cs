@@ -29,6 +29,16 @@ namespace TransApp.Model.Carrier
     public class TenderedModel
     {
         public string LoadId { get; set; }
+        public ItemModel Gross { get; set; }
+        public ItemModel Surcharge { get; set; }
+        public ItemModel Adjustment { get; set; }
+        public ItemModel Net { get; set; }
+        public ItemModel Total { get; set; }
+
+        /// <summary>
+        /// One name/value row per charge line.
+        /// </summary>
+        public List<ItemModel> Charges { get; set; }
     }
 
     /// <summary>

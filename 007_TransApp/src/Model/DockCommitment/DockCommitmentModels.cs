@@ -5,7 +5,7 @@ namespace TransApp.Model.DockCommitment
     /// <summary>
     /// A dock commitment of a stop, as created, updated and read back.
     /// </summary>
-    public class DockCommitmentModel
+    public partial class DockCommitmentModel
     {
         public string DockCommitmentID { get; set; }
         public string DockID { get; set; }
@@ -30,9 +30,11 @@ namespace TransApp.Model.DockCommitment
     /// <summary>
     /// A free slot at a dock; Slot is the text the user picks.
     /// </summary>
-    public class SlotModel
+    public partial class SlotModel
     {
         public string DockId { get; set; }
         public string Slot { get; set; }
+        public string StartDate { get; set; }
+        public string EndDate { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace TransApp.Model.HomePage
     /// <summary>
     /// The next stop of the on-duty assignment, as the upcoming-stop call returns it.
     /// </summary>
-    public class UpcomingStopResponse
+    public partial class UpcomingStopResponse
     {
         public string EntityId { get; set; }
         public string EntityType { get; set; }

@@ -1,3 +1,5 @@
+using TransApp.Localization;
+
 namespace TransApp.Model.TripDetail
 {
     /// <summary>
@@ -8,6 +10,11 @@ namespace TransApp.Model.TripDetail
     {
         public string Code { get; set; }
         public string Description { get; set; }
+
+        /// <summary>
+        /// The language pack's label for the code, else the description the server sent.
+        /// </summary>
+        public string TranslatedDescription => TransportResource.GetResource(Code) ?? Description;
         public string AIDDescription { get; set; }
         public string BackgroundColor { get; set; }
         public string IconPath { get; set; }
