@@ -11,7 +11,6 @@ namespace TransApp.Base.Enums
         POD_IMG,
         POD_FILE,
         DOCK_RCPT,
-        OTHER,
-        POD
+        OTHER
     }
 }

@@ -1,7 +1,7 @@
 namespace TransApp.Base.Enums
 {
     /// <summary>
-    /// default(CarrierLoadStatus) is Tendered, not None.
+    /// None is last (6), so default(CarrierLoadStatus) is Tendered, not None.
     /// </summary>
     public enum CarrierLoadStatus
     {
@@ -11,7 +11,6 @@ namespace TransApp.Base.Enums
         Planned,
         Completed,
         Open,
-        None,
-        Accepted
+        None
     }
 }
