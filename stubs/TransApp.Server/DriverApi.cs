@@ -355,7 +355,7 @@ namespace TransApp.Server
                     ["driverName"] = (string)store.UserByCode((string)d)?["Name"],
                     ["isActive"] = duty.ActiveDriver == (string)d
                 }).ToArray() ?? System.Array.Empty<JsonNode>();
-                return Json.Ok(new JsonObject { ["allDrivers"] = new JsonArray(drivers) });
+                return Json.Ok(new JsonObject { ["data"] = new JsonObject { ["allDrivers"] = new JsonArray(drivers) } });
             });
 
             api.MapPost("driver/driverSwap", async (HttpContext c, Store store) =>

@@ -38,6 +38,21 @@ namespace TransApp.Server
             }
         }
 
+        /// <summary>
+        /// The stop's tasks as carriers and employees read them: {TaskName, IsComplete} for each task name the app
+        /// knows. A stop not yet processed has its tasks open; a completed one without a record has those that apply done.
+        /// </summary>
+        static JsonArray TaskList(Store store, JsonObject stop)
+        {
+            var tasks = stop["TaskStatus"] as JsonObject ?? DriverApi.NewTasks(store, stop);
+            var completed = (string)stop["DisplayStatus"] == "Completed";
+            return new JsonArray(new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.Select(n => (JsonNode)new JsonObject
+            {
+                ["TaskName"] = n,
+                ["IsComplete"] = (string)tasks[n] == "Completed" || completed && (string)tasks[n] != "NA"
+            }).ToArray());
+        }
+
         static bool IsPick(JsonObject stop) => ((string)stop["StopType"]).StartsWith("Pick");
 
         public static JsonObject DockDetails(Store store, JsonObject dock)
@@ -151,8 +166,8 @@ namespace TransApp.Server
                         ["Data"] = new JsonObject
                         {
                             ["StopType"] = (string)stop["StopType"],
-                            ["TaskStatus"] = stop["TaskStatus"] == null ? null : DriverApi.TaskView(stop),
-                            ["TmuStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming"
+                            ["TaskStatus"] = TaskList(store, stop),
+                            ["TmuStatus"] = (string)stop["DisplayStatus"] == "Completed" ? "Completed" : "Pending"
                         }
                     });
                 });
