@@ -335,7 +335,7 @@ namespace TransApp.Server
                 }
                 entity["status"] = AssignmentState(entity);
                 var complete = (string)entity["status"] == "Completed";
-                return Json.Ok(new JsonObject { ["message"] = "SUCCESS", ["details"] = new JsonArray(), ["data"] = new JsonObject { ["assignmentComplete"] = complete } });
+                return Json.Ok(new JsonObject { ["message"] = "SUCCESS", ["details"] = null, ["data"] = new JsonObject { ["assignmentComplete"] = complete } });
             });
 
             api.MapPost("driver/updateLocation", async (HttpContext c, Store store) =>

@@ -30,18 +30,32 @@ namespace TransApp.Server
             view["DisplayAcceptRejectButtons"] = tendered ? "true" : "false";
             view["HideDeclineTender"] = tendered ? "no" : "yes";
             view["ServiceType"] = (string)entity["EquipmentType"] ?? "Truckload";
-            view["CarrierDescription"] = carrierDescription;
+            view["carrDescription"] = carrierDescription;
             if (trip)
             {
+                // The trip's loads (Load model names); the tender is answered at trip level.
                 var loads = view["Stops"].AsArray().Select(s => (string)s["LoadID"]).Where(id => id != null).Distinct();
-                view["Loads"] = new JsonArray(loads.Select(id => (JsonNode)new JsonObject
+                view["Loads"] = new JsonArray(loads.Select(id =>
                 {
-                    ["LoadID"] = id,
-                    ["OriginCity"] = (string)view["OriginCity"],
-                    ["DestinationCity"] = (string)view["DestinationCity"],
-                    ["LoadOperationalStatus"] = (string)entity["CurrentOperationalStatus"],
-                    ["DisplayAcceptRejectButtons"] = "false",
-                    ["Stops"] = Store.Copy(view["Stops"])
+                    var stops = view["Stops"].AsArray().Where(s => (string)s["LoadID"] == id).ToList();
+                    return (JsonNode)new JsonObject
+                    {
+                        ["loadID"] = id,
+                        ["originCity"] = (string)stops.First()["StopCity"],
+                        ["destinationCity"] = (string)stops.Last()["StopCity"],
+                        ["departureDate"] = (string)stops.First()["EstimatedTimeOfDeparture"] ?? (string)entity["DepartureDate"],
+                        ["arrivalDate"] = (string)stops.Last()["EstimatedTimeOfArrival"] ?? (string)entity["ArrivalDate"],
+                        ["numStops"] = stops.Count.ToString(),
+                        ["serviceType"] = (string)view["ServiceType"],
+                        ["tractorNumber"] = (string)entity["TractorNumber"],
+                        ["tenderResponseByDate"] = (string)entity["TenderResponseByDate"],
+                        ["loadOperationalStatus"] = (string)entity["CurrentOperationalStatus"],
+                        ["displayAcceptRejectButtons"] = "false",
+                        ["displayDeclineTender"] = tendered ? "YES" : "NO",
+                        ["tenderedLevel"] = "TRIP",
+                        ["drivers"] = Store.Copy(view["Drivers"]),
+                        ["stops"] = new JsonArray(stops.Select(Store.Copy).ToArray())
+                    };
                 }).ToArray());
             }
             return view;
@@ -113,16 +127,22 @@ namespace TransApp.Server
                 {
                     return Results.Text(DriverApi.Reply($"{id} not found").ToJsonString(), "application/json", statusCode: 404);
                 }
-                var total = decimal.Parse((string)entity["TotalFreightCharge"] ?? "0", System.Globalization.CultureInfo.InvariantCulture);
+                var inv = System.Globalization.CultureInfo.InvariantCulture;
+                var total = decimal.Parse((string)entity["TotalFreightCharge"] ?? "0", inv);
                 var fuel = Math.Round(total * 0.12m, 2);
+                // TenderedModel: each figure an ItemModel {Name, Value}; Charges one {Name, Value} per charge line.
+                JsonObject Item(string name, decimal value) => new JsonObject { ["Name"] = name, ["Value"] = value.ToString("0.00", inv) };
                 return Json.Ok(new JsonObject
                 {
                     ["LoadId"] = id,
                     ["Currency"] = (string)entity["Currency"],
-                    ["TotalFreightCharge"] = total.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
-                    ["Charges"] = new JsonArray(
-                        new JsonObject { ["Description"] = "Line haul", ["Amount"] = (total - fuel).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) },
-                        new JsonObject { ["Description"] = "Fuel surcharge", ["Amount"] = fuel.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) })
+                    ["TotalFreightCharge"] = total.ToString("0.00", inv),
+                    ["Gross"] = Item("Gross", total - fuel),
+                    ["Surcharge"] = Item("Surcharge", fuel),
+                    ["Adjustment"] = Item("Adjustment", 0m),
+                    ["Net"] = Item("Net", total),
+                    ["Total"] = Item("Total", total),
+                    ["Charges"] = new JsonArray(Item("Line haul", total - fuel), Item("Fuel surcharge", fuel))
                 });
             });
 
