@@ -79,7 +79,8 @@ namespace TransApp.Server
                 return Json.Ok(persona);
             });
 
-            app.MapGet("/api/user/getUserProfile", (HttpContext context) => Json.Ok(Profile(Session(context).User)));
+            app.MapGet("/api/user/getUserProfile", (string userId, HttpContext context, Store store) =>
+                Json.Ok(Profile(store.UserByName(userId) ?? store.UserByCode(userId) ?? Session(context).User)));
 
             app.MapPost("/api/user/updateUserProfile", async (HttpContext context) =>
             {

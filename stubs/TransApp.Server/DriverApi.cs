@@ -362,8 +362,9 @@ namespace TransApp.Server
             {
                 var body = await Json.Body(c.Request);
                 var duty = DutyOf(store, Code(c));
-                var to = body.Str("activeDriverCode") ?? body.Str("activeDriver") ?? body.Str("driverCD");
-                if (duty == null || to == null || !Has(duty.Entity, to) || duty.CurrentStopId != null)
+                // The passive driver takes over from the active one.
+                var to = body.Str("passiveDriverCode");
+                if (duty == null || to == null || !Has(duty.Entity, to) || body.Str("activeDriverCode") != duty.ActiveDriver || duty.CurrentStopId != null)
                 {
                     return Json.Ok(new JsonObject { ["message"] = "DRIVER_SWAP_FAILED" });
                 }

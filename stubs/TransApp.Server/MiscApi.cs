@@ -21,6 +21,19 @@ namespace TransApp.Server
                 ["Domain"] = c.Request.Host.Host
             })));
 
+            // Auto geo data: the position rides in the query (?/api=AutoGeo&LoadID|TripID=..&Driver=..&CurrentLatitude=..).
+            api.MapPost("", (HttpContext c, Store store) =>
+            {
+                var point = new JsonObject(Store.NodeOptions);
+                foreach (var q in c.Request.Query)
+                {
+                    point[q.Key] = q.Value.ToString();
+                }
+                point["driverCode"] = DriverApi.Code(c);
+                store.Events.Add(point);
+                return Json.Ok(true);
+            });
+
             api.MapGet("notification/getCurrentCount", (HttpContext c, Store store) =>
                 Json.Ok(new JsonObject { ["count"] = Notifications(c, store).Count(n => !(bool)n["readStatus"]).ToString() }));
 

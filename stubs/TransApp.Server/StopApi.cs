@@ -179,7 +179,15 @@ namespace TransApp.Server
 
             api.MapGet("shipment/shipmentDetail", (HttpContext c, Store store) =>
             {
-                var id = Query(c, "shipmentID") ?? Query(c, "shipmentId");
+                var id = Query(c, "shipmentID");
+                if (id == null)
+                {
+                    // Only a stop asked: the list of the shipments picked or dropped there.
+                    var (owner, stop) = store.Stop(Query(c, "stopId"));
+                    return stop == null ? Fail("Unknown stop", 404) : Json.Ok(new JsonArray(owner["Shipments"].AsArray()
+                        .Where(s => (string)s["PickStopID"] == (string)stop["StopID"] || (string)s["DropStopID"] == (string)stop["StopID"])
+                        .Select(s => Shipment(store, owner, s.AsObject())).ToArray()));
+                }
                 var entity = store.Entities.FirstOrDefault(e => e["Shipments"].AsArray().Any(s => (string)s["ShipmentId"] == id));
                 var shipment = entity?["Shipments"].AsArray().First(s => (string)s["ShipmentId"] == id).AsObject();
                 return shipment == null ? Fail("Unknown shipment", 404) : Json.Ok(Shipment(store, entity, shipment));
