@@ -58,8 +58,12 @@ namespace TransApp.Server
             };
         }
 
+        /// <summary>ApiResponse; a failure's reason is also Details[0], where the app looks for it.</summary>
         public static JsonObject Reply(string message, JsonNode data = null) =>
-            new JsonObject { ["Message"] = message, ["Details"] = new JsonArray(), ["Data"] = data };
+            new JsonObject { ["Message"] = message, ["Details"] = message == "SUCCESS" ? new JsonArray() : new JsonArray(message), ["Data"] = data };
+
+        /// <summary>The reason the app knows for an on-duty call after the driver's duty ended.</summary>
+        public const string DutyGone = "OnDuty Entity was deleted";
 
         static IResult Fail(string message, int status = 400) => Results.Text(Reply(message).ToJsonString(), "application/json", statusCode: status);
 
@@ -258,7 +262,7 @@ namespace TransApp.Server
                 var next = duty == null || duty.CurrentStopId != null ? null : NextStop(duty.Entity);
                 if (next == null)
                 {
-                    return Fail("No upcoming stop to arrive at.");
+                    return Fail(duty == null ? DutyGone : "No upcoming stop to arrive at.");
                 }
                 Arrive(store, duty, next);
                 return Json.Ok(Reply("SUCCESS", OnDutyModel(store, Code(c))));
@@ -299,7 +303,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty?.CurrentStopId == null || (body.Str("stopID") != null && body.Str("stopID") != duty.CurrentStopId))
                 {
-                    return Fail("The stop is not the current stop.");
+                    return Fail(duty == null ? DutyGone : "The stop is not the current stop.");
                 }
                 var stop = store.Stop(duty.CurrentStopId).Stop;
                 stop["DisplayStatus"] = stop["TaskStatus"].AsObject().Any(t => (string)t.Value == "Pending") ? "Pending" : "Completed";
@@ -316,7 +320,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty == null)
                 {
-                    return Fail("OnDuty Entity was deleted");
+                    return Fail(DutyGone);
                 }
                 duty.Entity["status"] = AssignmentState(duty.Entity);
                 duty.Entity["CurrentOperationalStatus"] = (string)duty.Entity["status"] == "Completed" ? "Completed" : "InTransit";
