@@ -77,7 +77,7 @@ namespace TransApp.Server
         {
             var p = store.Seed["ServerParameters"].AsObject();
             bool pick = ((string)stop["StopType"]).Contains("Pick"), drop = ((string)stop["StopType"]).Contains("Drop");
-            bool dock = p.Str("INCLUDE_LOADING_UNLOADING_DETAILS") == "TRUE", checkInOut = p.Str("STOP_CONFIRMATION_WORKFLOW") == "CHECK_IN_AND_CHECK_OUT";
+            bool dock = p.Str("INCLUDE_LOADING_UNLOADING_DETAILS") == "TRUE", checkInOut = p.Str("STOP_CONFIRMATION_WORKFLOW") != "QUICK_CONFIRM";
             string State(bool on) => on ? "Pending" : "NA";
             return new JsonObject
             {
@@ -456,8 +456,9 @@ namespace TransApp.Server
 
             api.MapGet("activity/getDriverActivities", (string startDate, HttpContext c, Store store) =>
             {
-                var day = DateTime.TryParse(startDate, null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var d) ? d.Date : DateTime.UtcNow.Date;
-                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && DateTime.TryParse((string)a["StartDate"], out var s) && s.Date == day);
+                // startDate = the device's midnight in UTC: the activities that start within the 24 hours from it.
+                var from = Json.Date(startDate) ?? DateTime.UtcNow.Date;
+                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && Json.Date((string)a["StartDate"]) is DateTime s && s >= from && s < from.AddDays(1));
                 return Json.Ok(new JsonObject { ["Data"] = Store.Array(list) });
             });
 
@@ -474,7 +475,7 @@ namespace TransApp.Server
                 {
                     return Fail("Activity already in progress");
                 }
-                var activity = Activity(store, Code(c), body, body.Str("reportedDate") ?? DateTime.UtcNow.ToString("s"), null);
+                var activity = Activity(store, Code(c), body, Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s"), null);
                 store.Activities.Add(activity);
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));
             });
@@ -487,7 +488,7 @@ namespace TransApp.Server
                 {
                     return Fail("No activity in progress");
                 }
-                current["EndDate"] = body.Str("reportedDate") ?? DateTime.UtcNow.ToString("s");
+                current["EndDate"] = Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s");
                 current["EndDriverActivityId"] = "A" + store.NextId++;
                 return Json.Ok(Reply("SUCCESS", Store.Copy(current)));
             });
@@ -495,11 +496,12 @@ namespace TransApp.Server
             api.MapPost("activity/createDriverActivity", async (HttpContext c, Store store) =>
             {
                 var body = await Json.Body(c.Request);
-                if (!DateTime.TryParse(body.Str("startDate"), out var start) || (DateTime.TryParse(body.Str("endDate"), out var end) && end < start))
+                var start = Json.Date(body.Str("startDate"));
+                if (start == null || Json.Date(body.Str("endDate")) < start)
                 {
                     return Fail("The start date is missing or after the end date.");
                 }
-                var activity = Activity(store, Code(c), body, body.Str("startDate"), body.Str("endDate"));
+                var activity = Activity(store, Code(c), body, Json.Iso(body.Str("startDate")), Json.Iso(body.Str("endDate")));
                 store.Activities.Add(activity);
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));
             });
@@ -516,7 +518,7 @@ namespace TransApp.Server
                 {
                     if (!string.IsNullOrEmpty(body.Str(field)))
                     {
-                        activity[key] = body.Str(field);
+                        activity[key] = key == "ActivityCode" ? body.Str(field) : Json.Iso(body.Str(field));
                     }
                 }
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));

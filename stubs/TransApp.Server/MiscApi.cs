@@ -106,7 +106,12 @@ namespace TransApp.Server
                 return file == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String((string)file["Content"]), "application/octet-stream", (string)file["Name"]);
             });
 
-            api.MapPost("attachment/getUserPic", (HttpContext c, Store store) => Picture(store, UserName(c)));
+            api.MapPost("attachment/getUserPic", async (HttpContext c, Store store) =>
+            {
+                // BaseRequestModel {userId}: a driver code or user name asks for that user's picture.
+                var asked = (await Json.Body(c.Request)).Str("userId");
+                return Picture(store, (string)(store.UserByCode(asked) ?? store.UserByName(asked))?["UserName"] ?? UserName(c));
+            });
             api.MapGet("attachment/getUserPic", (HttpContext c, Store store) =>
             {
                 var code = c.Request.Query.Select(q => q.Value.ToString()).FirstOrDefault() ?? "";
@@ -198,7 +203,7 @@ namespace TransApp.Server
                     ["FileType"] = fields.Str("FileType"),
                     ["Name"] = name ?? id,
                     ["CreatedBy"] = UserName(c),
-                    ["CreatedDate"] = fields.Str("intiatedDate") ?? DateTime.UtcNow.ToString("s"),
+                    ["CreatedDate"] = Json.Iso(fields.Str("intiatedDate")) ?? DateTime.UtcNow.ToString("s"),
                     ["Content"] = Convert.ToBase64String(bytes)
                 });
                 if (fields.Str("Category") == "SIGN")

@@ -12,10 +12,22 @@ namespace TransApp.Server
         static string Query(HttpContext c, string name) =>
             c.Request.Query.FirstOrDefault(q => string.Equals(q.Key, name, StringComparison.OrdinalIgnoreCase)).Value.FirstOrDefault();
 
-        /// <summary>Marks one task of the stop done; only a stop that is being processed has tasks.</summary>
-        static IResult Task(Store store, JsonObject body, Func<JsonObject, string> task)
+        /// <summary>
+        /// Marks one task of the stop done; only a stop that is being processed has tasks. Refusals as the app reads them:
+        /// 417 when the driver's duty is gone, 409 when the task was done already.
+        /// </summary>
+        static async Task<IResult> DoTask(HttpContext c, Store store, Func<JsonObject, string> task)
         {
+            var body = await Json.Body(c.Request);
             var stop = store.Stop(body.Str("stopID")).Stop;
+            if ((string)AuthApi.Session(c).User["UserType"] != "Driver")
+            {
+                return stop == null ? Fail("Unknown stop", 404) : Office(store, stop, task(stop));
+            }
+            if (DriverApi.DutyOf(store, DriverApi.Code(c)) == null)
+            {
+                return Fail(DriverApi.DutyGone, 417);
+            }
             if (stop?["TaskStatus"] is not JsonObject tasks)
             {
                 return Fail("The stop is not being processed.");
@@ -23,11 +35,42 @@ namespace TransApp.Server
             var name = task(stop);
             if ((string)tasks[name] == "Completed")
             {
-                return Fail("This task is already completed");
+                return Fail(TaskDone, 409);
             }
             tasks[name] = "Completed";
             return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
         }
+
+        /// <summary>
+        /// A carrier or employee confirms for the driver: check-in confirms the delivery, check-out the pickup (with
+        /// the steps before them). The stop is completed once the four tasks the office sees are done or not needed.
+        /// </summary>
+        static IResult Office(Store store, JsonObject stop, string name)
+        {
+            var tasks = (stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop)).AsObject();
+            var side = name == "CheckIn" ? new[] { "CheckIn", "StartDelivery", "CompleteDrop" } : new[] { "CheckIn", "CheckOut", "StartPickup", "CompletePick" };
+            if (side.All(n => (string)tasks[n] != "Pending"))
+            {
+                return Fail(TaskDone, 409);
+            }
+            foreach (var n in side.Where(n => (string)tasks[n] == "Pending"))
+            {
+                tasks[n] = "Completed";
+            }
+            OfficeDone(stop);
+            return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
+        }
+
+        static void OfficeDone(JsonObject stop)
+        {
+            if (new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.All(n => (string)stop["TaskStatus"][n] != "Pending"))
+            {
+                stop["DisplayStatus"] = "Completed";
+            }
+        }
+
+        /// <summary>The reason the app knows for a task that another device or user did first.</summary>
+        const string TaskDone = "This task is already completed";
 
         /// <summary>The delivery was confirmed (signature or code): the stop's authentication task is done.</summary>
         public static void Authenticated(Store store, string stopId)
@@ -74,17 +117,22 @@ namespace TransApp.Server
                     : Json.Ok(DriverApi.View(store, entity)["Stops"].AsArray().First(s => (string)s["StopID"] == id).DeepClone());
             });
 
-            api.MapPost("stop/stopCheckin", async (HttpContext c, Store store) => Task(store, await Json.Body(c.Request), s => "CheckIn"));
-            api.MapPost("stop/stopCheckout", async (HttpContext c, Store store) => Task(store, await Json.Body(c.Request), s => "CheckOut"));
-            api.MapPost("stop/trailerLoadingUnloadingStart", async (HttpContext c, Store store) =>
-                Task(store, await Json.Body(c.Request), s => IsPick(s) ? "StartPickup" : "StartDelivery"));
-            api.MapPost("stop/trailerLoadingUnloadingEnd", async (HttpContext c, Store store) =>
-                Task(store, await Json.Body(c.Request), s => IsPick(s) ? "CompletePick" : "CompleteDrop"));
+            api.MapPost("stop/stopCheckin", (HttpContext c, Store store) => DoTask(c, store, s => "CheckIn"));
+            api.MapPost("stop/stopCheckout", (HttpContext c, Store store) => DoTask(c, store, s => "CheckOut"));
+            api.MapPost("stop/trailerLoadingUnloadingStart", (HttpContext c, Store store) =>
+                DoTask(c, store, s => IsPick(s) ? "StartPickup" : "StartDelivery"));
+            api.MapPost("stop/trailerLoadingUnloadingEnd", (HttpContext c, Store store) =>
+                DoTask(c, store, s => IsPick(s) ? "CompletePick" : "CompleteDrop"));
 
             api.MapPost("stop/updatePODStatus", async (HttpContext c, Store store) =>
             {
                 var body = await Json.Body(c.Request);
                 var (entity, stop) = store.Stop(body.Str("StopID"));
+                var office = (string)AuthApi.Session(c).User["UserType"] != "Driver";
+                if (office && stop != null)
+                {
+                    stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop);
+                }
                 if (stop?["TaskStatus"] is not JsonObject tasks)
                 {
                     return Fail("The stop is not being processed.");
@@ -112,6 +160,10 @@ namespace TransApp.Server
                 }
                 tasks["PodStatus"] = "Completed";
                 tasks["ProofProcessing"] = "Completed";
+                if (office)
+                {
+                    OfficeDone(stop);
+                }
                 return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
             });
 
@@ -197,7 +249,7 @@ namespace TransApp.Server
             {
                 var body = await Json.Body(c.Request);
                 var stop = store.Stop(body.Str("StopID")).Stop;
-                if (stop == null || !DateTime.TryParse(body.Str("UpdatedDate"), out _))
+                if (stop == null || Json.Date(body.Str("UpdatedDate")) == null)
                 {
                     return Fail("Unknown stop or date.");
                 }
@@ -205,7 +257,7 @@ namespace TransApp.Server
                 {
                     return Fail("Unknown reason code.");
                 }
-                stop["EstimatedTimeOfArrival"] = body.Str("UpdatedDate");
+                stop["EstimatedTimeOfArrival"] = Json.Iso(body.Str("UpdatedDate"));
                 stop["EtaReason"] = body.Str("Reason");
                 return Json.Ok(DriverApi.Reply("SUCCESS"));
             });
@@ -217,7 +269,7 @@ namespace TransApp.Server
                 {
                     return Fail("Unknown entity", 404);
                 }
-                body["reportedDate"] = body.Str("intiatedDate") ?? DateTime.UtcNow.ToString("s");
+                body["reportedDate"] = Json.Iso(body.Str("intiatedDate")) ?? DateTime.UtcNow.ToString("s");
                 store.Events.Add(body);
                 return Json.Ok(DriverApi.Reply("SUCCESS"));
             });
@@ -307,11 +359,12 @@ namespace TransApp.Server
                 var body = c.Request.Method == "POST" ? await Json.Body(c.Request) : new JsonObject();
                 string Field(string n) => body.Str(n) ?? Query(c, n);
                 var stop = store.Stop(Field("stopId")).Stop;
-                if (stop == null || !DateTime.TryParse(Field("startDate"), out var wanted))
+                if (stop == null || Json.Date(Field("startDate")) is not DateTime wanted)
                 {
                     return Fail("Unknown stop or date.");
                 }
-                var hours = double.TryParse(Field("duration"), out var h) && h > 0 ? h : 1;
+                // duration: minutes (the app's slider).
+                var hours = double.TryParse(Field("duration"), System.Globalization.CultureInfo.InvariantCulture, out var m) && m > 0 ? m / 60 : 1;
                 var exact = new JsonArray();
                 var close = new JsonArray();
                 foreach (var dock in store.List("Docks").Where(d => (string)d["LocationID"] == (string)stop["locationID"]))
@@ -348,15 +401,20 @@ namespace TransApp.Server
                 {
                     return Fail(error);
                 }
+                var id = "DC-" + store.NextId++;
+                while (Commitments(store).Any(d => (string)d["DockCommitmentID"] == id))
+                {
+                    id = "DC-" + store.NextId++;
+                }
                 var dock = new JsonObject
                 {
-                    ["DockCommitmentID"] = "DC-" + store.NextId++,
+                    ["DockCommitmentID"] = id,
                     ["DockID"] = body.Str("DockID"),
                     ["LoadID"] = (string)entity["LoadID"],
                     ["TripID"] = (string)entity["TripID"],
                     ["StopID"] = (string)stop["StopID"],
-                    ["StartDate"] = body.Str("StartDate"),
-                    ["EndDate"] = body.Str("EndDate"),
+                    ["StartDate"] = Json.Iso(body.Str("StartDate")),
+                    ["EndDate"] = Json.Iso(body.Str("EndDate")),
                     ["UserID"] = (string)AuthApi.Session(c).User["UserName"]
                 };
                 Commitments(store).Add(dock);
@@ -373,8 +431,8 @@ namespace TransApp.Server
                     return Fail(error);
                 }
                 dock["DockID"] = body.Str("DockID");
-                dock["StartDate"] = body.Str("StartDate");
-                dock["EndDate"] = body.Str("EndDate");
+                dock["StartDate"] = Json.Iso(body.Str("StartDate"));
+                dock["EndDate"] = Json.Iso(body.Str("EndDate"));
                 return Json.Ok(DockDetails(store, dock));
             });
 
@@ -400,7 +458,7 @@ namespace TransApp.Server
             {
                 return "The dock does not serve this stop.";
             }
-            if (!DateTime.TryParse(body.Str("StartDate"), out var start) || !DateTime.TryParse(body.Str("EndDate"), out var end) || end <= start)
+            if (Json.Date(body.Str("StartDate")) is not DateTime start || Json.Date(body.Str("EndDate")) is not DateTime end || end <= start)
             {
                 return "The time span is not valid.";
             }

@@ -116,6 +116,16 @@ namespace TransApp.Server
         public static bool Bool(this JsonObject o, string name) =>
             o?[name] is JsonValue v && (v.TryGetValue(out bool b) ? b : string.Equals(v.ToString(), "true", StringComparison.OrdinalIgnoreCase));
 
+        static readonly string[] AppDates = { "dd/MM/yyyy'T'HH:mm", "dd/MM/yyyy'T'HH:mm:ss" };
+
+        /// <summary>A date as the app sends it: Utils.SendStandardDateTime's day-first "dd/MM/yyyyTHH:mm", or ISO 8601.</summary>
+        public static DateTime? Date(string text) =>
+            DateTime.TryParseExact(text, AppDates, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)
+            || DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out d) ? d : null;
+
+        /// <summary>The date as the sortable ISO text the server answers with, or null.</summary>
+        public static string Iso(string text) => Date(text)?.ToString("s");
+
         public static IResult Ok(JsonNode node) => Results.Text(node?.ToJsonString() ?? "null", "application/json");
     }
 }
