@@ -262,7 +262,7 @@ namespace TransApp.Server
                 var next = duty == null || duty.CurrentStopId != null ? null : NextStop(duty.Entity);
                 if (next == null)
                 {
-                    return Fail(duty == null ? DutyGone : "No upcoming stop to arrive at.");
+                    return duty == null ? Fail(DutyGone, 417) : Fail("No upcoming stop to arrive at.");
                 }
                 Arrive(store, duty, next);
                 return Json.Ok(Reply("SUCCESS", OnDutyModel(store, Code(c))));
@@ -303,7 +303,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty?.CurrentStopId == null || (body.Str("stopID") != null && body.Str("stopID") != duty.CurrentStopId))
                 {
-                    return Fail(duty == null ? DutyGone : "The stop is not the current stop.");
+                    return duty == null ? Fail(DutyGone, 417) : Fail("The stop is not the current stop.");
                 }
                 var stop = store.Stop(duty.CurrentStopId).Stop;
                 stop["DisplayStatus"] = stop["TaskStatus"].AsObject().Any(t => (string)t.Value == "Pending") ? "Pending" : "Completed";
@@ -320,7 +320,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty == null)
                 {
-                    return Fail(DutyGone);
+                    return Fail(DutyGone, 417);
                 }
                 duty.Entity["status"] = AssignmentState(duty.Entity);
                 duty.Entity["CurrentOperationalStatus"] = (string)duty.Entity["status"] == "Completed" ? "Completed" : "InTransit";

@@ -133,6 +133,10 @@ namespace TransApp.Server
                 {
                     stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop);
                 }
+                else if (!office && DriverApi.DutyOf(store, DriverApi.Code(c)) == null)
+                {
+                    return Fail(DriverApi.DutyGone, 417);
+                }
                 if (stop?["TaskStatus"] is not JsonObject tasks)
                 {
                     return Fail("The stop is not being processed.");
