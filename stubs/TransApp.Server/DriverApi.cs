@@ -262,7 +262,7 @@ namespace TransApp.Server
                 var next = duty == null || duty.CurrentStopId != null ? null : NextStop(duty.Entity);
                 if (next == null)
                 {
-                    return duty == null ? Fail(DutyGone, 417) : Fail("No upcoming stop to arrive at.");
+                    return Fail("No upcoming stop to arrive at.");
                 }
                 Arrive(store, duty, next);
                 return Json.Ok(Reply("SUCCESS", OnDutyModel(store, Code(c))));
