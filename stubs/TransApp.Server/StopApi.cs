@@ -295,7 +295,9 @@ namespace TransApp.Server
                 if (valid)
                 {
                     store.Otps.Remove(Query(c, "userId"));
-                    Authenticated(store, DriverApi.DutyOf(store, (string)store.UserByName(Query(c, "userId"))?["EntityCode"] ?? "")?.CurrentStopId);
+                    // userId: the driver's code (App.UserPersonaData.EntityCode) or user name.
+                    var user = store.UserByCode(Query(c, "userId")) ?? store.UserByName(Query(c, "userId"));
+                    Authenticated(store, DriverApi.DutyOf(store, (string)user?["EntityCode"] ?? "")?.CurrentStopId);
                 }
                 return Json.Ok(new JsonObject { ["Info"] = valid ? "valid" : "invalid" });
             });
