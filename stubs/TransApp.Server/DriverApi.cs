@@ -390,11 +390,27 @@ namespace TransApp.Server
                     return Json.Ok(new JsonObject());
                 }
                 var view = View(store, duty.Entity);
+                var stops = view["Stops"].AsArray();
+                // StopDetail = the stop + what the upcoming-stop and processing-stop answers carry, for offline use.
+                var details = stops.Select((s, i) =>
+                {
+                    var detail = (JsonObject)Store.Copy(s);
+                    foreach (var field in StopApi.Processing(store, duty.Entity, store.Stop((string)s["StopID"]).Stop).Where(f => detail[f.Key] == null))
+                    {
+                        detail[field.Key] = Store.Copy(field.Value);
+                    }
+                    detail["Latitude"] = s["Latitude"]?.ToString();
+                    detail["Longitude"] = s["Longitude"]?.ToString();
+                    detail["Distance"] = (string)duty.Entity["TotalDistance"];
+                    detail["DrivingMode"] = "DRIVING";
+                    detail["IsLastStop"] = i == stops.Count - 1;
+                    return (JsonNode)detail;
+                });
                 return Json.Ok(new JsonObject
                 {
                     ["LoadDetails"] = new JsonArray(view),
-                    ["StopDetails"] = Store.Copy(view["Stops"]),
-                    ["ShipmentDetails"] = Store.Copy(view["Shipments"]),
+                    ["StopDetails"] = new JsonArray(details.ToArray()),
+                    ["ShipmentDetails"] = new JsonArray(duty.Entity["Shipments"].AsArray().Select(s => StopApi.Shipment(store, duty.Entity, s.AsObject())).ToArray()),
                     ["StopPODCodes"] = Store.Copy(store.Seed["ReasonCodes"]["StopPod"])
                 });
             });

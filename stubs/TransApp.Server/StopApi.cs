@@ -186,25 +186,7 @@ namespace TransApp.Server
             api.MapGet("stop/processingStop", (HttpContext c, Store store) =>
             {
                 var (entity, stop) = store.Stop(Query(c, "stopID"));
-                if (stop == null)
-                {
-                    return Fail("Unknown stop", 404);
-                }
-                JsonArray Side(string side) => new JsonArray(DriverApi.Shipments(entity, stop, side).Select(s => Shipment(store, entity, s)).ToArray());
-                var picks = Side("PickStopID");
-                var drops = Side("DropStopID");
-                return Json.Ok(new JsonObject
-                {
-                    ["StopID"] = (string)stop["StopID"],
-                    ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
-                    ["PickShipments"] = picks,
-                    ["DropShipments"] = drops,
-                    ["IsPickShipmentVisible"] = picks.Count > 0,
-                    ["IsDropShipmentVisible"] = drops.Count > 0,
-                    ["PodAttached"] = store.Attachments.Any(a => (string)a["EntityCode"] == (string)stop["StopID"]),
-                    ["NumOfAttachments"] = store.Attachments.Count(a => (string)a["EntityCode"] == (string)stop["StopID"]),
-                    ["ReportedDate"] = DateTime.UtcNow.ToString("s")
-                });
+                return stop == null ? Fail("Unknown stop", 404) : Json.Ok(Processing(store, entity, stop));
             });
 
             foreach (var verb in new[] { "GET", "POST" })
@@ -305,11 +287,34 @@ namespace TransApp.Server
             MapDock(api);
         }
 
-        static JsonNode Shipment(Store store, JsonObject entity, JsonObject shipment)
+        /// <summary>The stop as ProcessingStopModel reads it: its shipments by side and its attachments.</summary>
+        public static JsonObject Processing(Store store, JsonObject entity, JsonObject stop)
+        {
+            JsonArray Side(string side) => new JsonArray(DriverApi.Shipments(entity, stop, side).Select((s, i) => Shipment(store, entity, s, i + 1)).ToArray());
+            var picks = Side("PickStopID");
+            var drops = Side("DropStopID");
+            var files = store.Attachments.Where(a => (string)a["EntityCode"] == (string)stop["StopID"]).ToList();
+            return new JsonObject
+            {
+                ["StopID"] = (string)stop["StopID"],
+                ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
+                ["PickShipments"] = picks,
+                ["DropShipments"] = drops,
+                ["IsPickShipmentVisible"] = picks.Count > 0,
+                ["IsDropShipmentVisible"] = drops.Count > 0,
+                ["PodAttached"] = files.Any(a => ((string)a["Category"])?.StartsWith("POD") == true),
+                ["NumOfAttachments"] = files.Count,
+                ["ReportedDate"] = DateTime.UtcNow.ToString("s")
+            };
+        }
+
+        public static JsonNode Shipment(Store store, JsonObject entity, JsonObject shipment, int seq = 1)
         {
             var view = (JsonObject)Store.Copy(shipment);
+            view["Seq"] = seq.ToString();
             view["ShipmentStatus"] ??= "Planned";
-            view["LoadID"] = (string)entity["LoadID"];
+            // On a trip, the load is the one its pick stop belongs to.
+            view["LoadID"] = (string)entity["Stops"].AsArray().FirstOrDefault(t => (string)t["StopID"] == (string)shipment["PickStopID"])?["LoadID"] ?? (string)entity["LoadID"];
             view["NumOfAttachments"] = store.Attachments.Count(a => (string)a["EntityCode"] == (string)shipment["ShipmentId"]);
             view["ReferenceNumbersList"] = new JsonArray(new JsonObject
             {
