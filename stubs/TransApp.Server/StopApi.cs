@@ -332,9 +332,11 @@ namespace TransApp.Server
             {
                 return Fail("Unknown entity", 404);
             }
+            var carrier = (string)store.List("Users").FirstOrDefault(u => (string)u["EntityCode"] == (string)entity["CarrierCode"])?["CarrierDescription"];
             var statuses = new JsonArray(store.Events.Where(e => e.Str("entityID") == id).Select(e => (JsonNode)new JsonObject
             {
                 ["status"] = e.Str("eventText") ?? e.Str("eventCode"),
+                ["carrier"] = carrier,
                 ["updateDate"] = e.Str("reportedDate") ?? e.Str("updatedDateTime"),
                 ["city"] = e.Str("city"),
                 ["state"] = e.Str("state"),
