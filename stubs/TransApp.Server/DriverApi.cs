@@ -224,7 +224,9 @@ namespace TransApp.Server
                 });
             }
 
-            api.MapPost("driver/updateOnDutyEntityDetails", (HttpContext c, Store store) => Json.Ok(Reply("SUCCESS", OnDutyModel(store, Code(c)))));
+            // The store is the only copy of the duty, so there is never anything to bring over (Data = Config.DataAlreadyInSync's text).
+            api.MapPost("driver/updateOnDutyEntityDetails", (HttpContext c, Store store) =>
+                DutyOf(store, Code(c)) == null ? Fail(DutyGone, 417) : Json.Ok(Reply("SUCCESS", "Data already in sync")));
 
             api.MapGet("driver/getUpcomingStop", (HttpContext c, Store store) =>
             {
