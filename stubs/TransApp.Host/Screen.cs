@@ -22,7 +22,7 @@ namespace TransApp.Host
         private readonly Dictionary<string, Element> _ids = new Dictionary<string, Element>();
         private readonly Dictionary<Element, Action> _rowTaps = new Dictionary<Element, Action>();
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
-        private readonly HashSet<Cell> _appeared = new HashSet<Cell>();
+        private readonly ConditionalWeakTable<ListView, HashSet<object>> _appeared = new ConditionalWeakTable<ListView, HashSet<object>>();
         private readonly List<string> _notes = new List<string>();
         private List<Page> _shown = new List<Page>();
         private int _browserSeen, _launcherSeen;
@@ -165,6 +165,7 @@ namespace TransApp.Host
             {
                 Walk(header, depth);
             }
+            var appeared = _appeared.GetOrCreateValue(list);
             var groups = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             for (int g = 0; g < (list.IsGroupingEnabled ? groups.Count : 1); g++)
             {
@@ -178,7 +179,7 @@ namespace TransApp.Host
                     int group = g, index = i;
                     var cell = rows[i];
                     WalkCell(cell, "row", depth, () => list.NotifyRowTapped(group, index, cell));
-                    if (_appeared.Add(cell))
+                    if (cell.BindingContext != null && appeared.Add(cell.BindingContext))
                     {
                         list.SendCellAppearing(cell);
                     }
