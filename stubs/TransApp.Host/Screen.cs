@@ -47,7 +47,13 @@ namespace TransApp.Host
         public IEnumerable<Element> Shown => _ids.Values;
 
         /// <summary>A line to show under the next screen (a toast, a host message).</summary>
-        public void Note(string text) => _notes.Add(text);
+        public void Note(string text)
+        {
+            lock (_notes)
+            {
+                _notes.Add(text);
+            }
+        }
 
         public void CloseDialog(object dialog) => _dialogs.Remove(dialog);
 
@@ -100,16 +106,19 @@ namespace TransApp.Host
             }
             lock (Browser.OpenedUris)
             {
-                _notes.AddRange(Browser.OpenedUris.Skip(_browserSeen).Select(uri => "browser opens " + uri));
+                Browser.OpenedUris.Skip(_browserSeen).ToList().ForEach(uri => Note("browser opens " + uri));
                 _browserSeen = Browser.OpenedUris.Count;
             }
             lock (Launcher.OpenedUris)
             {
-                _notes.AddRange(Launcher.OpenedUris.Skip(_launcherSeen).Select(uri => "opens " + uri));
+                Launcher.OpenedUris.Skip(_launcherSeen).ToList().ForEach(uri => Note("opens " + uri));
                 _launcherSeen = Launcher.OpenedUris.Count;
             }
-            _notes.ForEach(note => _text.AppendLine("* " + note));
-            _notes.Clear();
+            lock (_notes)
+            {
+                _notes.ForEach(note => _text.AppendLine("* " + note));
+                _notes.Clear();
+            }
             return _text.ToString();
         }
 
