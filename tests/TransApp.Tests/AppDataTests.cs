@@ -52,7 +52,7 @@ namespace TransApp.Tests
         {
             var platform = await RegisterAsync();
             var preferences = new PrefrencesService();
-            var api = new ApiManager(new Utility.RestServices.HttpClientHandler(), preferences, platform, null);
+            var api = CreateApiManager(platform, preferences);
             var tokens = await SignInAsync(api, platform);
             preferences.Set("AccessToken", "stale");
             preferences.Set("RefreshToken", tokens.RefreshToken);
@@ -71,7 +71,7 @@ namespace TransApp.Tests
         {
             var platform = await RegisterAsync();
             var preferences = new PrefrencesService();
-            var api = new ApiManager(new Utility.RestServices.HttpClientHandler(), preferences, platform, null);
+            var api = CreateApiManager(platform, preferences);
             preferences.Set("AccessToken", (await SignInAsync(api, platform)).AccessToken);
 
             var stop = await api.GetDataObjectFromAPI<JObject>(platform.ApiBaseUrl + "stop/getStopDetails/NOSTOP");
@@ -134,6 +134,18 @@ namespace TransApp.Tests
                 await Task.Delay(200);
             }
             return platform;
+        }
+
+        /// <summary>
+        /// The stand-in's API_TIMEOUT of "30" reads as 30 ms (Config: milliseconds), too short for a
+        /// test machine, so the client goes back to the default timeout.
+        /// </summary>
+        private static ApiManager CreateApiManager(BYPlatformServices platform, PrefrencesService preferences)
+        {
+            var http = new Utility.RestServices.HttpClientHandler();
+            var api = new ApiManager(http, preferences, platform, null);
+            http.HttpClient = new HttpClient();
+            return api;
         }
 
         private static async Task<LoginResponseModel> SignInAsync(ApiManager api, BYPlatformServices platform)
