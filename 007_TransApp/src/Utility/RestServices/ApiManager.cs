@@ -26,6 +26,7 @@ namespace TransApp.Utility.RestServices
     /// </summary>
     public class ApiManager : IApiManager
     {
+        // The values of Config.ApplicationJson, Config.ApiTimeoutKeyName and Config.Login's path.
         private const string ApplicationJson = "application/json";
         private const string ApiTimeoutKeyName = "API_TIMEOUT";
         private const string LoginPath = "oauth/login";
