@@ -177,6 +177,7 @@ namespace TransApp.ViewModels
             }
             Config.LoadOrTripDetailPageTitle = pageTitle;
             Config.CanEditAttachments = !isOffered;
+            Config.IsCompletedAssignment = false;
             GenericHelper.SetTeamAndRelay_WorkflowRelated_Flags(selectedLoadOrTrip);
             await App.navigationService.PushAsync(IocHelper.Resolve<TripDetailPage>());
         }
