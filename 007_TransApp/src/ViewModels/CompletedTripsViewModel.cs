@@ -88,7 +88,6 @@ namespace TransApp.ViewModels
             Config.CurrentLoadStatus = "Completed";
             Config.LoadOrTripDetailPageTitle = TransportResource.Rx(isLoad ? "TripDetail_CompletedLoad_PageTitle" : "TripDetail_CompletedTrip_PageTitle");
             Config.CanEditAttachments = true;
-            Config.IsCompletedAssignment = true;
             await App.navigationService.PushAsync(IocHelper.Resolve<TripDetailPage>());
         }
 

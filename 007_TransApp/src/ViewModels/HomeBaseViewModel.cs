@@ -6,7 +6,6 @@ using BrariNor.Xamarin.Core.View.Pages;
 using TransApp.Base;
 using TransApp.DataManager.Interfaces;
 using TransApp.Helper;
-using TransApp.Model;
 using TransApp.Model.OAuth;
 using TransApp.Utility;
 using TransApp.Views;
@@ -162,24 +161,6 @@ namespace TransApp.ViewModels
             App.IsLiamSSOEnabled = App.IsSamlSSOEnabled = false;
             App.Navigation.Navigation.InsertPageBefore(new RegistrationPage(IocHelper.Resolve<SplashPage>()), App.Navigation.Navigation.NavigationStack[0]);
             await App.navigationService.PopToRootAsync(false);
-        }
-
-        /// <summary>
-        /// Opens the details of a load or trip picked on the driver's home page. Offers are read
-        /// only: their attachments can't be changed.
-        /// </summary>
-        public async Task GetLoadOrTripDetails(string pageTitle, Entity selectedLoadOrTrip, bool isOffered)
-        {
-            if (!App.IsConnected)
-            {
-                App.DisplayNotConnectedAlert();
-                return;
-            }
-            Config.LoadOrTripDetailPageTitle = pageTitle;
-            Config.CanEditAttachments = !isOffered;
-            Config.IsCompletedAssignment = false;
-            GenericHelper.SetTeamAndRelay_WorkflowRelated_Flags(selectedLoadOrTrip);
-            await App.navigationService.PushAsync(IocHelper.Resolve<TripDetailPage>());
         }
     }
 }

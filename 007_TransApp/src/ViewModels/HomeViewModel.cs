@@ -314,16 +314,6 @@ namespace TransApp.ViewModels
         }
         public bool flag;
 
-        /// <summary>
-        /// Before the first offer is opened, the on-duty refresh that GetDataOnAppearing only
-        /// started is run to its end, so the details page reads a settled on-duty state.
-        /// </summary>
-        public async Task TaskExecutionSerialToDOL(Entity selectedLoadOrTrip)
-        {
-            await ShowOrHideOnDutyNavBar();
-            Config.SerialToDOLExecuted = true;
-        }
-
         private async Task ShowOrHideOnDutyNavBar()
         {
             if (!App.IsConnected)
