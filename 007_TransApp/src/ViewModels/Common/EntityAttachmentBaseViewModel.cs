@@ -48,6 +48,7 @@ namespace TransApp.ViewModels.Common
         private string _stopAttachmentsLoadId;
         private string _stopAttachmentsStopLocation;
         private string _stopAttachmentsStopName;
+        private string _stopsCount;
         private View _stopBottomAttachmentsView;
         private View _shipmentBottomAttachmentsView;
 
@@ -103,6 +104,7 @@ namespace TransApp.ViewModels.Common
         public string StopAttachmentsLoadId { get => _stopAttachmentsLoadId; set => SetProperty(ref _stopAttachmentsLoadId, value); }
         public string StopAttachmentsStopLocation { get => _stopAttachmentsStopLocation; set => SetProperty(ref _stopAttachmentsStopLocation, value); }
         public string StopAttachmentsStopName { get => _stopAttachmentsStopName; set => SetProperty(ref _stopAttachmentsStopName, value); }
+        public string StopsCount { get => _stopsCount; set => SetProperty(ref _stopsCount, value); }
         public View StopBottomAttachmentsView { get => _stopBottomAttachmentsView; set => SetProperty(ref _stopBottomAttachmentsView, value); }
         public View ShipmentBottomAttachmentsView { get => _shipmentBottomAttachmentsView; set => SetProperty(ref _shipmentBottomAttachmentsView, value); }
 
@@ -129,6 +131,7 @@ namespace TransApp.ViewModels.Common
             StopAttachmentsLoadId = _stopViewModel?.CurrentLoadID;
             StopAttachmentsStopLocation = stop?.StopLocation;
             StopAttachmentsStopName = stop?.StopName;
+            StopsCount = (_stopViewModel as CarrierAndEmployeeStopDetailsBaseViewModel)?.StopsCount ?? _shipmentViewModel?.StopsCount;
         }
 
         protected void SetAttachmentsPageTitle()
