@@ -1,6 +1,5 @@
 using BrariNor.Xamarin.Core.BYPlatformServices;
 using BrariNor.Xamarin.Core.DependencyInjection;
-using BrariNor.Xamarin.Core.Logging;
 using BrariNor.Xamarin.PushNotifications;
 using Rg.Plugins.Popup.Pages;
 using System;
@@ -102,7 +101,7 @@ namespace TransApp.ViewModels
             {
                 string eventTime = Utils.SendStandardDateTime(DateTime.Now);
                 IsBusy = true;
-                await _notificationDataAccess.UpdateNotificationReadStatus(message.Id, eventTime);
+                await _notificationDataAccess.UpdateNotificationReadStatus(message.Id, eventTime, true);
                 IsBusy = false;
             }
             await NotificationNavigateToPage(null, null, message.EntityId, message.EntityType);
