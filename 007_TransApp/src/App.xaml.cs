@@ -32,7 +32,6 @@ using TransApp.Services.BackgroundServices;
 using BrariNor.Xamarin.Core.BYPlatformServices;
 using TransApp.DataManager;
 using TransApp.DataManager.Interfaces;
-using BrariNor.Xamarin.UIControls.EntityCaptureControls;
 using System.Linq.Expressions;
 using TransApp.Base;
 using TransApp.Utility;
@@ -47,7 +46,9 @@ namespace TransApp
     public partial class App : ByApplication
     {
         #region Public Properties
-        public static readonly NavigationPage Navigation;
+        public static readonly NavigationPage Navigation = PlatformCore.Navigation;
+
+        public static readonly Color GrayColor = Color.Gray;
 
         public static bool isFetchingLocation = false;
 
