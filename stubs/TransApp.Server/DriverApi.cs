@@ -58,8 +58,12 @@ namespace TransApp.Server
             };
         }
 
+        /// <summary>ApiResponse; a failure's reason is also Details[0], where the app looks for it.</summary>
         public static JsonObject Reply(string message, JsonNode data = null) =>
-            new JsonObject { ["Message"] = message, ["Details"] = new JsonArray(), ["Data"] = data };
+            new JsonObject { ["Message"] = message, ["Details"] = message == "SUCCESS" ? new JsonArray() : new JsonArray(message), ["Data"] = data };
+
+        /// <summary>The reason the app knows for an on-duty call after the driver's duty ended.</summary>
+        public const string DutyGone = "OnDuty Entity was deleted";
 
         static IResult Fail(string message, int status = 400) => Results.Text(Reply(message).ToJsonString(), "application/json", statusCode: status);
 
@@ -73,7 +77,7 @@ namespace TransApp.Server
         {
             var p = store.Seed["ServerParameters"].AsObject();
             bool pick = ((string)stop["StopType"]).Contains("Pick"), drop = ((string)stop["StopType"]).Contains("Drop");
-            bool dock = p.Str("INCLUDE_LOADING_UNLOADING_DETAILS") == "TRUE", checkInOut = p.Str("STOP_CONFIRMATION_WORKFLOW") == "CHECK_IN_AND_CHECK_OUT";
+            bool dock = p.Str("INCLUDE_LOADING_UNLOADING_DETAILS") == "TRUE", checkInOut = p.Str("STOP_CONFIRMATION_WORKFLOW") != "QUICK_CONFIRM";
             string State(bool on) => on ? "Pending" : "NA";
             return new JsonObject
             {
@@ -220,7 +224,9 @@ namespace TransApp.Server
                 });
             }
 
-            api.MapPost("driver/updateOnDutyEntityDetails", (HttpContext c, Store store) => Json.Ok(Reply("SUCCESS", OnDutyModel(store, Code(c)))));
+            // The store is the only copy of the duty, so there is never anything to bring over (Data = Config.DataAlreadyInSync's text).
+            api.MapPost("driver/updateOnDutyEntityDetails", (HttpContext c, Store store) =>
+                DutyOf(store, Code(c)) == null ? Fail(DutyGone, 417) : Json.Ok(Reply("SUCCESS", "Data already in sync")));
 
             api.MapGet("driver/getUpcomingStop", (HttpContext c, Store store) =>
             {
@@ -299,7 +305,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty?.CurrentStopId == null || (body.Str("stopID") != null && body.Str("stopID") != duty.CurrentStopId))
                 {
-                    return Fail("The stop is not the current stop.");
+                    return duty == null ? Fail(DutyGone, 417) : Fail("The stop is not the current stop.");
                 }
                 var stop = store.Stop(duty.CurrentStopId).Stop;
                 stop["DisplayStatus"] = stop["TaskStatus"].AsObject().Any(t => (string)t.Value == "Pending") ? "Pending" : "Completed";
@@ -316,7 +322,7 @@ namespace TransApp.Server
                 var duty = DutyOf(store, Code(c));
                 if (duty == null)
                 {
-                    return Fail("OnDuty Entity was deleted");
+                    return Fail(DutyGone, 417);
                 }
                 duty.Entity["status"] = AssignmentState(duty.Entity);
                 duty.Entity["CurrentOperationalStatus"] = (string)duty.Entity["status"] == "Completed" ? "Completed" : "InTransit";
@@ -335,7 +341,7 @@ namespace TransApp.Server
                 }
                 entity["status"] = AssignmentState(entity);
                 var complete = (string)entity["status"] == "Completed";
-                return Json.Ok(new JsonObject { ["message"] = "SUCCESS", ["details"] = new JsonArray(), ["data"] = new JsonObject { ["assignmentComplete"] = complete } });
+                return Json.Ok(new JsonObject { ["message"] = "SUCCESS", ["details"] = null, ["data"] = new JsonObject { ["assignmentComplete"] = complete } });
             });
 
             api.MapPost("driver/updateLocation", async (HttpContext c, Store store) =>
@@ -355,15 +361,16 @@ namespace TransApp.Server
                     ["driverName"] = (string)store.UserByCode((string)d)?["Name"],
                     ["isActive"] = duty.ActiveDriver == (string)d
                 }).ToArray() ?? System.Array.Empty<JsonNode>();
-                return Json.Ok(new JsonObject { ["allDrivers"] = new JsonArray(drivers) });
+                return Json.Ok(new JsonObject { ["data"] = new JsonObject { ["allDrivers"] = new JsonArray(drivers) } });
             });
 
             api.MapPost("driver/driverSwap", async (HttpContext c, Store store) =>
             {
                 var body = await Json.Body(c.Request);
                 var duty = DutyOf(store, Code(c));
-                var to = body.Str("activeDriverCode") ?? body.Str("activeDriver") ?? body.Str("driverCD");
-                if (duty == null || to == null || !Has(duty.Entity, to) || duty.CurrentStopId != null)
+                // The passive driver takes over from the active one.
+                var to = body.Str("passiveDriverCode");
+                if (duty == null || to == null || !Has(duty.Entity, to) || body.Str("activeDriverCode") != duty.ActiveDriver || duty.CurrentStopId != null)
                 {
                     return Json.Ok(new JsonObject { ["message"] = "DRIVER_SWAP_FAILED" });
                 }
@@ -385,11 +392,27 @@ namespace TransApp.Server
                     return Json.Ok(new JsonObject());
                 }
                 var view = View(store, duty.Entity);
+                var stops = view["Stops"].AsArray();
+                // StopDetail = the stop + what the upcoming-stop and processing-stop answers carry, for offline use.
+                var details = stops.Select((s, i) =>
+                {
+                    var detail = (JsonObject)Store.Copy(s);
+                    foreach (var field in StopApi.Processing(store, duty.Entity, store.Stop((string)s["StopID"]).Stop).Where(f => detail[f.Key] == null))
+                    {
+                        detail[field.Key] = Store.Copy(field.Value);
+                    }
+                    detail["Latitude"] = s["Latitude"]?.ToString();
+                    detail["Longitude"] = s["Longitude"]?.ToString();
+                    detail["Distance"] = (string)duty.Entity["TotalDistance"];
+                    detail["DrivingMode"] = "DRIVING";
+                    detail["IsLastStop"] = i == stops.Count - 1;
+                    return (JsonNode)detail;
+                });
                 return Json.Ok(new JsonObject
                 {
                     ["LoadDetails"] = new JsonArray(view),
-                    ["StopDetails"] = Store.Copy(view["Stops"]),
-                    ["ShipmentDetails"] = Store.Copy(view["Shipments"]),
+                    ["StopDetails"] = new JsonArray(details.ToArray()),
+                    ["ShipmentDetails"] = new JsonArray(duty.Entity["Shipments"].AsArray().Select(s => StopApi.Shipment(store, duty.Entity, s.AsObject())).ToArray()),
                     ["StopPODCodes"] = Store.Copy(store.Seed["ReasonCodes"]["StopPod"])
                 });
             });
@@ -451,8 +474,9 @@ namespace TransApp.Server
 
             api.MapGet("activity/getDriverActivities", (string startDate, HttpContext c, Store store) =>
             {
-                var day = DateTime.TryParse(startDate, null, System.Globalization.DateTimeStyles.AdjustToUniversal, out var d) ? d.Date : DateTime.UtcNow.Date;
-                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && DateTime.TryParse((string)a["StartDate"], out var s) && s.Date == day);
+                // startDate = the device's midnight in UTC: the activities that start within the 24 hours from it.
+                var from = Json.Date(startDate) ?? DateTime.UtcNow.Date;
+                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && Json.Date((string)a["StartDate"]) is DateTime s && s >= from && s < from.AddDays(1));
                 return Json.Ok(new JsonObject { ["Data"] = Store.Array(list) });
             });
 
@@ -469,7 +493,7 @@ namespace TransApp.Server
                 {
                     return Fail("Activity already in progress");
                 }
-                var activity = Activity(store, Code(c), body, body.Str("reportedDate") ?? DateTime.UtcNow.ToString("s"), null);
+                var activity = Activity(store, Code(c), body, Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s"), null);
                 store.Activities.Add(activity);
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));
             });
@@ -482,7 +506,7 @@ namespace TransApp.Server
                 {
                     return Fail("No activity in progress");
                 }
-                current["EndDate"] = body.Str("reportedDate") ?? DateTime.UtcNow.ToString("s");
+                current["EndDate"] = Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s");
                 current["EndDriverActivityId"] = "A" + store.NextId++;
                 return Json.Ok(Reply("SUCCESS", Store.Copy(current)));
             });
@@ -490,11 +514,12 @@ namespace TransApp.Server
             api.MapPost("activity/createDriverActivity", async (HttpContext c, Store store) =>
             {
                 var body = await Json.Body(c.Request);
-                if (!DateTime.TryParse(body.Str("startDate"), out var start) || (DateTime.TryParse(body.Str("endDate"), out var end) && end < start))
+                var start = Json.Date(body.Str("startDate"));
+                if (start == null || Json.Date(body.Str("endDate")) < start)
                 {
                     return Fail("The start date is missing or after the end date.");
                 }
-                var activity = Activity(store, Code(c), body, body.Str("startDate"), body.Str("endDate"));
+                var activity = Activity(store, Code(c), body, Json.Iso(body.Str("startDate")), Json.Iso(body.Str("endDate")));
                 store.Activities.Add(activity);
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));
             });
@@ -511,7 +536,7 @@ namespace TransApp.Server
                 {
                     if (!string.IsNullOrEmpty(body.Str(field)))
                     {
-                        activity[key] = body.Str(field);
+                        activity[key] = key == "ActivityCode" ? body.Str(field) : Json.Iso(body.Str(field));
                     }
                 }
                 return Json.Ok(Reply("SUCCESS", Store.Copy(activity)));

@@ -21,6 +21,19 @@ namespace TransApp.Server
                 ["Domain"] = c.Request.Host.Host
             })));
 
+            // Auto geo data: the position rides in the query (?/api=AutoGeo&LoadID|TripID=..&Driver=..&CurrentLatitude=..).
+            api.MapPost("", (HttpContext c, Store store) =>
+            {
+                var point = new JsonObject(Store.NodeOptions);
+                foreach (var q in c.Request.Query)
+                {
+                    point[q.Key] = q.Value.ToString();
+                }
+                point["driverCode"] = DriverApi.Code(c);
+                store.Events.Add(point);
+                return Json.Ok(true);
+            });
+
             api.MapGet("notification/getCurrentCount", (HttpContext c, Store store) =>
                 Json.Ok(new JsonObject { ["count"] = Notifications(c, store).Count(n => !(bool)n["readStatus"]).ToString() }));
 
@@ -93,7 +106,12 @@ namespace TransApp.Server
                 return file == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String((string)file["Content"]), "application/octet-stream", (string)file["Name"]);
             });
 
-            api.MapPost("attachment/getUserPic", (HttpContext c, Store store) => Picture(store, UserName(c)));
+            api.MapPost("attachment/getUserPic", async (HttpContext c, Store store) =>
+            {
+                // BaseRequestModel {userId}: a driver code or user name asks for that user's picture.
+                var asked = (await Json.Body(c.Request)).Str("userId");
+                return Picture(store, (string)(store.UserByCode(asked) ?? store.UserByName(asked))?["UserName"] ?? UserName(c));
+            });
             api.MapGet("attachment/getUserPic", (HttpContext c, Store store) =>
             {
                 var code = c.Request.Query.Select(q => q.Value.ToString()).FirstOrDefault() ?? "";
@@ -185,7 +203,7 @@ namespace TransApp.Server
                     ["FileType"] = fields.Str("FileType"),
                     ["Name"] = name ?? id,
                     ["CreatedBy"] = UserName(c),
-                    ["CreatedDate"] = fields.Str("intiatedDate") ?? DateTime.UtcNow.ToString("s"),
+                    ["CreatedDate"] = Json.Iso(fields.Str("intiatedDate")) ?? DateTime.UtcNow.ToString("s"),
                     ["Content"] = Convert.ToBase64String(bytes)
                 });
                 if (fields.Str("Category") == "SIGN")

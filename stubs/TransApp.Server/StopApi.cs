@@ -12,10 +12,22 @@ namespace TransApp.Server
         static string Query(HttpContext c, string name) =>
             c.Request.Query.FirstOrDefault(q => string.Equals(q.Key, name, StringComparison.OrdinalIgnoreCase)).Value.FirstOrDefault();
 
-        /// <summary>Marks one task of the stop done; only a stop that is being processed has tasks.</summary>
-        static IResult Task(Store store, JsonObject body, Func<JsonObject, string> task)
+        /// <summary>
+        /// Marks one task of the stop done; only a stop that is being processed has tasks. Refusals as the app reads them:
+        /// 417 when the driver's duty is gone, 409 when the task was done already.
+        /// </summary>
+        static async Task<IResult> DoTask(HttpContext c, Store store, Func<JsonObject, string> task)
         {
+            var body = await Json.Body(c.Request);
             var stop = store.Stop(body.Str("stopID")).Stop;
+            if ((string)AuthApi.Session(c).User["UserType"] != "Driver")
+            {
+                return stop == null ? Fail("Unknown stop", 404) : Office(store, stop, task(stop));
+            }
+            if (DriverApi.DutyOf(store, DriverApi.Code(c)) == null)
+            {
+                return Fail(DriverApi.DutyGone, 417);
+            }
             if (stop?["TaskStatus"] is not JsonObject tasks)
             {
                 return Fail("The stop is not being processed.");
@@ -23,11 +35,42 @@ namespace TransApp.Server
             var name = task(stop);
             if ((string)tasks[name] == "Completed")
             {
-                return Fail("This task is already completed");
+                return Fail(TaskDone, 409);
             }
             tasks[name] = "Completed";
             return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
         }
+
+        /// <summary>
+        /// A carrier or employee confirms for the driver: check-in confirms the delivery, check-out the pickup (with
+        /// the steps before them). The stop is completed once the four tasks the office sees are done or not needed.
+        /// </summary>
+        static IResult Office(Store store, JsonObject stop, string name)
+        {
+            var tasks = (stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop)).AsObject();
+            var side = name == "CheckIn" ? new[] { "CheckIn", "StartDelivery", "CompleteDrop" } : new[] { "CheckIn", "CheckOut", "StartPickup", "CompletePick" };
+            if (side.All(n => (string)tasks[n] != "Pending"))
+            {
+                return Fail(TaskDone, 409);
+            }
+            foreach (var n in side.Where(n => (string)tasks[n] == "Pending"))
+            {
+                tasks[n] = "Completed";
+            }
+            OfficeDone(stop);
+            return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
+        }
+
+        static void OfficeDone(JsonObject stop)
+        {
+            if (new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.All(n => (string)stop["TaskStatus"][n] != "Pending"))
+            {
+                stop["DisplayStatus"] = "Completed";
+            }
+        }
+
+        /// <summary>The reason the app knows for a task that another device or user did first.</summary>
+        const string TaskDone = "This task is already completed";
 
         /// <summary>The delivery was confirmed (signature or code): the stop's authentication task is done.</summary>
         public static void Authenticated(Store store, string stopId)
@@ -36,6 +79,21 @@ namespace TransApp.Server
             {
                 tasks["Authentication"] = "Completed";
             }
+        }
+
+        /// <summary>
+        /// The stop's tasks as carriers and employees read them: {TaskName, IsComplete} for each task name the app
+        /// knows. A stop not yet processed has its tasks open; a completed one without a record has those that apply done.
+        /// </summary>
+        static JsonArray TaskList(Store store, JsonObject stop)
+        {
+            var tasks = stop["TaskStatus"] as JsonObject ?? DriverApi.NewTasks(store, stop);
+            var completed = (string)stop["DisplayStatus"] == "Completed";
+            return new JsonArray(new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.Select(n => (JsonNode)new JsonObject
+            {
+                ["TaskName"] = n,
+                ["IsComplete"] = (string)tasks[n] == "Completed" || completed && (string)tasks[n] != "NA"
+            }).ToArray());
         }
 
         static bool IsPick(JsonObject stop) => ((string)stop["StopType"]).StartsWith("Pick");
@@ -59,17 +117,26 @@ namespace TransApp.Server
                     : Json.Ok(DriverApi.View(store, entity)["Stops"].AsArray().First(s => (string)s["StopID"] == id).DeepClone());
             });
 
-            api.MapPost("stop/stopCheckin", async (HttpContext c, Store store) => Task(store, await Json.Body(c.Request), s => "CheckIn"));
-            api.MapPost("stop/stopCheckout", async (HttpContext c, Store store) => Task(store, await Json.Body(c.Request), s => "CheckOut"));
-            api.MapPost("stop/trailerLoadingUnloadingStart", async (HttpContext c, Store store) =>
-                Task(store, await Json.Body(c.Request), s => IsPick(s) ? "StartPickup" : "StartDelivery"));
-            api.MapPost("stop/trailerLoadingUnloadingEnd", async (HttpContext c, Store store) =>
-                Task(store, await Json.Body(c.Request), s => IsPick(s) ? "CompletePick" : "CompleteDrop"));
+            api.MapPost("stop/stopCheckin", (HttpContext c, Store store) => DoTask(c, store, s => "CheckIn"));
+            api.MapPost("stop/stopCheckout", (HttpContext c, Store store) => DoTask(c, store, s => "CheckOut"));
+            api.MapPost("stop/trailerLoadingUnloadingStart", (HttpContext c, Store store) =>
+                DoTask(c, store, s => IsPick(s) ? "StartPickup" : "StartDelivery"));
+            api.MapPost("stop/trailerLoadingUnloadingEnd", (HttpContext c, Store store) =>
+                DoTask(c, store, s => IsPick(s) ? "CompletePick" : "CompleteDrop"));
 
             api.MapPost("stop/updatePODStatus", async (HttpContext c, Store store) =>
             {
                 var body = await Json.Body(c.Request);
                 var (entity, stop) = store.Stop(body.Str("StopID"));
+                var office = (string)AuthApi.Session(c).User["UserType"] != "Driver";
+                if (office && stop != null)
+                {
+                    stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop);
+                }
+                else if (!office && DriverApi.DutyOf(store, DriverApi.Code(c)) == null)
+                {
+                    return Fail(DriverApi.DutyGone, 417);
+                }
                 if (stop?["TaskStatus"] is not JsonObject tasks)
                 {
                     return Fail("The stop is not being processed.");
@@ -97,6 +164,10 @@ namespace TransApp.Server
                 }
                 tasks["PodStatus"] = "Completed";
                 tasks["ProofProcessing"] = "Completed";
+                if (office)
+                {
+                    OfficeDone(stop);
+                }
                 return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
             });
 
@@ -115,25 +186,7 @@ namespace TransApp.Server
             api.MapGet("stop/processingStop", (HttpContext c, Store store) =>
             {
                 var (entity, stop) = store.Stop(Query(c, "stopID"));
-                if (stop == null)
-                {
-                    return Fail("Unknown stop", 404);
-                }
-                JsonArray Side(string side) => new JsonArray(DriverApi.Shipments(entity, stop, side).Select(s => Shipment(store, entity, s)).ToArray());
-                var picks = Side("PickStopID");
-                var drops = Side("DropStopID");
-                return Json.Ok(new JsonObject
-                {
-                    ["StopID"] = (string)stop["StopID"],
-                    ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
-                    ["PickShipments"] = picks,
-                    ["DropShipments"] = drops,
-                    ["IsPickShipmentVisible"] = picks.Count > 0,
-                    ["IsDropShipmentVisible"] = drops.Count > 0,
-                    ["PodAttached"] = store.Attachments.Any(a => (string)a["EntityCode"] == (string)stop["StopID"]),
-                    ["NumOfAttachments"] = store.Attachments.Count(a => (string)a["EntityCode"] == (string)stop["StopID"]),
-                    ["ReportedDate"] = DateTime.UtcNow.ToString("s")
-                });
+                return stop == null ? Fail("Unknown stop", 404) : Json.Ok(Processing(store, entity, stop));
             });
 
             foreach (var verb in new[] { "GET", "POST" })
@@ -151,8 +204,8 @@ namespace TransApp.Server
                         ["Data"] = new JsonObject
                         {
                             ["StopType"] = (string)stop["StopType"],
-                            ["TaskStatus"] = stop["TaskStatus"] == null ? null : DriverApi.TaskView(stop),
-                            ["TmuStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming"
+                            ["TaskStatus"] = TaskList(store, stop),
+                            ["TmuStatus"] = (string)stop["DisplayStatus"] == "Completed" ? "Completed" : "Pending"
                         }
                     });
                 });
@@ -164,7 +217,15 @@ namespace TransApp.Server
 
             api.MapGet("shipment/shipmentDetail", (HttpContext c, Store store) =>
             {
-                var id = Query(c, "shipmentID") ?? Query(c, "shipmentId");
+                var id = Query(c, "shipmentID");
+                if (id == null)
+                {
+                    // Only a stop asked: the list of the shipments picked or dropped there.
+                    var (owner, stop) = store.Stop(Query(c, "stopId"));
+                    return stop == null ? Fail("Unknown stop", 404) : Json.Ok(new JsonArray(owner["Shipments"].AsArray()
+                        .Where(s => (string)s["PickStopID"] == (string)stop["StopID"] || (string)s["DropStopID"] == (string)stop["StopID"])
+                        .Select(s => Shipment(store, owner, s.AsObject())).ToArray()));
+                }
                 var entity = store.Entities.FirstOrDefault(e => e["Shipments"].AsArray().Any(s => (string)s["ShipmentId"] == id));
                 var shipment = entity?["Shipments"].AsArray().First(s => (string)s["ShipmentId"] == id).AsObject();
                 return shipment == null ? Fail("Unknown shipment", 404) : Json.Ok(Shipment(store, entity, shipment));
@@ -174,7 +235,7 @@ namespace TransApp.Server
             {
                 var body = await Json.Body(c.Request);
                 var stop = store.Stop(body.Str("StopID")).Stop;
-                if (stop == null || !DateTime.TryParse(body.Str("UpdatedDate"), out _))
+                if (stop == null || Json.Date(body.Str("UpdatedDate")) == null)
                 {
                     return Fail("Unknown stop or date.");
                 }
@@ -182,7 +243,7 @@ namespace TransApp.Server
                 {
                     return Fail("Unknown reason code.");
                 }
-                stop["EstimatedTimeOfArrival"] = body.Str("UpdatedDate");
+                stop["EstimatedTimeOfArrival"] = Json.Iso(body.Str("UpdatedDate"));
                 stop["EtaReason"] = body.Str("Reason");
                 return Json.Ok(DriverApi.Reply("SUCCESS"));
             });
@@ -194,7 +255,7 @@ namespace TransApp.Server
                 {
                     return Fail("Unknown entity", 404);
                 }
-                body["reportedDate"] = body.Str("intiatedDate") ?? DateTime.UtcNow.ToString("s");
+                body["reportedDate"] = Json.Iso(body.Str("intiatedDate")) ?? DateTime.UtcNow.ToString("s");
                 store.Events.Add(body);
                 return Json.Ok(DriverApi.Reply("SUCCESS"));
             });
@@ -216,7 +277,9 @@ namespace TransApp.Server
                 if (valid)
                 {
                     store.Otps.Remove(Query(c, "userId"));
-                    Authenticated(store, DriverApi.DutyOf(store, (string)store.UserByName(Query(c, "userId"))?["EntityCode"] ?? "")?.CurrentStopId);
+                    // userId: the driver's code (App.UserPersonaData.EntityCode) or user name.
+                    var user = store.UserByCode(Query(c, "userId")) ?? store.UserByName(Query(c, "userId"));
+                    Authenticated(store, DriverApi.DutyOf(store, (string)user?["EntityCode"] ?? "")?.CurrentStopId);
                 }
                 return Json.Ok(new JsonObject { ["Info"] = valid ? "valid" : "invalid" });
             });
@@ -224,11 +287,34 @@ namespace TransApp.Server
             MapDock(api);
         }
 
-        static JsonNode Shipment(Store store, JsonObject entity, JsonObject shipment)
+        /// <summary>The stop as ProcessingStopModel reads it: its shipments by side and its attachments.</summary>
+        public static JsonObject Processing(Store store, JsonObject entity, JsonObject stop)
+        {
+            JsonArray Side(string side) => new JsonArray(DriverApi.Shipments(entity, stop, side).Select((s, i) => Shipment(store, entity, s, i + 1)).ToArray());
+            var picks = Side("PickStopID");
+            var drops = Side("DropStopID");
+            var files = store.Attachments.Where(a => (string)a["EntityCode"] == (string)stop["StopID"]).ToList();
+            return new JsonObject
+            {
+                ["StopID"] = (string)stop["StopID"],
+                ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
+                ["PickShipments"] = picks,
+                ["DropShipments"] = drops,
+                ["IsPickShipmentVisible"] = picks.Count > 0,
+                ["IsDropShipmentVisible"] = drops.Count > 0,
+                ["PodAttached"] = files.Any(a => ((string)a["Category"])?.StartsWith("POD") == true),
+                ["NumOfAttachments"] = files.Count,
+                ["ReportedDate"] = DateTime.UtcNow.ToString("s")
+            };
+        }
+
+        public static JsonNode Shipment(Store store, JsonObject entity, JsonObject shipment, int seq = 1)
         {
             var view = (JsonObject)Store.Copy(shipment);
+            view["Seq"] = seq.ToString();
             view["ShipmentStatus"] ??= "Planned";
-            view["LoadID"] = (string)entity["LoadID"];
+            // On a trip, the load is the one its pick stop belongs to.
+            view["LoadID"] = (string)entity["Stops"].AsArray().FirstOrDefault(t => (string)t["StopID"] == (string)shipment["PickStopID"])?["LoadID"] ?? (string)entity["LoadID"];
             view["NumOfAttachments"] = store.Attachments.Count(a => (string)a["EntityCode"] == (string)shipment["ShipmentId"]);
             view["ReferenceNumbersList"] = new JsonArray(new JsonObject
             {
@@ -246,9 +332,11 @@ namespace TransApp.Server
             {
                 return Fail("Unknown entity", 404);
             }
+            var carrier = (string)store.List("Users").FirstOrDefault(u => (string)u["EntityCode"] == (string)entity["CarrierCode"])?["CarrierDescription"];
             var statuses = new JsonArray(store.Events.Where(e => e.Str("entityID") == id).Select(e => (JsonNode)new JsonObject
             {
                 ["status"] = e.Str("eventText") ?? e.Str("eventCode"),
+                ["carrier"] = carrier,
                 ["updateDate"] = e.Str("reportedDate") ?? e.Str("updatedDateTime"),
                 ["city"] = e.Str("city"),
                 ["state"] = e.Str("state"),
@@ -284,11 +372,12 @@ namespace TransApp.Server
                 var body = c.Request.Method == "POST" ? await Json.Body(c.Request) : new JsonObject();
                 string Field(string n) => body.Str(n) ?? Query(c, n);
                 var stop = store.Stop(Field("stopId")).Stop;
-                if (stop == null || !DateTime.TryParse(Field("startDate"), out var wanted))
+                if (stop == null || Json.Date(Field("startDate")) is not DateTime wanted)
                 {
                     return Fail("Unknown stop or date.");
                 }
-                var hours = double.TryParse(Field("duration"), out var h) && h > 0 ? h : 1;
+                // duration: minutes (the app's slider).
+                var hours = double.TryParse(Field("duration"), System.Globalization.CultureInfo.InvariantCulture, out var m) && m > 0 ? m / 60 : 1;
                 var exact = new JsonArray();
                 var close = new JsonArray();
                 foreach (var dock in store.List("Docks").Where(d => (string)d["LocationID"] == (string)stop["locationID"]))
@@ -325,15 +414,20 @@ namespace TransApp.Server
                 {
                     return Fail(error);
                 }
+                var id = "DC-" + store.NextId++;
+                while (Commitments(store).Any(d => (string)d["DockCommitmentID"] == id))
+                {
+                    id = "DC-" + store.NextId++;
+                }
                 var dock = new JsonObject
                 {
-                    ["DockCommitmentID"] = "DC-" + store.NextId++,
+                    ["DockCommitmentID"] = id,
                     ["DockID"] = body.Str("DockID"),
                     ["LoadID"] = (string)entity["LoadID"],
                     ["TripID"] = (string)entity["TripID"],
                     ["StopID"] = (string)stop["StopID"],
-                    ["StartDate"] = body.Str("StartDate"),
-                    ["EndDate"] = body.Str("EndDate"),
+                    ["StartDate"] = Json.Iso(body.Str("StartDate")),
+                    ["EndDate"] = Json.Iso(body.Str("EndDate")),
                     ["UserID"] = (string)AuthApi.Session(c).User["UserName"]
                 };
                 Commitments(store).Add(dock);
@@ -350,8 +444,8 @@ namespace TransApp.Server
                     return Fail(error);
                 }
                 dock["DockID"] = body.Str("DockID");
-                dock["StartDate"] = body.Str("StartDate");
-                dock["EndDate"] = body.Str("EndDate");
+                dock["StartDate"] = Json.Iso(body.Str("StartDate"));
+                dock["EndDate"] = Json.Iso(body.Str("EndDate"));
                 return Json.Ok(DockDetails(store, dock));
             });
 
@@ -377,7 +471,7 @@ namespace TransApp.Server
             {
                 return "The dock does not serve this stop.";
             }
-            if (!DateTime.TryParse(body.Str("StartDate"), out var start) || !DateTime.TryParse(body.Str("EndDate"), out var end) || end <= start)
+            if (Json.Date(body.Str("StartDate")) is not DateTime start || Json.Date(body.Str("EndDate")) is not DateTime end || end <= start)
             {
                 return "The time span is not valid.";
             }
