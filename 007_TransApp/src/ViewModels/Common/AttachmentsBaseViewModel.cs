@@ -673,9 +673,9 @@ namespace TransApp.ViewModels.Common
                     foreach (var item in AttachmentList)
                     {
 
-                        // Every attachment gets the same category. It is POD only when the current
-                        // stop allowed POD.
-                        item.Category = IsPodEnabled ? AttachmentCategory.POD : AttachmentCategory.Other;
+                        // An attachment is a POD (image or file) only when the current stop allowed
+                        // POD.
+                        item.Category = !IsPodEnabled ? AttachmentCategory.OTHER : item.IsAttachmentAnImage ? AttachmentCategory.POD_IMG : AttachmentCategory.POD_FILE;
                     }
 
                     // Attachments are sent now when a connection is present. Otherwise they are

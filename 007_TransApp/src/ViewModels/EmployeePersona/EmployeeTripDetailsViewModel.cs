@@ -236,7 +236,7 @@ namespace TransApp.ViewModels.EmployeePersona
                 if (Config.UserType != UserType.Employee)
                 {
                     if (Config.CurrentLoadOperationalStatus ==
-                        CarrierLoadStatus.Accepted ||
+                        CarrierLoadStatus.TenderAccepted ||
                         Config.CurrentLoadOperationalStatus ==
                         CarrierLoadStatus.Planned)
                         Config.CanEditAttachments = false;
