@@ -394,7 +394,7 @@ namespace TransApp.Views.ViewComponents
         /// </summary>
         private void SearchIcon_Clicked(object sender, EventArgs e)
         {
-            MessagingCenter.Send(this, AppConstants.LaunchSearchNavBarCommand);
+            MessagingCenter.Send(this, "LaunchSearchNavBarCommand");
         }
 
         private async void BtnActivityLog_OnClicked(object sender, EventArgs e)
