@@ -224,6 +224,12 @@ namespace TransApp
         public App() : base()
         {
             InitializeComponent();
+            // Code reads the font resources as strings, so each OnPlatform font becomes its value
+            // for this platform.
+            foreach (var font in new[] { "regularRoboto", "semiBoldRoboto", "boldRoboto" })
+            {
+                Resources[font] = (string)(OnPlatform<string>)Resources[font];
+            }
             DbService = IocHelper.Resolve<IDatabaseService>();
             displayService = IocHelper.Resolve<IDisplayService>();
             networkService = IocHelper.Resolve<INetworkService>();
