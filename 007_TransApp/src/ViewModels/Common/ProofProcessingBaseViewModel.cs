@@ -140,6 +140,14 @@ namespace TransApp.ViewModels.Common
             attachment.IsChecked = true;
         }
 
+        /// <summary>
+        /// The group header's Select starts choosing documents for deletion; Clear ends it.
+        /// </summary>
+        public void OnHeaderSelectClicked(AttachmentGroup group)
+        {
+            SetEditMode(!IsAttachmentTopBarVisible);
+        }
+
         private void SetEditMode(bool enabled)
         {
             IsAttachmentTopBarVisible = enabled;
