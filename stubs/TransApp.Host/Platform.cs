@@ -92,7 +92,7 @@ namespace TransApp.Host
 
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the host.");
+            public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStore(Path.Combine(FileSystem.CacheDirectory, "isolated"));
 
             public void OpenUriAction(Uri uri) => Launcher.OpenAsync(uri);
 
@@ -114,6 +114,27 @@ namespace TransApp.Host
         }
 
         /// <summary>Animations are off, as with the phone's animator duration scale at zero: they end at once.</summary>
+        /// <summary>The app's isolated storage (Xamarin.Forms' image cache) as a folder under the device's cache.</summary>
+        private sealed class FolderStore : IIsolatedStorageFile
+        {
+            private readonly string _root;
+
+            public FolderStore(string root)
+            {
+                _root = root;
+                Directory.CreateDirectory(root);
+            }
+
+            private string Full(string path) => Path.Combine(_root, path.TrimStart('/', '\\'));
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
+        }
+
         private sealed class HostTicker : Ticker
         {
             public override bool SystemEnabled => false;
