@@ -463,7 +463,7 @@ namespace TransApp.Server
             });
         }
 
-        /// <summary>A commitment needs a dock of the stop's location, a valid time span and no overlap with another one.</summary>
+        /// <summary>A commitment needs a dock of the stop's location, a valid time span, no overlap with another one, and is the stop's only one.</summary>
         static string Check(Store store, JsonObject body, JsonObject stop, JsonObject self)
         {
             var dock = store.List("Docks").FirstOrDefault(d => (string)d["DockID"] == body.Str("DockID"));
@@ -474,6 +474,10 @@ namespace TransApp.Server
             if (Json.Date(body.Str("StartDate")) is not DateTime start || Json.Date(body.Str("EndDate")) is not DateTime end || end <= start)
             {
                 return "The time span is not valid.";
+            }
+            if (self == null && store.Seed["DockCommitments"].AsArray().Any(d => (string)d["StopID"] == (string)stop["StopID"]))
+            {
+                return "The stop has a dock commitment already.";
             }
             var overlap = store.Seed["DockCommitments"].AsArray().Any(d => d != self && (string)d["DockID"] == (string)dock["DockID"]
                 && DateTime.Parse((string)d["StartDate"]) < end && DateTime.Parse((string)d["EndDate"]) > start);
