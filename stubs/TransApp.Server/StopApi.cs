@@ -385,7 +385,8 @@ namespace TransApp.Server
                     for (var start = wanted.Date.AddHours((int)dock["OpenHour"]); start.AddHours(hours) <= wanted.Date.AddHours((int)dock["CloseHour"]); start = start.AddHours(1))
                     {
                         var end = start.AddHours(hours);
-                        var taken = Commitments(store).Any(d => (string)d["DockID"] == (string)dock["DockID"]
+                        // The stop's own commitment (being rebooked) does not block its slot.
+                        var taken = Commitments(store).Any(d => (string)d["DockID"] == (string)dock["DockID"] && (string)d["StopID"] != (string)stop["StopID"]
                             && DateTime.Parse((string)d["StartDate"]) < end && DateTime.Parse((string)d["EndDate"]) > start);
                         if (taken || Math.Abs((start - wanted).TotalHours) > 3)
                         {
