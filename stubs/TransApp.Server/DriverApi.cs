@@ -348,6 +348,7 @@ namespace TransApp.Server
             {
                 var body = await Json.Body(c.Request);
                 body["driverCode"] = Code(c);
+                body["reportedDate"] = Json.Iso(body.Str("updatedDateTime")) ?? DateTime.UtcNow.ToString("s");
                 store.Events.Add(body);
                 return Json.Ok(true);
             });
