@@ -280,7 +280,10 @@ namespace TransApp.Server
                 {
                     return Fail("The stop is not a skipped stop of the assignment.");
                 }
-                Arrive(store, duty, stop);
+                // The driver heads back to it: it is the upcoming stop again (the app then opens the map
+                // with getUpcomingStop and arrives through arriveAtStop).
+                stop["DisplayStatus"] = "Upcoming";
+                Log(store, duty.Entity, "Revisiting " + (string)stop["StopName"], stop);
                 return Json.Ok(Reply("SUCCESS"));
             });
 
