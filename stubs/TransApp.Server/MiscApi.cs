@@ -76,7 +76,7 @@ namespace TransApp.Server
             });
 
             api.MapPost("attachment/getEntityAttachment", (string entityCode, string entityType, Store store) =>
-                Json.Ok(new JsonArray(store.Attachments.Where(a => (string)a["EntityCode"] == entityCode && string.Equals((string)a["EntityType"], entityType, StringComparison.OrdinalIgnoreCase))
+                Json.Ok(new JsonArray(store.Attachments.Where(a => (string)a["EntityCode"] == entityCode && string.Equals(Kind((string)a["EntityType"]), Kind(entityType), StringComparison.OrdinalIgnoreCase))
                     .Select(a => (JsonNode)new JsonObject
                     {
                         ["Id"] = (string)a["Id"],
@@ -150,6 +150,9 @@ namespace TransApp.Server
 
             api.MapPost("attachment/deleteUserProfilePic", (HttpContext c, Store store) => Json.Ok(store.Pictures.Remove(UserName(c))));
         }
+
+        /// <summary>A shipment's files sent from the processing stop (PROESSINGSTOP_SHIPMENT) are the shipment's files.</summary>
+        static string Kind(string entityType) => entityType == "PROESSINGSTOP_SHIPMENT" ? "SHIPMENT" : entityType;
 
         static IResult Picture(Store store, string user) =>
             store.Pictures.TryGetValue(user, out var bytes) ? Results.Bytes(bytes, "image/jpeg") : Results.NotFound();
