@@ -17,13 +17,17 @@ namespace TransApp.Server
 
         static bool Status(JsonObject e, params string[] states) => states.Contains((string)e["CurrentOperationalStatus"]);
 
+        /// <summary>The employee's tabs (and their detail calls) split the entities by navigationalStatus.</summary>
+        static bool Phase(JsonObject e, string phase) => (string)e["navigationalStatus"] == phase;
+
         static JsonObject Detail(Store store, JsonObject entity, string carrierDescription)
         {
             var view = DriverApi.View(store, entity);
             var trip = (string)entity["EntityType"] == "Trip";
             var tendered = Status(entity, "Tendered");
             view[trip ? "TripOperationalStatus" : "LoadOperationalStatus"] = (string)entity["CurrentOperationalStatus"];
-            view["TripDisplayStatus"] = (string)entity["CurrentOperationalStatus"];
+            // CarrierDetailModel.CarrierTripDisplayStatus knows "Tendered" and "Accepted".
+            view["TripDisplayStatus"] = tendered ? "Tendered" : Status(entity, "TenderAccepted", "InTransit", "Completed") ? "Accepted" : (string)entity["CurrentOperationalStatus"];
             view["NumStops"] = (string)view["NumberOfStops"];
             view["TenderAcceptanceLevel"] = trip ? "TRIP" : "LOAD";
             view["TenderAcceptRejectTripLevelOnly"] = trip;
@@ -61,9 +65,9 @@ namespace TransApp.Server
             return view;
         }
 
-        static IResult Detail(HttpContext c, Store store, string id, string type, params string[] states)
+        static IResult Detail(HttpContext c, Store store, string id, string type, Func<JsonObject, bool> listed)
         {
-            var entity = Visible(c, store).FirstOrDefault(e => Store.Id(e) == id && (string)e["EntityType"] == type && Status(e, states));
+            var entity = Visible(c, store).FirstOrDefault(e => Store.Id(e) == id && (string)e["EntityType"] == type && listed(e));
             var carrier = store.List("Users").FirstOrDefault(u => (string)u["EntityCode"] == (string)entity?["CarrierCode"]);
             return entity == null
                 ? Results.Text(DriverApi.Reply($"{type} {id} not found").ToJsonString(), "application/json", statusCode: 404)
@@ -99,19 +103,19 @@ namespace TransApp.Server
             api.MapGet("employee/getOffersByMonth/{month:int}/{year:int}", (int month, int year, HttpContext c, Store store) =>
                 Json.Ok(Assignments(store, InMonth(Visible(c, store), month, year))));
 
-            api.MapGet("carrier/getCarrierTenderedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", "Tendered"));
-            api.MapGet("carrier/getCarrierTenderedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", "Tendered"));
-            api.MapGet("carrier/getCarrierAcceptedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", "TenderAccepted", "InTransit", "Completed"));
-            api.MapGet("carrier/getCarrierAcceptedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", "TenderAccepted", "InTransit", "Completed"));
-            api.MapGet("employee/getExecutionLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", "TenderAccepted", "InTransit", "Completed"));
-            api.MapGet("employee/getExecutionTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", "TenderAccepted", "InTransit", "Completed"));
-            api.MapGet("employee/getPlannedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", "Tendered", "Planned", "TenderAccepted"));
-            api.MapGet("employee/getPlannedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", "Tendered", "Planned", "TenderAccepted"));
+            api.MapGet("carrier/getCarrierTenderedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "Tendered")));
+            api.MapGet("carrier/getCarrierTenderedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "Tendered")));
+            api.MapGet("carrier/getCarrierAcceptedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
+            api.MapGet("carrier/getCarrierAcceptedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
+            api.MapGet("employee/getExecutionLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Phase(e, "Execution")));
+            api.MapGet("employee/getExecutionTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Phase(e, "Execution")));
+            api.MapGet("employee/getPlannedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Phase(e, "Planned")));
+            api.MapGet("employee/getPlannedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Phase(e, "Planned")));
 
             api.MapGet("employee/getExecutionAssignments/{emp}/{page:int}/{size:int}", (string emp, int page, int size, HttpContext c, Store store) =>
-                Json.Ok(Paged(store, "Execution", Visible(c, store).Where(e => (string)e["navigationalStatus"] == "Execution"), page, size, c.Request.Path)));
+                Json.Ok(Paged(store, "Execution", Visible(c, store).Where(e => Phase(e, "Execution")), page, size, c.Request.Path)));
             api.MapGet("employee/getPlannedAssignments/{emp}/{page:int}/{size:int}", (string emp, int page, int size, HttpContext c, Store store) =>
-                Json.Ok(Paged(store, "Planned", Visible(c, store).Where(e => (string)e["navigationalStatus"] == "Planned"), page, size, c.Request.Path)));
+                Json.Ok(Paged(store, "Planned", Visible(c, store).Where(e => Phase(e, "Planned")), page, size, c.Request.Path)));
 
             api.MapPost("tender/acceptTender", (HttpContext c, Store store) => Respond(c, store, true));
             api.MapPost("tender/rejectTender", (HttpContext c, Store store) => Respond(c, store, false));
