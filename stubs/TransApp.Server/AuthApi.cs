@@ -66,16 +66,13 @@ namespace TransApp.Server
                     ["Name"] = (string)user["Name"],
                     ["CarrierDescription"] = (string)user["CarrierDescription"],
                     ["DivisionDescription"] = (string)user["DivisionDescription"],
-                    ["Language"] = "en-US",
-                    ["DistanceUom"] = "MILES",
-                    ["WeightUom"] = "LB",
-                    ["LengthUom"] = "FT",
-                    ["DateFormat"] = "MM/dd/yyyy",
-                    ["DateFormatSeparator"] = "/",
-                    ["TimeFormatSeparator"] = ":",
-                    ["DateTimeFormatSeparator"] = " ",
                     ["ServerParameters"] = Store.Copy(store.Seed["ServerParameters"])
                 };
+                // Units and date codes (UserPreferencesHelper: MMDDYYYY, SLASH, COLON, SPACE; LoginViewModel: LB, MILES) from the store.
+                foreach (var preference in store.Seed["UserPreferences"].AsObject())
+                {
+                    persona[preference.Key] = Store.Copy(preference.Value);
+                }
                 return Json.Ok(persona);
             });
 
