@@ -441,7 +441,8 @@ namespace TransApp.Server
         {
             Log(store, duty.Entity, "Arrived at " + (string)stop["StopName"], stop);
             stop["DisplayStatus"] = "Current";
-            stop["TaskStatus"] = NewTasks(store, stop);
+            // Tasks the office already did for this stop stay done.
+            stop["TaskStatus"] ??= NewTasks(store, stop);
             foreach (var d in store.Duties.Values.Where(d => d.Entity == duty.Entity))
             {
                 d.CurrentStopId = (string)stop["StopID"];

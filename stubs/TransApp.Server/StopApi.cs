@@ -33,7 +33,7 @@ namespace TransApp.Server
                 return Fail("The stop is not being processed.");
             }
             var name = task(stop);
-            if ((string)tasks[name] == "Completed")
+            if (Done((string)tasks[name]))
             {
                 return Fail(TaskDone, 409);
             }
@@ -55,7 +55,7 @@ namespace TransApp.Server
             }
             foreach (var n in side.Where(n => (string)tasks[n] == "Pending"))
             {
-                tasks[n] = "Completed";
+                tasks[n] = External;
             }
             OfficeDone(stop);
             return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
@@ -68,6 +68,11 @@ namespace TransApp.Server
                 stop["DisplayStatus"] = "Completed";
             }
         }
+
+        /// <summary>A task the office did for the driver (SummaryViewModel greys it out).</summary>
+        const string External = "ExternallyCompleted";
+
+        static bool Done(string state) => state is "Completed" or External;
 
         /// <summary>The reason the app knows for a task that another device or user did first.</summary>
         const string TaskDone = "This task is already completed";
@@ -92,7 +97,7 @@ namespace TransApp.Server
             return new JsonArray(new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.Select(n => (JsonNode)new JsonObject
             {
                 ["TaskName"] = n,
-                ["IsComplete"] = (string)tasks[n] == "Completed" || completed && (string)tasks[n] != "NA"
+                ["IsComplete"] = Done((string)tasks[n]) || completed && (string)tasks[n] != "NA"
             }).ToArray());
         }
 
@@ -162,8 +167,8 @@ namespace TransApp.Server
                 {
                     stop["SignedBy"] = body.Str("SignedBy");
                 }
-                tasks["PodStatus"] = "Completed";
-                tasks["ProofProcessing"] = "Completed";
+                tasks["PodStatus"] = office ? External : "Completed";
+                tasks["ProofProcessing"] = office ? External : "Completed";
                 if (office)
                 {
                     OfficeDone(stop);
