@@ -26,15 +26,32 @@ namespace TransApp.Server
                 stop["LoadID"] ??= (string)entity["LoadID"];
                 stop["TripID"] ??= (string)entity["TripID"];
                 stop["DisplayStatus"] ??= "Upcoming";
-                stop["StopStatus"] = (string)stop["DisplayStatus"];
+                stop["StopOperationalStatus"] = Progress(stop);
+                stop["StopStatus"] = Progress(stop).Replace('_', ' ');
                 stop["NumberOfShipmentsPicked"] = Shipments(entity, stop, "PickStopID").Count().ToString();
                 stop["NumberOfShipmentsDropped"] = Shipments(entity, stop, "DropStopID").Count().ToString();
                 var dock = store.List("DockCommitments").FirstOrDefault(d => (string)d["StopID"] == (string)stop["StopID"]);
-                stop["DockCommitmentStatus"] = dock == null ? "NotScheduled" : "Scheduled";
+                stop["DockCommitmentStatus"] = StopApi.DockStatus(store, stop);
                 stop["DockCommitmentDetails"] = dock == null ? null : StopApi.DockDetails(store, dock);
                 stop.Remove("TaskStatus");
             }
             return view;
+        }
+
+        /// <summary>
+        /// The stop's progress as a StopStatus enum name (Pick_Up_Pending, Picked_Up, Drop_Pending, Dropped, ...): StopOperationalStatus
+        /// carries the name, StopStatus the same words with spaces, as the app compares them.
+        /// </summary>
+        public static string Progress(JsonObject stop)
+        {
+            var type = (string)stop["StopType"] ?? "";
+            bool Done(string task) => (string)stop["DisplayStatus"] == "Completed" || (string)stop["TaskStatus"]?[task] is "Completed" or "ExternallyCompleted";
+            bool pick = type.Contains("Pick"), drop = type.Contains("Drop"), picked = Done("CompletePick"), dropped = Done("CompleteDrop");
+            if (pick && drop)
+            {
+                return dropped ? (picked ? "Dropped_and_Picked_Up" : "Dropped_Q_Pick_Up_Pending") : "Drop_and_Pick_Up_Pending";
+            }
+            return pick ? (picked ? "Picked_Up" : "Pick_Up_Pending") : (dropped ? "Dropped" : "Drop_Pending");
         }
 
         public static JsonObject Driver(Store store, string code)
@@ -253,7 +270,7 @@ namespace TransApp.Server
                     ["DrivingMode"] = "DRIVING",
                     ["IsLastStop"] = index == stops.Count - 1,
                     ["StopNumberByTotalStops"] = $"{index + 1}/{stops.Count}",
-                    ["DockCommitmentStatus"] = dock == null ? "NotScheduled" : "Scheduled",
+                    ["DockCommitmentStatus"] = StopApi.DockStatus(store, next),
                     ["DockCommitment"] = dock == null ? null : StopApi.DockDetails(store, dock)
                 }));
             });

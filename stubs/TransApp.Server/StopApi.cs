@@ -103,6 +103,11 @@ namespace TransApp.Server
 
         static bool IsPick(JsonObject stop) => ((string)stop["StopType"]).StartsWith("Pick");
 
+        /// <summary>"Computed" (booked), "Required and not Computed" (the stop's location has docks) or "Not Applicable".</summary>
+        public static string DockStatus(Store store, JsonObject stop) =>
+            store.List("DockCommitments").Any(d => (string)d["StopID"] == (string)stop["StopID"]) ? "Computed"
+            : store.List("Docks").Any(d => (string)d["LocationID"] == (string)stop["locationID"]) ? "Required and not Computed" : "Not Applicable";
+
         public static JsonObject DockDetails(Store store, JsonObject dock)
         {
             var details = (JsonObject)Store.Copy(dock);
@@ -302,7 +307,7 @@ namespace TransApp.Server
             return new JsonObject
             {
                 ["StopID"] = (string)stop["StopID"],
-                ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
+                ["StopStatus"] = DriverApi.Progress(stop).Replace('_', ' '),
                 ["PickShipments"] = picks,
                 ["DropShipments"] = drops,
                 ["IsPickShipmentVisible"] = picks.Count > 0,
