@@ -165,7 +165,7 @@ namespace TransApp.Server
                     if (shipment != null)
                     {
                         shipment["Received"] = Store.Copy(item);
-                        shipment["ShipmentStatus"] = "Delivered";
+                        shipment["ShipmentStatus"] = "Proof of Delivery"; // ShipmentDetailsBaseViewModel: no more edits after it
                     }
                 }
                 if (!string.IsNullOrEmpty(body.Str("SignedBy")))
