@@ -314,7 +314,14 @@ namespace TransApp.Server
                 ["IsDropShipmentVisible"] = drops.Count > 0,
                 ["PodAttached"] = files.Any(a => ((string)a["Category"])?.StartsWith("POD") == true),
                 ["NumOfAttachments"] = files.Count,
-                ["ReportedDate"] = DateTime.UtcNow.ToString("s")
+                ["ReportedDate"] = DateTime.UtcNow.ToString("s"),
+                // The stop's QR code (CustomQRScanPage compares the scan with it) is its id; the entity's reference stands for both sides.
+                ["QrReferenceNumberCode"] = "StopID",
+                ["QrReferenceNumberValue"] = (string)stop["StopID"],
+                ["PickReferenceNumberCode"] = picks.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberCode"] : null,
+                ["PickReferenceNumberValue"] = picks.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberValue"] : null,
+                ["DropReferenceNumberCode"] = drops.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberCode"] : null,
+                ["DropReferenceNumberValue"] = drops.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberValue"] : null
             };
         }
 
