@@ -530,6 +530,7 @@ namespace TransApp.Server
                 }
                 current["EndDate"] = Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s");
                 current["EndDriverActivityId"] = "A" + store.NextId++;
+                current["CanEditEndDate"] = true;
                 return Json.Ok(Reply("SUCCESS", Store.Copy(current)));
             });
 
@@ -588,7 +589,7 @@ namespace TransApp.Server
                 ["StartDate"] = start,
                 ["EndDate"] = end,
                 ["CanEditStartDate"] = true,
-                ["CanEditEndDate"] = true,
+                ["CanEditEndDate"] = end != null, // an activity in progress has no end to edit yet
                 ["LoadId"] = body.Str("systemLoadID"),
                 ["TripId"] = body.Str("systemTripID"),
                 ["StopId"] = body.Str("systemStopID")
