@@ -20,6 +20,10 @@ namespace TransApp.Server
             view["OriginCity"] = (string)stops.FirstOrDefault()?["StopCity"];
             view["DestinationCity"] = (string)stops.LastOrDefault()?["StopCity"];
             view["NumberOfCities"] = stops.Select(s => (string)s["StopCity"]).Distinct().Count().ToString();
+            foreach (var details in new[] { view["LoadDetails"], view["TripDetails"] }.OfType<JsonObject>())
+            {
+                details["numOfShipments"] ??= entity["Shipments"].AsArray().Count.ToString();
+            }
             view["Drivers"] = new JsonArray(entity["Drivers"].AsArray().Select(d => (JsonNode)Driver(store, (string)d)).ToArray());
             foreach (var stop in stops.Select(s => s.AsObject()))
             {
