@@ -23,6 +23,10 @@ namespace TransApp.Server
             foreach (var details in new[] { view["LoadDetails"], view["TripDetails"] }.OfType<JsonObject>())
             {
                 details["numOfShipments"] ??= entity["Shipments"].AsArray().Count.ToString();
+                if (view["TrailerNumbers"] == null && !string.IsNullOrEmpty((string)details["trailerNumber"]))
+                {
+                    view["TrailerNumbers"] = new JsonArray(new JsonObject { ["LoadId"] = Store.Id(entity), ["TrailerNumber"] = (string)details["trailerNumber"] });
+                }
             }
             view["Drivers"] = new JsonArray(entity["Drivers"].AsArray().Select(d => (JsonNode)Driver(store, (string)d)).ToArray());
             foreach (var stop in stops.Select(s => s.AsObject()))
