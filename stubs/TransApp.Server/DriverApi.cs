@@ -25,7 +25,7 @@ namespace TransApp.Server
                 details["numOfShipments"] ??= entity["Shipments"].AsArray().Count.ToString();
                 if (view["TrailerNumbers"] == null && !string.IsNullOrEmpty((string)details["trailerNumber"]))
                 {
-                    view["TrailerNumbers"] = new JsonArray(new JsonObject { ["LoadId"] = Store.Id(entity), ["TrailerNumber"] = (string)details["trailerNumber"] });
+                    view["TrailerNumbers"] = new JsonArray(new JsonObject { ["LoadId"] = (string)entity["Stops"][0]?["LoadID"] ?? Store.Id(entity), ["TrailerNumber"] = (string)details["trailerNumber"] });
                 }
             }
             view["Drivers"] = new JsonArray(entity["Drivers"].AsArray().Select(d => (JsonNode)Driver(store, (string)d)).ToArray());
