@@ -20,21 +20,46 @@ namespace TransApp.Server
             view["OriginCity"] = (string)stops.FirstOrDefault()?["StopCity"];
             view["DestinationCity"] = (string)stops.LastOrDefault()?["StopCity"];
             view["NumberOfCities"] = stops.Select(s => (string)s["StopCity"]).Distinct().Count().ToString();
+            foreach (var details in new[] { view["LoadDetails"], view["TripDetails"] }.OfType<JsonObject>())
+            {
+                details["numOfShipments"] ??= entity["Shipments"].AsArray().Count.ToString();
+                if (view["TrailerNumbers"] == null && !string.IsNullOrEmpty((string)details["trailerNumber"]))
+                {
+                    view["TrailerNumbers"] = new JsonArray(new JsonObject { ["LoadId"] = (string)entity["Stops"][0]?["LoadID"] ?? Store.Id(entity), ["TrailerNumber"] = (string)details["trailerNumber"] });
+                }
+            }
             view["Drivers"] = new JsonArray(entity["Drivers"].AsArray().Select(d => (JsonNode)Driver(store, (string)d)).ToArray());
             foreach (var stop in stops.Select(s => s.AsObject()))
             {
                 stop["LoadID"] ??= (string)entity["LoadID"];
                 stop["TripID"] ??= (string)entity["TripID"];
                 stop["DisplayStatus"] ??= "Upcoming";
-                stop["StopStatus"] = (string)stop["DisplayStatus"];
+                stop["StopOperationalStatus"] = Progress(stop);
+                stop["StopStatus"] = Progress(stop).Replace('_', ' ');
                 stop["NumberOfShipmentsPicked"] = Shipments(entity, stop, "PickStopID").Count().ToString();
                 stop["NumberOfShipmentsDropped"] = Shipments(entity, stop, "DropStopID").Count().ToString();
                 var dock = store.List("DockCommitments").FirstOrDefault(d => (string)d["StopID"] == (string)stop["StopID"]);
-                stop["DockCommitmentStatus"] = dock == null ? "NotScheduled" : "Scheduled";
+                stop["DockCommitmentStatus"] = StopApi.DockStatus(store, stop);
                 stop["DockCommitmentDetails"] = dock == null ? null : StopApi.DockDetails(store, dock);
                 stop.Remove("TaskStatus");
             }
             return view;
+        }
+
+        /// <summary>
+        /// The stop's progress as a StopStatus enum name (Pick_Up_Pending, Picked_Up, Drop_Pending, Dropped, ...): StopOperationalStatus
+        /// carries the name, StopStatus the same words with spaces, as the app compares them.
+        /// </summary>
+        public static string Progress(JsonObject stop)
+        {
+            var type = (string)stop["StopType"] ?? "";
+            bool Done(string task) => (string)stop["DisplayStatus"] == "Completed" || (string)stop["TaskStatus"]?[task] is "Completed" or "ExternallyCompleted";
+            bool pick = type.Contains("Pick"), drop = type.Contains("Drop"), picked = Done("CompletePick"), dropped = Done("CompleteDrop");
+            if (pick && drop)
+            {
+                return dropped ? (picked ? "Dropped_and_Picked_Up" : "Dropped_Q_Pick_Up_Pending") : "Drop_and_Pick_Up_Pending";
+            }
+            return pick ? (picked ? "Picked_Up" : "Pick_Up_Pending") : (dropped ? "Dropped" : "Drop_Pending");
         }
 
         public static JsonObject Driver(Store store, string code)
@@ -253,7 +278,7 @@ namespace TransApp.Server
                     ["DrivingMode"] = "DRIVING",
                     ["IsLastStop"] = index == stops.Count - 1,
                     ["StopNumberByTotalStops"] = $"{index + 1}/{stops.Count}",
-                    ["DockCommitmentStatus"] = dock == null ? "NotScheduled" : "Scheduled",
+                    ["DockCommitmentStatus"] = StopApi.DockStatus(store, next),
                     ["DockCommitment"] = dock == null ? null : StopApi.DockDetails(store, dock)
                 }));
             });
@@ -280,7 +305,10 @@ namespace TransApp.Server
                 {
                     return Fail("The stop is not a skipped stop of the assignment.");
                 }
-                Arrive(store, duty, stop);
+                // The driver heads back to it: it is the upcoming stop again (the app then opens the map
+                // with getUpcomingStop and arrives through arriveAtStop).
+                stop["DisplayStatus"] = "Upcoming";
+                Log(store, duty.Entity, "Revisiting " + (string)stop["StopName"], stop);
                 return Json.Ok(Reply("SUCCESS"));
             });
 
@@ -348,6 +376,7 @@ namespace TransApp.Server
             {
                 var body = await Json.Body(c.Request);
                 body["driverCode"] = Code(c);
+                body["reportedDate"] = Json.Iso(body.Str("updatedDateTime")) ?? DateTime.UtcNow.ToString("s");
                 store.Events.Add(body);
                 return Json.Ok(true);
             });
@@ -437,7 +466,8 @@ namespace TransApp.Server
         {
             Log(store, duty.Entity, "Arrived at " + (string)stop["StopName"], stop);
             stop["DisplayStatus"] = "Current";
-            stop["TaskStatus"] = NewTasks(store, stop);
+            // Tasks the office already did for this stop stay done.
+            stop["TaskStatus"] ??= NewTasks(store, stop);
             foreach (var d in store.Duties.Values.Where(d => d.Entity == duty.Entity))
             {
                 d.CurrentStopId = (string)stop["StopID"];
@@ -508,6 +538,7 @@ namespace TransApp.Server
                 }
                 current["EndDate"] = Json.Iso(body.Str("reportedDate")) ?? DateTime.UtcNow.ToString("s");
                 current["EndDriverActivityId"] = "A" + store.NextId++;
+                current["CanEditEndDate"] = true;
                 return Json.Ok(Reply("SUCCESS", Store.Copy(current)));
             });
 
@@ -566,7 +597,7 @@ namespace TransApp.Server
                 ["StartDate"] = start,
                 ["EndDate"] = end,
                 ["CanEditStartDate"] = true,
-                ["CanEditEndDate"] = true,
+                ["CanEditEndDate"] = end != null, // an activity in progress has no end to edit yet
                 ["LoadId"] = body.Str("systemLoadID"),
                 ["TripId"] = body.Str("systemTripID"),
                 ["StopId"] = body.Str("systemStopID")

@@ -33,7 +33,7 @@ namespace TransApp.Server
                 return Fail("The stop is not being processed.");
             }
             var name = task(stop);
-            if ((string)tasks[name] == "Completed")
+            if (Done((string)tasks[name]))
             {
                 return Fail(TaskDone, 409);
             }
@@ -55,7 +55,7 @@ namespace TransApp.Server
             }
             foreach (var n in side.Where(n => (string)tasks[n] == "Pending"))
             {
-                tasks[n] = "Completed";
+                tasks[n] = External;
             }
             OfficeDone(stop);
             return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
@@ -68,6 +68,11 @@ namespace TransApp.Server
                 stop["DisplayStatus"] = "Completed";
             }
         }
+
+        /// <summary>A task the office did for the driver (SummaryViewModel greys it out).</summary>
+        const string External = "ExternallyCompleted";
+
+        static bool Done(string state) => state is "Completed" or External;
 
         /// <summary>The reason the app knows for a task that another device or user did first.</summary>
         const string TaskDone = "This task is already completed";
@@ -92,11 +97,16 @@ namespace TransApp.Server
             return new JsonArray(new[] { "ProofProcessing", "CompletePick", "CompleteDrop", "PodStatus" }.Select(n => (JsonNode)new JsonObject
             {
                 ["TaskName"] = n,
-                ["IsComplete"] = (string)tasks[n] == "Completed" || completed && (string)tasks[n] != "NA"
+                ["IsComplete"] = Done((string)tasks[n]) || completed && (string)tasks[n] != "NA"
             }).ToArray());
         }
 
         static bool IsPick(JsonObject stop) => ((string)stop["StopType"]).StartsWith("Pick");
+
+        /// <summary>"Computed" (booked), "Required and not Computed" (the stop's location has docks) or "Not Applicable".</summary>
+        public static string DockStatus(Store store, JsonObject stop) =>
+            store.List("DockCommitments").Any(d => (string)d["StopID"] == (string)stop["StopID"]) ? "Computed"
+            : store.List("Docks").Any(d => (string)d["LocationID"] == (string)stop["locationID"]) ? "Required and not Computed" : "Not Applicable";
 
         public static JsonObject DockDetails(Store store, JsonObject dock)
         {
@@ -155,15 +165,15 @@ namespace TransApp.Server
                     if (shipment != null)
                     {
                         shipment["Received"] = Store.Copy(item);
-                        shipment["ShipmentStatus"] = "Delivered";
+                        shipment["ShipmentStatus"] = "Proof of Delivery"; // ShipmentDetailsBaseViewModel: no more edits after it
                     }
                 }
                 if (!string.IsNullOrEmpty(body.Str("SignedBy")))
                 {
                     stop["SignedBy"] = body.Str("SignedBy");
                 }
-                tasks["PodStatus"] = "Completed";
-                tasks["ProofProcessing"] = "Completed";
+                tasks["PodStatus"] = office ? External : "Completed";
+                tasks["ProofProcessing"] = office ? External : "Completed";
                 if (office)
                 {
                     OfficeDone(stop);
@@ -297,14 +307,21 @@ namespace TransApp.Server
             return new JsonObject
             {
                 ["StopID"] = (string)stop["StopID"],
-                ["StopStatus"] = (string)stop["DisplayStatus"] ?? "Upcoming",
+                ["StopStatus"] = DriverApi.Progress(stop).Replace('_', ' '),
                 ["PickShipments"] = picks,
                 ["DropShipments"] = drops,
                 ["IsPickShipmentVisible"] = picks.Count > 0,
                 ["IsDropShipmentVisible"] = drops.Count > 0,
                 ["PodAttached"] = files.Any(a => ((string)a["Category"])?.StartsWith("POD") == true),
                 ["NumOfAttachments"] = files.Count,
-                ["ReportedDate"] = DateTime.UtcNow.ToString("s")
+                ["ReportedDate"] = DateTime.UtcNow.ToString("s"),
+                // The stop's QR code (CustomQRScanPage compares the scan with it) is its id; the entity's reference stands for both sides.
+                ["QrReferenceNumberCode"] = "StopID",
+                ["QrReferenceNumberValue"] = (string)stop["StopID"],
+                ["PickReferenceNumberCode"] = picks.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberCode"] : null,
+                ["PickReferenceNumberValue"] = picks.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberValue"] : null,
+                ["DropReferenceNumberCode"] = drops.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberCode"] : null,
+                ["DropReferenceNumberValue"] = drops.Count > 0 ? (string)entity["RefNumber"]?["ReferenceNumberValue"] : null
             };
         }
 
@@ -385,7 +402,8 @@ namespace TransApp.Server
                     for (var start = wanted.Date.AddHours((int)dock["OpenHour"]); start.AddHours(hours) <= wanted.Date.AddHours((int)dock["CloseHour"]); start = start.AddHours(1))
                     {
                         var end = start.AddHours(hours);
-                        var taken = Commitments(store).Any(d => (string)d["DockID"] == (string)dock["DockID"]
+                        // The stop's own commitment (being rebooked) does not block its slot.
+                        var taken = Commitments(store).Any(d => (string)d["DockID"] == (string)dock["DockID"] && (string)d["StopID"] != (string)stop["StopID"]
                             && DateTime.Parse((string)d["StartDate"]) < end && DateTime.Parse((string)d["EndDate"]) > start);
                         if (taken || Math.Abs((start - wanted).TotalHours) > 3)
                         {
@@ -463,7 +481,7 @@ namespace TransApp.Server
             });
         }
 
-        /// <summary>A commitment needs a dock of the stop's location, a valid time span and no overlap with another one.</summary>
+        /// <summary>A commitment needs a dock of the stop's location, a valid time span, no overlap with another one, and is the stop's only one.</summary>
         static string Check(Store store, JsonObject body, JsonObject stop, JsonObject self)
         {
             var dock = store.List("Docks").FirstOrDefault(d => (string)d["DockID"] == body.Str("DockID"));
@@ -474,6 +492,10 @@ namespace TransApp.Server
             if (Json.Date(body.Str("StartDate")) is not DateTime start || Json.Date(body.Str("EndDate")) is not DateTime end || end <= start)
             {
                 return "The time span is not valid.";
+            }
+            if (self == null && store.Seed["DockCommitments"].AsArray().Any(d => (string)d["StopID"] == (string)stop["StopID"]))
+            {
+                return "The stop has a dock commitment already.";
             }
             var overlap = store.Seed["DockCommitments"].AsArray().Any(d => d != self && (string)d["DockID"] == (string)dock["DockID"]
                 && DateTime.Parse((string)d["StartDate"]) < end && DateTime.Parse((string)d["EndDate"]) > start);
