@@ -464,7 +464,7 @@ namespace TransApp
                 }
                 // A non-empty saved access token counts as a kept sign-in. An empty or missing
                 // token sends the user to the login page.
-                if (!string.IsNullOrEmpty(SharedPreferences.Get("AccessToken", string.Empty, true)))
+                if (!string.IsNullOrEmpty(SharedPreferences.Get("AccessToken", string.Empty)))
                 {
                     // This blocks until the saved user name is restored, the labels are loaded, a
                     // new access token is requested and the persona is fetched. No page is pushed

@@ -34,7 +34,7 @@ namespace TransApp.Tests
     [Collection("Device state")]
     public class AppDataTests : IDisposable
     {
-        private Process _server;
+        private ServerStandIn _server;
 
         public AppDataTests()
         {
@@ -43,8 +43,7 @@ namespace TransApp.Tests
 
         public void Dispose()
         {
-            _server?.Kill();
-            _server?.WaitForExit();
+            _server?.Dispose();
         }
 
         [Fact]
@@ -104,19 +103,8 @@ namespace TransApp.Tests
         /// </summary>
         private async Task<BYPlatformServices> RegisterAsync()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var output = new DirectoryInfo(AppContext.BaseDirectory);
-            var repo = output;
-            while (!File.Exists(Path.Combine(repo.FullName, "TransApp.sln")))
-            {
-                repo = repo.Parent;
-            }
-            var dll = Path.Combine(repo.FullName, "stubs", "TransApp.Server", "bin", output.Parent.Name, output.Name, "TransApp.Server.dll");
-            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
-            Constants.BASE_URL = $"http://127.0.0.1:{port}/";
+            _server = new ServerStandIn();
+            Constants.BASE_URL = _server.Url;
             var client = new RestClient(new System.Net.Http.HttpClientHandler());
             var platform = new BYPlatformServices(new NetworkService(), new PrefrencesService(), new SecurityService(),
                 new RegistrationApi(client), new CpsTimeApi(client), new LangApi(client), null, null,

@@ -397,7 +397,7 @@ namespace TransApp.ViewModels
         {
             // The username is stored next to the tokens. ValidateUser uses it to tell that a
             // session exists.
-            App.SharedPreferences.Set("UserName", LoginName);
+            App.SharedPreferences.Set("UserName", LoginName, true);
             App.SharedPreferences.Set("AccessToken", _loginResponse.AccessToken);
             App.SharedPreferences.Set("RefreshToken", _loginResponse.RefreshToken);
             App.SharedPreferences.Set("ExpiresIn", _loginResponse.ExpiresIn);

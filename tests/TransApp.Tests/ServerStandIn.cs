@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace TransApp.Tests
+{
+    /// <summary>
+    /// The server stand-in (built beside this project's output), started on a free 127.0.0.1 port.
+    /// </summary>
+    public sealed class ServerStandIn : IDisposable
+    {
+        private readonly Process _process;
+
+        public ServerStandIn()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Built("TransApp.Server")}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
+            Url = $"http://127.0.0.1:{port}/";
+            for (var tries = 0; tries < 100; tries++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+            }
+        }
+
+        public string Url { get; }
+
+        /// <summary>The stand-in program's dll as the solution built it, beside this project's output.</summary>
+        public static string Built(string project)
+        {
+            var output = new DirectoryInfo(AppContext.BaseDirectory);
+            var repo = output;
+            while (!File.Exists(Path.Combine(repo.FullName, "TransApp.sln")))
+            {
+                repo = repo.Parent;
+            }
+            return Path.Combine(repo.FullName, "stubs", project, "bin", output.Parent.Name, output.Name, project + ".dll");
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            _process.Dispose();
+        }
+    }
+}
