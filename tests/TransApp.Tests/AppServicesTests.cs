@@ -4,17 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using TransApp.Base;
 using TransApp.Base.Enums;
-using TransApp.DataManager.Interfaces;
+using TransApp.DataManager.EmployeeDataAccess.Interface;
 using TransApp.DataManager.LocalDB.Tables;
 using TransApp.Helper.EventArg;
+using TransApp.Model.Employee;
 using TransApp.Model.TripDetail;
+using TransApp.Model.UserProfile;
 using TransApp.Services;
 using TransApp.Services.BackgroundServices;
 using TransApp.Services.Interfaces;
@@ -101,6 +101,27 @@ namespace TransApp.Tests
             await service.PopToRootAsync();
         }
 
+        [Fact]
+        public async Task PaginationServiceAsksTheTabsListFromPageOneThenThePageTheLastAnswerNamed()
+        {
+            var dataAccess = new RecordingEmployeeAssignments();
+            var service = new PaginationService(dataAccess);
+            var persona = App.UserPersonaData;
+            App.UserPersonaData = new UserPersonaModel { EntityCode = "EMP001" };
+            try
+            {
+                await service.GetFirstPage<EmployeeLoadsModel>(HomePageTabs.Planning);
+                var next = await service.GetNextPage<EmployeeLoadsModel>(3, HomePageTabs.Execution);
+
+                Assert.Equal(new[] { "planned EMP001 1", "execution EMP001 3" }, dataAccess.Calls);
+                Assert.Equal(4, next.PageIndex);
+            }
+            finally
+            {
+                App.UserPersonaData = persona;
+            }
+        }
+
         private Task<int> Queue(string url, APIMethodType method, string json)
         {
             return _db.InsertAsync(new OfflineTransactionTable { ApiUrl = url, MethodType = method, JsonDataObject = json });
@@ -113,6 +134,21 @@ namespace TransApp.Tests
                 await Task.Delay(50);
             }
             Assert.True(await condition());
+        }
+
+        private class RecordingEmployeeAssignments : IEmployeeHomePageDataAccess
+        {
+            public List<string> Calls { get; } = new List<string>();
+
+            public Task<EmployeeLoadsModel> GetExecutionAssignments(string EmployeeCode, int pageIndex) => Answer("execution", EmployeeCode, pageIndex);
+
+            public Task<EmployeeLoadsModel> GetPlannedAssigments(string EmployeeCode, int pageIndex) => Answer("planned", EmployeeCode, pageIndex);
+
+            private Task<EmployeeLoadsModel> Answer(string list, string employeeCode, int pageIndex)
+            {
+                Calls.Add($"{list} {employeeCode} {pageIndex}");
+                return Task.FromResult(new EmployeeLoadsModel { PageIndex = pageIndex + 1 });
+            }
         }
 
         private class RecordingViewModel : BaseViewModel
