@@ -106,7 +106,7 @@ namespace TransApp.ViewModels
                         var isLocationPermissionGranted = await CheckLocationPermision();
                         if (!isLocationPermissionGranted)
                         {
-                            IocHelper.Resolve<IMessageService>()?.ShowShortToastMessage(TransportResource.Rx("Location_Data_Not_Available_Error"));
+                            DependencyService.Get<IMessageService>()?.ShowShortToastMessage(TransportResource.Rx("Location_Data_Not_Available_Error"));
                             return;
                         }
                         // Battery optimization exemption is requested on Android only, to keep
