@@ -113,7 +113,6 @@ namespace TransApp.Host
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
         }
 
-        /// <summary>Animations are off, as with the phone's animator duration scale at zero: they end at once.</summary>
         /// <summary>The app's isolated storage (Xamarin.Forms' image cache) as a folder under the device's cache.</summary>
         private sealed class FolderStore : IIsolatedStorageFile
         {
@@ -135,6 +134,7 @@ namespace TransApp.Host
             public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
         }
 
+        /// <summary>Animations are off, as with the phone's animator duration scale at zero: they end at once.</summary>
         private sealed class HostTicker : Ticker
         {
             public override bool SystemEnabled => false;
