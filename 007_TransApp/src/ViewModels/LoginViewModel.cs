@@ -396,9 +396,10 @@ namespace TransApp.ViewModels
         private void SetAccessAndRefreshTokens(LoginResponseModel _loginResponse)
         {
             // The username is stored next to the tokens. ValidateUser uses it to tell that a
-            // session exists.
-            App.SharedPreferences.Set("UserName", LoginName);
+            // session exists; the next start of the app looks for both in the secure store.
+            App.SharedPreferences.Set("UserName", LoginName, true);
             App.SharedPreferences.Set("AccessToken", _loginResponse.AccessToken);
+            App.SharedPreferences.Set("AccessToken", _loginResponse.AccessToken, true);
             App.SharedPreferences.Set("RefreshToken", _loginResponse.RefreshToken);
             App.SharedPreferences.Set("ExpiresIn", _loginResponse.ExpiresIn);
             // The App tokens are read back from SharedPreferences, so the in-memory values always
