@@ -116,6 +116,7 @@ namespace TransApp.ViewModels.Common
         public override void NavigatedTo(object parameter = null)
         {
             base.NavigatedTo(parameter);
+            SelectedYear = SelectedYear ?? YearsList?.FirstOrDefault(y => y.Value == CurrentYear);
             PageRefreshed.Execute(null);
         }
     }
