@@ -286,10 +286,11 @@ namespace TransApp.ViewModels
                     }
                 }
 
-                // Upcoming stops open the on-duty map instead of stop details. Every other status,
-                // including a stop not found in the list, goes to StopDetailsPage with that lookup
-                // result, which may be null.
-                if (stopDetails?.DisplayStatus != null && (stopDetails?.DisplayStatus == "UpcomingStop" || stopDetails?.DisplayStatus == "Upcoming"))
+                // Upcoming stops of the load the driver is on duty with open the on-duty map instead
+                // of stop details. Every other stop, including one not found in the list, goes to
+                // StopDetailsPage with that lookup result, which may be null.
+                if (App.IsDriverOnDuty && Config.CurrentLoadOrTripId == Config.OnDutyLoadOrTripId
+                    && (stopDetails?.DisplayStatus == "UpcomingStop" || stopDetails?.DisplayStatus == "Upcoming"))
                 {
                     await App.navigationService.PushAsync(IocHelper.Resolve<OnDutyMapPage>());
                 }
