@@ -854,9 +854,19 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                 var pushVersion = data.GenericConfigurations?.FirstOrDefault(x => x.Key == "PUSH_VERSION").Value;
                 _prefrencesService.Set("PUSH_VERSION", pushVersion, false);
 
-                // Reload the in-memory model from what was just stored. The per-property caches
-                // (_ThemeData, _features and the like) are not reset, so getters that already
-                // cached a value keep returning the old one.
+                // Reload the in-memory model from what was just stored, and drop the per-property
+                // caches of the previous registration so the getters read the new one.
+                _BaseAPIUrl = _CustomerKey = _CustomerID = _TermsAndConditions = _About = _Help = null;
+                _supportContact = _supportEmail = _supportUrl = _supportContent = _langCode = _CustomerLogoUrl = null;
+                _ThemeData = null;
+                _analytics = null;
+                _features = null;
+                _appConfiguration = null;
+                _screenConfigurations = null;
+                _AuthConfiguration = null;
+                _GenericKeys = null;
+                _workflowConfiguration = null;
+                _pushConfiguration = null;
                 KeepDataInMemory();
             }
             catch (Exception ex)

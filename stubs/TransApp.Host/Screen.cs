@@ -24,6 +24,7 @@ namespace TransApp.Host
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly ConditionalWeakTable<ListView, HashSet<object>> _appeared = new ConditionalWeakTable<ListView, HashSet<object>>();
         private readonly List<string> _notes = new List<string>();
+        private readonly ConditionalWeakTable<WebView, string> _loaded = new ConditionalWeakTable<WebView, string>();
         private List<Page> _shown = new List<Page>();
         private int _browserSeen, _launcherSeen;
         private StringBuilder _text;
@@ -77,7 +78,22 @@ namespace TransApp.Host
             _shown = shown;
             gone.ForEach(page => page.SendDisappearing());
             shown.ForEach(page => page.SendAppearing());
+            shown.SelectMany(Descendants).OfType<WebView>().ToList().ForEach(Load);
         }
+
+        /// <summary>As a web view's renderer does: Navigated once the page at its address has loaded.</summary>
+        private void Load(WebView web)
+        {
+            var url = (web.Source as UrlWebViewSource)?.Url;
+            if (url != null && !(_loaded.TryGetValue(web, out var done) && done == url))
+            {
+                _loaded.AddOrUpdate(web, url);
+                web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url, WebNavigationResult.Success));
+            }
+        }
+
+        private static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(Descendants).Prepend(element);
 
         public string Render()
         {

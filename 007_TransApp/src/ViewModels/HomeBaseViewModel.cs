@@ -158,7 +158,9 @@ namespace TransApp.ViewModels
                 await LogoutTheUser();
             }
             App.platformServices?.ClearRegistrationData();
-            App.IsLiamSSOEnabled = App.IsSamlSSOEnabled = false;
+            App.IsLiamSSOEnabled = App.IsSamlSSOEnabled = App.IsInSSOPage = false;
+            App.HomePage = null;
+            App.URL = null;
             App.Navigation.Navigation.InsertPageBefore(new RegistrationPage(IocHelper.Resolve<SplashPage>()), App.Navigation.Navigation.NavigationStack[0]);
             await App.navigationService.PopToRootAsync(false);
         }

@@ -12,5 +12,10 @@ namespace TransApp.Views.Pages
             InitializeComponent();
             BindingContext = viewModel;
         }
+
+        private void QRClose_Clicked(object sender, System.EventArgs e)
+        {
+            ((UserProfileViewModel)BindingContext).ShowQRCodePopup = false;
+        }
     }
 }
