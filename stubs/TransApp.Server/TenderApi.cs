@@ -197,10 +197,6 @@ namespace TransApp.Server
             {
                 return Results.Text(DriverApi.Reply("Only tendered loads and trips can be answered.").ToJsonString(), "application/json", statusCode: 400);
             }
-            if (!accept && items.Any(i => string.IsNullOrWhiteSpace(i.Str("ReasonCodes"))))
-            {
-                return Results.Text(DriverApi.Reply("A reason code is required.").ToJsonString(), "application/json", statusCode: 400);
-            }
             for (var n = 0; n < items.Count; n++)
             {
                 entities[n]["CurrentOperationalStatus"] = accept ? "TenderAccepted" : "TenderRejected";

@@ -21,9 +21,10 @@ namespace TransApp.Converters
             return string.IsNullOrWhiteSpace(address) ? null : new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString(address);
         }
 
+        /// <summary>Pages bind Source TwoWay; nothing flows back to the address.</summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            throw new NotSupportedException();
+            return Binding.DoNothing;
         }
     }
 }

@@ -139,6 +139,8 @@ namespace TransApp.ViewModels.CarrierPersona
                 // showed no data keeps the no-data state.
                 UpdateAutomationID(CarrierDataModel.Loads);
                 StatusAutomationID = CarrierDataModel.StatusAutomationID;
+                AcceptButtonAutomationID = CarrierDataModel.AcceptButtonAutomationID;
+                DeclineButtonAutomationID = CarrierDataModel.DeclineButtonAutomationID;
             }
             else
             {

@@ -115,17 +115,13 @@ namespace TransApp.ViewModels.EmployeePersona
             // call then throws.
             var viewModelNavigationData = parameter as Dictionary<string, object>;
 
-            // All four keys must be present, or no reasons are loaded and the list keeps its
-            // defaults.
-            if (viewModelNavigationData.ContainsKey("BaseViewModel") &&
-                    viewModelNavigationData.ContainsKey("TenderedLevel") &&
-                    viewModelNavigationData.ContainsKey("TripLevelDecline") &&
-                    viewModelNavigationData.ContainsKey("DeclineLoadList"))
+            // Without TenderedLevel no reasons are loaded and the list keeps its defaults; the
+            // carrier's trip page passes only TenderedLevel (and CarrierDataModel).
+            if (viewModelNavigationData.ContainsKey("TenderedLevel"))
             {
                 TenderedLevel = viewModelNavigationData["TenderedLevel"] as string;
-                // Unboxing cast: a missing or non-bool value throws instead of giving false.
-                TripLevelDecline = (bool)viewModelNavigationData["TripLevelDecline"];
-                DeclineLoadList = viewModelNavigationData["DeclineLoadList"] as List<Load>;
+                TripLevelDecline = viewModelNavigationData.TryGetValue("TripLevelDecline", out var tripLevel) && (bool)tripLevel;
+                DeclineLoadList = viewModelNavigationData.TryGetValue("DeclineLoadList", out var loads) ? loads as List<Load> : null;
 
                 // Reasons load off the UI thread; the property updates that size the list are
                 // posted back to the main thread.

@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace TransApp.Tests
+{
+    /// <summary>
+    /// The carrier's jobs (K1 home, K2 monthly tenders, K3 details, K4 accept, K5 decline, K8 confirm
+    /// pickup/delivery, K12 freight charges) driven as carrier1, through the host stand-in against the
+    /// server stand-in.
+    /// </summary>
+    public class CarrierJobTests : IDisposable
+    {
+        private readonly ServerStandIn _server = new ServerStandIn();
+        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => _server.Dispose();
+
+        private HostProcess LogIn()
+        {
+            var app = new HostProcess(_server.Url, _device);
+            app.Do("type 2 TRANSDEMO");
+            app.Do("tap 3");
+            app.Do("type txtUsername carrier1");
+            app.Do("type txtPassword Carry#2026");
+            Assert.Contains("== CarrierLandingPage ==", app.Do("tap btnLogin"));
+            return app;
+        }
+
+        /// <summary>The id of the row or tappable card that shows the text.</summary>
+        private static string Holder(string screen, string text)
+        {
+            var before = screen.Substring(0, screen.IndexOf("label: " + text + "\n", StringComparison.Ordinal));
+            var holders = Regex.Matches(before, @"\[([^\]]+)\] (?:row|tappable)\n");
+            return holders[holders.Count - 1].Groups[1].Value;
+        }
+
+        [Fact]
+        public void K1_BulkAcceptAndDeclineFromTheHome()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap AID_Landing_Select");
+                Assert.Contains("label: 1 of 3 selected", app.Do("toggle 3"));
+                Assert.Contains("== alert: Accept tender ==", app.Do("tap AID_Landing_Accept"));
+                var screen = app.Do("answer Confirm caps");
+                Assert.Contains("label: 2 Tendered", screen);
+                Assert.DoesNotContain("Load L1002", screen);
+
+                app.Do("tap AID_Landing_Select");
+                app.Do("toggle 3");
+                Assert.Contains("== alert: Decline tender ==", app.Do("tap AID_Landing_Decline"));
+                screen = app.Do("answer Confirm caps");
+                Assert.Contains("label: 1 Tendered", screen);
+                Assert.DoesNotContain("Load L1006", screen);
+
+                screen = app.Do("tap AID_Landing_Stack_Accepted");
+                Assert.Contains("Load L1002", screen);
+                Assert.DoesNotContain("Load L1006", screen);
+            }
+        }
+
+        [Fact]
+        public void K2_MonthlyTendersByMonth()
+        {
+            using (var app = LogIn())
+            {
+                var screen = app.Do("tap AID_HamburgerMenu_Btn");
+                screen = app.Do("tap " + Holder(screen, "Monthly tender offers"));
+                Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
+                Assert.Contains("label: Load L1005", screen);
+                Assert.Contains("label: Trip T2002", screen);
+                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
+                screen = app.Do("pick AID_MonthPicker Dec month");
+                screen = app.Do("tap " + Holder(screen, "Load L1005"));
+                Assert.Contains("== CarrierLoadDetailsPage ==", screen);
+                Assert.Contains("label: Elgin, IL, US", screen);
+            }
+        }
+
+        [Fact]
+        public void K3_LoadAndTripDetails()
+        {
+            using (var app = LogIn())
+            {
+                var screen = app.Do("tap " + Holder(app.Screen, "Load L1002"));
+                Assert.Contains("== CarrierLoadDetailsPage ==", screen);
+                Assert.Contains("[AID_LoadDetail_Trailer] label: TRL-9002", screen);
+                Assert.Contains("label: Fresh Market Rockford", screen);
+                app.Do("back");
+                screen = app.Do("tap " + Holder(app.Screen, "Trip T2002"));
+                Assert.Contains("== CarrierTripDetailsPage ==", screen);
+                Assert.Contains("[AID_LoadDetail_LoadId] label: T2002", screen);
+                Assert.Contains("label: L1007", screen);
+                Assert.Contains("label: Store 112", screen);
+                Assert.Contains("[AID_TripT2002_Accept] button", screen);
+            }
+        }
+
+        [Fact]
+        public void K4_AcceptTenderWithTractorNumber()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap " + Holder(app.Screen, "Load L1006"));
+                app.Do("tap AID_LoadL1006_Accept");
+                app.Do("type AID_TenderAccept_TractorNumber TR-777");
+                var screen = app.Do("tap AID_TenderAccept_Submit");
+                Assert.Contains("== CarrierLoadDetailsPage ==", screen);
+                Assert.Contains("[AID_LoadL1006_Status] label: TenderAccepted", screen);
+                Assert.Contains("[AID_LoadDetail_Tractor] label: TR-777", screen);
+                Assert.DoesNotContain("AID_LoadL1006_Accept", screen);
+            }
+        }
+
+        [Fact]
+        public void K5_DeclineTripTenderWithReason()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap " + Holder(app.Screen, "Trip T2002"));
+                var screen = app.Do("tap AID_TripT2002_Decline");
+                Assert.Contains("== CarrierDeclineTenderPage ==", screen);
+                app.Do("tap " + Holder(screen, "Lane not served"));
+                app.Do("type AID_Comments Lane closed for winter");
+                Assert.Contains("No data trip", app.Do("tap AID_DeclineTender_Accept"));
+                app.Do("back");
+                screen = app.Do("tap AID_Landing_Stack_Tendered");
+                Assert.Contains("label: 2 Tendered", screen);
+                Assert.DoesNotContain("Trip T2002", screen);
+            }
+        }
+
+        [Fact]
+        public void K8_ConfirmPickupAndDelivery()
+        {
+            using (var app = LogIn())
+            {
+                var screen = app.Do("tap AID_Landing_Stack_Accepted");
+                screen = app.Do("tap " + Holder(screen, "Trip T2001"));
+                screen = app.Do("tap " + Holder(screen, "Cold Springs Bottling"));
+                Assert.Contains("[AID_StopDetail_Status] label: Pending", screen);
+                app.Do("tap AID_StopDetail_ConfirmPickup");
+                screen = app.Do("tap AID_ConfirmDelivery_Confirm");
+                Assert.Contains("[AID_StopDetail_StopType] label: Pick", screen);
+                Assert.Contains("[AID_StopDetail_Status] label: Completed", screen);
+
+                Assert.Contains("label: Corner Stores Peoria", app.Do("tap AID_StopDetail_Next"));
+                Assert.Contains("label: 5006", app.Do("tap AID_StopDetail_ConfirmDelivery"));
+                screen = app.Do("tap AID_ConfirmDelivery_Confirm");
+                Assert.Contains("[AID_StopDetail_StopType] label: Drop", screen);
+                Assert.Contains("[AID_StopDetail_Status] label: Completed", screen);
+                Assert.DoesNotContain("AID_StopDetail_ConfirmDelivery", screen);
+            }
+        }
+
+        [Fact]
+        public void K12_FreightCharges()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap " + Holder(app.Screen, "Load L1002"));
+                var screen = app.Do("tap AID_LoadDetail_FreightCharges");
+                Assert.Contains("== CarrierTenderedPage ==", screen);
+                Assert.Contains("[TotalFreightCharges] label: 1640.00", screen);
+                Assert.Contains("[AID_SurchargeValue] label: 196.80", screen);
+                Assert.Matches(@"label: Line haul\n\[\d+\] label: 1443.20\n", screen);
+            }
+        }
+    }
+}
