@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,7 +11,7 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// The carrier's jobs (K1 home, K2 monthly tenders, K3 details, K4 accept, K5 decline, K8 confirm
-    /// pickup/delivery, K12 freight charges) driven as carrier1, through the host stand-in against the
+    /// pickup/delivery, K11 tracking, K12 freight charges) driven as carrier1, through the host stand-in against the
     /// server stand-in.
     /// </summary>
     public class CarrierJobTests : IDisposable
@@ -86,11 +90,13 @@ namespace TransApp.Tests
             {
                 var screen = app.Do("tap " + Holder(app.Screen, "Load L1002"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
+                Assert.Contains("[AID_PageTitle] label: Load details", screen);
                 Assert.Contains("[AID_LoadDetail_Trailer] label: TRL-9002", screen);
                 Assert.Contains("label: Fresh Market Rockford", screen);
                 app.Do("back");
                 screen = app.Do("tap " + Holder(app.Screen, "Trip T2002"));
                 Assert.Contains("== CarrierTripDetailsPage ==", screen);
+                Assert.Contains("[AID_PageTitle] label: Trip details", screen);
                 Assert.Contains("[AID_LoadDetail_LoadId] label: T2002", screen);
                 Assert.Contains("label: L1007", screen);
                 Assert.Contains("label: Store 112", screen);
@@ -152,6 +158,27 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_StopDetail_StopType] label: Drop", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Completed", screen);
                 Assert.DoesNotContain("AID_StopDetail_ConfirmDelivery", screen);
+            }
+        }
+
+        [Fact]
+        public void K11_TrackingDetailsShowTheDriversEvents()
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
+            {
+                var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
+                var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                Assert.True(http.PostAsJsonAsync("driver/startDuty", new { entityID = "L1003" }).Result.Content.ReadFromJsonAsync<bool>().Result);
+            }
+            using (var app = LogIn())
+            {
+                var screen = app.Do("tap AID_Landing_Stack_Accepted");
+                app.Do("tap " + Holder(screen, "Load L1003"));
+                screen = app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Tracking details"));
+                Assert.Contains("== CarrierTrackingDetailsPage ==", screen);
+                Assert.Contains("[AID_Status1] label: Duty started", screen);
+                Assert.Contains("[AID_Carrier1] label: Northwind Haulage", screen);
             }
         }
 
