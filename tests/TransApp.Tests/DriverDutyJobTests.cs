@@ -6,7 +6,8 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// The driver's on-duty jobs (D5 start duty to D17 end assignment) on the accepted load L1003 (a pick stop in
-    /// Gary, a drop stop in Indianapolis), driven as a user does through the host stand-in against the server stand-in.
+    /// Gary, a drop stop in Indianapolis) and the duty-status activities (D25, D26), driven as a user does through the
+    /// host stand-in against the server stand-in.
     /// </summary>
     public class DriverDutyJobTests : IDisposable
     {
@@ -24,12 +25,18 @@ namespace TransApp.Tests
             return app.Screen;
         }
 
-        /// <summary>driver1 signed in, the phone near the first stop, on the details of L1003.</summary>
-        private HostProcess LoadDetails()
+        /// <summary>driver1 signed in on the home page, the phone near the first stop.</summary>
+        private HostProcess Home()
         {
             var app = new HostProcess(_server.Url, _device);
-            Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername driver1", "type txtPassword Drive#2026", "tap btnLogin",
-                "locate 41.59 -87.34", "tap AID_Accepted_Card1");
+            Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername driver1", "type txtPassword Drive#2026", "tap btnLogin", "locate 41.59 -87.34");
+            return app;
+        }
+
+        private HostProcess LoadDetails()
+        {
+            var app = Home();
+            app.Do("tap AID_Accepted_Card1");
             return app;
         }
 
@@ -121,6 +128,23 @@ namespace TransApp.Tests
         }
 
         [Fact]
+        public void D8_SkipTheDeliveryAndReturnToIt()
+        {
+            using (var app = OnDuty())
+            {
+                Steps(app, PickStop);
+                Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Popup skip delivery");
+                var screen = app.Do("answer Confirm");
+                Assert.Contains("== EndAssignmentPage ==", screen);
+                Assert.Contains("[9] label: Skipped", screen);
+                Assert.Contains("== alert: End assignment revisit stop ==", app.Do("tap 6"));
+                screen = app.Do("answer Yes");
+                Assert.Contains("== OnDutyMapPage ==", screen);
+                Assert.Contains("Indianapolis, IN, US", screen);
+            }
+        }
+
+        [Fact]
         public void D17_EndTheAssignmentAfterTheLastStop()
         {
             using (var app = OnDuty())
@@ -135,6 +159,40 @@ namespace TransApp.Tests
                 Assert.Contains("== LandingPage ==", screen);
                 Assert.DoesNotContain("Load L1003", screen);
                 Assert.Contains("Trip T2001", screen);
+            }
+        }
+
+        [Fact]
+        public void D25_StartAndEndTheCurrentActivity()
+        {
+            using (var app = Home())
+            {
+                Steps(app, "tap AID_Nav_Activity", "tap ACTIVITY");
+                // The first row's Start button.
+                var screen = app.Do("tap 2");
+                Assert.Contains("In progress", screen);
+                Assert.Contains("[AID_Nav_DriverName] label: DRIVING", screen);
+                screen = app.Do("tap 2");
+                Assert.DoesNotContain("In progress", screen);
+            }
+        }
+
+        [Fact]
+        public void D26_AddEditAndDeleteAnActivityOfYesterday()
+        {
+            using (var app = Home())
+            {
+                Steps(app, "tap AID_Nav_Activity", "tap ACTIVITY LOG", "tap AID_ActivityLog_Previous", "tap AID_Nav_Alerts",
+                    "pick AID_AddActivity_Activity Break", "pick AID_AddActivity_StartTime 08:00", "pick AID_AddActivity_EndTime 08:30");
+                var screen = app.Do("tap AID_AddActivity_Save");
+                Assert.Contains("== ActivityLogPage ==", screen);
+                Assert.Contains("label: BREAK", screen);
+                Assert.Contains("T08:30:00", screen);
+                Steps(app, "tap 1", "tap AID_ActivityLog_Edit", "pick AID_AddActivity_EndTime 08:45");
+                Assert.Contains("T08:45:00", app.Do("tap AID_AddActivity_Save"));
+                Steps(app, "tap 1", "tap AID_ActivityLog_Delete");
+                Assert.Contains("Activity deleted", app.Screen);
+                Assert.Contains("[AID_ActivityLog_NoData]", app.Do("answer OK"));
             }
         }
     }
