@@ -56,7 +56,7 @@ namespace TransApp.Tests
         {
             using (var app = Register())
             {
-                Assert.Contains("Username_Error", app.Do("tap btnLogin"));
+                Assert.Contains("Enter your user name", app.Do("tap btnLogin"));
                 Assert.Contains("== alert: Invalid user name or password ==", LogIn(app, "driver1", "wrong"));
                 app.Do("answer OK");
                 var screen = LogIn(app, "driver1", "Drive#2026");
