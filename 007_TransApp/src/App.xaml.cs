@@ -503,6 +503,8 @@ namespace TransApp
             }
             else
             {
+                // The login page reads its labels when it is built, so they are loaded first.
+                await UpdateLocalizationStrings(platformServices);
                 HomePage = IocHelper.Resolve<LoginPage>();
             }
             var splashPage = IocHelper.Resolve<SplashPage>();

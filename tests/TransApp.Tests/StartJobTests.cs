@@ -48,6 +48,7 @@ namespace TransApp.Tests
             using (var again = Start())
             {
                 Assert.Contains("== LoginPage ==", again.Screen);
+                Assert.Contains("button: Log in", again.Screen);
             }
         }
 
