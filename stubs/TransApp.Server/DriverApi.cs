@@ -19,6 +19,8 @@ namespace TransApp.Server
             view["NumberOfStops"] = stops.Count.ToString();
             view["OriginCity"] = (string)stops.FirstOrDefault()?["StopCity"];
             view["DestinationCity"] = (string)stops.LastOrDefault()?["StopCity"];
+            view["OriginCityCount"] = stops.Count(s => (string)s["StopCity"] == (string)view["OriginCity"]).ToString();
+            view["DestinationCityCount"] = stops.Count(s => (string)s["StopCity"] == (string)view["DestinationCity"]).ToString();
             view["NumberOfCities"] = stops.Select(s => (string)s["StopCity"]).Distinct().Count().ToString();
             foreach (var details in new[] { view["LoadDetails"], view["TripDetails"] }.OfType<JsonObject>())
             {

@@ -182,7 +182,8 @@ namespace TransApp.Server
                     "shipment" => e["Shipments"].AsArray().Any(s => Hit((string)s["ShipmentId"]) || Hit((string)s["ShipmentNumber"])),
                     _ => (string)e["EntityType"] == "Load" && Hit((string)e["LoadID"])
                 });
-                return Json.Ok(Paged(store, "Search", found, pageIndex ?? 1, 0, c.Request.Path));
+                // The app's search pages by 20 (BasicSearchBaseViewModel.LIMIT), whatever PAGE_SIZE says.
+                return Json.Ok(Paged(store, "Search", found, pageIndex ?? 1, 20, c.Request.Path));
             });
         }
 

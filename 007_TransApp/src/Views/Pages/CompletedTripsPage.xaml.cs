@@ -251,6 +251,10 @@ namespace TransApp.Views.Pages {
                 Content = new global::Xamarin.Forms.StackLayout { Children = { loadId, route, dates } }
             };
             card.SetDynamicResource(global::Xamarin.Forms.VisualElement.BackgroundColorProperty, "SurfaceColor");
+            var tap = new global::Xamarin.Forms.TapGestureRecognizer();
+            tap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandProperty, new global::Xamarin.Forms.Binding("BindingContext.CompletedLoadTappedCommand", source: deliveredAssignments));
+            tap.SetBinding(global::Xamarin.Forms.TapGestureRecognizer.CommandParameterProperty, "Entity.LoadIDText");
+            card.GestureRecognizers.Add(tap);
             return card;
         }
 

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace TransApp.Tests
+{
+    /// <summary>
+    /// The driver's jobs before duty (D1 home, D2 details, D3 accept, D4 decline, D27 completed trips,
+    /// D30 search), driven as a user does through the host stand-in against the server stand-in.
+    /// </summary>
+    public class DriverHomeJobTests : IDisposable
+    {
+        private readonly ServerStandIn _server = new ServerStandIn();
+        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => _server.Dispose();
+
+        /// <summary>Registers the device and logs driver1 in: the driver's home follows.</summary>
+        private HostProcess LogIn()
+        {
+            var app = new HostProcess(_server.Url, _device);
+            app.Do("type 2 TRANSDEMO");
+            app.Do("tap 3");
+            app.Do("type txtUsername driver1");
+            app.Do("type txtPassword Drive#2026");
+            Assert.Contains("== LandingPage ==", app.Do("tap btnLogin"));
+            return app;
+        }
+
+        /// <summary>The id of the element on the screen whose line ends with the text.</summary>
+        private static string IdOf(string screen, string text)
+        {
+            var match = Regex.Match(screen, @"\[(\w+)\] [^\n]*" + Regex.Escape(text) + "$", RegexOptions.Multiline);
+            Assert.True(match.Success, "No \"" + text + "\" on the screen:\n" + screen);
+            return match.Groups[1].Value;
+        }
+
+        private static string Menu(HostProcess app, string item) => app.Do("tap " + IdOf(app.Do("tap AID_HamburgerMenu_Btn"), "label: " + item));
+
+        [Fact]
+        public void D1_HomeShowsTheAcceptedAndOfferedTabs()
+        {
+            using (var app = LogIn())
+            {
+                var accepted = app.Screen;
+                Assert.Contains("[AID_Accepted1] label: Load L1003", accepted);
+                Assert.Contains("label: Gary (1)", accepted);
+                Assert.Contains("[AID_Accepted2] label: Trip T2001", accepted);
+                Assert.DoesNotContain("L1001", accepted);
+                var offered = app.Do("tap AID_Landing_Stack_Offered");
+                Assert.Contains("[AID_Offered1] label: Load L1001", offered);
+                Assert.Contains("[AID_Offered2] label: Load L1002", offered);
+                Assert.DoesNotContain("L1003", offered);
+            }
+        }
+
+        [Fact]
+        public void D2_DetailsOfAnOfferAndOfAnAcceptedLoad()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap AID_Landing_Stack_Offered");
+                var offer = app.Do("tap AID_Offered_Card1");
+                Assert.Contains("== TripDetailPage ==", offer);
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1001", offer);
+                Assert.Contains("label: Lakeside Paper Mill", offer);
+                Assert.Contains("label: Harbor Foods DC", offer);
+                Assert.Contains("[AID_TripDetail_Accept]", offer);
+                Assert.DoesNotContain("[AID_TripDetail_StartDuty]", offer);
+                app.Do("back");
+                app.Do("tap AID_Landing_Stack_Accepted");
+                var accepted = app.Do("tap AID_Accepted_Card1");
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1003", accepted);
+                Assert.Contains("label: Midwest Parts", accepted);
+                Assert.Contains("[AID_TripDetail_StartDuty] button", accepted);
+                Assert.DoesNotContain("[AID_TripDetail_Accept]", accepted);
+            }
+        }
+
+        [Fact]
+        public void D3_AcceptAnOffer()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap AID_Landing_Stack_Offered");
+                app.Do("tap AID_Offered_Card1");
+                var details = app.Do("tap AID_TripDetail_Accept");
+                Assert.Contains("[AID_InfoBar] label: Assignment successfully accepted", details);
+                Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
+                Assert.Contains("[AID_TripDetail_StartDuty] button", details);
+                Assert.DoesNotContain("L1001", app.Do("back"));
+                var accepted = app.Do("tap AID_Landing_Stack_Accepted");
+                Assert.Contains("label: Load L1001", accepted);
+                Assert.Contains("label: Load L1003", accepted);
+            }
+        }
+
+        [Fact]
+        public void D4_DeclineAnOfferWithAReason()
+        {
+            using (var app = LogIn())
+            {
+                app.Do("tap AID_Landing_Stack_Offered");
+                app.Do("tap AID_Offered_Card2");
+                var decline = app.Do("tap AID_TripDetail_Decline");
+                Assert.Contains("== DeclineAssignmentPage ==", decline);
+                Assert.Contains("[AID_Decline_LoadId] label: Load L1002", decline);
+                Assert.Contains("label: Not enough driving hours", decline);
+                app.Do("tap " + IdOf(decline, "label: Equipment not available"));
+                var home = app.Do("tap AID_Decline_Submit");
+                Assert.Contains("== LandingPage ==", home);
+                Assert.Contains("label: Load L1001", home);
+                Assert.DoesNotContain("L1002", home);
+                Assert.DoesNotContain("L1002", app.Do("tap AID_Landing_Stack_Accepted"));
+            }
+        }
+
+        [Fact]
+        public void D27_CompletedTripsByMonth()
+        {
+            using (var app = LogIn())
+            {
+                var december = Menu(app, "Completed trips");
+                Assert.Contains("== CompletedTripsPage ==", december);
+                Assert.Contains("[AID_AssignmentsCount] label: 1", december);
+                Assert.Contains("label: Load L1005", december);
+                var november = app.Do("pick AID_Month 10");
+                Assert.Contains("label: No completed trips", november);
+                Assert.DoesNotContain("L1005", november);
+                var details = app.Do("tap " + IdOf(app.Do("pick AID_Month 11"), "label: Load L1005"));
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1005", details);
+                Assert.Contains("label: Dropped", details);
+                Assert.DoesNotContain("[AID_TripDetail_StartDuty]", details);
+                Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
+            }
+        }
+
+        [Fact]
+        public void D30_SearchByLoadAndByTrip()
+        {
+            using (var app = LogIn())
+            {
+                Assert.Contains("== DriverBasicSearchPage ==", Menu(app, "Search"));
+                app.Do("type AID_Search_Text L10");
+                var loads = app.Do("tap AID_Search_Go");
+                Assert.Contains("label: Load L1001", loads);
+                Assert.Contains("label: Load L1003", loads);
+                Assert.Contains("[AID_Driver4] label: Load L1005", loads);
+                Assert.DoesNotContain("T2001", loads);
+                app.Do("tap AID_Search_SearchBy");
+                app.Do("tap AID_Search_ByTrip");
+                app.Do("type AID_Search_Text T200");
+                var trips = app.Do("tap AID_Search_Go");
+                Assert.Contains("[AID_Driver1] label: Trip T2001", trips);
+                Assert.DoesNotContain("L100", trips);
+                var details = app.Do("tap AID_Driver_Card1");
+                Assert.Contains("[AID_TripDetail_LoadId] label: Trip T2001", details);
+                Assert.Contains("label: Corner Stores Peoria", details);
+            }
+        }
+    }
+}
