@@ -101,6 +101,11 @@ namespace TransApp.Host
                     {
                         _text.AppendLine("== " + (PopupNavigation.Instance.PopupStack.Count > 0 ? "popup: " : "") + (string.IsNullOrEmpty(page.Title) ? page.GetType().Name : page.Title) + (page.IsBusy ? " (busy)" : "") + " ==");
                         Walk(page, 0);
+                        // The navigation bar's own view, which Android shows in the toolbar (after the page, so the page's numbers stay).
+                        if (NavigationPage.GetTitleView(page) is View bar && NavigationPage.GetHasNavigationBar(page) && page.Parent is NavigationPage)
+                        {
+                            Walk(bar, 0);
+                        }
                     }
                     break;
             }

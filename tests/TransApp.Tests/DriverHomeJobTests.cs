@@ -157,6 +157,14 @@ namespace TransApp.Tests
                 var details = app.Do("tap AID_Driver_Card1");
                 Assert.Contains("[AID_TripDetail_LoadId] label: Trip T2001", details);
                 Assert.Contains("label: Corner Stores Peoria", details);
+                // Back through the navigation bar's arrow: the next result opens too.
+                var back = Regex.Match(details, @"\[(\d+)\] tappable\n\[AID_PageTitle\]").Groups[1].Value;
+                Assert.Contains("[AID_Driver1] label: Trip T2001", app.Do("tap " + back));
+                app.Do("tap AID_Search_SearchBy");
+                app.Do("tap AID_Search_ByReference");
+                app.Do("type AID_Search_Text PO-7790");
+                app.Do("tap AID_Search_Go");
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1003", app.Do("tap AID_Driver_Card1"));
             }
         }
     }
