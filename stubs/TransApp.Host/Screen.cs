@@ -335,6 +335,8 @@ namespace TransApp.Host
                     return busy.IsRunning ? "busy" : null;
                 case SignaturePadView pad:
                     return "signature pad: " + pad.Strokes.Count() + " strokes";
+                case Xamarin.Forms.Maps.Map map:
+                    return "map: " + string.Join(" | ", map.Pins.Select(pin => pin.Label));
                 case WebView web:
                     return "web: " + (web.Source as UrlWebViewSource)?.Url;
                 case Image image:

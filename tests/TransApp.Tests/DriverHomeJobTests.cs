@@ -68,6 +68,10 @@ namespace TransApp.Tests
                 Assert.Contains("label: Harbor Foods DC", offer);
                 Assert.Contains("[AID_TripDetail_Accept]", offer);
                 Assert.DoesNotContain("[AID_TripDetail_StartDuty]", offer);
+                var map = app.Do("tap AID_TripDetail_RouteMap");
+                Assert.Contains("[AID_RouteMap_LoadId] label: Load L1001", map);
+                Assert.Contains("map: Route map origin | Route map destination", map);
+                app.Do("back");
                 app.Do("back");
                 app.Do("tap AID_Landing_Stack_Accepted");
                 var accepted = app.Do("tap AID_Accepted_Card1");
