@@ -93,6 +93,7 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_InfoBar] label: Assignment successfully accepted", details);
                 Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
                 Assert.Contains("[AID_TripDetail_StartDuty] button", details);
+                Assert.Contains("[AID_PageTitle] label: Accepted load", details);
                 Assert.DoesNotContain("L1001", app.Do("back"));
                 var accepted = app.Do("tap AID_Landing_Stack_Accepted");
                 Assert.Contains("label: Load L1001", accepted);
