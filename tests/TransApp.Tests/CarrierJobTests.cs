@@ -105,7 +105,7 @@ namespace TransApp.Tests
         }
 
         [Fact]
-        public void K4_AcceptTenderWithTractorNumber()
+        public void K4_AcceptTenderWithTractorNumberThenEditIt()
         {
             using (var app = LogIn())
             {
@@ -117,6 +117,10 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_LoadL1006_Status] label: TenderAccepted", screen);
                 Assert.Contains("[AID_LoadDetail_Tractor] label: TR-777", screen);
                 Assert.DoesNotContain("AID_LoadL1006_Accept", screen);
+
+                Assert.Contains("[AID_PageTitle] label: Edit tractor", app.Do("tap AID_LoadDetail_EditTractor"));
+                app.Do("type AID_TenderAccept_TractorNumber TR-888");
+                Assert.Contains("[AID_LoadDetail_Tractor] label: TR-888", app.Do("tap AID_TenderAccept_Update"));
             }
         }
 
