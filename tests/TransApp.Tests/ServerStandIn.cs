@@ -39,6 +39,16 @@ namespace TransApp.Tests
 
         public string Url { get; }
 
+        /// <summary>The next line the server prints that starts with <paramref name="start"/> (like a delivery code it sends).</summary>
+        public string NextLine(string start)
+        {
+            string line;
+            while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith(start))
+            {
+            }
+            return line;
+        }
+
         /// <summary>The stand-in program's dll as the solution built it, beside this project's output.</summary>
         public static string Built(string project)
         {
