@@ -652,8 +652,10 @@ namespace TransApp.ViewModels.Common
                 if (response != null && response.IsSuccessStatusCode)
                 {
                     // This value is read back when building the navigation data below, so it has
-                    // to be set before any of the pages are resolved.
-                    Config.CarrierTripDetailType = "Accepted";
+                    // to be set before any of the pages are resolved; an employee's planned
+                    // entity stays planned.
+                    if (!GenericHelper.AreEqual(Config.CarrierTripDetailType, "Planned"))
+                        Config.CarrierTripDetailType = "Accepted";
                     if (GenericHelper.AreEqual(Config.CurrentLoadType, "Load"))
                     {
                         if (Config.UserType == UserPersonas.Carrier)

@@ -152,6 +152,7 @@ namespace TransApp.ViewModels.EmployeePersona
                 HandleOperationalStatusInfo();
                 HandleResponseAndAcceptDecline();
                 UpdateAutomationID(CarrierDataModel.Loads);
+                StopsList = CarrierDataModel.Loads?.SelectMany(x => x.Stops ?? new List<Stop>()).ToList();
                 StatusAutomationID = CarrierDataModel.StatusAutomationID;
                 AcceptButtonAutomationID = CarrierDataModel.AcceptButtonAutomationID;
                 DeclineButtonAutomationID = CarrierDataModel.DeclineButtonAutomationID;
