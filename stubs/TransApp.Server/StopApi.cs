@@ -312,6 +312,8 @@ namespace TransApp.Server
                 ["DropShipments"] = drops,
                 ["IsPickShipmentVisible"] = picks.Count > 0,
                 ["IsDropShipmentVisible"] = drops.Count > 0,
+                ["IsPickShipmentVisible_ShipmentsPage"] = picks.Count > 0,
+                ["IsDropShipmentVisible_ShipmentsPage"] = drops.Count > 0,
                 ["PodAttached"] = files.Any(a => ((string)a["Category"])?.StartsWith("POD") == true),
                 ["NumOfAttachments"] = files.Count,
                 ["ReportedDate"] = DateTime.UtcNow.ToString("s"),

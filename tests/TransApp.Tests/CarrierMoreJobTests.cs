@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace TransApp.Tests
+{
+    /// <summary>
+    /// More carrier jobs (K6 stop details, K7 shipments, K9 proof processing, K10 attachments, K14 dock commitments) driven as
+    /// carrier1 on trip T2001, through the host stand-in against the server stand-in.
+    /// </summary>
+    public class CarrierMoreJobTests : IDisposable
+    {
+        private readonly ServerStandIn _server = new ServerStandIn();
+        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => _server.Dispose();
+
+        /// <summary>Logs in as carrier1 and opens the first stop of the accepted trip T2001.</summary>
+        private HostProcess FirstStopOfT2001()
+        {
+            var app = new HostProcess(_server.Url, _device);
+            app.Do("type 2 TRANSDEMO");
+            app.Do("tap 3");
+            app.Do("type txtUsername carrier1");
+            app.Do("type txtPassword Carry#2026");
+            app.Do("tap btnLogin");
+            app.Do("tap AID_Landing_Stack_Accepted");
+            Assert.Contains("== CarrierTripDetailsPage ==", app.Do("tap AID_Offered_Card3"));
+            Assert.Contains("== CarrierStopDetailsPage ==", app.Do("tap 7"));
+            return app;
+        }
+
+        private string Photo()
+        {
+            Directory.CreateDirectory(_device);
+            var file = Path.Combine(_device, "proof.jpg");
+            File.WriteAllBytes(file, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            return file;
+        }
+
+        [Fact]
+        public void K6_StopDetailsStepThroughTheStopsAndShowTheContact()
+        {
+            using (var app = FirstStopOfT2001())
+            {
+                var screen = app.Do("tap AID_StopDetail_Next");
+                Assert.Contains("label: 2 / 3 Stops", screen);
+                Assert.Contains("[AID_StopDetail_StopName] label: Corner Stores Peoria", screen);
+                Assert.Contains("[AID_StopDetail_StopType] label: Drop", screen);
+                Assert.Contains("[AID_StopDetail_Shipments] label: 1", screen);
+                screen = app.Do("tap AID_StopDetail_Previous");
+                Assert.Contains("[AID_StopDetail_StopName] label: Cold Springs Bottling", screen);
+                Assert.Contains("[AID_StopDetail_Shipments] label: 2", screen);
+                screen = app.Do("tap AID_StopDetail_Contact");
+                Assert.Contains("== CarrierContactDetailsPage ==", screen);
+                Assert.Contains("[AID_Contact_StopName] label: Cold Springs Bottling", screen);
+            }
+        }
+
+        [Fact]
+        public void K7_ShipmentsOfAStopAndAShipmentPodCode()
+        {
+            using (var app = FirstStopOfT2001())
+            {
+                var screen = app.Do("tap AID_StopDetail_Shipments");
+                Assert.Contains("== CarrierShipmentsPage ==", screen);
+                Assert.Contains("[AID_Total_Shipments_Value] label: 2", screen);
+                Assert.Matches(@"\[AID_ShipmentSeq\] label: 1\n  \[\d+\] label: 5006\n", screen);
+                Assert.Matches(@"label: 2\n  \[\d+\] label: 5007\n", screen);
+                screen = app.Do("tap 1");
+                Assert.Contains("== CarrierShipmentDetailsPage ==", screen);
+                Assert.Contains("[AID_ShipmentDetail_ShipmentNumber] label: 5006", screen);
+                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 10 (off)", screen);
+                Assert.Contains("[AID_ShipmentDetail_Volume] label: 700", screen);
+
+                app.Do("back");
+                app.Do("back");
+                app.Do("tap AID_StopDetail_Next");
+                app.Do("tap AID_StopDetail_ConfirmDelivery");
+                app.Do("tap 3");
+                app.Do("tap AID_ShipmentDetail_Edit");
+                screen = app.Do("tap 8");
+                Assert.Contains("== CarrierShipmentPodExceptionCodesPage ==", screen);
+                Assert.Contains("[4] label: Damaged", screen);
+                app.Do("tap 3");
+                Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", app.Do("tap AID_POD_Continue"));
+                screen = app.Do("tap AID_AttachNav_Delete");
+                Assert.Contains("* toast: Shipment quantities updated.", screen);
+                Assert.Contains("[AID_ShipmentDetail_Edit] button: Edit", screen);
+            }
+        }
+
+        [Fact]
+        public void K9_ProofProcessingNeedsAProofForTheStopAndEachShipment()
+        {
+            using (var app = FirstStopOfT2001())
+            {
+                app.Do("tap AID_StopDetail_Next");
+                Assert.Contains("== CarrierProofProcessingPage ==", app.Do("tap AID_StopDetail_ProofProcessing"));
+                var photo = Photo();
+                app.Do("tap AID_Attach_Button");
+                app.Do("photo " + photo);
+                Assert.Contains("[AID_Attachments_POD] switch: on", app.Do("tap AID_Attach_Camera"));
+                app.Do("tap AID_Attachments_Upload");
+                Assert.Contains("Pod documents not uploaded", app.Do("tap AID_Complete_Button"));
+                app.Do("answer OK");
+                app.Do("tap AID_Attach_Button");
+                app.Do("photo " + photo);
+                app.Do("tap AID_Attach_Camera");
+                var screen = app.Do("tap AID_Attachments_Upload");
+                Assert.Matches(@"label: SH-5006\n\[\d+\] row\n  \[\d+\] tappable\n    \[\d+\] label: IMG_\d+_\d+\.jpg\n    \[\d+\] label: carrier1\n", screen);
+                Assert.DoesNotContain("AID_Attach_Button", screen);
+                screen = app.Do("tap AID_Complete_Button");
+                Assert.Contains("== CarrierStopDetailsPage ==", screen);
+                Assert.Contains("label: 2 / 3 Stops", screen);
+            }
+        }
+
+        [Fact]
+        public void K10_AttachAPhotoToAStop()
+        {
+            using (var app = FirstStopOfT2001())
+            {
+                app.Do("tap AID_StopDetail_Attach");
+                app.Do("photo " + Photo());
+                var screen = app.Do("tap AID_Attach_Camera");
+                Assert.Contains("== AttachmentsPage ==", screen);
+                Assert.Contains("[AID_Attachments_EntityCode] label: S2001-1", screen);
+                screen = app.Do("tap AID_Attachments_Upload");
+                Assert.Contains("== CarrierStopDetailsPage ==", screen);
+                Assert.Contains("* toast: Attachments upload success", screen);
+            }
+        }
+
+        [Fact]
+        public void K14_CreateADockCommitment()
+        {
+            using (var app = FirstStopOfT2001())
+            {
+                app.Do("tap AID_StopDetail_CreateDock");
+                app.Do("pick AID_CreateDock_DatePicker 2026-12-20");
+                var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
+                Assert.Contains("== CarrierSelectDockCommitmentSlotPage ==", screen);
+                Assert.Contains("[AID_SelectDockSlotPage_AvailableSlotValue] label: 10:00 - 10:10", screen);
+                app.Do("tap 4");
+                screen = app.Do("tap AID_SelectDockSlotPage_Confirm");
+                Assert.Contains("== CarrierDockCommitmentConfirmationPage ==", screen);
+                Assert.Contains("label: 12/20/2026\n", screen);
+                Assert.Contains("label: 10:00 - 10:10\n", screen);
+                Assert.Contains("label: Chicago dock 1\n", screen);
+            }
+        }
+    }
+}
