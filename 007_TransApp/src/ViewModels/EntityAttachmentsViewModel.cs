@@ -200,7 +200,7 @@ namespace TransApp.ViewModels
             ShowAttachmentsInSelectionMode = !ShowAttachmentsInSelectionMode;
             ShowAttachmentsInNonSelectionMode = !ShowAttachmentsInNonSelectionMode;
 
-            if (DriverStopDetailViewModel != null)
+            if (DriverStopDetailViewModel != null || OnDutyViewModel != null)
             {
                 DeleteStopAttachments.Execute(null);
             }
@@ -388,14 +388,17 @@ namespace TransApp.ViewModels
 
         /// <summary>
         /// The whole AttachmentsList is passed to the service, which is expected to pick out the
-        /// selected items; the list is then reloaded from the server through the load or trip path.
+        /// selected items; a load or trip list is then reloaded here, a stop or shipment list by the caller.
         /// </summary>
         protected async override Task DeleteSelectedAttachments()
         {
             IsBusy = true;
             await App.entityAttachmentService.DeleteSelectedAttachments(AttachmentsList);
             IsBusy = false;
-            await RefreshTheTripAttachmentsPage();
+            if (TripDetailViewModel != null)
+            {
+                await RefreshTheTripAttachmentsPage();
+            }
         }
 
         /// <summary>

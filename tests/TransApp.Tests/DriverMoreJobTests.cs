@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Xunit;
+
+namespace TransApp.Tests
+{
+    /// <summary>
+    /// The driver's jobs around on-duty work on the team load L1003 (D6 resume after a restart, D19 update ETA,
+    /// D20 send location, D21 team drivers swap, D23 dock commitment, D24 attachments), driven as a user does
+    /// through the host stand-in against the server stand-in.
+    /// </summary>
+    public class DriverMoreJobTests : IDisposable
+    {
+        private readonly ServerStandIn _server = new ServerStandIn();
+        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose() => _server.Dispose();
+
+        private static string Steps(HostProcess app, params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                app.Do(command);
+            }
+            return app.Screen;
+        }
+
+        /// <summary>The driver signed in on a new device of its own.</summary>
+        private HostProcess LogIn(string user, string device)
+        {
+            var app = new HostProcess(_server.Url, device);
+            Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername " + user, "type txtPassword Drive#2026", "tap btnLogin");
+            return app;
+        }
+
+        /// <summary>driver1 on duty on L1003, on the map of the first stop.</summary>
+        private HostProcess OnDuty()
+        {
+            var app = LogIn("driver1", _device);
+            Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
+            return app;
+        }
+
+        /// <summary>What the server answers driver1 at the path, asked with a sign-in of its own.</summary>
+        private string ServersAnswer(string path)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
+            {
+                var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
+                var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                return http.GetStringAsync(path).Result;
+            }
+        }
+
+        [Fact]
+        public void D6_OnDutyWorkComesBackAfterARestart()
+        {
+            OnDuty().Dispose();
+            using (var app = new HostProcess(_server.Url, _device))
+            {
+                // The new start has no position fix yet: the map says so first.
+                Assert.Contains("Location data not available error", app.Screen);
+                var screen = app.Do("answer OK");
+                Assert.Contains("== OnDutyMapPage ==", screen);
+                Assert.Contains("[AID_OnDuty_StopIndex] label: 1/2 Stops", screen);
+                Assert.Contains("On duty - Load L1003", screen);
+            }
+        }
+
+        [Fact]
+        public void D19_UpdateTheEtaWithAReason()
+        {
+            using (var app = OnDuty())
+            {
+                var screen = Steps(app, "tap AID_Nav_More", "tap Popup update eta");
+                Assert.Contains("[AID_UpdateETA_StopName] label: Midwest Parts", screen);
+                Steps(app, "pick AID_UpdateETA_Time 15:30", "pick AID_UpdateETA_Reason Weather");
+                Assert.Contains("Update eta success", app.Do("tap AID_UpdateETA_Confirm"));
+                Assert.Contains("== OnDutyMapPage ==", app.Do("answer OK"));
+            }
+            // The map shows the new ETA only when it is opened again: the server has it with its reason.
+            var stop = ServersAnswer("stop/getStopDetails/S1003-1");
+            Assert.Contains("\"EstimatedTimeOfArrival\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + "T15:30:00\"", stop);
+            Assert.Contains("\"EtaReason\":\"WEATHER\"", stop);
+        }
+
+        [Fact]
+        public void D20_SendTheCurrentLocation()
+        {
+            using (var app = OnDuty())
+            {
+                Steps(app, "locate 40.10 -86.50", "tap AID_Nav_More");
+                Assert.Contains("== alert: Update location ==", app.Do("tap Popup curr location"));
+                Assert.Contains("== OnDutyMapPage ==", app.Do("answer Yes"));
+                // The screens don't show it: the server has the location as a CURL event of the load.
+                var tracking = ServersAnswer("load/getTrackingDetails?loadId=L1003");
+                Assert.Contains("\"status\":\"CURL\"", tracking);
+                Assert.Contains("\"latitude\":\"40.1\",\"longitude\":\"-86.5\"", tracking);
+            }
+        }
+
+        [Fact]
+        public void D21_SwapTheActiveTeamDriver()
+        {
+            using (var app = OnDuty())
+            {
+                Assert.Matches(@"DRV001\n.*label: Current", app.Do("tap AID_OnDuty_TeamDrivers"));
+                Assert.Contains("Sure to swap Sam Ortiz?", app.Do("tap AID_TeamDrivers_Swap"));
+                Steps(app, "answer Confirm", "answer OK");
+                Assert.Matches(@"DRV002\n.*label: Current", app.Do("tap AID_OnDuty_TeamDrivers"));
+            }
+            using (var app = LogIn("driver2", _device + "-2"))
+            {
+                var screen = app.Do("answer OK");
+                Assert.Contains("== OnDutyMapPage ==", screen);
+                Assert.Contains("On duty - Load L1003", screen);
+            }
+        }
+
+        [Fact]
+        public void D23_CreateADockCommitmentInAFreeSlot()
+        {
+            using (var app = OnDuty())
+            {
+                Steps(app, "tap AID_OnDuty_StopDetails", "tap AID_StopDetail_CreateDock", "pick AID_CreateDock_TimePicker 14:00");
+                var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
+                Assert.Contains("== SelectDockCommitmentSlotPage ==", screen);
+                Assert.Contains("[AID_SelectDockSlotPage_ExactSlotValue] label: 14:00 - 14:10", screen);
+                // The 15:00 slot's row.
+                Assert.Contains("[14] label: 15:00 - 15:10", screen);
+                screen = Steps(app, "tap 13", "tap AID_SelectDockSlotPage_Confirm");
+                Assert.Contains("== DockCommitmentConfirmationPage ==", screen);
+                Assert.Contains("label: 15:00 - 15:10", screen);
+                Assert.Contains("label: Gary dock 1", screen);
+            }
+        }
+
+        [Fact]
+        public void D24_AddListAndDeleteAStopPhoto()
+        {
+            var photo = _device + ".jpg";
+            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
+            using (var app = OnDuty())
+            {
+                Steps(app, "tap AID_Nav_More", "tap Popup add attachment", "photo " + photo, "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
+                var screen = Steps(app, "tap AID_Nav_More", "tap Popup attachments");
+                Assert.Contains("== StopAttachmentsPage ==", screen);
+                Assert.Contains("[AID_AttachHeading] label: Attachments: 1", screen);
+                Assert.Matches(@"\[AID_Attachments_DocName\] label: IMG_\d+_\d+\.jpg", screen);
+                screen = Steps(app, "tap AID_Attachments_Select", "tap AID_PODIcon", "tap AID_AttachNav_Delete");
+                Assert.Contains("[AID_AttachHeading] label: Attachments: 0", screen);
+            }
+            File.Delete(photo);
+        }
+    }
+}
