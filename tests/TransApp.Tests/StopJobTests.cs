@@ -56,6 +56,9 @@ namespace TransApp.Tests
                 screen = app.Do("tap AID_AttachNav_Delete");
                 Assert.Contains("Shipment quantities updated.", screen);
                 Assert.Contains("[AID_ShipmentDetail_Edit]", screen);
+                // The saved code is read back when the shipment is opened again.
+                app.Do("back");
+                Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", app.Do("tap AID_Drop_ViewDetails1"));
             }
         }
 
@@ -85,6 +88,24 @@ namespace TransApp.Tests
                     app.Do($"type AID_OTPAuth_OTPText{i + 1} {code[i]}");
                 }
                 Assert.Contains("== StopProcessingSummaryPage ==", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void D18_OpenAPartiallyCompletedAssignment()
+        {
+            using (var app = LoadDetails())
+            {
+                Steps(app, "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartPickup",
+                    "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Popup skip delivery", "answer Confirm",
+                    "tap AID_EndAssignment_End", "answer No", "answer OK");
+                var screen = app.Do("tap AID_PartiallyCompletedBar");
+                Assert.Contains("== PartiallyCompletedAssignmentsPage ==", screen);
+                Assert.Contains("label: Load ID #L1003", screen);
+                screen = app.Do("tap 2");
+                Assert.Contains("== PartiallyCompletedAssignmentDetailsPage ==", screen);
+                Assert.Contains("[10] label: Skipped", screen);
+                Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", app.Do("tap 9"));
             }
         }
 

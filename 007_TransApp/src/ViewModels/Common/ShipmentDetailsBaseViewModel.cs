@@ -1541,10 +1541,8 @@ namespace TransApp.ViewModels.Common
         {
             try
             {
-                // The saved row is looked up by the shipment id converted to an int, so a
-                // non-numeric id throws here and the catch returns false, which callers treat as
-                // "nothing saved" and fall back to the planned values.
-                var receivedQuantities = await App.DbService.GetAsync<ShipmentQuantitiesTable>(Convert.ToInt32(Config.CurrentShipment?.ShipmentId));
+                // The table is keyed by the (text) shipment id.
+                var receivedQuantities = (await App.DbService.GetAllAsync<ShipmentQuantitiesTable>())?.FirstOrDefault(t => t.ShipmentId == Config.CurrentShipment?.ShipmentId);
                 if (receivedQuantities != null)
                 {
                     ReceivedPallets = receivedQuantities.ReceivedPallets;

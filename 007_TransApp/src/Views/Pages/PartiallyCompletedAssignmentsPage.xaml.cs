@@ -1,4 +1,5 @@
 using TransApp.Base;
+using TransApp.Model;
 using TransApp.ViewModels;
 using Xamarin.Forms.Xaml;
 
@@ -11,6 +12,7 @@ namespace TransApp.Views.Pages
         {
             InitializeComponent();
             BindingContext = viewModel;
+            lstPartiallyDeliveredAssignments.ItemTapped += async (sender, e) => await viewModel.OnAssignmentTapped(e.Item as Assignment);
         }
     }
 }
