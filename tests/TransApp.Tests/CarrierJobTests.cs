@@ -14,21 +14,12 @@ namespace TransApp.Tests
     /// pickup/delivery, K11 tracking, K12 freight charges) driven as carrier1, through the host stand-in against the
     /// server stand-in.
     /// </summary>
-    public class CarrierJobTests : IDisposable
+    public class CarrierJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         private HostProcess LogIn()
         {
-            var app = new HostProcess(_server.Url, _device);
-            app.Do("type 2 TRANSDEMO");
-            app.Do("tap 3");
-            app.Do("type txtUsername carrier1");
-            app.Do("type txtPassword Carry#2026");
-            Assert.Contains("== CarrierLandingPage ==", app.Do("tap btnLogin"));
+            var app = SignIn("carrier1", "Carry#2026");
+            Assert.Contains("== CarrierLandingPage ==", app.Screen);
             return app;
         }
 

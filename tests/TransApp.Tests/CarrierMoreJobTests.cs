@@ -8,13 +8,8 @@ namespace TransApp.Tests
     /// More carrier jobs (K6 stop details, K7 shipments, K9 proof processing, K10 attachments, K14 dock commitments) driven as
     /// carrier1 on trip T2001, through the host stand-in against the server stand-in.
     /// </summary>
-    public class CarrierMoreJobTests : IDisposable
+    public class CarrierMoreJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         /// <summary>Logs in as carrier1 and opens the first stop of the accepted trip T2001.</summary>
         private HostProcess FirstStopOfT2001()
         {

@@ -10,13 +10,8 @@ namespace TransApp.Tests
     /// C7 web pages) and the driver's profile and settings (D28, D29), driven as a user does through the host
     /// stand-in against the server stand-in.
     /// </summary>
-    public class CommonJobTests : IDisposable
+    public class CommonJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         private HostProcess Register(string customerKey)
         {
             var app = new HostProcess(_server.Url, _device);

@@ -9,22 +9,8 @@ namespace TransApp.Tests
     /// Gary, a drop stop in Indianapolis) and the duty-status activities (D25, D26), driven as a user does through the
     /// host stand-in against the server stand-in.
     /// </summary>
-    public class DriverDutyJobTests : IDisposable
+    public class DriverDutyJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
-        private static string Steps(HostProcess app, params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                app.Do(command);
-            }
-            return app.Screen;
-        }
-
         /// <summary>driver1 signed in on the home page, the phone near the first stop.</summary>
         private HostProcess Home()
         {

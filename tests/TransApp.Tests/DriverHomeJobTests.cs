@@ -9,22 +9,13 @@ namespace TransApp.Tests
     /// The driver's jobs before duty (D1 home, D2 details, D3 accept, D4 decline, D27 completed trips,
     /// D30 search), driven as a user does through the host stand-in against the server stand-in.
     /// </summary>
-    public class DriverHomeJobTests : IDisposable
+    public class DriverHomeJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         /// <summary>Registers the device and logs driver1 in: the driver's home follows.</summary>
         private HostProcess LogIn()
         {
-            var app = new HostProcess(_server.Url, _device);
-            app.Do("type 2 TRANSDEMO");
-            app.Do("tap 3");
-            app.Do("type txtUsername driver1");
-            app.Do("type txtPassword Drive#2026");
-            Assert.Contains("== LandingPage ==", app.Do("tap btnLogin"));
+            var app = SignIn("driver1", "Drive#2026");
+            Assert.Contains("== LandingPage ==", app.Screen);
             return app;
         }
 

@@ -13,22 +13,8 @@ namespace TransApp.Tests
     /// D20 send location, D21 team drivers swap, D23 dock commitment, D24 attachments), driven as a user does
     /// through the host stand-in against the server stand-in.
     /// </summary>
-    public class DriverMoreJobTests : IDisposable
+    public class DriverMoreJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
-        private static string Steps(HostProcess app, params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                app.Do(command);
-            }
-            return app.Screen;
-        }
-
         /// <summary>The driver signed in on a new device of its own.</summary>
         private HostProcess LogIn(string user, string device)
         {

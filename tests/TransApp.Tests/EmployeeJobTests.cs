@@ -10,21 +10,12 @@ namespace TransApp.Tests
     /// The employee's jobs (E1 execution tab, K2 monthly schedule, K3 details, K4 accept, K5 decline) and C8 (screen
     /// analytics) driven as employee1, through the host stand-in against the server stand-in.
     /// </summary>
-    public class EmployeeJobTests : IDisposable
+    public class EmployeeJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         private HostProcess LogIn()
         {
-            var app = new HostProcess(_server.Url, _device);
-            app.Do("type 2 TRANSDEMO");
-            app.Do("tap 3");
-            app.Do("type txtUsername employee1");
-            app.Do("type txtPassword Staff#2026");
-            Assert.Contains("== EmployeeLandingPage ==", app.Do("tap btnLogin"));
+            var app = SignIn("employee1", "Staff#2026");
+            Assert.Contains("== EmployeeLandingPage ==", app.Screen);
             return app;
         }
 

@@ -15,22 +15,11 @@ namespace TransApp.Tests
     /// employee's lists load page by page as their rows appear), driven through the host stand-in
     /// against the server stand-in.
     /// </summary>
-    public class OfflineAndPagingJobTests : IDisposable
+    public class OfflineAndPagingJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         private HostProcess LogIn(string user, string password)
         {
-            var app = new HostProcess(_server.Url, _device);
-            app.Do("type 2 TRANSDEMO");
-            app.Do("tap 3");
-            app.Do("type txtUsername " + user);
-            app.Do("type txtPassword " + password);
-            app.Do("tap btnLogin");
-            return app;
+            return SignIn(user, password);
         }
 
         /// <summary>The driver's current activity as the server has it, asked with the driver's own sign-in.</summary>

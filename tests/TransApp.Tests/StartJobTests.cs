@@ -8,13 +8,8 @@ namespace TransApp.Tests
     /// The first jobs (C1 register, C2 log in) driven as a user does, through the host stand-in against the
     /// server stand-in, from the program's start.
     /// </summary>
-    public class StartJobTests : IDisposable
+    public class StartJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
         private HostProcess Start() => new HostProcess(_server.Url, _device);
 
         private HostProcess Register()

@@ -8,22 +8,8 @@ namespace TransApp.Tests
     /// The driver's jobs at a stop of the accepted load L1003 (shipments and actuals, QR scan, delivery code, stop
     /// details), driven as a user does through the host stand-in against the server stand-in.
     /// </summary>
-    public class StopJobTests : IDisposable
+    public class StopJobTests : JobTest
     {
-        private readonly ServerStandIn _server = new ServerStandIn();
-        private readonly string _device = Path.Combine(Path.GetTempPath(), "transapp-" + Guid.NewGuid().ToString("N"));
-
-        public void Dispose() => _server.Dispose();
-
-        private static string Steps(HostProcess app, params string[] commands)
-        {
-            foreach (var command in commands)
-            {
-                app.Do(command);
-            }
-            return app.Screen;
-        }
-
         private HostProcess LoadDetails()
         {
             var app = new HostProcess(_server.Url, _device);
