@@ -23,14 +23,6 @@ namespace TransApp.Tests
             return app;
         }
 
-        /// <summary>The id of the row or tappable card that shows the text.</summary>
-        private static string Holder(string screen, string text)
-        {
-            var before = screen.Substring(0, screen.IndexOf("label: " + text + "\n", StringComparison.Ordinal));
-            var holders = Regex.Matches(before, @"\[([^\]]+)\] (?:row|tappable)\n");
-            return holders[holders.Count - 1].Groups[1].Value;
-        }
-
         [Fact]
         public void K1_BulkAcceptAndDeclineFromTheHome()
         {

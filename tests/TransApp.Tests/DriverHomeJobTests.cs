@@ -19,14 +19,6 @@ namespace TransApp.Tests
             return app;
         }
 
-        /// <summary>The id of the element on the screen whose line ends with the text.</summary>
-        private static string IdOf(string screen, string text)
-        {
-            var match = Regex.Match(screen, @"\[(\w+)\] [^\n]*" + Regex.Escape(text) + "$", RegexOptions.Multiline);
-            Assert.True(match.Success, "No \"" + text + "\" on the screen:\n" + screen);
-            return match.Groups[1].Value;
-        }
-
         private static string Menu(HostProcess app, string item) => app.Do("tap " + IdOf(app.Do("tap AID_HamburgerMenu_Btn"), "label: " + item));
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
 
 namespace TransApp.Tests
 {
@@ -19,6 +21,22 @@ namespace TransApp.Tests
             var app = new HostProcess(_server.Url, _device);
             Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername " + user, "type txtPassword " + password, "tap btnLogin");
             return app;
+        }
+
+        /// <summary>The id of the row or tappable card that shows the text.</summary>
+        protected static string Holder(string screen, string text)
+        {
+            var before = screen.Substring(0, screen.IndexOf("label: " + text + "\n", StringComparison.Ordinal));
+            var holders = Regex.Matches(before, @"\[([^\]]+)\] (?:row|tappable)\n");
+            return holders[holders.Count - 1].Groups[1].Value;
+        }
+
+        /// <summary>The id of the element on the screen whose line ends with the text.</summary>
+        protected static string IdOf(string screen, string text)
+        {
+            var match = Regex.Match(screen, @"\[(\w+)\] [^\n]*" + Regex.Escape(text) + "$", RegexOptions.Multiline);
+            Assert.True(match.Success, "No \"" + text + "\" on the screen:\n" + screen);
+            return match.Groups[1].Value;
         }
 
         protected static string Steps(HostProcess app, params string[] commands)
