@@ -31,7 +31,7 @@ namespace TransApp.Tests
         [Fact]
         public void DriverHomeKeepsOfferedAndAcceptedAssignmentsApart()
         {
-            var offered = new Assignment { EntityType = "Load", Entity = new Entity { LoadID = "L1001" } };
+            var offered = new Assignment { EntityType = "Load", Entity = new Entity { LoadID = "1001" } };
             var viewModel = new HomeViewModel(null, null, null, null)
             {
                 OfferedLoads = new LoadModel { Count = 1, Assignments = new List<Assignment> { offered } },

@@ -33,18 +33,18 @@ namespace TransApp.Tests
                 Assert.Contains("== alert: Accept tender ==", app.Do("tap AID_Landing_Accept"));
                 var screen = app.Do("answer Confirm caps");
                 Assert.Contains("label: 2 Tendered", screen);
-                Assert.DoesNotContain("Load L1002", screen);
+                Assert.DoesNotContain("Load 1002", screen);
 
                 app.Do("tap AID_Landing_Select");
                 app.Do("toggle 3");
                 Assert.Contains("== alert: Decline tender ==", app.Do("tap AID_Landing_Decline"));
                 screen = app.Do("answer Confirm caps");
                 Assert.Contains("label: 1 Tendered", screen);
-                Assert.DoesNotContain("Load L1006", screen);
+                Assert.DoesNotContain("Load 1006", screen);
 
                 screen = app.Do("tap AID_Landing_Stack_Accepted");
-                Assert.Contains("Load L1002", screen);
-                Assert.DoesNotContain("Load L1006", screen);
+                Assert.Contains("Load 1002", screen);
+                Assert.DoesNotContain("Load 1006", screen);
             }
         }
 
@@ -56,11 +56,11 @@ namespace TransApp.Tests
                 var screen = app.Do("tap AID_HamburgerMenu_Btn");
                 screen = app.Do("tap " + Holder(screen, "Monthly tender offers"));
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
-                Assert.Contains("label: Load L1005", screen);
-                Assert.Contains("label: Trip T2002", screen);
+                Assert.Contains("label: Load 1005", screen);
+                Assert.Contains("label: Trip 2002", screen);
                 Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
                 screen = app.Do("pick AID_MonthPicker Dec month");
-                screen = app.Do("tap " + Holder(screen, "Load L1005"));
+                screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
                 Assert.Contains("label: Elgin, IL, US", screen);
             }
@@ -71,19 +71,19 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                var screen = app.Do("tap " + Holder(app.Screen, "Load L1002"));
+                var screen = app.Do("tap " + Holder(app.Screen, "Load 1002"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Load details", screen);
                 Assert.Contains("[AID_LoadDetail_Trailer] label: TRL-9002", screen);
                 Assert.Contains("label: Fresh Market Rockford", screen);
                 app.Do("back");
-                screen = app.Do("tap " + Holder(app.Screen, "Trip T2002"));
+                screen = app.Do("tap " + Holder(app.Screen, "Trip 2002"));
                 Assert.Contains("== CarrierTripDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Trip details", screen);
-                Assert.Contains("[AID_LoadDetail_LoadId] label: T2002", screen);
-                Assert.Contains("label: L1007", screen);
+                Assert.Contains("[AID_LoadDetail_LoadId] label: 2002", screen);
+                Assert.Contains("label: 1007", screen);
                 Assert.Contains("label: Store 112", screen);
-                Assert.Contains("[AID_TripT2002_Accept] button", screen);
+                Assert.Contains("[AID_Trip2002_Accept] button", screen);
             }
         }
 
@@ -92,14 +92,14 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                app.Do("tap " + Holder(app.Screen, "Load L1006"));
-                app.Do("tap AID_LoadL1006_Accept");
+                app.Do("tap " + Holder(app.Screen, "Load 1006"));
+                app.Do("tap AID_Load1006_Accept");
                 app.Do("type AID_TenderAccept_TractorNumber TR-777");
                 var screen = app.Do("tap AID_TenderAccept_Submit");
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_LoadL1006_Status] label: TenderAccepted", screen);
+                Assert.Contains("[AID_Load1006_Status] label: TenderAccepted", screen);
                 Assert.Contains("[AID_LoadDetail_Tractor] label: TR-777", screen);
-                Assert.DoesNotContain("AID_LoadL1006_Accept", screen);
+                Assert.DoesNotContain("AID_Load1006_Accept", screen);
 
                 Assert.Contains("[AID_PageTitle] label: Edit tractor", app.Do("tap AID_LoadDetail_EditTractor"));
                 app.Do("type AID_TenderAccept_TractorNumber TR-888");
@@ -112,8 +112,8 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                app.Do("tap " + Holder(app.Screen, "Trip T2002"));
-                var screen = app.Do("tap AID_TripT2002_Decline");
+                app.Do("tap " + Holder(app.Screen, "Trip 2002"));
+                var screen = app.Do("tap AID_Trip2002_Decline");
                 Assert.Contains("== CarrierDeclineTenderPage ==", screen);
                 app.Do("tap " + Holder(screen, "Lane not served"));
                 app.Do("type AID_Comments Lane closed for winter");
@@ -121,7 +121,7 @@ namespace TransApp.Tests
                 app.Do("back");
                 screen = app.Do("tap AID_Landing_Stack_Tendered");
                 Assert.Contains("label: 2 Tendered", screen);
-                Assert.DoesNotContain("Trip T2002", screen);
+                Assert.DoesNotContain("Trip 2002", screen);
             }
         }
 
@@ -131,7 +131,7 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
-                screen = app.Do("tap " + Holder(screen, "Trip T2001"));
+                screen = app.Do("tap " + Holder(screen, "Trip 2001"));
                 screen = app.Do("tap " + Holder(screen, "Cold Springs Bottling"));
                 Assert.Contains("[AID_StopDetail_Status] label: Pending", screen);
                 app.Do("tap AID_StopDetail_ConfirmPickup");
@@ -156,12 +156,12 @@ namespace TransApp.Tests
                 var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
                 var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
                 http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                Assert.True(http.PostAsJsonAsync("driver/startDuty", new { entityID = "L1003" }).Result.Content.ReadFromJsonAsync<bool>().Result);
+                Assert.True(http.PostAsJsonAsync("driver/startDuty", new { entityID = "1003" }).Result.Content.ReadFromJsonAsync<bool>().Result);
             }
             using (var app = LogIn())
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
-                app.Do("tap " + Holder(screen, "Load L1003"));
+                app.Do("tap " + Holder(screen, "Load 1003"));
                 screen = app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Tracking details"));
                 Assert.Contains("== CarrierTrackingDetailsPage ==", screen);
                 Assert.Contains("[AID_Status1] label: Duty started", screen);
@@ -174,7 +174,7 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                app.Do("tap " + Holder(app.Screen, "Load L1002"));
+                app.Do("tap " + Holder(app.Screen, "Load 1002"));
                 var screen = app.Do("tap AID_LoadDetail_FreightCharges");
                 Assert.Contains("== CarrierTenderedPage ==", screen);
                 Assert.Contains("[TotalFreightCharges] label: 1640.00", screen);

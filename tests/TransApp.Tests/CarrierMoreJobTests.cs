@@ -6,11 +6,11 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// More carrier jobs (K6 stop details, K7 shipments, K9 proof processing, K10 attachments, K14 dock commitments) driven as
-    /// carrier1 on trip T2001, through the host stand-in against the server stand-in.
+    /// carrier1 on trip 2001, through the host stand-in against the server stand-in.
     /// </summary>
     public class CarrierMoreJobTests : JobTest
     {
-        /// <summary>Logs in as carrier1 and opens the first stop of the accepted trip T2001.</summary>
+        /// <summary>Logs in as carrier1 and opens the first stop of the accepted trip 2001.</summary>
         private HostProcess FirstStopOfT2001()
         {
             var app = new HostProcess(_server.Url, _device);
@@ -120,7 +120,7 @@ namespace TransApp.Tests
                 app.Do("photo " + Photo());
                 var screen = app.Do("tap AID_Attach_Camera");
                 Assert.Contains("== AttachmentsPage ==", screen);
-                Assert.Contains("[AID_Attachments_EntityCode] label: S2001-1", screen);
+                Assert.Contains("[AID_Attachments_EntityCode] label: 20011", screen);
                 screen = app.Do("tap AID_Attachments_Upload");
                 Assert.Contains("== CarrierStopDetailsPage ==", screen);
                 Assert.Contains("* toast: Attachments upload success", screen);

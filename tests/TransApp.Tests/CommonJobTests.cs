@@ -62,7 +62,7 @@ namespace TransApp.Tests
                 Assert.Contains("Invalid Credentials", SsoSignIn(app, "wrong"));
                 var screen = SsoSignIn(app, "Drive#2026");
                 Assert.Contains("== LandingPage ==", screen);
-                Assert.Contains("Load L1003", screen);
+                Assert.Contains("Load 1003", screen);
             }
         }
 
@@ -90,8 +90,8 @@ namespace TransApp.Tests
                 Assert.True(bell.Success, home);
                 var list = app.Do("tap " + bell.Groups[1].Value);
                 Assert.Contains("== NotificationsPage ==", list);
-                Assert.Contains("Load L1001 is offered to you.", list);
-                Assert.Contains("Load L1002", app.Do("tap " + Id(list, "Load L1002 is offered to you.")));
+                Assert.Contains("Load 1001 is offered to you.", list);
+                Assert.Contains("Load 1002", app.Do("tap " + Id(list, "Load 1002 is offered to you.")));
                 app.Do("back");
                 Assert.Matches(@"\] tappable\r?\n +\[\w+\] label: 1\r?\n", app.Do("back"));
             }

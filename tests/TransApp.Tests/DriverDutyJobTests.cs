@@ -5,7 +5,7 @@ using Xunit;
 namespace TransApp.Tests
 {
     /// <summary>
-    /// The driver's on-duty jobs (D5 start duty to D17 end assignment) on the accepted load L1003 (a pick stop in
+    /// The driver's on-duty jobs (D5 start duty to D17 end assignment) on the accepted load 1003 (a pick stop in
     /// Gary, a drop stop in Indianapolis) and the duty-status activities (D25, D26), driven as a user does through the
     /// host stand-in against the server stand-in.
     /// </summary>
@@ -143,8 +143,8 @@ namespace TransApp.Tests
                 Assert.Contains("== alert: Success ==", app.Do("tap AID_EndAssignment_End"));
                 var screen = app.Do("answer OK");
                 Assert.Contains("== LandingPage ==", screen);
-                Assert.DoesNotContain("Load L1003", screen);
-                Assert.Contains("Trip T2001", screen);
+                Assert.DoesNotContain("Load 1003", screen);
+                Assert.Contains("Trip 2001", screen);
             }
         }
 

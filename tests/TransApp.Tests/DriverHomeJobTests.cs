@@ -27,14 +27,14 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 var accepted = app.Screen;
-                Assert.Contains("[AID_Accepted1] label: Load L1003", accepted);
+                Assert.Contains("[AID_Accepted1] label: Load 1003", accepted);
                 Assert.Contains("label: Gary (1)", accepted);
-                Assert.Contains("[AID_Accepted2] label: Trip T2001", accepted);
-                Assert.DoesNotContain("L1001", accepted);
+                Assert.Contains("[AID_Accepted2] label: Trip 2001", accepted);
+                Assert.DoesNotContain("1001", accepted);
                 var offered = app.Do("tap AID_Landing_Stack_Offered");
-                Assert.Contains("[AID_Offered1] label: Load L1001", offered);
-                Assert.Contains("[AID_Offered2] label: Load L1002", offered);
-                Assert.DoesNotContain("L1003", offered);
+                Assert.Contains("[AID_Offered1] label: Load 1001", offered);
+                Assert.Contains("[AID_Offered2] label: Load 1002", offered);
+                Assert.DoesNotContain("1003", offered);
             }
         }
 
@@ -46,19 +46,19 @@ namespace TransApp.Tests
                 app.Do("tap AID_Landing_Stack_Offered");
                 var offer = app.Do("tap AID_Offered_Card1");
                 Assert.Contains("== TripDetailPage ==", offer);
-                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1001", offer);
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load 1001", offer);
                 Assert.Contains("label: Lakeside Paper Mill", offer);
                 Assert.Contains("label: Harbor Foods DC", offer);
                 Assert.Contains("[AID_TripDetail_Accept]", offer);
                 Assert.DoesNotContain("[AID_TripDetail_StartDuty]", offer);
                 var map = app.Do("tap AID_TripDetail_RouteMap");
-                Assert.Contains("[AID_RouteMap_LoadId] label: Load L1001", map);
+                Assert.Contains("[AID_RouteMap_LoadId] label: Load 1001", map);
                 Assert.Contains("map: Route map origin | Route map destination", map);
                 app.Do("back");
                 app.Do("back");
                 app.Do("tap AID_Landing_Stack_Accepted");
                 var accepted = app.Do("tap AID_Accepted_Card1");
-                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1003", accepted);
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load 1003", accepted);
                 Assert.Contains("label: Midwest Parts", accepted);
                 Assert.Contains("[AID_TripDetail_StartDuty] button", accepted);
                 Assert.DoesNotContain("[AID_TripDetail_Accept]", accepted);
@@ -77,10 +77,10 @@ namespace TransApp.Tests
                 Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
                 Assert.Contains("[AID_TripDetail_StartDuty] button", details);
                 Assert.Contains("[AID_PageTitle] label: Accepted load", details);
-                Assert.DoesNotContain("L1001", app.Do("back"));
+                Assert.DoesNotContain("1001", app.Do("back"));
                 var accepted = app.Do("tap AID_Landing_Stack_Accepted");
-                Assert.Contains("label: Load L1001", accepted);
-                Assert.Contains("label: Load L1003", accepted);
+                Assert.Contains("label: Load 1001", accepted);
+                Assert.Contains("label: Load 1003", accepted);
             }
         }
 
@@ -93,14 +93,14 @@ namespace TransApp.Tests
                 app.Do("tap AID_Offered_Card2");
                 var decline = app.Do("tap AID_TripDetail_Decline");
                 Assert.Contains("== DeclineAssignmentPage ==", decline);
-                Assert.Contains("[AID_Decline_LoadId] label: Load L1002", decline);
+                Assert.Contains("[AID_Decline_LoadId] label: Load 1002", decline);
                 Assert.Contains("label: Not enough driving hours", decline);
                 app.Do("tap " + IdOf(decline, "label: Equipment not available"));
                 var home = app.Do("tap AID_Decline_Submit");
                 Assert.Contains("== LandingPage ==", home);
-                Assert.Contains("label: Load L1001", home);
-                Assert.DoesNotContain("L1002", home);
-                Assert.DoesNotContain("L1002", app.Do("tap AID_Landing_Stack_Accepted"));
+                Assert.Contains("label: Load 1001", home);
+                Assert.DoesNotContain("1002", home);
+                Assert.DoesNotContain("1002", app.Do("tap AID_Landing_Stack_Accepted"));
             }
         }
 
@@ -112,12 +112,12 @@ namespace TransApp.Tests
                 var december = Menu(app, "Completed trips");
                 Assert.Contains("== CompletedTripsPage ==", december);
                 Assert.Contains("[AID_AssignmentsCount] label: 1", december);
-                Assert.Contains("label: Load L1005", december);
+                Assert.Contains("label: Load 1005", december);
                 var november = app.Do("pick AID_Month 10");
                 Assert.Contains("label: No completed trips", november);
-                Assert.DoesNotContain("L1005", november);
-                var details = app.Do("tap " + IdOf(app.Do("pick AID_Month 11"), "label: Load L1005"));
-                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1005", details);
+                Assert.DoesNotContain("1005", november);
+                var details = app.Do("tap " + IdOf(app.Do("pick AID_Month 11"), "label: Load 1005"));
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load 1005", details);
                 Assert.Contains("label: Dropped", details);
                 Assert.DoesNotContain("[AID_TripDetail_StartDuty]", details);
                 Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
@@ -130,29 +130,29 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 Assert.Contains("== DriverBasicSearchPage ==", Menu(app, "Search"));
-                app.Do("type AID_Search_Text L10");
+                app.Do("type AID_Search_Text 100");
                 var loads = app.Do("tap AID_Search_Go");
-                Assert.Contains("label: Load L1001", loads);
-                Assert.Contains("label: Load L1003", loads);
-                Assert.Contains("[AID_Driver4] label: Load L1005", loads);
-                Assert.DoesNotContain("T2001", loads);
+                Assert.Contains("label: Load 1001", loads);
+                Assert.Contains("label: Load 1003", loads);
+                Assert.Contains("[AID_Driver4] label: Load 1005", loads);
+                Assert.DoesNotContain("2001", loads);
                 app.Do("tap AID_Search_SearchBy");
                 app.Do("tap AID_Search_ByTrip");
-                app.Do("type AID_Search_Text T200");
+                app.Do("type AID_Search_Text 200");
                 var trips = app.Do("tap AID_Search_Go");
-                Assert.Contains("[AID_Driver1] label: Trip T2001", trips);
-                Assert.DoesNotContain("L100", trips);
+                Assert.Contains("[AID_Driver1] label: Trip 2001", trips);
+                Assert.DoesNotContain("Load 100", trips);
                 var details = app.Do("tap AID_Driver_Card1");
-                Assert.Contains("[AID_TripDetail_LoadId] label: Trip T2001", details);
+                Assert.Contains("[AID_TripDetail_LoadId] label: Trip 2001", details);
                 Assert.Contains("label: Corner Stores Peoria", details);
                 // Back through the navigation bar's arrow: the next result opens too.
                 var back = Regex.Match(details, @"\[(\d+)\] tappable\n\[AID_PageTitle\]").Groups[1].Value;
-                Assert.Contains("[AID_Driver1] label: Trip T2001", app.Do("tap " + back));
+                Assert.Contains("[AID_Driver1] label: Trip 2001", app.Do("tap " + back));
                 app.Do("tap AID_Search_SearchBy");
                 app.Do("tap AID_Search_ByReference");
                 app.Do("type AID_Search_Text PO-7790");
                 app.Do("tap AID_Search_Go");
-                Assert.Contains("[AID_TripDetail_LoadId] label: Load L1003", app.Do("tap AID_Driver_Card1"));
+                Assert.Contains("[AID_TripDetail_LoadId] label: Load 1003", app.Do("tap AID_Driver_Card1"));
             }
         }
     }

@@ -9,7 +9,7 @@ using Xunit;
 namespace TransApp.Tests
 {
     /// <summary>
-    /// The driver's jobs around on-duty work on the team load L1003 (D6 resume after a restart, D19 update ETA,
+    /// The driver's jobs around on-duty work on the team load 1003 (D6 resume after a restart, D19 update ETA,
     /// D20 send location, D21 team drivers swap, D23 dock commitment, D24 attachments), driven as a user does
     /// through the host stand-in against the server stand-in.
     /// </summary>
@@ -23,7 +23,7 @@ namespace TransApp.Tests
             return app;
         }
 
-        /// <summary>driver1 on duty on L1003, on the map of the first stop.</summary>
+        /// <summary>driver1 on duty on 1003, on the map of the first stop.</summary>
         private HostProcess OnDuty()
         {
             var app = LogIn("driver1", _device);
@@ -54,7 +54,7 @@ namespace TransApp.Tests
                 var screen = app.Do("answer OK");
                 Assert.Contains("== OnDutyMapPage ==", screen);
                 Assert.Contains("[AID_OnDuty_StopIndex] label: 1/2 Stops", screen);
-                Assert.Contains("On duty - Load L1003", screen);
+                Assert.Contains("On duty - Load 1003", screen);
             }
         }
 
@@ -70,7 +70,7 @@ namespace TransApp.Tests
                 Assert.Contains("== OnDutyMapPage ==", app.Do("answer OK"));
             }
             // The map shows the new ETA only when it is opened again: the server has it with its reason.
-            var stop = ServersAnswer("stop/getStopDetails/S1003-1");
+            var stop = ServersAnswer("stop/getStopDetails/10031");
             Assert.Contains("\"EstimatedTimeOfArrival\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + "T15:30:00\"", stop);
             Assert.Contains("\"EtaReason\":\"WEATHER\"", stop);
         }
@@ -84,7 +84,7 @@ namespace TransApp.Tests
                 Assert.Contains("== alert: Update location ==", app.Do("tap Popup curr location"));
                 Assert.Contains("== OnDutyMapPage ==", app.Do("answer Yes"));
                 // The screens don't show it: the server has the location as a CURL event of the load.
-                var tracking = ServersAnswer("load/getTrackingDetails?loadId=L1003");
+                var tracking = ServersAnswer("load/getTrackingDetails?loadId=1003");
                 Assert.Contains("\"status\":\"CURL\"", tracking);
                 Assert.Contains("\"latitude\":\"40.1\",\"longitude\":\"-86.5\"", tracking);
             }
@@ -104,7 +104,7 @@ namespace TransApp.Tests
             {
                 var screen = app.Do("answer OK");
                 Assert.Contains("== OnDutyMapPage ==", screen);
-                Assert.Contains("On duty - Load L1003", screen);
+                Assert.Contains("On duty - Load 1003", screen);
             }
         }
 

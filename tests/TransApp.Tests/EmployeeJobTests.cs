@@ -24,8 +24,8 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                Assert.Contains("label: Load L1005", app.Screen);
-                var screen = app.Do("tap " + Holder(app.Screen, "Load L1003"));
+                Assert.Contains("label: Load 1005", app.Screen);
+                var screen = app.Do("tap " + Holder(app.Screen, "Load 1003"));
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Load details", screen);
                 Assert.Contains("[AID_LoadDetail_Tractor] label: TR-501", screen);
@@ -38,7 +38,7 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                app.Do("tap " + Holder(app.Screen, "Load L1005"));
+                app.Do("tap " + Holder(app.Screen, "Load 1005"));
                 var lines = File.ReadAllLines(Path.Combine(_device, "files", "analytics.log")).Select(l => l.Split('\t')[1] + " " + l.Split('\t')[2]);
                 Assert.Equal(new[] { "screen LoginPage", "session 1.0.0", "screen EmployeeLandingPage", "screen EmployeeLoadDetailsPage" }, lines);
             }
@@ -50,10 +50,10 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
-                screen = app.Do("tap " + Holder(screen, "Trip T2001"));
+                screen = app.Do("tap " + Holder(screen, "Trip 2001"));
                 Assert.Contains("== EmployeeTripDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Trip details", screen);
-                Assert.Contains("[AID_LoadDetail_LoadId] label: T2001", screen);
+                Assert.Contains("[AID_LoadDetail_LoadId] label: 2001", screen);
                 Assert.Contains("[AID_StopName2] label: Corner Stores Peoria", screen);
             }
         }
@@ -64,12 +64,12 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
-                app.Do("tap " + Holder(screen, "Load L1002"));
-                app.Do("tap AID_LoadL1002_Accept");
+                app.Do("tap " + Holder(screen, "Load 1002"));
+                app.Do("tap AID_Load1002_Accept");
                 screen = app.Do("tap AID_TenderAccept_Submit");
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_LoadL1002_Status] label: TenderAccepted", screen);
-                Assert.DoesNotContain("AID_LoadL1002_Accept", screen);
+                Assert.Contains("[AID_Load1002_Status] label: TenderAccepted", screen);
+                Assert.DoesNotContain("AID_Load1002_Accept", screen);
             }
         }
 
@@ -79,13 +79,13 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
-                app.Do("tap " + Holder(screen, "Load L1006"));
-                Assert.Contains("== EmployeeDeclineTenderPage ==", app.Do("tap AID_LoadL1006_Decline"));
+                app.Do("tap " + Holder(screen, "Load 1006"));
+                Assert.Contains("== EmployeeDeclineTenderPage ==", app.Do("tap AID_Load1006_Decline"));
                 app.Do("tap AID_Description_1");
                 app.Do("type AID_Comments No trucks");
                 screen = app.Do("tap AID_DeclineTender_Accept");
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_LoadL1006_Status] label: TenderRejected", screen);
+                Assert.Contains("[AID_Load1006_Status] label: TenderRejected", screen);
             }
         }
 
@@ -99,8 +99,8 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_PageTitle] label: Monthly schedule", screen);
                 Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
                 screen = app.Do("pick AID_MonthPicker Dec month");
-                Assert.Contains("label: Trip T2002", screen);
-                screen = app.Do("tap " + Holder(screen, "Load L1005"));
+                Assert.Contains("label: Trip 2002", screen);
+                screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
                 Assert.Contains("label: Home Outlet", screen);
             }

@@ -59,7 +59,7 @@ namespace TransApp.Tests
             {
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
                 var rows = Regex.Matches(screen, @"label: ((?:Load|Trip) \w+)").Select(m => m.Groups[1].Value);
-                Assert.Equal(new[] { "Load L1001", "Load L1002", "Trip T2001", "Load L1006", "Trip T2002" }, rows);
+                Assert.Equal(new[] { "Load 1001", "Load 1002", "Trip 2001", "Load 1006", "Trip 2002" }, rows);
             }
         }
     }

@@ -57,7 +57,7 @@ namespace TransApp.Tests
                 app.Do("answer OK");
                 var screen = LogIn(app, "driver1", "Drive#2026");
                 Assert.Contains("== LandingPage ==", screen);
-                Assert.Contains("Load L1003", screen);
+                Assert.Contains("Load 1003", screen);
             }
             using (var again = Start())
             {

@@ -5,7 +5,7 @@ using Xunit;
 namespace TransApp.Tests
 {
     /// <summary>
-    /// The driver's jobs at a stop of the accepted load L1003 (shipments and actuals, QR scan, delivery code, stop
+    /// The driver's jobs at a stop of the accepted load 1003 (shipments and actuals, QR scan, delivery code, stop
     /// details), driven as a user does through the host stand-in against the server stand-in.
     /// </summary>
     public class StopJobTests : JobTest
@@ -87,7 +87,7 @@ namespace TransApp.Tests
                     "tap AID_EndAssignment_End", "answer No", "answer OK");
                 var screen = app.Do("tap AID_PartiallyCompletedBar");
                 Assert.Contains("== PartiallyCompletedAssignmentsPage ==", screen);
-                Assert.Contains("label: Load ID #L1003", screen);
+                Assert.Contains("label: Load ID #1003", screen);
                 screen = app.Do("tap 2");
                 Assert.Contains("== PartiallyCompletedAssignmentDetailsPage ==", screen);
                 Assert.Contains("[10] label: Skipped", screen);
@@ -100,7 +100,7 @@ namespace TransApp.Tests
         {
             using (var app = LoadDetails())
             {
-                var screen = app.Do("tap S1003-2");
+                var screen = app.Do("tap 10032");
                 Assert.Contains("== StopDetailsPage ==", screen);
                 Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Drop Pending", screen);
