@@ -54,6 +54,7 @@ namespace TransApp.Host
                 AppDomain.CurrentDomain.UnhandledException += (sender, e) => LogException(e.ExceptionObject as Exception);
                 TaskScheduler.UnobservedTaskException += (sender, e) => LogException(e.Exception);
                 Constants.BASE_URL = registrationUrl;
+                LocationService.Subscribe();
                 return new App();
             });
         }

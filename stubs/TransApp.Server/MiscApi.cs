@@ -21,16 +21,24 @@ namespace TransApp.Server
                 ["Domain"] = c.Request.Host.Host
             })));
 
-            // Auto geo data: the position rides in the query (?/api=AutoGeo&LoadID|TripID=..&Driver=..&CurrentLatitude=..).
+            // Auto geo data: the position rides in the query (?/api=AutoGeo&LoadID|TripID=..&Driver=..&CurrentLatitude=..);
+            // it is kept with its load or trip and printed on the console.
             api.MapPost("", (HttpContext c, Store store) =>
             {
+                var id = c.Request.Query["LoadID"].FirstOrDefault() ?? c.Request.Query["TripID"].FirstOrDefault();
+                if (store.Entity(id) == null)
+                {
+                    return Results.Text(DriverApi.Reply("Unknown entity").ToJsonString(), "application/json", statusCode: 404);
+                }
                 var point = new JsonObject(Store.NodeOptions);
                 foreach (var q in c.Request.Query)
                 {
                     point[q.Key] = q.Value.ToString();
                 }
+                point["entityID"] = id;
                 point["driverCode"] = DriverApi.Code(c);
-                store.Events.Add(point);
+                store.Positions.Add(point);
+                Console.WriteLine($"Position of {id} from {point.Str("driverCode")}: {point.Str("CurrentLatitude")} {point.Str("CurrentLongitude")} at {point.Str("CurrentLocTime")}");
                 return Json.Ok(true);
             });
 

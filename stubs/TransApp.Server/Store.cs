@@ -33,6 +33,8 @@ namespace TransApp.Server
         public readonly List<JsonObject> Attachments = new();
         public readonly List<JsonObject> Activities = new();
         public readonly List<JsonObject> Events = new();
+        /// <summary>The devices' auto geo points, each with its load or trip (entityID).</summary>
+        public readonly List<JsonObject> Positions = new();
         public readonly List<JsonObject> Devices = new();
         public readonly Dictionary<string, byte[]> Pictures = new();
         public readonly Dictionary<string, string> Otps = new();

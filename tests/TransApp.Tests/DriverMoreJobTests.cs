@@ -10,8 +10,8 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// The driver's jobs around on-duty work on the team load 1003 (D6 resume after a restart, D19 update ETA,
-    /// D20 send location, D21 team drivers swap, D23 dock commitment, D24 attachments), driven as a user does
-    /// through the host stand-in against the server stand-in.
+    /// D20 send location, D21 team drivers swap, D23 dock commitment, D24 attachments, D31 positions sent in the
+    /// background), driven as a user does through the host stand-in against the server stand-in.
     /// </summary>
     public class DriverMoreJobTests : JobTest
     {
@@ -87,6 +87,25 @@ namespace TransApp.Tests
                 var tracking = ServersAnswer("load/getTrackingDetails?loadId=1003");
                 Assert.Contains("\"status\":\"CURL\"", tracking);
                 Assert.Contains("\"latitude\":\"40.1\",\"longitude\":\"-86.5\"", tracking);
+                // The map's Update location button sends the position as well.
+                Steps(app, "locate 40.20 -86.60", "tap AID_OnDuty_UpdateLocation");
+                Assert.Contains("\"latitude\":\"40.2\",\"longitude\":\"-86.6\"", ServersAnswer("load/getTrackingDetails?loadId=1003"));
+            }
+        }
+
+        [Fact]
+        public void D31_PositionsReachTheServerWhileOnDutyUntilTheSwitchIsOff()
+        {
+            using (var app = LogIn("driver1", _device))
+            {
+                Steps(app, "tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"), "toggle AID_Settings_GeoLocation", "back");
+                Steps(app, "locate 40.30 -86.70", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
+                Assert.NotNull(_server.NextLine("Position of 1003 from DRV001: 40.3 -86.7", 30000));
+                Steps(app, "tap AID_Nav_More", "tap My assignments");
+                app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"));
+                Assert.Contains("switch: off", app.Do("toggle AID_Settings_GeoLocation"));
+                app.Do("locate 40.40 -86.80");
+                Assert.Null(_server.NextLine("Position of 1003 from DRV001: 40.4 -86.8", 8000));
             }
         }
 

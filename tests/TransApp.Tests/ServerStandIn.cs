@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace TransApp.Tests
 {
@@ -12,6 +14,7 @@ namespace TransApp.Tests
     public sealed class ServerStandIn : IDisposable
     {
         private readonly Process _process;
+        private Task<string> _reading;
 
         public ServerStandIn()
         {
@@ -39,14 +42,27 @@ namespace TransApp.Tests
 
         public string Url { get; }
 
-        /// <summary>The next line the server prints that starts with <paramref name="start"/> (like a delivery code it sends).</summary>
-        public string NextLine(string start)
+        /// <summary>
+        /// The next line the server prints that starts with <paramref name="start"/> (like a delivery code it sends);
+        /// null when none comes within <paramref name="waitMs"/>.
+        /// </summary>
+        public string NextLine(string start, int waitMs = Timeout.Infinite)
         {
-            string line;
-            while ((line = _process.StandardOutput.ReadLine()) != null && !line.StartsWith(start))
+            var watch = Stopwatch.StartNew();
+            while (true)
             {
+                _reading = _reading ?? _process.StandardOutput.ReadLineAsync();
+                if (!_reading.Wait(waitMs == Timeout.Infinite ? Timeout.Infinite : Math.Max(0, waitMs - (int)watch.ElapsedMilliseconds)))
+                {
+                    return null;
+                }
+                var line = _reading.Result;
+                _reading = null;
+                if (line == null || line.StartsWith(start))
+                {
+                    return line;
+                }
             }
-            return line;
         }
 
         /// <summary>The stand-in program's dll as the solution built it, beside this project's output.</summary>

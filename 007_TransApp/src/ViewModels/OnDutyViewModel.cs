@@ -389,8 +389,8 @@ namespace TransApp.ViewModels
             // blocks the UI and its result is not checked.
             _ = Task.Run(async () =>
             {
-                // A non-Location argument gives null coordinates rather than an exception.
-                Xamarin.Essentials.Location deviceLocation = location as Xamarin.Essentials.Location;
+                // Without a Location argument (the map's button) the device's position is sent.
+                Xamarin.Essentials.Location deviceLocation = location as Xamarin.Essentials.Location ?? await _locationService.GetCurrentLocation();
                 UpdateLocationRequest updateLocationObj = new UpdateLocationRequest()
                 {
                     driverCode = App.UserPersonaData?.EntityCode,

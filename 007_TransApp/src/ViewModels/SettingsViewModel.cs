@@ -98,7 +98,6 @@ namespace TransApp.ViewModels
                 if (isToggled == true)
                 {
                     CanSendGeoLocation = true;
-                    App.isFetchingLocation = true;
                     // Location services are started or stopped only while the driver is on duty;
                     // off duty only the flags change.
                     if (App.IsDriverOnDuty)
