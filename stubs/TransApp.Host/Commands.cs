@@ -1,6 +1,6 @@
 // Stands in for Android and the Xamarin.Forms platform: the user's touches and the device's inputs,
-// typed as commands ("tap 3", "type user driver1", "back", "scan 12345", ...), done to the app the
-// way the platform's renderers and device services would.
+// typed as commands ("tap 3", "type user driver1", "back", "scan 12345", "push ...", ...), done to the app
+// the way the platform's renderers and device services would.
 using System;
 using System.Globalization;
 using System.IO;
@@ -20,13 +20,16 @@ namespace TransApp.Host
     public sealed class Commands
     {
         public const string Help = "tap <id> | type <id> <text> | pick <id> <index|text|date> | toggle <id> | back | answer <button> | " +
-            "photo [file] | file [path] | scan <code> | sign <x,y x,y ...> | locate <lat> <lon> | offline | online | quit";
+            "photo [file] | file [path] | scan <code> | sign <x,y x,y ...> | locate <lat> <lon> | offline | online | " +
+            "push <messageId> <navprops JSON> <title>|<text> | tappush <messageId> | quit";
 
         private readonly Screen _screen;
+        private readonly Push _push;
 
         public Commands(Screen screen)
         {
             _screen = screen;
+            _push = new Push(screen);
         }
 
         /// <summary>Carries out one command line on the UI thread; a HostException says why it can't.</summary>
@@ -85,6 +88,14 @@ namespace TransApp.Host
                     break;
                 case "online":
                     Connectivity.NetworkAccess = NetworkAccess.Internet;
+                    break;
+                case "push":
+                    var data = Rest().Split(' ', 2);
+                    var words = (data.Length > 1 ? data[1] : "").Split('|', 2);
+                    _push.Receive(Id(), data[0], words[0].Trim(), words.Length > 1 ? words[1].Trim() : "");
+                    break;
+                case "tappush":
+                    _push.Tap(arg);
                     break;
                 default:
                     throw new HostException("Commands: " + Help);

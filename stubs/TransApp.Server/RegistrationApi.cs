@@ -9,14 +9,17 @@ namespace TransApp.Server
     {
         public static string Root(HttpRequest request) => $"{request.Scheme}://{request.Host}/";
 
-        static IResult Stamp(Store store, string messageId, string field)
+        /// <summary>Keeps the time the app reports (Unix milliseconds) on the pushed message, and prints it.</summary>
+        static async Task<IResult> Stamp(HttpRequest request, Store store, string messageId, string field)
         {
+            var body = await Json.Body(request);
             var note = store.List("Notifications").FirstOrDefault(n => n["id"].ToString() == messageId);
             if (note == null)
             {
                 return Results.Json(new { Success = false, Message = "Unknown message" }, statusCode: 404);
             }
-            note[field] = DateTime.UtcNow.ToString("s");
+            note[field] = DateTimeOffset.FromUnixTimeMilliseconds((long)body["time"]).UtcDateTime.ToString("s");
+            Console.WriteLine($"Push message {messageId} {field} {note[field]}");
             if (field == "readAt")
             {
                 note["readStatus"] = true;
@@ -79,11 +82,12 @@ namespace TransApp.Server
                 }
                 store.Devices.RemoveAll(d => d.Str("deviceId") == body.Str("deviceId"));
                 store.Devices.Add(body);
+                Console.WriteLine($"Device registered for {body.Str("username")}: {body.Str("token")} ({body.Str("tokenProvider")})");
                 return Results.Json(new { Success = true, Message = "Registered" });
             });
 
-            app.MapPost("/notification/pnreceived/{messageId}", (string messageId, Store store) => Stamp(store, messageId, "deliveredAt"));
-            app.MapPost("/notification/pnread/{messageId}", (string messageId, Store store) => Stamp(store, messageId, "readAt"));
+            app.MapPost("/notification/pnreceived/{messageId}", (string messageId, HttpRequest request, Store store) => Stamp(request, store, messageId, "deliveredAt"));
+            app.MapPost("/notification/pnread/{messageId}", (string messageId, HttpRequest request, Store store) => Stamp(request, store, messageId, "readAt"));
 
             app.MapPost("/notification/setting", async (HttpRequest request, Store store) =>
             {

@@ -7,8 +7,8 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// The jobs every persona has (C3 SSO sign-in, C4 log out and change of customer key, C5 notifications,
-    /// C7 web pages) and the driver's profile and settings (D28, D29), driven as a user does through the host
-    /// stand-in against the server stand-in.
+    /// C6 push notifications, C7 web pages) and the driver's profile and settings (D28, D29), driven as a user
+    /// does through the host stand-in against the server stand-in.
     /// </summary>
     public class CommonJobTests : JobTest
     {
@@ -82,18 +82,35 @@ namespace TransApp.Tests
         [Fact]
         public void C5_NotificationsListAndRead()
         {
-            using (var app = Register("TRANSSSO"))
+            using (var app = Register("TRANSPUSH"))
             {
-                app.Do("tap btnSSOLogin");
-                var home = SsoSignIn(app, "Drive#2026");
+                var home = LogIn(app, "carrier1", "Carry#2026");
                 var bell = Regex.Match(home, @"\[(\w+)\] tappable\r?\n +\[\w+\] label: 2\r?\n");
                 Assert.True(bell.Success, home);
                 var list = app.Do("tap " + bell.Groups[1].Value);
                 Assert.Contains("== NotificationsPage ==", list);
-                Assert.Contains("Load 1001 is offered to you.", list);
-                Assert.Contains("Load 1002", app.Do("tap " + Id(list, "Load 1002 is offered to you.")));
+                Assert.Contains("Trip 2002 is tendered to Northwind Haulage.", list);
+                Assert.Contains("[AID_Load1006_Accept] button", app.Do("tap " + Id(list, "Load 1006 is tendered to Northwind Haulage.")));
                 app.Do("back");
                 Assert.Matches(@"\] tappable\r?\n +\[\w+\] label: 1\r?\n", app.Do("back"));
+            }
+        }
+
+        [Fact]
+        public void C6_PushRegistersTheDeviceAndATapOpensItsLoadOrTrip()
+        {
+            using (var app = Register("TRANSPUSH"))
+            {
+                Assert.Contains("== CarrierLandingPage ==", LogIn(app, "carrier1", "Carry#2026"));
+                Assert.Matches(@"^Device registered for carrier1: host-\w+ \(gcm\)$", _server.NextLine("Device registered"));
+                var screen = app.Do("push 3 {\"loadId\":\"1006\"} Tender | Load 1006 is tendered to Northwind Haulage.");
+                Assert.Contains("* push 3: Tender - Load 1006 is tendered to Northwind Haulage.", screen);
+                Assert.StartsWith("Push message 3 deliveredAt 20", _server.NextLine("Push message"));
+                Assert.Contains("[AID_Load1006_Accept] button", app.Do("tappush 3"));
+                Assert.StartsWith("Push message 3 readAt 20", _server.NextLine("Push message"));
+                app.Do("back");
+                app.Do("push 5 {\"tripId\":\"2002\"} Tender | Trip 2002 is tendered to Northwind Haulage.");
+                Assert.Contains("[AID_LoadDetail_LoadId] label: 2002", app.Do("tappush 5"));
             }
         }
 

@@ -402,12 +402,12 @@ namespace TransApp.Base
 
         /// <summary>
         /// Opens the details page of a notification's load or trip, as the signed-in persona sees
-        /// it; a push names the load or the trip, a notification its entity.
+        /// it; a push names the load or the trip (the other one empty), a notification its entity.
         /// </summary>
         public async Task NotificationNavigateToPage(string loadId, string tripId, string entityId = null, string entityType = null)
         {
-            entityId = entityId ?? loadId ?? tripId;
-            entityType = entityType ?? (loadId != null ? "Load" : "Trip");
+            entityId = entityId ?? (string.IsNullOrEmpty(loadId) ? tripId : loadId);
+            entityType = entityType ?? (string.IsNullOrEmpty(loadId) ? "Trip" : "Load");
             if (string.IsNullOrEmpty(entityId) || !App.IsConnected)
             {
                 return;
