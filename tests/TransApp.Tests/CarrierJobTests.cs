@@ -104,6 +104,7 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_PageTitle] label: Edit tractor", app.Do("tap AID_LoadDetail_EditTractor"));
                 app.Do("type AID_TenderAccept_TractorNumber TR-888");
                 Assert.Contains("[AID_LoadDetail_Tractor] label: TR-888", app.Do("tap AID_TenderAccept_Update"));
+                Assert.Contains("label: 2 Tendered", app.Do("back"));
             }
         }
 

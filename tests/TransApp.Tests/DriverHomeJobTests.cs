@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TransApp.Tests
@@ -145,9 +144,8 @@ namespace TransApp.Tests
                 var details = app.Do("tap AID_Driver_Card1");
                 Assert.Contains("[AID_TripDetail_LoadId] label: Trip 2001", details);
                 Assert.Contains("label: Corner Stores Peoria", details);
-                // Back through the navigation bar's arrow: the next result opens too.
-                var back = Regex.Match(details, @"\[(\d+)\] tappable\n\[AID_PageTitle\]").Groups[1].Value;
-                Assert.Contains("[AID_Driver1] label: Trip 2001", app.Do("tap " + back));
+                // Back with the back button: the next result opens too.
+                Assert.Contains("[AID_Driver1] label: Trip 2001", app.Do("back"));
                 app.Do("tap AID_Search_SearchBy");
                 app.Do("tap AID_Search_ByReference");
                 app.Do("type AID_Search_Text PO-7790");

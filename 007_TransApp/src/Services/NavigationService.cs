@@ -9,12 +9,18 @@ namespace TransApp.Services
 {
     /// <summary>
     /// Page navigation on the app's navigation page. A pushed page's view model gets the push
-    /// parameter in NavigatedTo; the view model of the page shown again after a pop gets the
-    /// parameter its page was pushed with in PopTo.
+    /// parameter in NavigatedTo; the view model of the page shown again after any pop (the back
+    /// button's too) gets the parameter its page was pushed with in PopTo.
     /// </summary>
     public class NavigationService : INavigationService
     {
         private readonly ConditionalWeakTable<Page, object> _parameters = new ConditionalWeakTable<Page, object>();
+
+        public NavigationService()
+        {
+            PlatformCore.Navigation.Popped += (sender, e) => NotifyPageShownAgain();
+            PlatformCore.Navigation.PoppedToRoot += (sender, e) => NotifyPageShownAgain();
+        }
 
         private static INavigation Navigation => PlatformCore.Navigation.Navigation;
 
@@ -33,10 +39,7 @@ namespace TransApp.Services
 
         public async Task PopAsync(bool animated)
         {
-            if (await Navigation.PopAsync(animated) != null)
-            {
-                NotifyPageShownAgain();
-            }
+            await Navigation.PopAsync(animated);
         }
 
         public async Task PopToRootAsync(bool animated = false)
@@ -44,7 +47,6 @@ namespace TransApp.Services
             if (Navigation.NavigationStack.Count > 1)
             {
                 await Navigation.PopToRootAsync(animated);
-                NotifyPageShownAgain();
             }
         }
 
