@@ -298,7 +298,12 @@ namespace TransApp.Host
 
         private void Add(Element element, int depth, string line)
         {
-            var id = !string.IsNullOrEmpty(element.AutomationId) && !_ids.ContainsKey(element.AutomationId) ? element.AutomationId : (_next++).ToString();
+            // A number already taken (a numeric AutomationId, like a stop's id) is skipped.
+            var id = element.AutomationId;
+            while (string.IsNullOrEmpty(id) || _ids.ContainsKey(id))
+            {
+                id = (_next++).ToString();
+            }
             _ids[id] = element;
             var off = element is VisualElement visual && !visual.IsEnabled ? " (off)" : "";
             _text.Append(' ', depth * 2).Append('[').Append(id).Append("] ").Append(line).AppendLine(off);
