@@ -68,6 +68,11 @@ namespace TransApp.Server
                     ["DivisionDescription"] = (string)user["DivisionDescription"],
                     ["ServerParameters"] = Store.Copy(store.Seed["ServerParameters"])
                 };
+                // A user's own switches (its ServerParameters in the seed) override the common ones.
+                foreach (var parameter in user["ServerParameters"]?.AsObject() ?? new JsonObject())
+                {
+                    persona["ServerParameters"][parameter.Key] = Store.Copy(parameter.Value);
+                }
                 // Units and date codes (UserPreferencesHelper: MMDDYYYY, SLASH, COLON, SPACE; LoginViewModel: LB, MILES) from the store.
                 foreach (var preference in store.Seed["UserPreferences"].AsObject())
                 {

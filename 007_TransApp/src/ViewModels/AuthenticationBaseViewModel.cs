@@ -15,6 +15,7 @@ namespace TransApp.ViewModels
     public class AuthenticationBaseViewModel : BaseViewModel
     {
         protected readonly IAuthenticationDataAccess _authenticationDataAccess;
+        private readonly IOnDutyDataAccess _onDutyDataAccess;
         private readonly IGeneralEventDataAccess _generalEventDataAccess;
         private string _pageTitle;
         private string _signedByName;
@@ -22,6 +23,7 @@ namespace TransApp.ViewModels
         public AuthenticationBaseViewModel(IOnDutyDataAccess onDutyDataAccess, IGeneralEventDataAccess generalEventDataAccess)
         {
             _authenticationDataAccess = IocHelper.Resolve<IAuthenticationDataAccess>();
+            _onDutyDataAccess = onDutyDataAccess;
             _generalEventDataAccess = generalEventDataAccess;
         }
 
@@ -58,8 +60,25 @@ namespace TransApp.ViewModels
         }
 
         /// <summary>
-        /// After the signature is stored: records who signed on the assignment (online only) and
-        /// returns to the stop summary.
+        /// Sends the stop-level POD update that the POD exception code page kept in
+        /// Config.StopPodStatusModel for this page (queued when offline); it is cleared once sent.
+        /// </summary>
+        protected async Task SubmitStopPodStatus()
+        {
+            if (Config.StopPodStatusModel != null)
+            {
+                var response = App.IsConnected ? await _onDutyDataAccess.UpdatePodStatus(Config.StopPodStatusModel)
+                    : await UpdateShipmentPODStatus_Offline(Config.StopPodStatusModel);
+                if (response != null && response.IsSuccessStatusCode)
+                {
+                    Config.StopPodStatusModel = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// After the signature is stored: records who signed on the assignment (online only),
+        /// sends the kept stop-level POD update and returns to the stop summary.
         /// </summary>
         protected async Task OnSignatureSubmit()
         {
@@ -67,6 +86,7 @@ namespace TransApp.ViewModels
             {
                 await _generalEventDataAccess.CreateGeneralEvent(Config.OnDutyLoadOrTripId, Config.CurrentLoadType, "Signed by " + SignedByName.Trim());
             }
+            await SubmitStopPodStatus();
             await NavigationHelper.PopToPageInStack(IocHelper.Resolve<StopProcessingSummaryPage>(), null);
         }
 

@@ -136,6 +136,7 @@ namespace TransApp.ViewModels
                 if (await _authenticationDataAccess.VerifyOTP(finalOtp, App.UserPersonaData?.EntityCode))
                 {
                     ShowToast(TransportResource.Rx("ValidOTP"));
+                    await SubmitStopPodStatus();
                     // On success the app pops back to the summary page already in the stack
                     // instead of pushing a new one.
                     await NavigationHelper.PopToPageInStack(IocHelper.Resolve<TransApp.Views.Pages.StopProcessingSummaryPage>(), null);
