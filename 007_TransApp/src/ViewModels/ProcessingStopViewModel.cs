@@ -831,7 +831,7 @@ namespace TransApp.ViewModels
             var navParams = new Dictionary<string, object>
             {
                 { Config.EntityViewModel, this},
-                { Config.EntityType, AttachmentEntityType.STOP}
+                { "EntityType", AttachmentEntityType.STOP}
             };
 
             await App.navigationService.PushAsync(page, navParams);
@@ -855,7 +855,7 @@ namespace TransApp.ViewModels
             {
                 { Config.EntityViewModel, this},
                 { Config.ShipmentId, shipment.ShipmentId },
-                { Config.EntityType, AttachmentEntityType.PROESSINGSTOP_SHIPMENT}
+                { "EntityType", AttachmentEntityType.PROESSINGSTOP_SHIPMENT}
             };
 
             await App.navigationService.PushAsync(page, navParams);
@@ -905,7 +905,7 @@ namespace TransApp.ViewModels
                 {
                     { Config.EntityViewModel, this},
                     { Config.ShipmentId, shipmentId },
-                    { Config.EntityType, AttachmentEntityType.PROESSINGSTOP_SHIPMENT}
+                    { "EntityType", AttachmentEntityType.PROESSINGSTOP_SHIPMENT}
                 };
 
                 await App.navigationService.PushAsync(page, navParams);
@@ -1002,7 +1002,7 @@ namespace TransApp.ViewModels
             var navParams = new Dictionary<string, object>
             {
                 { Config.EntityViewModel, this},
-                { Config.EntityType, AttachmentEntityType.STOP}
+                { "EntityType", AttachmentEntityType.STOP}
             };
 
             await App.navigationService.PushAsync(page, navParams);
