@@ -24,6 +24,7 @@ namespace TransApp.Host
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly ConditionalWeakTable<ListView, HashSet<object>> _appeared = new ConditionalWeakTable<ListView, HashSet<object>>();
         private readonly List<string> _notes = new List<string>();
+        private int _notesRendered;
         private readonly ConditionalWeakTable<WebView, string> _loaded = new ConditionalWeakTable<WebView, string>();
         private List<Page> _shown = new List<Page>();
         private int _browserSeen, _launcherSeen;
@@ -138,9 +139,19 @@ namespace TransApp.Host
             lock (_notes)
             {
                 _notes.ForEach(note => _text.AppendLine("* " + note));
-                _notes.Clear();
+                _notesRendered = _notes.Count;
             }
             return _text.ToString();
+        }
+
+        /// <summary>The screen last rendered was printed: its notes are done (a render thrown away keeps them for the next).</summary>
+        public void Printed()
+        {
+            lock (_notes)
+            {
+                _notes.RemoveRange(0, _notesRendered);
+                _notesRendered = 0;
+            }
         }
 
         /// <summary>What tapping the element does, if it is a list row; else null.</summary>

@@ -62,6 +62,7 @@ namespace TransApp.Host
                 var text = _ui.Invoke(_screen.Render);
                 if (!settled || round == 10 || (_ui.WaitUntilSettled(Quiet, MaxWait) && _ui.Executed == before + 1))
                 {
+                    _screen.Printed();
                     return settled ? text : text + "* (the app is still busy)" + Environment.NewLine;
                 }
             }
