@@ -65,7 +65,6 @@ namespace TransApp.Tests
                 screen = app.Do("tap 1");
                 Assert.Contains("== CarrierShipmentDetailsPage ==", screen);
                 Assert.Contains("[AID_ShipmentDetail_ShipmentNumber] label: 5006", screen);
-                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 10 (off)", screen);
                 Assert.Contains("[AID_ShipmentDetail_Volume] label: 700", screen);
 
                 app.Do("back");
@@ -73,15 +72,21 @@ namespace TransApp.Tests
                 app.Do("tap AID_StopDetail_Next");
                 app.Do("tap AID_StopDetail_ConfirmDelivery");
                 app.Do("tap 3");
-                app.Do("tap AID_ShipmentDetail_Edit");
+                // Editing starts from the planned actuals.
+                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 10", app.Do("tap AID_ShipmentDetail_Edit"));
                 screen = app.Do("tap 8");
                 Assert.Contains("== CarrierShipmentPodExceptionCodesPage ==", screen);
                 Assert.Contains("[4] label: Damaged", screen);
                 app.Do("tap 3");
                 Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", app.Do("tap AID_POD_Continue"));
+                Steps(app, "type AID_ShipmentDetail_Pallets 9", "type AID_ShipmentDetail_Pieces 85", "type AID_ShipmentDetail_Weight 7900");
                 screen = app.Do("tap AID_AttachNav_Delete");
                 Assert.Contains("* toast: Shipment quantities updated.", screen);
                 Assert.Contains("[AID_ShipmentDetail_Edit] button: Edit", screen);
+                Assert.Contains("[AID_ShipmentDetail_Weight] entry \"Weight\": 7900 (off)", screen);
+                // Confirming the delivery sends them.
+                Steps(app, "back", "tap AID_ConfirmDelivery_Confirm");
+                Assert.Contains("\"ReceivedPallets\":\"9\",\"ReceivedPieces\":\"85\",\"ReceivedWeight\":\"7900\"", ServersAnswer("shipment/shipmentDetail?shipmentID=SH-5006"));
             }
         }
 

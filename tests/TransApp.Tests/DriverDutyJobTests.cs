@@ -110,6 +110,7 @@ namespace TransApp.Tests
                 Assert.Contains("== OnDutyMapPage ==", screen);
                 Assert.Contains("[AID_OnDuty_StopIndex] label: 2/2 Stops", screen);
                 Assert.Contains("Indianapolis, IN, US", screen);
+                Assert.Contains("\"DisplayStatus\":\"Completed\"", ServersAnswer("stop/getStopDetails/10031"));
             }
         }
 
@@ -138,12 +139,18 @@ namespace TransApp.Tests
                 Steps(app, PickStop);
                 Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout",
                     "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery", "tap AID_Processing_CompleteDelivery",
-                    "sign 10,10 50,50 90,20", "type AID_SignAuth_txtSignedBy Pat Receiver", "tap AID_SignAuth_Accept");
-                Assert.Contains("== EndAssignmentPage ==", app.Do("tap AID_Summary_Checkout"));
+                    "sign 10,10 50,50 90,20", "type AID_SignAuth_txtSignedBy Pat Receiver", "tap AID_SignAuth_Accept", "tap AID_Summary_POD");
+                // The POD is marked on the processing stop page: no task of the stop is left.
+                Assert.DoesNotContain("label: >", app.Do("tap AID_Processing_POD"));
+                var screen = app.Do("tap AID_Summary_Checkout");
+                Assert.Contains("== EndAssignmentPage ==", screen);
+                Assert.Contains("label: Completed", screen);
+                Assert.DoesNotContain("label: Pending", screen);
                 Assert.Contains("== alert: Success ==", app.Do("tap AID_EndAssignment_End"));
-                var screen = app.Do("answer OK");
+                screen = app.Do("answer OK");
                 Assert.Contains("== LandingPage ==", screen);
                 Assert.DoesNotContain("Load 1003", screen);
+                Assert.DoesNotContain("AID_PartiallyCompletedBar", screen);
                 Assert.Contains("Trip 2001", screen);
             }
         }

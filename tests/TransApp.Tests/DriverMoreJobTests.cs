@@ -1,9 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Http.Json;
-using System.Text.Json;
 using Xunit;
 
 namespace TransApp.Tests
@@ -29,18 +25,6 @@ namespace TransApp.Tests
             var app = LogIn("driver1", _device);
             Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
             return app;
-        }
-
-        /// <summary>What the server answers driver1 at the path, asked with a sign-in of its own.</summary>
-        private string ServersAnswer(string path)
-        {
-            using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
-            {
-                var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
-                var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
-                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                return http.GetStringAsync(path).Result;
-            }
         }
 
         [Fact]

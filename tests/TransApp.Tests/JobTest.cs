@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -21,6 +25,18 @@ namespace TransApp.Tests
             var app = new HostProcess(_server.Url, _device);
             Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername " + user, "type txtPassword " + password, "tap btnLogin");
             return app;
+        }
+
+        /// <summary>What the server answers driver1 at the path, asked with a sign-in of its own.</summary>
+        protected string ServersAnswer(string path)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
+            {
+                var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
+                var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                return http.GetStringAsync(path).Result;
+            }
         }
 
         /// <summary>The id of the row or tappable card that shows the text.</summary>

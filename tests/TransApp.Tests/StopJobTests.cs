@@ -10,18 +10,18 @@ namespace TransApp.Tests
     /// </summary>
     public class StopJobTests : JobTest
     {
-        private HostProcess LoadDetails()
+        private HostProcess LoadDetails(string driver = "driver1")
         {
             var app = new HostProcess(_server.Url, _device);
-            Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername driver1", "type txtPassword Drive#2026", "tap btnLogin",
+            Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername " + driver, "type txtPassword Drive#2026", "tap btnLogin",
                 "locate 41.59 -87.34", "tap AID_Accepted_Card1");
             return app;
         }
 
         /// <summary>On duty, the pick stop done, delivering at the drop stop.</summary>
-        private HostProcess Delivering()
+        private HostProcess Delivering(string driver = "driver1")
         {
-            var app = LoadDetails();
+            var app = LoadDetails(driver);
             Steps(app, "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartPickup",
                 "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery");
             return app;
@@ -32,19 +32,40 @@ namespace TransApp.Tests
         {
             using (var app = Delivering())
             {
-                var screen = app.Do("tap AID_Drop_ViewDetails1");
-                Assert.Contains("== ShipmentDetailsPage ==", screen);
-                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6 (off)", screen);
-                Steps(app, "tap AID_ShipmentDetail_Edit", "tap 9");
-                Assert.Contains("== ShipmentPodExceptionCodesPage ==", app.Screen);
+                Assert.Contains("== ShipmentDetailsPage ==", app.Do("tap AID_Drop_ViewDetails1"));
+                // Editing starts from the planned actuals.
+                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6", app.Do("tap AID_ShipmentDetail_Edit"));
+                Assert.Contains("== ShipmentPodExceptionCodesPage ==", app.Do("tap 9"));
                 Steps(app, "tap 3", "tap AID_POD_Continue");
                 Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", app.Screen);
-                screen = app.Do("tap AID_AttachNav_Delete");
+                Steps(app, "type AID_ShipmentDetail_Pallets 0", "type AID_ShipmentDetail_Pieces 0");
+                Assert.Contains("Pallets and pieces must be greater than zero.", app.Do("tap AID_AttachNav_Delete"));
+                Steps(app, "answer OK", "type AID_ShipmentDetail_Pallets 9", "type AID_ShipmentDetail_Pieces 85", "type AID_ShipmentDetail_Weight 7900");
+                var screen = app.Do("tap AID_AttachNav_Delete");
                 Assert.Contains("Shipment quantities updated.", screen);
                 Assert.Contains("[AID_ShipmentDetail_Edit]", screen);
-                // The saved code is read back when the shipment is opened again.
+                // The saved actuals and code are read back when the shipment is opened again.
                 app.Do("back");
-                Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", app.Do("tap AID_Drop_ViewDetails1"));
+                screen = app.Do("tap AID_Drop_ViewDetails1");
+                Assert.Contains("[AID_ShipmentDetail_PodCode] label: Damaged", screen);
+                Assert.Contains("[AID_ShipmentDetail_Pieces] entry \"Pieces\": 85 (off)", screen);
+                // The delivery's POD sends them.
+                Steps(app, "back", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_POD",
+                    "tap AID_Processing_POD");
+                Assert.Contains("\"ReceivedPallets\":\"9\",\"ReceivedPieces\":\"85\",\"ReceivedWeight\":\"7900\"", ServersAnswer("shipment/shipmentDetail?shipmentID=SH-5005"));
+            }
+        }
+
+        [Fact]
+        public void D13_TheStopPodCodeGoesWithTheDelivery()
+        {
+            // driver2 delivers with one POD code for the whole stop (POD_STOP_LEVEL).
+            using (var app = Delivering("driver2"))
+            {
+                Assert.Contains("== PodExceptionCodesPage ==", app.Do("tap AID_Processing_CompleteDelivery"));
+                Steps(app, "tap 3", "tap AID_POD_Continue", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept");
+                Assert.DoesNotContain("label: >", app.Screen);
+                Assert.Contains("\"PodCode\":\"REFUSED\"", ServersAnswer("stop/getStopDetails/10032"));
             }
         }
 
@@ -74,6 +95,7 @@ namespace TransApp.Tests
                     app.Do($"type AID_OTPAuth_OTPText{i + 1} {code[i]}");
                 }
                 Assert.Contains("== StopProcessingSummaryPage ==", app.Screen);
+                Assert.Contains("* toast: Valid otp", app.Screen);
             }
         }
 
@@ -104,6 +126,10 @@ namespace TransApp.Tests
                 Assert.Contains("== StopDetailsPage ==", screen);
                 Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Drop Pending", screen);
+                // The stop's shipments list opens a shipment.
+                screen = app.Do("tap AID_StopDetail_Shipments");
+                Assert.Contains("[AID_ShipmentDetail_ShipmentNumber] label: 5005", app.Do("tap " + IdOf(screen, "label: 5005")));
+                Steps(app, "back", "back");
                 Assert.Contains("[AID_Contact_PrimaryPhone] label: +1 555 1302", app.Do("tap AID_StopDetail_Contact"));
                 app.Do("back");
                 screen = app.Do("tap AID_StopDetail_ViewMap");
