@@ -43,6 +43,12 @@ namespace TransApp.Server
                 var dock = store.List("DockCommitments").FirstOrDefault(d => (string)d["StopID"] == (string)stop["StopID"]);
                 stop["DockCommitmentStatus"] = StopApi.DockStatus(store, stop);
                 stop["DockCommitmentDetails"] = dock == null ? null : StopApi.DockDetails(store, dock);
+                stop["AppointmentDetails"] = dock == null ? null : new JsonObject
+                {
+                    ["AppointmentID"] = (string)dock["DockCommitmentID"],
+                    ["AppointmentStartDateTime"] = (string)dock["StartDate"],
+                    ["AppointmentEndDateTime"] = (string)dock["EndDate"]
+                };
                 stop.Remove("TaskStatus");
             }
             return view;

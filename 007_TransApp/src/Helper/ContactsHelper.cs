@@ -38,7 +38,7 @@ namespace TransApp.Helper
 
         static string Join(List<string> addresses)
         {
-            return string.Join(",", (addresses ?? new List<string>()).Where(a => !string.IsNullOrWhiteSpace(a)).Select(Uri.EscapeDataString));
+            return string.Join(",", (addresses ?? new List<string>()).Where(a => !string.IsNullOrWhiteSpace(a)));
         }
 
         static void AddField(List<string> fields, string name, string value)

@@ -586,7 +586,7 @@ namespace TransApp.ViewModels.Common
             {
                 { "Stop", CurrentStop },
                 {  "TenderOpeartionalStatus", TenderOpeartionalStatus},
-                { "IsEdit",false}
+                { "IsEdit",true}
             };
             if (App.UserPersonaData?.UserType == "Employee")
             {
@@ -1723,9 +1723,7 @@ namespace TransApp.ViewModels.Common
             // When no persona data is loaded, a default ServerParameters is used so the lookup
             // below has an object to read.
             _serverParam = App.UserPersonaData?.ServerParameters ?? new ServerParameters();
-            // The backing field is written directly, so no change notification is raised for
-            // CanViewDockCommitment.
-            _canViewDockCommitment = _serverParam.DOCK_COMMITMENT_OPTIONS.Contains("VIEW");
+            CanViewDockCommitment = _serverParam.DOCK_COMMITMENT_OPTIONS.Contains("VIEW");
 
             var navParams = parameter as Dictionary<string, object>;
             if (navParams != null)

@@ -381,10 +381,9 @@ namespace TransApp.ViewModels.Common
 
                     if (!string.IsNullOrEmpty(dateTime) && !string.IsNullOrEmpty(duration))
                     {
-                        AppointmentDate = Convert.ToDateTime(dateTime);
-                        // The date and the start time both come from the same value. Here
-                        // AppointmentDate keeps its time part, unlike the create branch, where
-                        // only the date is kept.
+                        AppointmentDate = Convert.ToDateTime(dateTime).Date;
+                        // The date and the start time both come from the same value; as in the
+                        // create branch, only the date is kept in AppointmentDate.
                         StartTime = Convert.ToDateTime(dateTime).TimeOfDay;
                         SliderValue = duration;
                         _dockCmtdId = dockCmtdId;

@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.DependencyInjection;
 using TransApp.Base;
+using TransApp.Base.Enums;
 using TransApp.DataManager.Interfaces;
 using TransApp.Helper;
 using TransApp.Model;
@@ -225,9 +226,18 @@ namespace TransApp.ViewModels.Common
                 App.DisplayNotConnectedAlert();
                 return;
             }
-            // The flag chooses where Done returns: the stop details page if the commitment began
-            // there, otherwise the on-duty map.
-            if (Config.IsCreateDockFromStopDetail)
+            // Carriers and employees return to their stop page; for the driver the flag chooses
+            // where Done returns: the stop details page if the commitment began there, otherwise
+            // the on-duty map.
+            if (Config.UserType == UserType.Carrier)
+            {
+                pageName = IocHelper.Resolve<CarrierStopDetailsPage>();
+            }
+            else if (Config.UserType == UserType.Employee)
+            {
+                pageName = IocHelper.Resolve<EmployeeStopDetailsPage>();
+            }
+            else if (Config.IsCreateDockFromStopDetail)
             {
                 pageName = IocHelper.Resolve<StopDetailsPage>();
             }

@@ -498,10 +498,9 @@ namespace TransApp.ViewModels.Common
                     PageTitle = _pageTitle;
                     SetCurrentTime();
                     SetBarView();
-                    // This writes the backing field directly, so no property change is raised for
-                    // CanViewDockCommitment here. ServerParameters is dereferenced without a null
-                    // check, unlike the _serverParam fallback a few lines above.
-                    _canViewDockCommitment = App.UserPersonaData.ServerParameters.DOCK_COMMITMENT_OPTIONS.Contains("VIEW");
+                    // ServerParameters is dereferenced without a null check, unlike the _serverParam
+                    // fallback a few lines above.
+                    CanViewDockCommitment = App.UserPersonaData.ServerParameters.DOCK_COMMITMENT_OPTIONS.Contains("VIEW");
 
                 }
             }

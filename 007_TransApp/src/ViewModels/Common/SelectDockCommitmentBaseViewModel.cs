@@ -209,6 +209,11 @@ namespace TransApp.ViewModels.Common
             set { this.SetProperty(ref _selectedSlot, value, "SelectedSlot"); }
         }
 
+        /// <summary>
+        /// The slot of the tapped row; null for the exact-match card, which shows the first exact match.
+        /// </summary>
+        public SlotModel TappedSlot { get; set; }
+
         #endregion
 
         #region >>EditClicked<<
@@ -371,16 +376,16 @@ namespace TransApp.ViewModels.Common
         #region >>CreateOrUpdateSlot<<
 
         /// <summary>
-        /// Looks up the selected slot in the exact matches first, then in the close matches. If the
-        /// slot is in neither list, slotModel is null, DateTime.Parse(null) throws, and the catch
-        /// shows the generic failure alert.
+        /// Takes the tapped row's slot, else looks up the selected slot in the exact matches first,
+        /// then in the close matches. If the slot is in neither list, slotModel is null,
+        /// DateTime.Parse(null) throws, and the catch shows the generic failure alert.
         /// </summary>
         async Task CreateOrUpdateSlot(bool isCreate = true)
         {
             try
             {
-                SlotModel slotModel = null;
-                if (ExactMatchIsVisible)
+                SlotModel slotModel = TappedSlot;
+                if (slotModel == null && ExactMatchIsVisible)
                 {
                     slotModel = ExactMatchItemList?.FirstOrDefault((x) => x.Slot == SelectedSlot);
                 }

@@ -31,6 +31,7 @@ namespace TransApp.Views.CarrierPersona
                 StyleId = "NavBar",
                 Title = Translate("Create_Dock_Commitment")
             };
+            NavBar.SetBinding(NavigationBar.DeleteIconClickedCommandProperty, "NavBarDeleteIconClicked");
             NavBar.SetBinding(NavigationBar.ShowDeleteIconProperty, "IsDeleteVisible");
             NavBar.SetBinding(NavigationBar.ShowBackIconProperty, "OnEdit");
             NavigationPage.SetTitleView(this, NavBar);

@@ -1,6 +1,7 @@
 using System;
 using TransApp.Base;
 using TransApp.ViewModels.CarrierPersona;
+using TransApp.Model.DockCommitment;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -30,6 +31,7 @@ namespace TransApp.Views.CarrierPersona
             if (sender is Frame frame)
             {
                 _viewModel.SelectedSlot = frame.Content?.FindByName<Label>("lblSlot")?.Text;
+                _viewModel.TappedSlot = frame.BindingContext as SlotModel;
                 frame.BorderColor = App.PrimaryColor;
                 frame.HasShadow = true;
                 if (previousSelectedFrame != null && previousSelectedFrame != frame)

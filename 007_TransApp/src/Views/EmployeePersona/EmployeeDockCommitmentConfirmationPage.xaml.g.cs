@@ -25,6 +25,7 @@ namespace TransApp.Views.EmployeePersona
 
 			NavBar = new NavigationBar();
 			NavBar.Title = Translate("Create_Dock_Commitment");
+			NavBar.SetBinding(NavigationBar.DeleteIconClickedCommandProperty, new Binding("NavBarDeleteIconClicked"));
 			NavBar.SetBinding(NavigationBar.ShowDeleteIconProperty, new Binding("IsDeleteVisible"));
 			NavBar.SetBinding(NavigationBar.ShowBackIconProperty, new Binding("OnEdit"));
 			NavigationPage.SetTitleView(this, NavBar);

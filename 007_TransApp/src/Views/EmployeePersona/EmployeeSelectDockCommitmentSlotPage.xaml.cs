@@ -2,6 +2,7 @@ using System;
 using TransApp.ViewModels.EmployeePersona;
 using TransApp.Base;
 using TransApp.Views.CustomControls;
+using TransApp.Model.DockCommitment;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -42,6 +43,7 @@ namespace TransApp.Views.EmployeePersona
                 var selectedFrameLabelText = selectedFrame?.Content?.FindByName<Label>("lblSlot")?.Text;
 
                 _viewModel.SelectedSlot = selectedFrameLabelText;
+                _viewModel.TappedSlot = selectedFrame.BindingContext as SlotModel;
 
                 selectedFrame.BorderColor = Color.FromHex("#00A9E0");
                 selectedFrame.HasShadow = true;

@@ -4,6 +4,7 @@ using TransApp.Base;
 using TransApp.Views.CustomControls;
 using TransApp.ViewModels;
 using Xamarin.Essentials;
+using TransApp.Model.DockCommitment;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Frame = Xamarin.Forms.Frame;
@@ -39,6 +40,7 @@ namespace TransApp.Views.Pages
                 var selectedSlot = frame?.Content?.FindByName<Label>("lblSlot")?.Text;
 
                 _viewModel.SelectedSlot = selectedSlot;
+                _viewModel.TappedSlot = frame.BindingContext as SlotModel;
 
                 // Highlights the selected slot
                 frame.BorderColor = App.PrimaryColor;
