@@ -128,21 +128,39 @@ namespace TransApp.Tests
         }
 
         [Fact]
-        public void K14_CreateADockCommitment()
+        public void K14_CreateViewUpdateAndDeleteADockCommitment()
         {
             using (var app = FirstStopOfT2001())
             {
                 app.Do("tap AID_StopDetail_CreateDock");
                 app.Do("pick AID_CreateDock_DatePicker 2026-12-20");
+                app.Do("pick AID_CreateDock_TimePicker 10:00");
                 var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
                 Assert.Contains("== CarrierSelectDockCommitmentSlotPage ==", screen);
-                Assert.Contains("[AID_SelectDockSlotPage_AvailableSlotValue] label: 10:00 - 10:10", screen);
-                app.Do("tap 4");
+                Assert.Contains("[AID_SelectDockSlotPage_AvailableSlotValue] label: 07:00 - 07:10", screen);
+                // Chicago has two docks: the second 07:00 row is dock 2's.
+                Assert.Contains("[23] label: 07:00 - 07:10", screen);
+                app.Do("tap 22");
                 screen = app.Do("tap AID_SelectDockSlotPage_Confirm");
                 Assert.Contains("== CarrierDockCommitmentConfirmationPage ==", screen);
                 Assert.Contains("label: 12/20/2026\n", screen);
-                Assert.Contains("label: 10:00 - 10:10\n", screen);
-                Assert.Contains("label: Chicago dock 1\n", screen);
+                Assert.Contains("label: 07:00 - 07:10\n", screen);
+                Assert.Contains("label: Chicago dock 2\n", screen);
+                // Done goes back to the stop, which shows the commitment; it is viewed and moved to 12:00.
+                screen = app.Do("tap " + IdOf(screen, "button: DONE"));
+                Assert.Contains("== CarrierStopDetailsPage ==", screen);
+                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D2\n[2] label: 12/20/2026 7:00", screen);
+                screen = app.Do("tap AID_StopDetail_ViewDock");
+                app.Do("tap " + IdOf(screen, "button: EDIT"));
+                app.Do("pick AID_CreateDock_TimePicker 12:00");
+                app.Do("tap AID_CreateDock_FindSlots_btn");
+                screen = app.Do("tap " + IdOf(app.Do("tap AID_SelectDockSlotPage_Update"), "button: DONE"));
+                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D1\n[2] label: 12/20/2026 12:00", screen);
+                app.Do("tap AID_StopDetail_ViewDock");
+                app.Do("tap AID_Nav_Delete");
+                screen = app.Do("answer Confirm caps");
+                Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
+                Assert.Contains("* toast: Dock delete success", screen);
             }
         }
     }

@@ -104,7 +104,11 @@ namespace TransApp.Tests
                 Assert.Contains("== StopDetailsPage ==", screen);
                 Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Drop Pending", screen);
+                // The stop has the seeded dock commitment DC-1.
+                Assert.Contains("[AID_StopDetail_Location] label: Indianapolis, IN, US", screen);
+                Assert.Contains("[AID_StopDetail_Dock] label: IND-D1", screen);
                 Assert.Contains("[AID_Contact_PrimaryPhone] label: +1 555 1302", app.Do("tap AID_StopDetail_Contact"));
+                Assert.Contains("* opens mailto:receiving@plant4.test", app.Do("tap AID_Contact_SendEmail"));
                 app.Do("back");
                 screen = app.Do("tap AID_StopDetail_ViewMap");
                 Assert.Contains("== StopMapPage ==", screen);
