@@ -25,7 +25,8 @@ namespace TransApp.Server
             var view = DriverApi.View(store, entity);
             var trip = (string)entity["EntityType"] == "Trip";
             var tendered = Status(entity, "Tendered");
-            view[trip ? "TripOperationalStatus" : "LoadOperationalStatus"] = (string)entity["CurrentOperationalStatus"];
+            // The load and trip detail pages both show the status from LoadOperationalStatus.
+            view["LoadOperationalStatus"] = (string)entity["CurrentOperationalStatus"];
             // CarrierDetailModel.CarrierTripDisplayStatus knows "Tendered" and "Accepted".
             view["TripDisplayStatus"] = tendered ? "Tendered" : Status(entity, "TenderAccepted", "InTransit", "Completed") ? "Accepted" : (string)entity["CurrentOperationalStatus"];
             view["NumStops"] = (string)view["NumberOfStops"];
@@ -107,8 +108,9 @@ namespace TransApp.Server
             api.MapGet("carrier/getCarrierTenderedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "Tendered")));
             api.MapGet("carrier/getCarrierAcceptedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
             api.MapGet("carrier/getCarrierAcceptedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
-            api.MapGet("employee/getExecutionLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Phase(e, "Execution")));
-            api.MapGet("employee/getExecutionTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Phase(e, "Execution")));
+            // The monthly schedule opens planned entities with the execution calls too.
+            api.MapGet("employee/getExecutionLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => true));
+            api.MapGet("employee/getExecutionTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => true));
             api.MapGet("employee/getPlannedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Phase(e, "Planned")));
             api.MapGet("employee/getPlannedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Phase(e, "Planned")));
 
@@ -126,7 +128,8 @@ namespace TransApp.Server
 
             api.MapGet("summary/getFreightCharge/{id}", (string id, HttpContext c, Store store) =>
             {
-                var entity = Visible(c, store).FirstOrDefault(e => Store.Id(e) == id);
+                // A trip's loads are named on its stops; such a load answers with its trip's charge.
+                var entity = Visible(c, store).FirstOrDefault(e => Store.Id(e) == id || e["Stops"].AsArray().Any(s => (string)s["LoadID"] == id));
                 if (entity == null)
                 {
                     return Results.Text(DriverApi.Reply($"{id} not found").ToJsonString(), "application/json", statusCode: 404);
@@ -187,13 +190,14 @@ namespace TransApp.Server
             });
         }
 
-        /// <summary>Accepts or rejects each tender of the list; only tendered entities change, all or none.</summary>
+        /// <summary>Accepts or rejects each tender of the list; only tendered entities change (an accepted one can still be
+        /// declined), all or none.</summary>
         static async Task<IResult> Respond(HttpContext c, Store store, bool accept)
         {
             var body = await Json.Body(c.Request);
             var items = (body["items"] as JsonArray)?.Select(i => i.AsObject()).ToList() ?? new List<JsonObject> { body };
             var visible = Visible(c, store).ToList();
-            var entities = items.Select(i => visible.FirstOrDefault(e => Store.Id(e) == i.Str("EntityID") && Status(e, "Tendered"))).ToList();
+            var entities = items.Select(i => visible.FirstOrDefault(e => Store.Id(e) == i.Str("EntityID") && (Status(e, "Tendered") || !accept && Status(e, "TenderAccepted")))).ToList();
             if (items.Count == 0 || entities.Any(e => e == null))
             {
                 return Results.Text(DriverApi.Reply("Only tendered loads and trips can be answered.").ToJsonString(), "application/json", statusCode: 400);

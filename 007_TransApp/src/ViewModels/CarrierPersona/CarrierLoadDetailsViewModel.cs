@@ -57,7 +57,7 @@ namespace TransApp.ViewModels.CarrierPersona
             // keeps its earlier state.
             if (param.ContainsKey(Constants.ENTITYID) && param.ContainsKey(Constants.DETAILTYPE) && param.ContainsKey("Operational_Status"))
             {
-                _passedLoadOrTripId = param[Constants.ENTITYID] as string;
+                LoadOrTripID = _passedLoadOrTripId = param[Constants.ENTITYID] as string;
                 var acceptedOrTenderedTrip = param[Constants.DETAILTYPE];
                 _operationalStatus = param["Operational_Status"] as string;
                 // The bottom popup is rebuilt on the main thread because this callback may run off
