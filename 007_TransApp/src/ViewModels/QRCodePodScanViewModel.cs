@@ -29,10 +29,11 @@ namespace TransApp.ViewModels
         {
             _homeDataAccess = homePageDataAccess;
             _stopDetailsDataAccess = stopDetailsDataAccess;
-            // The attach command only opens the sheet; closing it happens through the sheet's
-            // close event.
+            // The attach command opens the sheet, and what is attached from it is a proof of
+            // delivery; closing it happens through the sheet's close event.
             AttachClickCommand = new TrackCommand(this, () =>
             {
+                App.IsPODVisibleAndEnabledExplicitly = true;
                 ShowAttachOptions = true;
             });
             CompleteCmd = new TrackCommand(this, OnCompleteClicked);

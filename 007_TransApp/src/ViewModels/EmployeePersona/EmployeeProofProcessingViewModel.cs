@@ -30,6 +30,7 @@ namespace TransApp.ViewModels.EmployeePersona
             // Finds the group holding this exact attachment instance; with no match the action
             // receives a null ObjectId.
             AttachmentGroup group = AttachmentsGroups?.Where(x => x.Any(y => y == attachment))?.FirstOrDefault();
+            App.IsPODVisibleAndEnabledExplicitly = true;
 
             AttachButtonTapAction?.Invoke(group?.ObjectId);
         }
