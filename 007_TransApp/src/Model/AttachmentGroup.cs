@@ -12,6 +12,7 @@ namespace TransApp.Model
     {
         public string ObjectId { get; set; }
         public string Heading { get; set; }
+        public string AttachmentTitle => Heading;
 
         string _headerSelectText;
         /// <summary>

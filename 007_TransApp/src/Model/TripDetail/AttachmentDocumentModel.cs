@@ -16,6 +16,11 @@ namespace TransApp.Model.TripDetail
         public string DisplayCreatedBy => CreatedBy;
         public string DisplayCreatedOn => CreatedOn;
 
+        // The names the load or trip attachment page (CarrierLoadOrTripAttachmentPage) binds.
+        public string TruncatedTitle => DocName;
+        public string TruncatedDescription => DisplayCreatedBy + ", " + DisplayCreatedOn;
+        public bool IsSelectedForDeletion { get => IsChecked; set => IsChecked = value; }
+
         bool _isChecked;
         public bool IsChecked
         {
@@ -74,6 +79,7 @@ namespace TransApp.Model.TripDetail
         {
             OnPropertyChanged(nameof(IsCheckVisible));
             OnPropertyChanged(nameof(IsUncheckVisible));
+            OnPropertyChanged(nameof(IsSelectedForDeletion));
         }
     }
 }

@@ -261,18 +261,22 @@ namespace TransApp.ViewModels.Common
         }
 
         /// <summary>
-        /// The bottom view closes after the user attached files or cancelled; the list is read again.
+        /// The bottom view closes when the user picks a source (the upload page follows) or cancels.
         /// </summary>
         protected void BottomAttachOptionsView_CloseIconClicked(object sender, EventArgs e)
         {
             ShowAttachOptions = false;
-            if (sender == ShipmentBottomAttachmentsView)
+        }
+
+        /// <summary>
+        /// Back from the upload page the list is read again, with the files just added.
+        /// </summary>
+        public override void PopTo(object parameter = null)
+        {
+            base.PopTo(parameter);
+            if (Config.UserType != UserType.Driver)
             {
-                RefreshShipmentAttachmentsPage.Execute(null);
-            }
-            else
-            {
-                RefreshStopAttachmentsPage.Execute(null);
+                (_entityType == AttachmentEntityType.STOP ? RefreshStopAttachmentsPage : RefreshShipmentAttachmentsPage).Execute(null);
             }
         }
 

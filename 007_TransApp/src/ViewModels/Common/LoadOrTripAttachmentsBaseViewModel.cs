@@ -115,13 +115,18 @@ namespace TransApp.ViewModels.Common
         private void OnNavBarAddClicked()
         {
             var options = new BottomAttachOptionsView(_entityType, _entityId);
-            options.CloseIconClicked += async (s, e) =>
-            {
-                ShowAttachOptions = false;
-                await LoadAttachments();
-            };
+            options.CloseIconClicked += (s, e) => ShowAttachOptions = false;
             BottomAttachmentsView = options;
             ShowAttachOptions = true;
+        }
+
+        /// <summary>
+        /// Back from the upload page the list is read again, with the files just added.
+        /// </summary>
+        public override async void PopTo(object parameter = null)
+        {
+            base.PopTo(parameter);
+            await LoadAttachments();
         }
 
         public override async void NavigatedTo(object parameter = null)

@@ -63,11 +63,11 @@ namespace TransApp.Views.EmployeePersona
         }
 
         /// <summary>
-        /// Each use of the template calls CreateShipmentHeaderView to build a fresh view tree.
+        /// Each use of the template calls CreateShipmentHeaderView to build a fresh view tree in a cell.
         /// </summary>
         private DataTemplate CreateShipmentHeaderTemplate()
         {
-            return new DataTemplate(CreateShipmentHeaderView);
+            return new DataTemplate(() => new ViewCell { View = CreateShipmentHeaderView() });
         }
 
         /// <summary>
