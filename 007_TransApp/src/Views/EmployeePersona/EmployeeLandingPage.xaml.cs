@@ -1,6 +1,7 @@
 using TransApp.Base;
 using TransApp.ViewModels.EmployeePersona;
 using TransApp.Views.CustomControls;
+using TransApp.Views.ViewComponents;
 using BrariNor.Xamarin.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -30,9 +31,18 @@ namespace TransApp.Views.EmployeePersona
 			}
 		}
 
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			// The navigation bar's search icon sends this; while the page is shown it opens the search.
+			MessagingCenter.Subscribe<NavigationBar>(this, "LaunchSearchNavBarCommand", async bar =>
+				await App.navigationService.PushAsync(BrariNor.Xamarin.Core.DependencyInjection.IocHelper.Resolve<EmployeeBasicSearchPage>()));
+		}
+
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
+			MessagingCenter.Unsubscribe<NavigationBar>(this, "LaunchSearchNavBarCommand");
 			lbl_Accpeted_Tab.FontSize = (double)Application.Current.Resources["font16"];
 			lbl_Accpeted_Tab.FontAttributes = FontAttributes.None;
 		}

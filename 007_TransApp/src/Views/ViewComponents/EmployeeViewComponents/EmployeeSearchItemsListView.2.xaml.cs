@@ -83,6 +83,7 @@ namespace TransApp.Views.ViewComponents.EmployeeViewComponents
         static void OnItemsSourcePropertyChanged(BindableObject bindable, object oldvalue, object newvalue) {
 
             var employeeSearchItemsListView = (EmployeeSearchItemsListView)bindable;
+            employeeSearchItemsListView.EmpSearchList.ItemsSource = newvalue as IEnumerable;
             // A reload is requested only when EmpSearchList and LoadItemsCommand are both set and
             // CanExecute allows it.
             if (employeeSearchItemsListView != null &&

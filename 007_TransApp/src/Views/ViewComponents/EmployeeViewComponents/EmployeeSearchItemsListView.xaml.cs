@@ -83,6 +83,8 @@ namespace TransApp.Views.ViewComponents.EmployeeViewComponents
             EmpSearchList.SelectionMode = ListViewSelectionMode.None;
             EmpSearchList.SetBinding(ListView.RefreshCommandProperty, "RefreshCommand");
             EmpSearchList.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            // A tapped result opens through the search view model the list is shown for.
+            EmpSearchList.ItemTapped += (sender, e) => (ParentContext as ViewModels.Common.BasicSearchBaseViewModel)?.SelectedItemClickCommand?.Execute(e.Item);
 
             this.Content = EmpSearchList;
         }
