@@ -74,6 +74,7 @@ namespace TransApp.Tests
                 var screen = app.Do("tap " + Holder(app.Screen, "Load 1002"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Load details", screen);
+                Assert.Contains("[AID_LoadDetail_LoadId] label: 1002", screen);
                 Assert.Contains("[AID_LoadDetail_Trailer] label: TRL-9002", screen);
                 Assert.Contains("label: Fresh Market Rockford", screen);
                 app.Do("back");
@@ -81,6 +82,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierTripDetailsPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Trip details", screen);
                 Assert.Contains("[AID_LoadDetail_LoadId] label: 2002", screen);
+                Assert.Contains("[AID_Trip2002_Status] label: Tendered", screen);
                 Assert.Contains("label: 1007", screen);
                 Assert.Contains("label: Store 112", screen);
                 Assert.Contains("[AID_Trip2002_Accept] button", screen);
@@ -108,7 +110,7 @@ namespace TransApp.Tests
         }
 
         [Fact]
-        public void K5_DeclineTripTenderWithReason()
+        public void K5_DeclineATripTenderAndAnAcceptedLoad()
         {
             using (var app = LogIn())
             {
@@ -122,6 +124,11 @@ namespace TransApp.Tests
                 screen = app.Do("tap AID_Landing_Stack_Tendered");
                 Assert.Contains("label: 2 Tendered", screen);
                 Assert.DoesNotContain("Trip 2002", screen);
+
+                app.Do("tap " + Holder(app.Do("tap AID_Landing_Stack_Accepted"), "Load 1001"));
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Decline tender popup"));
+                Steps(app, "tap AID_Description_1", "tap AID_DeclineTender_Accept", "back");
+                Assert.DoesNotContain("Load 1001", app.Do("tap AID_Landing_Stack_Accepted"));
             }
         }
 
@@ -180,6 +187,10 @@ namespace TransApp.Tests
                 Assert.Contains("[TotalFreightCharges] label: 1640.00", screen);
                 Assert.Contains("[AID_SurchargeValue] label: 196.80", screen);
                 Assert.Matches(@"label: Line haul\n\[\d+\] label: 1443.20\n", screen);
+
+                Steps(app, "back", "back");
+                screen = app.Do("tap " + Holder(app.Do("tap AID_Landing_Stack_Accepted"), "Trip 2001"));
+                Assert.Contains("[TotalFreightCharges] label: 1320.00", app.Do("tap " + IdOf(screen, "button: Order value")));
             }
         }
     }

@@ -93,6 +93,9 @@ namespace TransApp.Tests
                 app.Do("tap AID_StopDetail_Next");
                 Assert.Contains("== CarrierProofProcessingPage ==", app.Do("tap AID_StopDetail_ProofProcessing"));
                 var photo = Photo();
+                Steps(app, "tap AID_Nav_QRScan", "scan SH-5006", "tap AID_QRPod_Attach", "photo " + photo);
+                Assert.Contains("[AID_Attachments_POD] switch: on", app.Do("tap AID_Attach_Camera"));
+                Steps(app, "back", "back");
                 app.Do("tap AID_Attach_Button");
                 app.Do("photo " + photo);
                 Assert.Contains("[AID_Attachments_POD] switch: on", app.Do("tap AID_Attach_Camera"));
@@ -112,7 +115,7 @@ namespace TransApp.Tests
         }
 
         [Fact]
-        public void K10_AttachAPhotoToAStop()
+        public void K10_AttachPhotosToAStopAndToItsTrip()
         {
             using (var app = FirstStopOfT2001())
             {
@@ -124,6 +127,14 @@ namespace TransApp.Tests
                 screen = app.Do("tap AID_Attachments_Upload");
                 Assert.Contains("== CarrierStopDetailsPage ==", screen);
                 Assert.Contains("* toast: Attachments upload success", screen);
+
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
+                screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
+                Assert.Contains("[AID_AttachHeading] label: Attachments: 2", screen);
+                Steps(app, "back", "back");
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
+                screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
+                Assert.Matches(@"label: IMG_\d+_\d+\.jpg\n  \[\d+\] checkbox: off\n  \[AID_TenderAttachmentSummary_Title\] label: carrier1, \d+/\d+/\d{4} ", screen);
             }
         }
 

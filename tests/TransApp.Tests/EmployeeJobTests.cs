@@ -7,8 +7,9 @@ using Xunit;
 namespace TransApp.Tests
 {
     /// <summary>
-    /// The employee's jobs (E1 execution tab, K2 monthly schedule, K3 details, K4 accept, K5 decline) and C8 (screen
-    /// analytics) driven as employee1, through the host stand-in against the server stand-in.
+    /// The employee's jobs (E1 execution tab, K2 monthly schedule, K3 details, K4 accept, K5 decline, K9 proof processing,
+    /// K13 spot approvals, K15 search) and C8 (screen analytics) driven as employee1 (K13: an employee of the spot-approval
+    /// customer), through the host stand-in against the server stand-in.
     /// </summary>
     public class EmployeeJobTests : JobTest
     {
@@ -55,6 +56,32 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_PageTitle] label: Trip details", screen);
                 Assert.Contains("[AID_LoadDetail_LoadId] label: 2001", screen);
                 Assert.Contains("[AID_StopName2] label: Corner Stores Peoria", screen);
+
+                app.Do("tap " + Holder(screen, "Corner Stores Peoria"));
+                screen = app.Do("tap AID_StopDetail_ConfirmDelivery");
+                Assert.Contains("== EmployeeConfirmDeliveryPage ==", screen);
+                app.Do("tap " + IdOf(screen, "label: View details"));
+                Assert.Contains("label: Popup attachments", app.Do("tap AID_Nav_More"));
+            }
+        }
+
+        [Fact]
+        public void K9_ProofProcessingWithAPhotoAndAQrAttach()
+        {
+            using (var app = LogIn())
+            {
+                var screen = app.Do("tap " + Holder(app.Do("tap AID_Landing_Stack_Accepted"), "Trip 2001"));
+                app.Do("tap " + Holder(screen, "Corner Stores Peoria"));
+                Directory.CreateDirectory(_device);
+                var photo = Path.Combine(_device, "proof.jpg");
+                File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+                Steps(app, "tap AID_StopDetail_ProofProcessing", "tap AID_Attach_Button", "photo " + photo);
+                Assert.Contains("[AID_Attachments_POD] switch: on", app.Do("tap AID_Attach_Camera"));
+                Steps(app, "tap AID_Attachments_Upload", "tap AID_Nav_QRScan", "scan SH-5006", "tap AID_QRPod_Attach", "photo " + photo);
+                Steps(app, "tap AID_Attach_Camera", "tap AID_Attachments_Upload", "tap AID_QRPod_Complete");
+                screen = app.Do("tap AID_Complete_Button");
+                Assert.Contains("== EmployeeStopDetailsPage ==", screen);
+                Assert.Contains("label: 2 / 3 Stops", screen);
             }
         }
 
@@ -100,9 +127,40 @@ namespace TransApp.Tests
                 Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
                 screen = app.Do("pick AID_MonthPicker Dec month");
                 Assert.Contains("label: Trip 2002", screen);
+                var month = screen;
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
                 Assert.Contains("label: Home Outlet", screen);
+                app.Do("back");
+                Assert.Contains("[AID_Trip2002_Status] label: Tendered", app.Do("tap " + Holder(month, "Trip 2002")));
+            }
+        }
+
+        [Fact]
+        public void K13_SpotApprovalsForTheSpotApprovalCustomer()
+        {
+            using (var app = new HostProcess(_server.Url, _device))
+            {
+                Steps(app, "type 2 TMV2020-1_APAC-MOBILE", "tap 3", "type txtUsername apacstaff1", "type txtPassword Staff#2026", "tap btnLogin");
+                var screen = app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Spot approvals"));
+                Assert.Contains("== EmployeeSpotApprovalPage ==", screen);
+                Assert.Matches(@"\[AID_SpotApproval_WebView\] web: http://127\.0\.0\.1:\d+/pages/spot-approval\n", screen);
+            }
+        }
+
+        [Fact]
+        public void K15_SearchByLoadTripAndShipmentAndOpenAResult()
+        {
+            using (var app = LogIn())
+            {
+                Steps(app, "tap AID_Nav_Search", "type AID_Search_Text 1003");
+                Assert.Contains("[AID_Offered1] label: Load 1003", app.Do("tap AID_Search_Go"));
+                Steps(app, "tap AID_Search_SearchBy", "tap AID_Search_ByTrip", "type AID_Search_Text 2002");
+                Assert.Contains("[AID_Offered1] label: Trip 2002", app.Do("tap AID_Search_Go"));
+                Steps(app, "tap AID_Search_SearchBy", "tap AID_Search_ByShipment", "type AID_Search_Text 5006");
+                var screen = app.Do("tap " + Holder(app.Do("tap AID_Search_Go"), "Trip 2001"));
+                Assert.Contains("== EmployeeTripDetailsPage ==", screen);
+                Assert.Contains("[AID_LoadDetail_LoadId] label: 2001", screen);
             }
         }
     }
