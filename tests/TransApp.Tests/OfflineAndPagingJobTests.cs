@@ -6,14 +6,15 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace TransApp.Tests
 {
     /// <summary>
-    /// D32 (an activity started offline is queued and sent when the connection returns) and E1 (the
-    /// employee's lists load page by page as their rows appear), driven through the host stand-in
-    /// against the server stand-in.
+    /// D32 (an activity started offline, and a stop's check-in and pickup done offline, are queued and sent when
+    /// the connection returns) and E1 (the employee's lists load page by page as their rows appear), driven through
+    /// the host stand-in against the server stand-in.
     /// </summary>
     public class OfflineAndPagingJobTests : JobTest
     {
@@ -22,15 +23,15 @@ namespace TransApp.Tests
             return SignIn(user, password);
         }
 
-        /// <summary>The driver's current activity as the server has it, asked with the driver's own sign-in.</summary>
-        private JsonElement ServersCurrentActivity()
+        /// <summary>The server's answer to the driver's own sign-in at the path.</summary>
+        private JsonElement ServersAnswer(string path)
         {
             using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
             {
                 var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
                 var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
                 http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                return http.GetFromJsonAsync<JsonElement>("activity/getCurrentDriverActivity").Result.GetProperty("Data");
+                return http.GetFromJsonAsync<JsonElement>(path).Result;
             }
         }
 
@@ -43,12 +44,32 @@ namespace TransApp.Tests
                 app.Do("tap ACTIVITY");
                 app.Do("offline");
                 Assert.Contains("In progress", app.Do("tap 10"));
-                Assert.Equal(JsonValueKind.Null, ServersCurrentActivity().ValueKind);
+                Assert.Equal(JsonValueKind.Null, ServersAnswer("activity/getCurrentDriverActivity").GetProperty("Data").ValueKind);
                 app.Do("online");
                 app.Do("back");
                 app.Do("tap AID_Nav_Activity");
                 var screen = app.Do("tap ACTIVITY");
                 Assert.Matches(@"In progress\n\[AID_Nav_DriverName\] label: BREAK\n", screen);
+            }
+        }
+
+        [Fact]
+        public void D32_CheckInAndPickupDoneOfflineReachTheServerWhenOnline()
+        {
+            using (var app = LogIn("driver1", "Drive#2026"))
+            {
+                Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm", "offline",
+                    "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartPickup");
+                Assert.Contains("== StopProcessingSummaryPage ==", app.Do("tap AID_Processing_CompletePickup"));
+                string Task(string name) => ServersAnswer("driver/getStopTaskStatus?stopID=10031").TryGetProperty(name, out var state) ? state.GetString() : null;
+                Assert.Null(Task("CheckIn"));
+                app.Do("online");
+                // The queue is sent in the background.
+                for (var wait = 0; wait < 50 && Task("CompletePick") != "Completed"; wait++)
+                {
+                    Thread.Sleep(200);
+                }
+                Assert.Equal(new[] { "Completed", "Completed", "Completed" }, new[] { Task("CheckIn"), Task("StartPickup"), Task("CompletePick") });
             }
         }
 

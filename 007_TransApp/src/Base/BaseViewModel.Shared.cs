@@ -136,7 +136,8 @@ namespace TransApp.Base
 
         /// <summary>
         /// Reads the on-duty record from the server and keeps it, with the shipment POD codes
-        /// loaded so far, for offline use; offline it keeps what is stored.
+        /// loaded so far and in the local on-duty tables, for offline use; offline it keeps what
+        /// is stored.
         /// </summary>
         public async Task GetOnDutyDataForOffline(bool keepForOffline)
         {
@@ -151,12 +152,72 @@ namespace TransApp.Base
                 if (keepForOffline)
                 {
                     OnDutyEntityModelOffline = record.OnDutyEntity;
+                    await KeepOnDutyTables(record.OnDutyEntity);
                 }
             }
             if (keepForOffline && Config.ShipmentPodExceptionCodes?.Count > 0)
             {
                 ShipmentExceptionCodes = Config.ShipmentPodExceptionCodes.ToList();
             }
+        }
+
+        /// <summary>
+        /// Writes the local tables the on-duty pages read and update offline: the on-duty entity,
+        /// its upcoming or current stop and a task-status row per stop of the assignment
+        /// (Config.StopsList), the current stop's with the server's task status. One transaction,
+        /// as the pages may ask for the snapshot twice at once.
+        /// </summary>
+        async Task KeepOnDutyTables(OnDutyEntityModel entity)
+        {
+            var stops = Config.StopsList ?? new List<Stop>();
+            var upcoming = stops.FirstOrDefault(s => s.StopID == entity.UpcomingStop?.StopID);
+            var current = stops.FirstOrDefault(s => s.StopID == entity.CurrentStop?.StopID);
+            T Row<T>(Stop stop, StopStatus state) where T : GenericStopTaskStatusTable, new() => new T
+            {
+                EntityID = entity.EntityID,
+                StopID = stop.StopID,
+                StopSeq = stops.IndexOf(stop) + 1,
+                StopStatus = stop.StopStatus,
+                OnDutyState = state.ToString()
+            };
+            await (await App.DbService.GetDatabaseConnection()).RunInTransactionAsync(db =>
+            {
+                db.DeleteAll<OndutyEntityTable>();
+                db.DeleteAll<UpcomingStopTable>();
+                db.DeleteAll<CurrentStopTable>();
+                db.DeleteAll<TaskStatusTable>();
+                if (!entity.HasOnDutyLoad)
+                {
+                    return;
+                }
+                db.Insert(new OndutyEntityTable { EntityID = entity.EntityID, EntityType = entity.EntityType });
+                if (entity.HasUpcomingStop && upcoming != null)
+                {
+                    db.Insert(Row<UpcomingStopTable>(upcoming, StopStatus.Upcoming));
+                }
+                if (entity.HasCurrentStop && current != null)
+                {
+                    db.Insert(Row<CurrentStopTable>(current, StopStatus.Current));
+                }
+                foreach (var stop in stops)
+                {
+                    var task = stop == current ? entity.CurrentStop.TaskStatus : null;
+                    db.Insert(new TaskStatusTable
+                    {
+                        StopID = int.Parse(stop.StopID),
+                        EntityID = entity.EntityID,
+                        CheckIn = task?.CheckIn,
+                        StartPickup = task?.StartPickup,
+                        CompletePickup = task?.CompletePick,
+                        StartDelivery = task?.StartDelivery,
+                        CompleteDrop = task?.CompleteDrop,
+                        ProofProcessing = task?.ProofProcessing,
+                        PodStatus = task?.PodStatus,
+                        Authentication = task?.Authentication,
+                        CheckOut = task?.CheckOut
+                    });
+                }
+            });
         }
 
         /// <summary>

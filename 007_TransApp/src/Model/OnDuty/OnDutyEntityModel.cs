@@ -39,7 +39,9 @@ namespace TransApp.Model.OnDuty
         public string CompletePick { get; set; }
         public string StartDelivery { get; set; }
         public string CompleteDrop { get; set; }
+        public string ProofProcessing { get; set; }
         public string PodStatus { get; set; }
         public string Authentication { get; set; }
+        public string CheckOut { get; set; }
     }
 }
