@@ -45,6 +45,9 @@ namespace TransApp.Tests
                 Assert.Contains("== OnDutyMapPage ==", screen);
                 Assert.Contains("[AID_OnDuty_StopIndex] label: 1/2 Stops", screen);
                 Assert.Contains("Gary, IN, US", screen);
+                // D1: the home page's on-duty bar opens the on-duty work again.
+                Assert.Contains("[AID_OnDutyAssignmentID] label: On duty - Load 1003", Steps(app, "tap AID_Nav_More", "tap My assignments"));
+                Assert.Contains("== OnDutyMapPage ==", app.Do("tap AID_OnDutyAssignmentID"));
             }
         }
 

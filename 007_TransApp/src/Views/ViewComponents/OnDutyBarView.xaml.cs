@@ -47,7 +47,7 @@ namespace TransApp.Views.ViewComponents
 
             // Built once at construction, so later changes to the on-duty load or id do not update
             // the label.
-            lblPageName.Text = TransportResource.Rx("OnDuty_Title") + " - " + GenericHelper.HandleTranslationToLoadType(Config.CurrentLoadType) + " " + Config.OnDutyLoadOrTripId;
+            lblPageName.Text = TransportResource.Rx("OnDuty_Title") + " - " + GenericHelper.HandleTranslationToLoadType(Config.CurrentOnDutyLoadType) + " " + Config.OnDutyLoadOrTripId;
         }
 
         private static void ShowInfoIconPropertyChanged(BindableObject bindable, object oldValue, object newValue)
