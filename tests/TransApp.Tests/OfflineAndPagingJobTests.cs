@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -23,17 +20,7 @@ namespace TransApp.Tests
             return SignIn(user, password);
         }
 
-        /// <summary>The server's answer to the driver's own sign-in at the path.</summary>
-        private JsonElement ServersAnswer(string path)
-        {
-            using (var http = new HttpClient { BaseAddress = new Uri(_server.Url + "api/") })
-            {
-                var login = http.PostAsJsonAsync("oauth/login", new { username = "driver1", password = "Drive#2026" }).Result;
-                var token = login.Content.ReadFromJsonAsync<JsonElement>().Result.GetProperty("AccessToken").GetString();
-                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                return http.GetFromJsonAsync<JsonElement>(path).Result;
-            }
-        }
+        private JsonElement ServersJson(string path) => JsonDocument.Parse(ServersAnswer(path)).RootElement;
 
         [Fact]
         public void D32_ActivityStartedOfflineReachesTheServerWhenOnline()
@@ -44,7 +31,7 @@ namespace TransApp.Tests
                 app.Do("tap ACTIVITY");
                 app.Do("offline");
                 Assert.Contains("In progress", app.Do("tap 10"));
-                Assert.Equal(JsonValueKind.Null, ServersAnswer("activity/getCurrentDriverActivity").GetProperty("Data").ValueKind);
+                Assert.Equal(JsonValueKind.Null, ServersJson("activity/getCurrentDriverActivity").GetProperty("Data").ValueKind);
                 app.Do("online");
                 app.Do("back");
                 app.Do("tap AID_Nav_Activity");
@@ -61,7 +48,7 @@ namespace TransApp.Tests
                 Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm", "offline",
                     "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartPickup");
                 Assert.Contains("== StopProcessingSummaryPage ==", app.Do("tap AID_Processing_CompletePickup"));
-                string Task(string name) => ServersAnswer("driver/getStopTaskStatus?stopID=10031").TryGetProperty(name, out var state) ? state.GetString() : null;
+                string Task(string name) => ServersJson("driver/getStopTaskStatus?stopID=10031").TryGetProperty(name, out var state) ? state.GetString() : null;
                 Assert.Null(Task("CheckIn"));
                 app.Do("online");
                 // The queue is sent in the background.
