@@ -25,25 +25,6 @@ namespace TransApp.Tests
         }
 
         [Fact]
-        public void TrackCommandIsDisabledWhileItsOwnerIsBusyButRunsWhenCalled()
-        {
-            var owner = new BaseViewModel();
-            int runs = 0, changes = 0;
-            var command = new TrackCommand<string>(owner, text => runs += text.Length);
-            command.CanExecuteChanged += (s, e) => changes++;
-
-            owner.IsBusy = true;
-            Assert.False(command.CanExecute(null));
-            command.Execute("abc");
-            owner.IsBusy = false;
-
-            Assert.True(command.CanExecute(null));
-            Assert.Equal(3, runs);
-            Assert.Equal(2, changes);
-            Assert.False(new TrackCommand(owner, () => { }, () => false).CanExecute(null));
-        }
-
-        [Fact]
         public void ReturningToAPageKeepsTheParameterItWasNavigatedTo()
         {
             var viewModel = new BaseViewModel();

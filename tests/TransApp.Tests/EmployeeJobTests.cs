@@ -144,6 +144,7 @@ namespace TransApp.Tests
                 Steps(app, "type 2 TMV2020-1_APAC-MOBILE", "tap 3", "type txtUsername apacstaff1", "type txtPassword Staff#2026", "tap btnLogin");
                 var screen = app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Spot approvals"));
                 Assert.Contains("== EmployeeSpotApprovalPage ==", screen);
+                Assert.DoesNotContain("] busy", screen);
                 Assert.Matches(@"\[AID_SpotApproval_WebView\] web: http://127\.0\.0\.1:\d+/pages/spot-approval\n", screen);
             }
         }

@@ -7,10 +7,10 @@ using TransApp.Base;
 namespace TransApp.Utility
 {
     /// <summary>
-    /// A command owned by a view model: the views may run it only while its owner is not busy (so
-    /// a second tap during a load does nothing) and its own condition, if any, holds. Code that
-    /// calls Execute runs it regardless. An asynchronous action runs without being awaited; its
-    /// failure is logged.
+    /// A command owned by a view model: the views may run it while its own condition, if any, holds,
+    /// busy or not (a web page's Navigated command is what ends its owner's busy state); a change of
+    /// the owner's IsBusy is told as a change of CanExecute. Code that calls Execute runs it
+    /// regardless. An asynchronous action runs without being awaited; its failure is logged.
     /// </summary>
     public class TrackCommand : ICommand
     {
@@ -48,7 +48,7 @@ namespace TransApp.Utility
 
         public bool CanExecute(object parameter)
         {
-            return owner?.IsBusy != true && (canExecute?.Invoke() ?? true);
+            return canExecute?.Invoke() ?? true;
         }
 
         public void Execute(object parameter)
