@@ -506,9 +506,10 @@ namespace TransApp.Server
 
             api.MapGet("activity/getDriverActivities", (string startDate, HttpContext c, Store store) =>
             {
-                // startDate = the device's midnight in UTC: the activities that start within the 24 hours from it.
+                // startDate = the device's midnight in UTC: the activities that start within the 24 hours from it, newest first.
                 var from = Json.Date(startDate) ?? DateTime.UtcNow.Date;
-                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && Json.Date((string)a["StartDate"]) is DateTime s && s >= from && s < from.AddDays(1));
+                var list = store.Activities.Where(a => (string)a["Driver"] == Code(c) && Json.Date((string)a["StartDate"]) is DateTime s && s >= from && s < from.AddDays(1))
+                    .OrderByDescending(a => Json.Date((string)a["StartDate"]));
                 return Json.Ok(new JsonObject { ["Data"] = Store.Array(list) });
             });
 

@@ -159,13 +159,6 @@ namespace TransApp.Views.Pages
             // is shown.
             NavBar.ShowActivityIcon = _viewModel.flag;
             NavBar.ShowInactiveActivityIcon = !_viewModel.flag;
-
-            // This only hides the empty label; nothing here shows it again when the list becomes
-            // empty.
-            if (_viewModel.AcceptedAssignments?.Count > 0)
-            {
-                lblNoAssignments.IsVisible = false;
-            }
         }
 
         protected override void OnDisappearing()
