@@ -176,9 +176,14 @@ namespace TransApp.Tests
                 Assert.Contains("T08:30:00", screen);
                 Steps(app, "tap 1", "tap AID_ActivityLog_Edit", "pick AID_AddActivity_EndTime 08:45");
                 Assert.Contains("T08:45:00", app.Do("tap AID_AddActivity_Save"));
-                Steps(app, "tap 1", "tap AID_ActivityLog_Delete");
+                // An activity within another of the day is refused.
+                Steps(app, "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity On duty, not driving", "pick AID_AddActivity_StartTime 10:00",
+                    "pick AID_AddActivity_EndTime 11:15", "tap AID_AddActivity_Save", "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity Sleeper berth",
+                    "pick AID_AddActivity_StartTime 10:30", "pick AID_AddActivity_EndTime 10:45");
+                Assert.Contains("Activity conflicts", app.Do("tap AID_AddActivity_Save"));
+                Steps(app, "answer OK", "tap AID_AddActivity_Cancel", "tap 1", "tap AID_ActivityLog_Delete");
                 Assert.Contains("Activity deleted", app.Screen);
-                Assert.Contains("[AID_ActivityLog_NoData]", app.Do("answer OK"));
+                Assert.DoesNotContain("ON_DUTY", app.Do("answer OK"));
             }
         }
     }

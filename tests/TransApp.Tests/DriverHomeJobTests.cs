@@ -78,6 +78,8 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_TripDetail_StartDuty] button", details);
                 Assert.Contains("[AID_PageTitle] label: Accepted load", details);
                 Assert.DoesNotContain("1001", app.Do("back"));
+                Steps(app, "tap AID_Offered_Card1", "tap AID_TripDetail_Accept");
+                Assert.Contains("[AID_NoAssignments] label: No offered assignments", app.Do("back"));
                 var accepted = app.Do("tap AID_Landing_Stack_Accepted");
                 Assert.Contains("label: Load 1001", accepted);
                 Assert.Contains("label: Load 1003", accepted);
@@ -130,7 +132,8 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 Assert.Contains("== DriverBasicSearchPage ==", Menu(app, "Search"));
-                app.Do("type AID_Search_Text 100");
+                // Too short a text is refused with an alert; Search stays on.
+                Steps(app, "type AID_Search_Text 10", "tap AID_Search_Go", "answer OK", "type AID_Search_Text 100");
                 var loads = app.Do("tap AID_Search_Go");
                 Assert.Contains("label: Load 1001", loads);
                 Assert.Contains("label: Load 1003", loads);

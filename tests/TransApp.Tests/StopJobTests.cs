@@ -87,7 +87,7 @@ namespace TransApp.Tests
                     "tap AID_EndAssignment_End", "answer No", "answer OK");
                 var screen = app.Do("tap AID_PartiallyCompletedBar");
                 Assert.Contains("== PartiallyCompletedAssignmentsPage ==", screen);
-                Assert.Contains("label: Load ID #1003", screen);
+                Assert.Contains("[2] label: Load 1003", screen);
                 screen = app.Do("tap 2");
                 Assert.Contains("== PartiallyCompletedAssignmentDetailsPage ==", screen);
                 Assert.Contains("[10] label: Skipped", screen);
