@@ -1,10 +1,11 @@
 // Stands in for Android and the Xamarin.Forms platform: the app's main (UI) thread, like Android's
 // main looper. Device.BeginInvokeOnMainThread, timers and the continuations of the app's awaits (through
-// this SynchronizationContext) run here one at a time; the host waits until this work has settled.
+// this SynchronizationContext) run here one at a time; the host waits until this work has settled, and with it
+// the app's server calls and its work on other threads.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -15,33 +16,27 @@ namespace TransApp.Host
         private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private readonly Thread _thread;
         private readonly Stopwatch _clock = Stopwatch.StartNew();
+        private readonly HttpRequests _http = new HttpRequests();
+        private readonly AsyncLocal<object> _appFlow;
         private int _pending;
-        private int _httpInFlight;
+        private int _offUiWork;
         private long _executed;
         private long _lastWorkMs;
 
         public UiThread()
         {
+            // Each flow of the app begins on this thread and carries its value (an await's continuation, Task.Run and
+            // timers take it along); another thread that runs such a flow, e.g. reading a server's answer, counts as
+            // the app's work until it lets go of it.
+            _appFlow = new AsyncLocal<object>(change =>
+            {
+                if (!IsCurrent)
+                {
+                    Interlocked.Add(ref _offUiWork, (change.CurrentValue != null ? 1 : 0) - (change.PreviousValue != null ? 1 : 0));
+                }
+            });
             _thread = new Thread(Run) { IsBackground = true, Name = "main" };
             _thread.Start();
-            // HttpClient reports each request's start and stop; a request in flight keeps the app busy.
-            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
-            {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                {
-                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
-                    {
-                        if (e.Key == "System.Net.Http.HttpRequestOut.Start")
-                        {
-                            Interlocked.Increment(ref _httpInFlight);
-                        }
-                        else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
-                        {
-                            Interlocked.Decrement(ref _httpInFlight);
-                        }
-                    }));
-                }
-            }));
         }
 
         /// <summary>Runs on the UI thread after each piece of work that leaves the queue empty.</summary>
@@ -86,15 +81,17 @@ namespace TransApp.Host
         }
 
         /// <summary>
-        /// Waits until the queue is empty, no HTTP request is in flight, the thread pool has nothing
-        /// queued and the UI thread has been quiet for the given time; false when max passed first.
+        /// Waits until the queue is empty, no HTTP request is in flight (till its answer is read), no other thread
+        /// runs the app's work, the thread pool has nothing queued and the UI thread has been quiet for the given
+        /// time; false when max passed first.
         /// </summary>
         public bool WaitUntilSettled(TimeSpan quiet, TimeSpan max)
         {
             var until = _clock.ElapsedMilliseconds + (long)max.TotalMilliseconds;
             while (_clock.ElapsedMilliseconds < until)
             {
-                if (Volatile.Read(ref _pending) == 0 && Volatile.Read(ref _httpInFlight) == 0 && ThreadPool.PendingWorkItemCount == 0
+                if (Volatile.Read(ref _pending) == 0 && Volatile.Read(ref _http.InFlight) == 0 && Volatile.Read(ref _offUiWork) == 0
+                    && ThreadPool.PendingWorkItemCount == 0
                     && _clock.ElapsedMilliseconds - Interlocked.Read(ref _lastWorkMs) >= quiet.TotalMilliseconds)
                 {
                     return true;
@@ -107,6 +104,7 @@ namespace TransApp.Host
         private void Run()
         {
             SetSynchronizationContext(this);
+            _appFlow.Value = this;
             foreach (var action in _queue.GetConsumingEnumerable())
             {
                 // An exception here ends the process, as one on a phone's main thread ends the app.
@@ -121,23 +119,29 @@ namespace TransApp.Host
             }
         }
 
-        private sealed class Observer<T> : IObserver<T>
+        /// <summary>HttpClient's requests from start until the answer has been read (its RequestStart and RequestStop events).</summary>
+        private sealed class HttpRequests : EventListener
         {
-            private readonly Action<T> _onNext;
+            public int InFlight;
 
-            public Observer(Action<T> onNext)
+            protected override void OnEventSourceCreated(EventSource source)
             {
-                _onNext = onNext;
+                if (source.Name == "System.Net.Http")
+                {
+                    EnableEvents(source, EventLevel.Informational);
+                }
             }
 
-            public void OnNext(T value) => _onNext(value);
-
-            public void OnError(Exception error)
+            protected override void OnEventWritten(EventWrittenEventArgs e)
             {
-            }
-
-            public void OnCompleted()
-            {
+                if (e.EventName == "RequestStart")
+                {
+                    Interlocked.Increment(ref InFlight);
+                }
+                else if (e.EventName == "RequestStop")
+                {
+                    Interlocked.Decrement(ref InFlight);
+                }
             }
         }
     }
