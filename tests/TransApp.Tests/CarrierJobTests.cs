@@ -31,14 +31,14 @@ namespace TransApp.Tests
                 app.Do("tap AID_Landing_Select");
                 Assert.Contains("label: 1 of 3 selected", app.Do("toggle 3"));
                 Assert.Contains("== alert: Accept tender ==", app.Do("tap AID_Landing_Accept"));
-                var screen = app.Do("answer Confirm caps");
+                var screen = app.Do("answer CONFIRM");
                 Assert.Contains("label: 2 Tendered", screen);
                 Assert.DoesNotContain("Load 1002", screen);
 
                 app.Do("tap AID_Landing_Select");
                 app.Do("toggle 3");
                 Assert.Contains("== alert: Decline tender ==", app.Do("tap AID_Landing_Decline"));
-                screen = app.Do("answer Confirm caps");
+                screen = app.Do("answer CONFIRM");
                 Assert.Contains("label: 1 Tendered", screen);
                 Assert.DoesNotContain("Load 1006", screen);
 
@@ -58,8 +58,8 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
                 Assert.Contains("label: Load 1005", screen);
                 Assert.Contains("label: Trip 2002", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
-                screen = app.Do("pick AID_MonthPicker Dec month");
+                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
+                screen = app.Do("pick AID_MonthPicker Dec");
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
                 Assert.Contains("label: Elgin, IL, US", screen);
@@ -99,7 +99,7 @@ namespace TransApp.Tests
                 app.Do("type AID_TenderAccept_TractorNumber TR-777");
                 var screen = app.Do("tap AID_TenderAccept_Submit");
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_Load1006_Status] label: TenderAccepted", screen);
+                Assert.Contains("[AID_Load1006_Status] label: Tender accepted", screen);
                 Assert.Contains("[AID_LoadDetail_Tractor] label: TR-777", screen);
                 Assert.DoesNotContain("AID_Load1006_Accept", screen);
 
@@ -127,7 +127,7 @@ namespace TransApp.Tests
                 Assert.DoesNotContain("Trip 2002", screen);
 
                 app.Do("tap " + Holder(app.Do("tap AID_Landing_Stack_Accepted"), "Load 1001"));
-                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Decline tender popup"));
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Decline tender"));
                 Steps(app, "tap AID_Description_1", "tap AID_DeclineTender_Accept", "back");
                 Assert.DoesNotContain("Load 1001", app.Do("tap AID_Landing_Stack_Accepted"));
             }

@@ -174,7 +174,7 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_StopDetail_Dock] label: CHI-D1\n[2] label: 12/20/2026 12:00", screen);
                 app.Do("tap AID_StopDetail_ViewDock");
                 app.Do("tap AID_Nav_Delete");
-                screen = app.Do("answer Confirm caps");
+                screen = app.Do("answer CONFIRM");
                 Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
                 Assert.Contains("* toast: Dock delete success", screen);
             }

@@ -123,7 +123,7 @@ namespace TransApp.Tests
             using (var app = OnDuty())
             {
                 Steps(app, PickStop);
-                Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Popup skip delivery");
+                Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Skip delivery");
                 var screen = app.Do("answer Confirm");
                 Assert.Contains("== EndAssignmentPage ==", screen);
                 Assert.Contains("[9] label: Skipped", screen);

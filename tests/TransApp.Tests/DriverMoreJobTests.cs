@@ -34,7 +34,7 @@ namespace TransApp.Tests
             using (var app = new HostProcess(_server.Url, _device))
             {
                 // The new start has no position fix yet: the map says so first.
-                Assert.Contains("Location data not available error", app.Screen);
+                Assert.Contains("Location data not available", app.Screen);
                 var screen = app.Do("answer OK");
                 Assert.Contains("== OnDutyMapPage ==", screen);
                 Assert.Contains("[AID_OnDuty_StopIndex] label: 1/2 Stops", screen);
@@ -47,7 +47,7 @@ namespace TransApp.Tests
         {
             using (var app = OnDuty())
             {
-                var screen = Steps(app, "tap AID_Nav_More", "tap Popup update eta");
+                var screen = Steps(app, "tap AID_Nav_More", "tap Update ETA");
                 Assert.Contains("[AID_UpdateETA_StopName] label: Midwest Parts", screen);
                 Steps(app, "pick AID_UpdateETA_Time 15:30", "pick AID_UpdateETA_Reason Weather");
                 Assert.Contains("Update eta success", app.Do("tap AID_UpdateETA_Confirm"));
@@ -136,7 +136,7 @@ namespace TransApp.Tests
                 screen = app.Do("tap " + IdOf(app.Do("tap AID_SelectDockSlotPage_Update"), "button: DONE"));
                 Assert.Contains("[3] label: 12/20/2026 4:00", screen);
                 Assert.Contains("\"StartDate\":\"2026-12-20T16:00:00\"", ServersAnswer("dockCommitment/getDockCommitmentDetails?stopID=10031"));
-                screen = Steps(app, "tap AID_StopDetail_ViewDock", "tap AID_Nav_Delete", "answer Confirm caps");
+                screen = Steps(app, "tap AID_StopDetail_ViewDock", "tap AID_Nav_Delete", "answer CONFIRM");
                 Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
                 Assert.Contains("\"DockCommitmentDetails\":null", ServersAnswer("stop/getStopDetails/10031"));
             }

@@ -95,7 +95,7 @@ namespace TransApp.Tests
                 app.Do("tap AID_Load1002_Accept");
                 screen = app.Do("tap AID_TenderAccept_Submit");
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_Load1002_Status] label: TenderAccepted", screen);
+                Assert.Contains("[AID_Load1002_Status] label: Tender accepted", screen);
                 Assert.DoesNotContain("AID_Load1002_Accept", screen);
             }
         }
@@ -112,7 +112,7 @@ namespace TransApp.Tests
                 app.Do("type AID_Comments No trucks");
                 screen = app.Do("tap AID_DeclineTender_Accept");
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
-                Assert.Contains("[AID_Load1006_Status] label: TenderRejected", screen);
+                Assert.Contains("[AID_Load1006_Status] label: Tender rejected", screen);
             }
         }
 
@@ -124,8 +124,8 @@ namespace TransApp.Tests
                 var screen = app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Monthly schedule"));
                 Assert.Contains("== EmployeeMonthlyTendersPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Monthly schedule", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov month"));
-                screen = app.Do("pick AID_MonthPicker Dec month");
+                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
+                screen = app.Do("pick AID_MonthPicker Dec");
                 Assert.Contains("label: Trip 2002", screen);
                 var month = screen;
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));

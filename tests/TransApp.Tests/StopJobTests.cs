@@ -105,7 +105,7 @@ namespace TransApp.Tests
             using (var app = LoadDetails())
             {
                 Steps(app, "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartPickup",
-                    "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Popup skip delivery", "answer Confirm",
+                    "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Skip delivery", "answer Confirm",
                     "tap AID_EndAssignment_End", "answer No", "answer OK");
                 var screen = app.Do("tap AID_PartiallyCompletedBar");
                 Assert.Contains("== PartiallyCompletedAssignmentsPage ==", screen);
