@@ -49,13 +49,13 @@ namespace TransApp.Tests
             {
                 var screen = Steps(app, "tap AID_Nav_More", "tap Update ETA");
                 Assert.Contains("[AID_UpdateETA_StopName] label: Midwest Parts", screen);
-                Steps(app, "pick AID_UpdateETA_Time 15:30", "pick AID_UpdateETA_Reason Weather");
+                Steps(app, "pick AID_UpdateETA_Date " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), "pick AID_UpdateETA_Time 15:30", "pick AID_UpdateETA_Reason Weather");
                 Assert.Contains("Update eta success", app.Do("tap AID_UpdateETA_Confirm"));
                 Assert.Contains("== OnDutyMapPage ==", app.Do("answer OK"));
             }
             // The map shows the new ETA only when it is opened again: the server has it with its reason.
             var stop = ServersAnswer("stop/getStopDetails/10031");
-            Assert.Contains("\"EstimatedTimeOfArrival\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + "T15:30:00\"", stop);
+            Assert.Contains("\"EstimatedTimeOfArrival\":\"" + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") + "T15:30:00\"", stop);
             Assert.Contains("\"EtaReason\":\"WEATHER\"", stop);
         }
 
