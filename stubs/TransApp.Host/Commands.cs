@@ -19,7 +19,7 @@ namespace TransApp.Host
 {
     public sealed class Commands
     {
-        public const string Help = "tap <id> | type <id> <text> | pick <id> <index|text|date> | toggle <id> | back | answer <button> | " +
+        public const string Help = "tap <id> | type <id> <text> | pick <id> <text|index|date> | toggle <id> | back | answer <button> | " +
             "photo [file] | file [path] | scan <code> | sign <x,y x,y ...> | locate <lat> <lon> | offline | online | " +
             "push <messageId> <navprops JSON> <title>|<text> | tappush <messageId> | quit";
 
@@ -167,7 +167,8 @@ namespace TransApp.Host
             switch (element)
             {
                 case Picker picker:
-                    int index = int.TryParse(choice, out var number) ? number : picker.Items.ToList().FindIndex(i => string.Equals(i, choice, StringComparison.OrdinalIgnoreCase));
+                    int index = picker.Items.ToList().FindIndex(i => string.Equals(i, choice, StringComparison.OrdinalIgnoreCase));
+                    index = index < 0 && int.TryParse(choice, out var number) ? number : index;
                     picker.SelectedIndex = index >= 0 && index < picker.Items.Count ? index : throw new HostException("No such item.");
                     break;
                 case DatePicker datePicker:

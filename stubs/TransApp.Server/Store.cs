@@ -42,10 +42,16 @@ namespace TransApp.Server
 
         public Store(string folder, int tokenLifetimeSeconds)
         {
-            Seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "seed.json")), NodeOptions);
+            // The seed stands where it stood on its own day (SeedDay): each date moves by the whole days from that day to today.
+            var seed = File.ReadAllText(Path.Combine(folder, "seed.json"));
+            var days = (DateTime.Today - Day((string)JsonNode.Parse(seed)["SeedDay"])).Days;
+            seed = System.Text.RegularExpressions.Regex.Replace(seed, @"""(\d{4}-\d\d-\d\d)T", m => "\"" + Day(m.Groups[1].Value).AddDays(days).ToString("yyyy-MM-dd") + "T");
+            Seed = (JsonObject)JsonNode.Parse(seed, NodeOptions);
             Labels = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "labels.json")));
             TokenLifetimeSeconds = tokenLifetimeSeconds;
         }
+
+        static DateTime Day(string text) => DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 
         public IEnumerable<JsonObject> List(string name) => Seed[name].AsArray().Select(n => n.AsObject());
 

@@ -53,13 +53,13 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
+                var load1005 = ServerStandIn.SeedDate("2026-12-02");
                 var screen = app.Do("tap AID_HamburgerMenu_Btn");
                 screen = app.Do("tap " + Holder(screen, "Monthly tender offers"));
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
-                Assert.Contains("label: Load 1005", screen);
-                Assert.Contains("label: Trip 2002", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
-                screen = app.Do("pick AID_MonthPicker Dec");
+                Assert.Contains("No monthly offers tendered", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
+                Assert.Contains("label: Trip 2002", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", ServerStandIn.SeedDate("2026-12-20")));
+                screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005);
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
                 Assert.Contains("label: Elgin, IL, US", screen);

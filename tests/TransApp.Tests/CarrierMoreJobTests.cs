@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -148,8 +149,9 @@ namespace TransApp.Tests
         {
             using (var app = FirstStopOfT2001())
             {
+                var day = ServerStandIn.SeedDate("2026-12-20");
                 app.Do("tap AID_StopDetail_CreateDock");
-                app.Do("pick AID_CreateDock_DatePicker 2026-12-20");
+                app.Do("pick AID_CreateDock_DatePicker " + day.ToString("yyyy-MM-dd"));
                 app.Do("pick AID_CreateDock_TimePicker 10:00");
                 var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
                 Assert.Contains("== CarrierSelectDockCommitmentSlotPage ==", screen);
@@ -159,19 +161,19 @@ namespace TransApp.Tests
                 app.Do("tap 22");
                 screen = app.Do("tap AID_SelectDockSlotPage_Confirm");
                 Assert.Contains("== CarrierDockCommitmentConfirmationPage ==", screen);
-                Assert.Contains("label: 12/20/2026\n", screen);
+                Assert.Contains("label: " + day.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + "\n", screen);
                 Assert.Contains("label: 07:00 - 07:10\n", screen);
                 Assert.Contains("label: Chicago dock 2\n", screen);
                 // Done goes back to the stop, which shows the commitment; it is viewed and moved to 12:00.
                 screen = app.Do("tap " + IdOf(screen, "button: DONE"));
                 Assert.Contains("== CarrierStopDetailsPage ==", screen);
-                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D2\n[2] label: 12/20/2026 7:00", screen);
+                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D2\n[2] label: " + day.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 7:00", screen);
                 screen = app.Do("tap AID_StopDetail_ViewDock");
                 app.Do("tap " + IdOf(screen, "button: EDIT"));
                 app.Do("pick AID_CreateDock_TimePicker 12:00");
                 app.Do("tap AID_CreateDock_FindSlots_btn");
                 screen = app.Do("tap " + IdOf(app.Do("tap AID_SelectDockSlotPage_Update"), "button: DONE"));
-                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D1\n[2] label: 12/20/2026 12:00", screen);
+                Assert.Contains("[AID_StopDetail_Dock] label: CHI-D1\n[2] label: " + day.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 12:00", screen);
                 app.Do("tap AID_StopDetail_ViewDock");
                 app.Do("tap AID_Nav_Delete");
                 screen = app.Do("answer CONFIRM");

@@ -110,14 +110,20 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                var december = Menu(app, "Completed trips");
-                Assert.Contains("== CompletedTripsPage ==", december);
-                Assert.Contains("[AID_AssignmentsCount] label: 1", december);
-                Assert.Contains("label: Load 1005", december);
-                var november = app.Do("pick AID_Month 10");
-                Assert.Contains("label: No completed trips", november);
-                Assert.DoesNotContain("1005", november);
-                var details = app.Do("tap " + IdOf(app.Do("pick AID_Month 11"), "label: Load 1005"));
+                var arrived = ServerStandIn.SeedDate("2026-12-02");
+                Assert.Contains("== CompletedTripsPage ==", Menu(app, "Completed trips"));
+                var before = PickMonth(app, "AID_Month", "AID_Year", arrived.AddMonths(-1));
+                Assert.Contains("label: No completed trips", before);
+                Assert.DoesNotContain("1005", before);
+                // The page offers this year and the two before: Load 1005, completed 11 days before the seed's day, falls in
+                // a later year only when the seed's day is set weeks before today.
+                if (arrived.Year > DateTime.Today.Year)
+                {
+                    return;
+                }
+                var month = PickMonth(app, "AID_Month", "AID_Year", arrived);
+                Assert.Contains("[AID_AssignmentsCount] label: 1", month);
+                var details = app.Do("tap " + IdOf(month, "label: Load 1005"));
                 Assert.Contains("[AID_TripDetail_LoadId] label: Load 1005", details);
                 Assert.Contains("label: Dropped", details);
                 Assert.DoesNotContain("[AID_TripDetail_StartDuty]", details);

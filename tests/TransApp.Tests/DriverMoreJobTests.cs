@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -114,9 +115,10 @@ namespace TransApp.Tests
         [Fact]
         public void D23_CreateViewUpdateAndDeleteADockCommitment()
         {
+            var day = ServerStandIn.SeedDate("2026-12-20");
             using (var app = OnDuty())
             {
-                Steps(app, "tap AID_OnDuty_StopDetails", "tap AID_StopDetail_CreateDock", "pick AID_CreateDock_DatePicker 2026-12-20",
+                Steps(app, "tap AID_OnDuty_StopDetails", "tap AID_StopDetail_CreateDock", "pick AID_CreateDock_DatePicker " + day.ToString("yyyy-MM-dd"),
                     "pick AID_CreateDock_TimePicker 14:00");
                 var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
                 Assert.Contains("== SelectDockCommitmentSlotPage ==", screen);
@@ -129,13 +131,13 @@ namespace TransApp.Tests
                 Assert.Contains("label: Gary dock 1", screen);
                 // Done goes back to the stop, which shows the commitment; it is viewed and moved to 16:00.
                 screen = app.Do("tap " + IdOf(screen, "button: DONE"));
-                Assert.Contains("[AID_StopDetail_Dock] label: GYY-D1\n[3] label: 12/20/2026 3:00", screen);
+                Assert.Contains("[AID_StopDetail_Dock] label: GYY-D1\n[3] label: " + day.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 3:00", screen);
                 screen = app.Do("tap AID_StopDetail_ViewDock");
                 Assert.Contains("label: 15:00 - 15:10", screen);
                 Steps(app, "tap " + IdOf(screen, "button: EDIT"), "pick AID_CreateDock_TimePicker 16:00", "tap AID_CreateDock_FindSlots_btn");
                 screen = app.Do("tap " + IdOf(app.Do("tap AID_SelectDockSlotPage_Update"), "button: DONE"));
-                Assert.Contains("[3] label: 12/20/2026 4:00", screen);
-                Assert.Contains("\"StartDate\":\"2026-12-20T16:00:00\"", ServersAnswer("dockCommitment/getDockCommitmentDetails?stopID=10031"));
+                Assert.Contains("[3] label: " + day.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + " 4:00", screen);
+                Assert.Contains("\"StartDate\":\"" + day.ToString("yyyy-MM-dd") + "T16:00:00\"", ServersAnswer("dockCommitment/getDockCommitmentDetails?stopID=10031"));
                 screen = Steps(app, "tap AID_StopDetail_ViewDock", "tap AID_Nav_Delete", "answer CONFIRM");
                 Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
                 Assert.Contains("\"DockCommitmentDetails\":null", ServersAnswer("stop/getStopDetails/10031"));

@@ -124,15 +124,15 @@ namespace TransApp.Tests
                 var screen = app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Monthly schedule"));
                 Assert.Contains("== EmployeeMonthlyTendersPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Monthly schedule", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
-                screen = app.Do("pick AID_MonthPicker Dec");
-                Assert.Contains("label: Trip 2002", screen);
-                var month = screen;
+                var load1005 = ServerStandIn.SeedDate("2026-12-02");
+                Assert.Contains("No monthly offers tendered", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
+                screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005);
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
                 Assert.Contains("label: Home Outlet", screen);
                 app.Do("back");
-                Assert.Contains("[AID_Trip2002_Status] label: Tendered", app.Do("tap " + Holder(month, "Trip 2002")));
+                screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", ServerStandIn.SeedDate("2026-12-20"));
+                Assert.Contains("[AID_Trip2002_Status] label: Tendered", app.Do("tap " + Holder(screen, "Trip 2002")));
             }
         }
 

@@ -55,6 +55,10 @@ namespace TransApp.Tests
             return match.Groups[1].Value;
         }
 
+        /// <summary>Picks the year, then the month (by its index) of the date in a page's year and month pickers.</summary>
+        protected static string PickMonth(HostProcess app, string monthPicker, string yearPicker, DateTime month) =>
+            Steps(app, "pick " + yearPicker + " " + month.Year, "pick " + monthPicker + " " + (month.Month - 1));
+
         protected static string Steps(HostProcess app, params string[] commands)
         {
             foreach (var command in commands)

@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -75,6 +77,14 @@ namespace TransApp.Tests
                 repo = repo.Parent;
             }
             return Path.Combine(repo.FullName, "stubs", project, "bin", output.Parent.Name, output.Name, project + ".dll");
+        }
+
+        /// <summary>A date of seed.json as the server stand-in moves it: by the whole days from the seed's own day to today.</summary>
+        public static DateTime SeedDate(string date)
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(Built("TransApp.Server")), "seed.json")));
+            var days = (DateTime.Today - DateTime.Parse((string)seed["SeedDay"], CultureInfo.InvariantCulture)).Days;
+            return DateTime.Parse(date, CultureInfo.InvariantCulture).AddDays(days);
         }
 
         public void Dispose()
