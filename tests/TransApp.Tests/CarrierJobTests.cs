@@ -58,7 +58,8 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
                 Assert.Contains("label: Load 1005", screen);
                 Assert.Contains("label: Trip 2002", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
+                Assert.Contains("[AID_Landing_Delivered] label: Tenders", screen);
+                Assert.Contains("No monthly tender offers", app.Do("pick AID_MonthPicker Nov"));
                 screen = app.Do("pick AID_MonthPicker Dec");
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
@@ -120,7 +121,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierDeclineTenderPage ==", screen);
                 app.Do("tap " + Holder(screen, "Lane not served"));
                 app.Do("type AID_Comments Lane closed for winter");
-                Assert.Contains("No data trip", app.Do("tap AID_DeclineTender_Accept"));
+                Assert.Contains("No details for this trip", app.Do("tap AID_DeclineTender_Accept"));
                 app.Do("back");
                 screen = app.Do("tap AID_Landing_Stack_Tendered");
                 Assert.Contains("label: 2 Tendered", screen);

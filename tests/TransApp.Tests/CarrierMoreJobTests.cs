@@ -105,7 +105,7 @@ namespace TransApp.Tests
                 app.Do("photo " + photo);
                 Assert.Contains("[AID_Attachments_POD] switch: on", app.Do("tap AID_Attach_Camera"));
                 app.Do("tap AID_Attachments_Upload");
-                Assert.Contains("Pod documents not uploaded", app.Do("tap AID_Complete_Button"));
+                Assert.Contains("The POD documents have not been uploaded", app.Do("tap AID_Complete_Button"));
                 app.Do("answer OK");
                 app.Do("tap AID_Attach_Button");
                 app.Do("photo " + photo);
@@ -131,13 +131,13 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_Attachments_EntityCode] label: 20011", screen);
                 screen = app.Do("tap AID_Attachments_Upload");
                 Assert.Contains("== CarrierStopDetailsPage ==", screen);
-                Assert.Contains("* toast: Attachments upload success", screen);
+                Assert.Contains("* toast: Attachments uploaded", screen);
 
-                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Attachments"));
                 screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
                 Assert.Contains("[AID_AttachHeading] label: Attachments: 2", screen);
                 Steps(app, "back", "back");
-                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
+                app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Attachments"));
                 screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
                 Assert.Matches(@"label: IMG_\d+_\d+\.jpg\n  \[\d+\] checkbox: off\n  \[AID_TenderAttachmentSummary_Title\] label: carrier1, \d+/\d+/\d{4} ", screen);
             }
@@ -176,7 +176,7 @@ namespace TransApp.Tests
                 app.Do("tap AID_Nav_Delete");
                 screen = app.Do("answer CONFIRM");
                 Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
-                Assert.Contains("* toast: Dock delete success", screen);
+                Assert.Contains("* toast: Dock commitment deleted", screen);
             }
         }
     }

@@ -127,7 +127,7 @@ namespace TransApp.Tests
                 var screen = app.Do("answer Confirm");
                 Assert.Contains("== EndAssignmentPage ==", screen);
                 Assert.Contains("[9] label: Skipped", screen);
-                Assert.Contains("== alert: End assignment revisit stop ==", app.Do("tap 6"));
+                Assert.Contains("== alert: Revisit stop ==", app.Do("tap 6"));
                 screen = app.Do("answer Yes");
                 Assert.Contains("== OnDutyMapPage ==", screen);
                 Assert.Contains("Indianapolis, IN, US", screen);
@@ -190,7 +190,7 @@ namespace TransApp.Tests
                 Steps(app, "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity On duty, not driving", "pick AID_AddActivity_StartTime 10:00",
                     "pick AID_AddActivity_EndTime 11:15", "tap AID_AddActivity_Save", "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity Sleeper berth",
                     "pick AID_AddActivity_StartTime 10:30", "pick AID_AddActivity_EndTime 10:45");
-                Assert.Contains("Activity conflicts", app.Do("tap AID_AddActivity_Save"));
+                Assert.Contains("This activity overlaps another activity", app.Do("tap AID_AddActivity_Save"));
                 Steps(app, "answer OK", "tap AID_AddActivity_Cancel", "tap 1", "tap AID_ActivityLog_Delete");
                 Assert.Contains("Activity deleted", app.Screen);
                 Assert.DoesNotContain("ON_DUTY", app.Do("answer OK"));

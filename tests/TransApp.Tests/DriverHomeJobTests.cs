@@ -52,7 +52,7 @@ namespace TransApp.Tests
                 Assert.DoesNotContain("[AID_TripDetail_StartDuty]", offer);
                 var map = app.Do("tap AID_TripDetail_RouteMap");
                 Assert.Contains("[AID_RouteMap_LoadId] label: Load 1001", map);
-                Assert.Contains("map: Route map origin | Route map destination", map);
+                Assert.Contains("map: Origin | Destination", map);
                 app.Do("back");
                 app.Do("back");
                 app.Do("tap AID_Landing_Stack_Accepted");
@@ -132,7 +132,9 @@ namespace TransApp.Tests
             {
                 Assert.Contains("== DriverBasicSearchPage ==", Menu(app, "Search"));
                 // Too short a text is refused with an alert; Search stays on.
-                Steps(app, "type AID_Search_Text 10", "tap AID_Search_Go", "answer OK", "type AID_Search_Text 100");
+                app.Do("type AID_Search_Text 10");
+                Assert.Contains("Please provide minimum 3 characters", app.Do("tap AID_Search_Go"));
+                Steps(app, "answer OK", "type AID_Search_Text 100");
                 var loads = app.Do("tap AID_Search_Go");
                 Assert.Contains("label: Load 1001", loads);
                 Assert.Contains("label: Load 1003", loads);

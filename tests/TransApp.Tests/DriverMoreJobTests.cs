@@ -50,7 +50,7 @@ namespace TransApp.Tests
                 var screen = Steps(app, "tap AID_Nav_More", "tap Update ETA");
                 Assert.Contains("[AID_UpdateETA_StopName] label: Midwest Parts", screen);
                 Steps(app, "pick AID_UpdateETA_Date " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), "pick AID_UpdateETA_Time 15:30", "pick AID_UpdateETA_Reason Weather");
-                Assert.Contains("Update eta success", app.Do("tap AID_UpdateETA_Confirm"));
+                Assert.Contains("ETA updated", app.Do("tap AID_UpdateETA_Confirm"));
                 Assert.Contains("== OnDutyMapPage ==", app.Do("answer OK"));
             }
             // The map shows the new ETA only when it is opened again: the server has it with its reason.
@@ -65,7 +65,7 @@ namespace TransApp.Tests
             using (var app = OnDuty())
             {
                 Steps(app, "locate 40.10 -86.50", "tap AID_Nav_More");
-                Assert.Contains("== alert: Update location ==", app.Do("tap Popup curr location"));
+                Assert.Contains("== alert: Update location ==", app.Do("tap Send current location"));
                 Assert.Contains("== OnDutyMapPage ==", app.Do("answer Yes"));
                 // The screens don't show it: the server has the location as a CURL event of the load.
                 var tracking = ServersAnswer("load/getTrackingDetails?loadId=1003");
@@ -99,7 +99,7 @@ namespace TransApp.Tests
             using (var app = OnDuty())
             {
                 Assert.Matches(@"DRV001\n.*label: Current", app.Do("tap AID_OnDuty_TeamDrivers"));
-                Assert.Contains("Sure to swap Sam Ortiz?", app.Do("tap AID_TeamDrivers_Swap"));
+                Assert.Contains("Are you sure you want to swap with Sam Ortiz?", app.Do("tap AID_TeamDrivers_Swap"));
                 Steps(app, "answer Confirm", "answer OK");
                 Assert.Matches(@"DRV002\n.*label: Current", app.Do("tap AID_OnDuty_TeamDrivers"));
             }
@@ -149,8 +149,8 @@ namespace TransApp.Tests
             File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 });
             using (var app = OnDuty())
             {
-                Steps(app, "tap AID_Nav_More", "tap Popup add attachment", "photo " + photo, "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
-                var screen = Steps(app, "tap AID_Nav_More", "tap Popup attachments");
+                Steps(app, "tap AID_Nav_More", "tap Add attachment", "photo " + photo, "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
+                var screen = Steps(app, "tap AID_Nav_More", "tap Attachments");
                 Assert.Contains("== StopAttachmentsPage ==", screen);
                 Assert.Contains("[AID_AttachHeading] label: Attachments: 1", screen);
                 Assert.Matches(@"\[AID_Attachments_DocName\] label: IMG_\d+_\d+\.jpg", screen);

@@ -61,7 +61,7 @@ namespace TransApp.Tests
                 screen = app.Do("tap AID_StopDetail_ConfirmDelivery");
                 Assert.Contains("== EmployeeConfirmDeliveryPage ==", screen);
                 app.Do("tap " + IdOf(screen, "label: View details"));
-                Assert.Contains("label: Popup attachments", app.Do("tap AID_Nav_More"));
+                Assert.Contains("[Attachments] label: Attachments", app.Do("tap AID_Nav_More"));
             }
         }
 
@@ -124,7 +124,7 @@ namespace TransApp.Tests
                 var screen = app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Monthly schedule"));
                 Assert.Contains("== EmployeeMonthlyTendersPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Monthly schedule", screen);
-                Assert.Contains("No monthly offers tendered", app.Do("pick AID_MonthPicker Nov"));
+                Assert.Contains("No monthly tender offers", app.Do("pick AID_MonthPicker Nov"));
                 screen = app.Do("pick AID_MonthPicker Dec");
                 Assert.Contains("label: Trip 2002", screen);
                 var month = screen;

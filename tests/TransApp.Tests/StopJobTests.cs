@@ -95,7 +95,7 @@ namespace TransApp.Tests
                     app.Do($"type AID_OTPAuth_OTPText{i + 1} {code[i]}");
                 }
                 Assert.Contains("== StopProcessingSummaryPage ==", app.Screen);
-                Assert.Contains("* toast: Valid otp", app.Screen);
+                Assert.Contains("* toast: Code confirmed", app.Screen);
             }
         }
 
