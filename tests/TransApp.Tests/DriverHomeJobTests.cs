@@ -70,7 +70,7 @@ namespace TransApp.Tests
             using (var app = LogIn())
             {
                 app.Do("tap AID_Landing_Stack_Offered");
-                app.Do("tap AID_Offered_Card1");
+                Assert.Contains("[AID_TripDetail_Accept] button: Accept tender", app.Do("tap AID_Offered_Card1"));
                 var details = app.Do("tap AID_TripDetail_Accept");
                 Assert.Contains("[AID_InfoBar] label: Assignment successfully accepted", details);
                 Assert.DoesNotContain("[AID_TripDetail_Accept]", details);
