@@ -175,6 +175,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierTrackingDetailsPage ==", screen);
                 Assert.Contains("[AID_Status1] label: Duty started", screen);
                 Assert.Contains("[AID_Carrier1] label: Northwind Haulage", screen);
+                Assert.Matches(@"\[AID_Date1\] label: [^\sT]+ \d{1,2}:\d\d", screen);
             }
         }
 

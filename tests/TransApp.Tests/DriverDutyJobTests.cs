@@ -183,9 +183,9 @@ namespace TransApp.Tests
                 var screen = app.Do("tap AID_AddActivity_Save");
                 Assert.Contains("== ActivityLogPage ==", screen);
                 Assert.Contains("label: BREAK", screen);
-                Assert.Contains("T08:30:00", screen);
+                Assert.Matches(@"\] label: [^\sT]+ 0?8:30\b", screen);
                 Steps(app, "tap 1", "tap AID_ActivityLog_Edit", "pick AID_AddActivity_EndTime 08:45");
-                Assert.Contains("T08:45:00", app.Do("tap AID_AddActivity_Save"));
+                Assert.Matches(@"\] label: [^\sT]+ 0?8:45\b", app.Do("tap AID_AddActivity_Save"));
                 // An activity within another of the day is refused.
                 Steps(app, "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity On duty, not driving", "pick AID_AddActivity_StartTime 10:00",
                     "pick AID_AddActivity_EndTime 11:15", "tap AID_AddActivity_Save", "tap AID_Nav_Alerts", "pick AID_AddActivity_Activity Sleeper berth",

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using TransApp.Helper;
 using TransApp.Localization;
+using TransApp.Utility;
 
 namespace TransApp.Model
 {
@@ -33,6 +34,8 @@ namespace TransApp.Model
         public string ActivityDesc { get; set; }
         public string StartDate { get; set; }
         public string EndDate { get; set; }
+        public string ConvertedStartDate => Utils.ConvertDateTime(StartDate);
+        public string ConvertedEndDate => Utils.ConvertDateTime(EndDate);
         public string StartDriverActivityId { get; set; }
         public string EndDriverActivityId { get; set; }
         public bool CanEditStartDate { get; set; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TransApp.Utility;
 
 namespace TransApp.Model.Employee
 {
@@ -37,6 +38,7 @@ namespace TransApp.Model.Employee
         public string status { get; set; }
         public string carrier { get; set; }
         public string updateDate { get; set; }
+        public string ConvertedUpdateDate => Utils.ConvertDateTime(updateDate);
         public string AutomationIDStatus { get; set; }
         public string AutomationIDCarrier { get; set; }
         public string AutomationIDDate { get; set; }
