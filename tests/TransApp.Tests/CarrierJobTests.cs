@@ -57,7 +57,8 @@ namespace TransApp.Tests
                 var screen = app.Do("tap AID_HamburgerMenu_Btn");
                 screen = app.Do("tap " + Holder(screen, "Monthly tender offers"));
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
-                Assert.Contains("No monthly offers tendered", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
+                Assert.Contains("[AID_Landing_Delivered] label: Tenders", screen);
+                Assert.Contains("No monthly tender offers", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
                 Assert.Contains("label: Trip 2002", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", ServerStandIn.SeedDate("2026-12-20")));
                 screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005);
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
@@ -120,7 +121,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierDeclineTenderPage ==", screen);
                 app.Do("tap " + Holder(screen, "Lane not served"));
                 app.Do("type AID_Comments Lane closed for winter");
-                Assert.Contains("No data trip", app.Do("tap AID_DeclineTender_Accept"));
+                Assert.Contains("No details for this trip", app.Do("tap AID_DeclineTender_Accept"));
                 app.Do("back");
                 screen = app.Do("tap AID_Landing_Stack_Tendered");
                 Assert.Contains("label: 2 Tendered", screen);
@@ -174,6 +175,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierTrackingDetailsPage ==", screen);
                 Assert.Contains("[AID_Status1] label: Duty started", screen);
                 Assert.Contains("[AID_Carrier1] label: Northwind Haulage", screen);
+                Assert.Matches(@"\[AID_Date1\] label: [^\sT]+ \d{1,2}:\d\d", screen);
             }
         }
 

@@ -61,7 +61,7 @@ namespace TransApp.Tests
                 screen = app.Do("tap AID_StopDetail_ConfirmDelivery");
                 Assert.Contains("== EmployeeConfirmDeliveryPage ==", screen);
                 app.Do("tap " + IdOf(screen, "label: View details"));
-                Assert.Contains("label: Popup attachments", app.Do("tap AID_Nav_More"));
+                Assert.Contains("[Attachments] label: Attachments", app.Do("tap AID_Nav_More"));
             }
         }
 
@@ -125,7 +125,7 @@ namespace TransApp.Tests
                 Assert.Contains("== EmployeeMonthlyTendersPage ==", screen);
                 Assert.Contains("[AID_PageTitle] label: Monthly schedule", screen);
                 var load1005 = ServerStandIn.SeedDate("2026-12-02");
-                Assert.Contains("No monthly offers tendered", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
+                Assert.Contains("No monthly tender offers", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
                 screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005);
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== EmployeeLoadDetailsPage ==", screen);
