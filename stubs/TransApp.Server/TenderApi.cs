@@ -104,10 +104,11 @@ namespace TransApp.Server
             api.MapGet("employee/getOffersByMonth/{month:int}/{year:int}", (int month, int year, HttpContext c, Store store) =>
                 Json.Ok(Assignments(store, InMonth(Visible(c, store), month, year))));
 
-            api.MapGet("carrier/getCarrierTenderedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "Tendered")));
-            api.MapGet("carrier/getCarrierTenderedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "Tendered")));
-            api.MapGet("carrier/getCarrierAcceptedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
-            api.MapGet("carrier/getCarrierAcceptedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "TenderAccepted", "InTransit", "Completed")));
+            // A load or trip the carrier declined answers too, with its status: its details reload after the decline.
+            api.MapGet("carrier/getCarrierTenderedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "Tendered", "TenderRejected")));
+            api.MapGet("carrier/getCarrierTenderedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "Tendered", "TenderRejected")));
+            api.MapGet("carrier/getCarrierAcceptedLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => Status(e, "TenderAccepted", "InTransit", "Completed", "TenderRejected")));
+            api.MapGet("carrier/getCarrierAcceptedTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => Status(e, "TenderAccepted", "InTransit", "Completed", "TenderRejected")));
             // The monthly schedule opens planned entities with the execution calls too.
             api.MapGet("employee/getExecutionLoadDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Load", e => true));
             api.MapGet("employee/getExecutionTripDetails/{id}", (string id, HttpContext c, Store store) => Detail(c, store, id, "Trip", e => true));

@@ -120,7 +120,7 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierDeclineTenderPage ==", screen);
                 app.Do("tap " + Holder(screen, "Lane not served"));
                 app.Do("type AID_Comments Lane closed for winter");
-                Assert.Contains("No data trip", app.Do("tap AID_DeclineTender_Accept"));
+                Assert.Contains("[AID_Trip2002_Status] label: Tender rejected", app.Do("tap AID_DeclineTender_Accept"));
                 app.Do("back");
                 screen = app.Do("tap AID_Landing_Stack_Tendered");
                 Assert.Contains("label: 2 Tendered", screen);
@@ -128,7 +128,9 @@ namespace TransApp.Tests
 
                 app.Do("tap " + Holder(app.Do("tap AID_Landing_Stack_Accepted"), "Load 1001"));
                 app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Decline tender"));
-                Steps(app, "tap AID_Description_1", "tap AID_DeclineTender_Accept", "back");
+                app.Do("tap AID_Description_1");
+                Assert.Contains("[AID_Load1001_Status] label: Tender rejected", app.Do("tap AID_DeclineTender_Accept"));
+                app.Do("back");
                 Assert.DoesNotContain("Load 1001", app.Do("tap AID_Landing_Stack_Accepted"));
             }
         }
