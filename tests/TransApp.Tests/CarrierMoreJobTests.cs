@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TransApp.Tests
@@ -140,6 +141,14 @@ namespace TransApp.Tests
                 app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
                 screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
                 Assert.Matches(@"label: IMG_\d+_\d+\.jpg\n  \[\d+\] checkbox: off\n  \[AID_TenderAttachmentSummary_Title\] label: carrier1, \d+/\d+/\d{4} ", screen);
+                // The header's Select starts the selection; one of the trip's two attachments is deleted on the server.
+                screen = Steps(app, "tap AID_Nav_Add", "photo " + Photo(), "tap AID_Attach_Camera", "tap AID_Attachments_Upload");
+                Assert.Equal(2, Regex.Matches(screen, "checkbox: off").Count);
+                screen = app.Do("toggle " + IdOf(app.Do("tap AID_Attachments_Select"), "checkbox: off"));
+                Assert.Contains("[AID_Attachments_Select] label: Clear", screen);
+                Steps(app, "tap AID_AttachNav_Delete", "back");
+                screen = app.Do("tap " + Holder(app.Do("tap AID_Nav_More"), "Popup attachments"));
+                Assert.Single(Regex.Matches(screen, "checkbox: off"));
             }
         }
 
@@ -153,9 +162,9 @@ namespace TransApp.Tests
                 app.Do("pick AID_CreateDock_TimePicker 10:00");
                 var screen = app.Do("tap AID_CreateDock_FindSlots_btn");
                 Assert.Contains("== CarrierSelectDockCommitmentSlotPage ==", screen);
-                Assert.Contains("[AID_SelectDockSlotPage_AvailableSlotValue] label: 07:00 - 07:10", screen);
-                // Chicago has two docks: the second 07:00 row is dock 2's.
-                Assert.Contains("[23] label: 07:00 - 07:10", screen);
+                Assert.Contains("[AID_SelectDockSlotPage_AvailableSlotValue] label: 07:00 - 07:10 (Chicago dock 1)", screen);
+                // Chicago has two docks: the second 07:00 row is dock 2's, and says so.
+                Assert.Contains("[23] label: 07:00 - 07:10 (Chicago dock 2)", screen);
                 app.Do("tap 22");
                 screen = app.Do("tap AID_SelectDockSlotPage_Confirm");
                 Assert.Contains("== CarrierDockCommitmentConfirmationPage ==", screen);
