@@ -68,6 +68,10 @@ namespace TransApp.Tests
                 var screen = app.Do("tap AID_Landing_Stack_Accepted");
                 var rows = Regex.Matches(screen, @"label: ((?:Load|Trip) \w+)").Select(m => m.Groups[1].Value);
                 Assert.Equal(new[] { "Load 1001", "Load 1002", "Trip 2001", "Load 1006", "Trip 2002" }, rows);
+                // Loaded again from its first page, after a details page and a tab switch, the list still has its trips.
+                Steps(app, "tap " + Holder(screen, "Trip 2001"), "back", "tap AID_Landing_Stack_Tendered");
+                screen = app.Do("tap AID_Landing_Stack_Accepted");
+                Assert.Equal(rows, Regex.Matches(screen, @"label: ((?:Load|Trip) \w+)").Select(m => m.Groups[1].Value));
             }
         }
     }

@@ -53,8 +53,8 @@ namespace TransApp.ViewModels.EmployeePersona
         List<Dictionary<string, string>> webviewPages;
 
         /// <summary>
-        /// TripsData holds every TripID seen on either tab and is never cleared here. Once a trip
-        /// has been recorded, later paging will skip it on both lists.
+        /// TripsData holds the TripIDs listed on either tab; paging skips a trip already listed. A
+        /// list loaded again from its first page forgets its own trips first.
         /// </summary>
         public Dictionary<string, bool> TripsData = new Dictionary<string, bool>();
 
@@ -725,6 +725,7 @@ namespace TransApp.ViewModels.EmployeePersona
             // The tab argument picks which list the pagination service pages. Planning feeds the
             // accepted tab and Execution feeds the offered tab.
             var acceptedLoads = await App.paginationService?.GetFirstPage<EmployeeLoadsModel>(HomePageTabs.Planning);
+            AcceptedAssignments?.Where(a => a.EntityType == "Trip").ToList().ForEach(a => TripsData.Remove(a.Entity?.TripID));
             AcceptedLoad = acceptedLoads;
             if (AcceptedLoad != null)
             {
@@ -779,6 +780,7 @@ namespace TransApp.ViewModels.EmployeePersona
             IsListRefreshing = true;
 
             var tenderedLoads = await App.paginationService?.GetFirstPage<EmployeeLoadsModel>(HomePageTabs.Execution);
+            TenderedAssignments?.Where(a => a.EntityType == "Trip").ToList().ForEach(a => TripsData.Remove(a.Entity?.TripID));
             TenderedLoad = tenderedLoads;
             if (TenderedLoad != null)
             {
