@@ -56,6 +56,9 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_PageTitle] label: Trip details", screen);
                 Assert.Contains("[AID_LoadDetail_LoadId] label: 2001", screen);
                 Assert.Contains("[AID_StopName2] label: Corner Stores Peoria", screen);
+                // The trip's load with its Order value.
+                Assert.Contains("[TotalFreightCharges] label: 1320.00", app.Do("tap " + IdOf(screen, "button: Order value")));
+                app.Do("back");
 
                 app.Do("tap " + Holder(screen, "Corner Stores Peoria"));
                 screen = app.Do("tap AID_StopDetail_ConfirmDelivery");
@@ -154,7 +157,9 @@ namespace TransApp.Tests
         {
             using (var app = LogIn())
             {
-                Steps(app, "tap AID_Nav_Search", "type AID_Search_Text 1003");
+                Steps(app, "tap AID_Nav_Search", "type AID_Search_Text 10");
+                Assert.Contains("Please provide minimum 3", app.Do("tap AID_Search_Go"));
+                Steps(app, "answer OK", "type AID_Search_Text 1003");
                 Assert.Contains("[AID_Offered1] label: Load 1003", app.Do("tap AID_Search_Go"));
                 Steps(app, "tap AID_Search_SearchBy", "tap AID_Search_ByTrip", "type AID_Search_Text 2002");
                 Assert.Contains("[AID_Offered1] label: Trip 2002", app.Do("tap AID_Search_Go"));
