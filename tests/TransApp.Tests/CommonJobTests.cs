@@ -111,6 +111,11 @@ namespace TransApp.Tests
                 app.Do("back");
                 app.Do("push 5 {\"tripId\":\"2002\"} Tender | Trip 2002 is tendered to Northwind Haulage.");
                 Assert.Contains("[AID_LoadDetail_LoadId] label: 2002", app.Do("tappush 5"));
+                // The next user's sign-in registers the device under that user.
+                app.Do("back");
+                Assert.Contains("== LoginPage ==", Menu(app, "Logout"));
+                Assert.Contains("== LandingPage ==", LogIn(app, "driver1", "Drive#2026"));
+                Assert.Matches(@"^Device registered for driver1: host-\w+ \(gcm\)$", _server.NextLine("Device registered", 10000));
             }
         }
 

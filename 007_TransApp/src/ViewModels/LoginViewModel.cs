@@ -113,10 +113,11 @@ namespace TransApp.ViewModels
         }
 
         /// <summary>
-        /// This is static, so it is shared by every LoginViewModel instance. After one push
-        /// registration succeeds, later logins in the same process skip the registration message.
+        /// This is static, so it is shared by every LoginViewModel instance. It holds the user the
+        /// device was last registered for; a later login of that user in the same process skips the
+        /// registration message, another user's login registers the device again.
         /// </summary>
-        private static bool IsDeviceRegisteredForPush;
+        private static string DeviceRegisteredForPushUser;
         private bool _isLoginButtonEnabled;
 
         public bool IsLoginButtonEnabled
@@ -263,8 +264,8 @@ namespace TransApp.ViewModels
             {
                 IBYPlatformServices byPlatformServices = IocHelper.Resolve<IBYPlatformServices>();
                 // Registration needs push to be turned on in the platform services and a non-blank
-                // customer key. Without both, the flag stays false and the next login tries again.
-                if (!IsDeviceRegisteredForPush && byPlatformServices?.PushConfiguration?.IsEnabled == true && !string.IsNullOrWhiteSpace(LoginName))
+                // customer key. Without both, no user is recorded and the next login tries again.
+                if (DeviceRegisteredForPushUser != LoginName && byPlatformServices?.PushConfiguration?.IsEnabled == true && !string.IsNullOrWhiteSpace(LoginName))
                 {
                     if (!string.IsNullOrWhiteSpace(byPlatformServices?.CustomerKey))
                     {
@@ -275,7 +276,7 @@ namespace TransApp.ViewModels
                             Username = LoginName
                         });
 
-                        IsDeviceRegisteredForPush = true;
+                        DeviceRegisteredForPushUser = LoginName;
                     }
                 }
                 // IsBusy is still true here, so this disables the button until the persona
