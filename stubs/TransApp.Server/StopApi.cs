@@ -417,7 +417,7 @@ namespace TransApp.Server
                             ["DockDescription"] = (string)dock["DockDescription"],
                             ["StartDate"] = start.ToString("s"),
                             ["EndDate"] = end.ToString("s"),
-                            ["Slot"] = $"{start:HH:mm} - {end:HH:mm}"
+                            ["Slot"] = $"{start:HH:mm} - {end:HH:mm} ({(string)dock["DockDescription"]})"
                         };
                         (start == wanted ? exact : close).Add(slot);
                     }
