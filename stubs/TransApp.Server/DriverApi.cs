@@ -11,6 +11,9 @@ namespace TransApp.Server
 
         static bool Has(JsonObject entity, string driver) => entity["Drivers"]?.AsArray().Any(d => (string)d == driver) == true;
 
+        /// <summary>The driver's own partially completed load or trip: its pending stops are finished off duty.</summary>
+        public static bool Partial(JsonObject entity, string driver) => (string)entity?["status"] == "PartiallyCompleted" && Has(entity, driver);
+
         /// <summary>The entity as the app reads it: counts, cities and stop statuses filled in from the store.</summary>
         public static JsonObject View(Store store, JsonObject entity)
         {

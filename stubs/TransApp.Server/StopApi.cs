@@ -143,7 +143,7 @@ namespace TransApp.Server
                 {
                     stop["TaskStatus"] ??= DriverApi.NewTasks(store, stop);
                 }
-                else if (!office && DriverApi.DutyOf(store, DriverApi.Code(c)) == null)
+                else if (!office && DriverApi.DutyOf(store, DriverApi.Code(c)) == null && !DriverApi.Partial(entity, DriverApi.Code(c)))
                 {
                     return Fail(DriverApi.DutyGone, 417);
                 }
@@ -177,6 +177,11 @@ namespace TransApp.Server
                 if (office)
                 {
                     OfficeDone(stop);
+                }
+                else if ((string)stop["DisplayStatus"] == "Pending" && tasks.All(t => (string)t.Value != "Pending"))
+                {
+                    // The driver finished a departed stop's last task (the partially completed work).
+                    stop["DisplayStatus"] = "Completed";
                 }
                 return Json.Ok(DriverApi.Reply("SUCCESS", DriverApi.TaskView(stop)));
             });

@@ -118,6 +118,23 @@ namespace TransApp.Tests
         }
 
         [Fact]
+        public void D18_FinishThePendingPodFromThePartiallyCompletedList()
+        {
+            using (var app = Delivering())
+            {
+                Steps(app, "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_Checkout",
+                    "tap AID_EndAssignment_End", "answer OK", "tap AID_PartiallyCompletedBar");
+                // The stop left with its POD pending shows its own status.
+                Assert.Contains("[10] label: Pending", app.Do("tap 2"));
+                Steps(app, "tap 9", "tap AID_Summary_POD", "tap AID_Processing_POD");
+                Assert.Contains("Pending tasks completed", app.Do("tap AID_Summary_Done"));
+                Assert.DoesNotContain("Load 1003", app.Do("answer OK"));
+                Assert.DoesNotContain("AID_PartiallyCompletedBar", app.Do("back"));
+                Assert.Contains("\"status\":\"Completed\"", ServersAnswer("load/getLoadDetails/1003"));
+            }
+        }
+
+        [Fact]
         public void D22_ViewAStopItsContactAndMap()
         {
             using (var app = LoadDetails())

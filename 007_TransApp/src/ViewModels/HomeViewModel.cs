@@ -460,12 +460,8 @@ namespace TransApp.ViewModels
             }
             IsPCAssignmentsListRefreshing = true;
             PartiallyCompletedAssignments = await _homeDataAccess.GetPartiallyCompletedAssignments();
-            // This can only turn the bar on. An empty result leaves the bar's current visibility
-            // as it was.
-            if (PartiallyCompletedAssignments?.Count > 0)
-            {
-                SwitchVisibility_Of_PartiallyCompletedBar(true);
-            }
+            // An empty result hides the bar (the last assignment was finished).
+            SwitchVisibility_Of_PartiallyCompletedBar(true);
             // Counts above 1 use the plural text; 0 and 1 use the singular. Example: 3 gives "3
             // <plural text>". A null list leaves the number empty.
             PartiallyCompletedAssignText = PartiallyCompletedAssignments?.Count > 1 ? string.Format("{0} {1}", PartiallyCompletedAssignments?.Count, TransportResource.Rx("Home_PartiallyCompletedText")) : string.Format("{0} {1}", PartiallyCompletedAssignments?.Count, TransportResource.Rx("Home_PartiallyCompletedText_Singular"));
