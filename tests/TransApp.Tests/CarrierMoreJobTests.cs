@@ -66,6 +66,8 @@ namespace TransApp.Tests
                 Assert.Contains("== CarrierShipmentDetailsPage ==", screen);
                 Assert.Contains("[AID_ShipmentDetail_ShipmentNumber] label: 5006", screen);
                 Assert.Contains("[AID_ShipmentDetail_Volume] label: 700", screen);
+                // At the pick stop the planned quantities show.
+                Assert.Contains("\"Pallets\": 10 (off)\n[AID_ShipmentDetail_Pieces] entry \"Pieces\": 200 (off)\n[AID_ShipmentDetail_Weight] entry \"Weight\": 8000 (off)", screen);
 
                 app.Do("back");
                 app.Do("back");

@@ -32,7 +32,8 @@ namespace TransApp.Tests
         {
             using (var app = Delivering())
             {
-                Assert.Contains("== ShipmentDetailsPage ==", app.Do("tap AID_Drop_ViewDetails1"));
+                // Before Edit the shipment's planned quantities show.
+                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6 (off)", app.Do("tap AID_Drop_ViewDetails1"));
                 // Editing starts from the planned actuals.
                 Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6", app.Do("tap AID_ShipmentDetail_Edit"));
                 Assert.Contains("== ShipmentPodExceptionCodesPage ==", app.Do("tap 9"));
@@ -53,6 +54,9 @@ namespace TransApp.Tests
                 Steps(app, "back", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_POD",
                     "tap AID_Processing_POD");
                 Assert.Contains("\"ReceivedPallets\":\"9\",\"ReceivedPieces\":\"85\",\"ReceivedWeight\":\"7900\"", ServersAnswer("shipment/shipmentDetail?shipmentID=SH-5005"));
+                // Opened again after the POD, the shipment still shows its quantities.
+                screen = Steps(app, "tap AID_Summary_Checkout", "tap 6", "tap AID_StopDetail_Shipments");
+                Assert.Matches(@"\[AID_ShipmentDetail_Weight\] entry ""Weight"": \d+ \(off\)", app.Do("tap " + IdOf(screen, "label: 5005")));
             }
         }
 

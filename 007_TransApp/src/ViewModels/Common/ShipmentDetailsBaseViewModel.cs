@@ -1554,6 +1554,10 @@ namespace TransApp.ViewModels.Common
                     ReferenceNumbersList = GetSavedReferenceNumbers(receivedQuantities);
                     return true;
                 }
+                // No actuals saved for it: the shipment's planned quantities show.
+                ReceivedPallets = PalletsValue;
+                ReceivedPieces = PiecesValue;
+                ReceivedWeight = WeightValue;
             }
             catch (Exception ex)
             {
