@@ -143,8 +143,8 @@ namespace TransApp.Tests
         {
             using (var app = LoadDetails())
             {
-                var screen = app.Do("tap 10032");
-                Assert.Contains("== StopDetailsPage ==", screen);
+                Assert.Contains("== StopDetailsPage ==", app.Do("tap 10031"));
+                var screen = app.Do("tap AID_StopDetail_Next");
                 Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Drop Pending", screen);
                 // The stop has the seeded dock commitment DC-1.
@@ -156,7 +156,8 @@ namespace TransApp.Tests
                 Steps(app, "back", "back");
                 Assert.Contains("[AID_Contact_PrimaryPhone] label: +1 555 1302", app.Do("tap AID_StopDetail_Contact"));
                 Assert.Contains("* opens mailto:receiving@plant4.test", app.Do("tap AID_Contact_SendEmail"));
-                app.Do("back");
+                // Back on the stop it was left on, not the one it was opened with.
+                Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", app.Do("back"));
                 screen = app.Do("tap AID_StopDetail_ViewMap");
                 Assert.Contains("== StopMapPage ==", screen);
                 Assert.Contains("[AID_StopMap_StopCity] label: Indianapolis", screen);

@@ -418,9 +418,9 @@ namespace TransApp.ViewModels
         public override void PopTo(object parameter = null)
         {
             base.PopTo(parameter);
-            // Returning to this page reloads it with the stored navigation parameter, as on first
-            // arrival.
-            NavigatedTo(this.parameter);
+            // Returning to this page reloads the stop it showed (Next and Previous move off the
+            // one it was opened with).
+            NavigatedTo(this.parameter == null ? null : new Dictionary<string, object> { { "Stop", CurrentStop } });
         }
 
         private void GetBottomAttachmentsPopup()
