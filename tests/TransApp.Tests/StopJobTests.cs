@@ -32,7 +32,8 @@ namespace TransApp.Tests
         {
             using (var app = Delivering())
             {
-                Assert.Contains("== ShipmentDetailsPage ==", app.Do("tap AID_Drop_ViewDetails1"));
+                // Before Edit the shipment's planned quantities show.
+                Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6 (off)", app.Do("tap AID_Drop_ViewDetails1"));
                 // Editing starts from the planned actuals.
                 Assert.Contains("[AID_ShipmentDetail_Pallets] entry \"Pallets\": 6", app.Do("tap AID_ShipmentDetail_Edit"));
                 Assert.Contains("== ShipmentPodExceptionCodesPage ==", app.Do("tap 9"));
@@ -53,6 +54,9 @@ namespace TransApp.Tests
                 Steps(app, "back", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_POD",
                     "tap AID_Processing_POD");
                 Assert.Contains("\"ReceivedPallets\":\"9\",\"ReceivedPieces\":\"85\",\"ReceivedWeight\":\"7900\"", ServersAnswer("shipment/shipmentDetail?shipmentID=SH-5005"));
+                // Opened again after the POD, the shipment still shows its quantities.
+                screen = Steps(app, "tap AID_Summary_Checkout", "tap 6", "tap AID_StopDetail_Shipments");
+                Assert.Matches(@"\[AID_ShipmentDetail_Weight\] entry ""Weight"": \d+ \(off\)", app.Do("tap " + IdOf(screen, "label: 5005")));
             }
         }
 
@@ -118,12 +122,29 @@ namespace TransApp.Tests
         }
 
         [Fact]
+        public void D18_FinishThePendingPodFromThePartiallyCompletedList()
+        {
+            using (var app = Delivering())
+            {
+                Steps(app, "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_Checkout",
+                    "tap AID_EndAssignment_End", "answer OK", "tap AID_PartiallyCompletedBar");
+                // The stop left with its POD pending shows its own status.
+                Assert.Contains("[10] label: Pending", app.Do("tap 2"));
+                Steps(app, "tap 9", "tap AID_Summary_POD", "tap AID_Processing_POD");
+                Assert.Contains("Pending tasks completed", app.Do("tap AID_Summary_Done"));
+                Assert.DoesNotContain("Load 1003", app.Do("answer OK"));
+                Assert.DoesNotContain("AID_PartiallyCompletedBar", app.Do("back"));
+                Assert.Contains("\"status\":\"Completed\"", ServersAnswer("load/getLoadDetails/1003"));
+            }
+        }
+
+        [Fact]
         public void D22_ViewAStopItsContactAndMap()
         {
             using (var app = LoadDetails())
             {
-                var screen = app.Do("tap 10032");
-                Assert.Contains("== StopDetailsPage ==", screen);
+                Assert.Contains("== StopDetailsPage ==", app.Do("tap 10031"));
+                var screen = app.Do("tap AID_StopDetail_Next");
                 Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", screen);
                 Assert.Contains("[AID_StopDetail_Status] label: Drop Pending", screen);
                 // The stop has the seeded dock commitment DC-1.
@@ -135,7 +156,8 @@ namespace TransApp.Tests
                 Steps(app, "back", "back");
                 Assert.Contains("[AID_Contact_PrimaryPhone] label: +1 555 1302", app.Do("tap AID_StopDetail_Contact"));
                 Assert.Contains("* opens mailto:receiving@plant4.test", app.Do("tap AID_Contact_SendEmail"));
-                app.Do("back");
+                // Back on the stop it was left on, not the one it was opened with.
+                Assert.Contains("[AID_StopDetail_StopName] label: Assembly Plant 4", app.Do("back"));
                 screen = app.Do("tap AID_StopDetail_ViewMap");
                 Assert.Contains("== StopMapPage ==", screen);
                 Assert.Contains("[AID_StopMap_StopCity] label: Indianapolis", screen);
