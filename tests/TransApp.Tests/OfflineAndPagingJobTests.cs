@@ -9,9 +9,9 @@ using Xunit;
 namespace TransApp.Tests
 {
     /// <summary>
-    /// D32 (an activity started offline, and a stop's check-in and pickup done offline, are queued and sent when
-    /// the connection returns) and E1 (the employee's lists load page by page as their rows appear), driven through
-    /// the host stand-in against the server stand-in.
+    /// D32 (an activity started offline, a stop's check-in and pickup done offline, and the last stop done offline
+    /// after one done online, are queued and sent when the connection returns) and E1 (the employee's lists load page
+    /// by page as their rows appear), driven through the host stand-in against the server stand-in.
     /// </summary>
     public class OfflineAndPagingJobTests : JobTest
     {
@@ -57,6 +57,27 @@ namespace TransApp.Tests
                     Thread.Sleep(200);
                 }
                 Assert.Equal(new[] { "Completed", "Completed", "Completed" }, new[] { Task("CheckIn"), Task("StartPickup"), Task("CompletePick") });
+            }
+        }
+
+        [Fact]
+        public void D32_StopDoneOfflineAfterAnOnlineStopLeadsToTheEnd()
+        {
+            using (var app = LogIn("driver1", "Drive#2026"))
+            {
+                Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive",
+                    "tap AID_CheckIn", "tap AID_DockIn_StartPickup", "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "offline",
+                    "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20",
+                    "type AID_SignAuth_txtSignedBy Pat Receiver", "tap AID_SignAuth_Accept", "tap AID_Summary_POD", "tap AID_Processing_POD", "tap AID_Summary_Checkout");
+                // Stop 10031, done online, is passed over: the check-out of the last stop leads to the end.
+                Assert.Contains("== EndAssignmentPage ==", app.Do("answer OK"));
+                Steps(app, "tap AID_EndAssignment_End", "answer OK", "online");
+                string Status() => ServersJson("load/getLoadDetails/1003").GetProperty("status").GetString();
+                for (var wait = 0; wait < 50 && Status() != "Completed"; wait++)
+                {
+                    Thread.Sleep(200);
+                }
+                Assert.Equal("Completed", Status());
             }
         }
 

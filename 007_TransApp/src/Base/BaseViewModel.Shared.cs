@@ -297,15 +297,15 @@ namespace TransApp.Base
 
         /// <summary>
         /// Offline, after the stop was completed: the first stop of the assignment that is neither
-        /// completed nor this one becomes the upcoming stop and the map opens; with none left, the
-        /// end assignment page opens.
+        /// completed (offline, or done as the kept details show) nor this one becomes the upcoming
+        /// stop and the map opens; with none left, the end assignment page opens.
         /// </summary>
         public async Task ProcessAndNavigateToNextPage_Offline(string completedStopId)
         {
             var completed = (await App.DbService.GetAllAsync<CompletedStopTable>()).Select(s => s.StopID).ToList();
             completed.Add(completedStopId);
             var stops = (App.OnDutyAssignmentDetails ?? OndutyAssignmentOffline)?.StopDetails;
-            var next = stops?.FirstOrDefault(s => !completed.Contains(s.StopID));
+            var next = stops?.FirstOrDefault(s => !completed.Contains(s.StopID) && s.DisplayStatus != "Completed" && s.DisplayStatus != "Pending");
             await App.DbService.DeleteAllAsync<CurrentStopTable>();
             await App.DbService.DeleteAllAsync<UpcomingStopTable>();
             if (next == null)
