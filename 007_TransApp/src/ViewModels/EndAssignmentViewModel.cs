@@ -247,6 +247,12 @@ namespace TransApp.ViewModels
             // one runs; every failure path turns it back on.
             IsEndEnabled = false;
             IsBusy = true;
+            // This runs before every outcome, while the driver is still on duty (the stop needs it),
+            // so location tracking is stopped even when the assignment stays open.
+            if (LocationListener.isRunning || App.isFetchingLocation)
+            {
+                await IocHelper.Resolve<SettingsViewModel>()?.StartOrStopGeoLocationService(false);
+            }
 
             if (App.IsConnected)
             {
@@ -294,12 +300,6 @@ namespace TransApp.ViewModels
                     IsEndEnabled = true;
                     IsBusy = false;
                 }
-            }
-            // This runs after every outcome, including failures, so location tracking is stopped
-            // even when the assignment stays open.
-            if (LocationListener.isRunning || App.isFetchingLocation)
-            {
-                await IocHelper.Resolve<SettingsViewModel>()?.StartOrStopGeoLocationService(false);
             }
         }
 
