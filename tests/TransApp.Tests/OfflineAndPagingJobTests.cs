@@ -10,8 +10,9 @@ namespace TransApp.Tests
 {
     /// <summary>
     /// D32 (an activity started offline, a stop's check-in and pickup done offline, and the last stop done offline
-    /// after one done online, are queued and sent when the connection returns) and E1 (the employee's lists load page
-    /// by page as their rows appear), driven through the host stand-in against the server stand-in.
+    /// after one done online, its task reopened from the home's on-duty bar, are queued and sent when the connection
+    /// returns) and E1 (the employee's lists load page by page as their rows appear), driven through the host stand-in
+    /// against the server stand-in.
     /// </summary>
     public class OfflineAndPagingJobTests : JobTest
     {
@@ -67,8 +68,13 @@ namespace TransApp.Tests
             {
                 Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive",
                     "tap AID_CheckIn", "tap AID_DockIn_StartPickup", "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "offline",
-                    "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20",
-                    "type AID_SignAuth_txtSignedBy Pat Receiver", "tap AID_SignAuth_Accept", "tap AID_Summary_POD", "tap AID_Processing_POD", "tap AID_Summary_Checkout");
+                    "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_Nav_More", "tap My assignments");
+                // D1 offline: the home's on-duty bar opens the task due, as the work done offline left it.
+                var screen = app.Do("tap AID_OnDutyAssignmentID");
+                Assert.Contains("== StopDockInPage ==", screen);
+                Assert.Contains("Assembly Plant 4", screen);
+                Steps(app, "tap AID_DockIn_StartDelivery", "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "type AID_SignAuth_txtSignedBy Pat Receiver",
+                    "tap AID_SignAuth_Accept", "tap AID_Summary_POD", "tap AID_Processing_POD", "tap AID_Summary_Checkout");
                 // Stop 10031, done online, is passed over: the check-out of the last stop leads to the end.
                 Assert.Contains("== EndAssignmentPage ==", app.Do("answer OK"));
                 Steps(app, "tap AID_EndAssignment_End", "answer OK", "online");

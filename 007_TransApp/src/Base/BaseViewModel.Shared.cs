@@ -275,11 +275,38 @@ namespace TransApp.Base
         }
 
         /// <summary>
-        /// The same from the on-duty entity kept for offline use.
+        /// The same from the on-duty entity kept for offline use, its upcoming or current stop and
+        /// the current stop's tasks as the local tables hold them after the work done offline.
         /// </summary>
         public async Task NavigateToCurrentStopOnDutyPage_Offline()
         {
-            await NavigateToOnDutyTask(App.OnDutyLoad ?? OnDutyEntityModelOffline);
+            var entity = App.OnDutyLoad ?? OnDutyEntityModelOffline;
+            var upcoming = (await App.DbService.GetAllAsync<UpcomingStopTable>()).FirstOrDefault();
+            var current = (await App.DbService.GetAllAsync<CurrentStopTable>()).FirstOrDefault();
+            var task = current == null ? null : await App.DbService.GetAsync<TaskStatusTable>(int.Parse(current.StopID));
+            if (entity != null)
+            {
+                entity.HasUpcomingStop = upcoming != null;
+                entity.UpcomingStop = upcoming == null ? null : new OnDutyEntityStop { StopID = upcoming.StopID };
+                entity.HasCurrentStop = current != null;
+                entity.CurrentStop = current == null ? null : new OnDutyEntityStop
+                {
+                    StopID = current.StopID,
+                    TaskStatus = new Model.OnDuty.TaskStatus
+                    {
+                        CheckIn = task.CheckIn,
+                        StartPickup = task.StartPickup,
+                        CompletePick = task.CompletePickup,
+                        StartDelivery = task.StartDelivery,
+                        CompleteDrop = task.CompleteDrop,
+                        ProofProcessing = task.ProofProcessing,
+                        PodStatus = task.PodStatus,
+                        Authentication = task.Authentication,
+                        CheckOut = task.CheckOut
+                    }
+                };
+            }
+            await NavigateToOnDutyTask(entity);
         }
 
         async Task NavigateToOnDutyTask(OnDutyEntityModel onDutyEntity)

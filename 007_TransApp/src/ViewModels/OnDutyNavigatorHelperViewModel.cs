@@ -173,8 +173,13 @@ namespace TransApp.ViewModels
         private async Task GetAssignmentDetailsById(string entityId)
         {
             Entity entity;
-            // Any entity type other than exactly "Load" is fetched as a trip.
-            if (_entityModel.EntityType == "Load")
+            // Any entity type other than exactly "Load" is fetched as a trip; offline it is read
+            // from the details kept for offline use.
+            if (!App.IsConnected)
+            {
+                entity = GetEntityDetails_Offline(_entityModel.EntityType == "Load" ? Base.Enums.LoadType.Load : Base.Enums.LoadType.Trip);
+            }
+            else if (_entityModel.EntityType == "Load")
             {
                 entity = await _homeDataAccess.GetLoadDetailsByLoadID(entityId);
             }
