@@ -275,11 +275,38 @@ namespace TransApp.Base
         }
 
         /// <summary>
-        /// The same from the on-duty entity kept for offline use.
+        /// The same from the on-duty entity kept for offline use, its upcoming or current stop and
+        /// the current stop's tasks as the local tables hold them after the work done offline.
         /// </summary>
         public async Task NavigateToCurrentStopOnDutyPage_Offline()
         {
-            await NavigateToOnDutyTask(App.OnDutyLoad ?? OnDutyEntityModelOffline);
+            var entity = App.OnDutyLoad ?? OnDutyEntityModelOffline;
+            var upcoming = (await App.DbService.GetAllAsync<UpcomingStopTable>()).FirstOrDefault();
+            var current = (await App.DbService.GetAllAsync<CurrentStopTable>()).FirstOrDefault();
+            var task = current == null ? null : await App.DbService.GetAsync<TaskStatusTable>(int.Parse(current.StopID));
+            if (entity != null)
+            {
+                entity.HasUpcomingStop = upcoming != null;
+                entity.UpcomingStop = upcoming == null ? null : new OnDutyEntityStop { StopID = upcoming.StopID };
+                entity.HasCurrentStop = current != null;
+                entity.CurrentStop = current == null ? null : new OnDutyEntityStop
+                {
+                    StopID = current.StopID,
+                    TaskStatus = new Model.OnDuty.TaskStatus
+                    {
+                        CheckIn = task.CheckIn,
+                        StartPickup = task.StartPickup,
+                        CompletePick = task.CompletePickup,
+                        StartDelivery = task.StartDelivery,
+                        CompleteDrop = task.CompleteDrop,
+                        ProofProcessing = task.ProofProcessing,
+                        PodStatus = task.PodStatus,
+                        Authentication = task.Authentication,
+                        CheckOut = task.CheckOut
+                    }
+                };
+            }
+            await NavigateToOnDutyTask(entity);
         }
 
         async Task NavigateToOnDutyTask(OnDutyEntityModel onDutyEntity)
@@ -297,15 +324,15 @@ namespace TransApp.Base
 
         /// <summary>
         /// Offline, after the stop was completed: the first stop of the assignment that is neither
-        /// completed nor this one becomes the upcoming stop and the map opens; with none left, the
-        /// end assignment page opens.
+        /// completed (offline, or done as the kept details show) nor this one becomes the upcoming
+        /// stop and the map opens; with none left, the end assignment page opens.
         /// </summary>
         public async Task ProcessAndNavigateToNextPage_Offline(string completedStopId)
         {
             var completed = (await App.DbService.GetAllAsync<CompletedStopTable>()).Select(s => s.StopID).ToList();
             completed.Add(completedStopId);
             var stops = (App.OnDutyAssignmentDetails ?? OndutyAssignmentOffline)?.StopDetails;
-            var next = stops?.FirstOrDefault(s => !completed.Contains(s.StopID));
+            var next = stops?.FirstOrDefault(s => !completed.Contains(s.StopID) && s.DisplayStatus != "Completed" && s.DisplayStatus != "Pending");
             await App.DbService.DeleteAllAsync<CurrentStopTable>();
             await App.DbService.DeleteAllAsync<UpcomingStopTable>();
             if (next == null)
