@@ -131,7 +131,7 @@ namespace TransApp.Tests
                 // The stop left with its POD pending shows its own status.
                 Assert.Contains("[10] label: Pending", app.Do("tap 2"));
                 Steps(app, "tap 9", "tap AID_Summary_POD", "tap AID_Processing_POD");
-                Assert.Contains("Pending tasks completed", app.Do("tap AID_Summary_Done"));
+                Assert.Contains("All pending tasks are completed", app.Do("tap AID_Summary_Done"));
                 Assert.DoesNotContain("Load 1003", app.Do("answer OK"));
                 Assert.DoesNotContain("AID_PartiallyCompletedBar", app.Do("back"));
                 Assert.Contains("\"status\":\"Completed\"", ServersAnswer("load/getLoadDetails/1003"));
