@@ -120,8 +120,11 @@ namespace TransApp.Tests
         [Fact]
         public void D8_SkipTheDeliveryAndReturnToIt()
         {
-            using (var app = OnDuty())
+            using (var app = Home())
             {
+                // With the location service on (D31) ...
+                Steps(app, "tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"), "toggle AID_Settings_GeoLocation", "back",
+                    "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
                 Steps(app, PickStop);
                 Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout", "tap AID_Nav_More", "tap Skip delivery");
                 var screen = app.Do("answer Confirm");
@@ -137,8 +140,11 @@ namespace TransApp.Tests
         [Fact]
         public void D17_EndTheAssignmentAfterTheLastStop()
         {
-            using (var app = OnDuty())
+            using (var app = Home())
             {
+                // With the location service on (D31) ...
+                Steps(app, "tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"), "toggle AID_Settings_GeoLocation", "back",
+                    "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
                 Steps(app, PickStop);
                 Steps(app, "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout",
                     "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery", "tap AID_Processing_CompleteDelivery",
@@ -155,6 +161,9 @@ namespace TransApp.Tests
                 Assert.DoesNotContain("Load 1003", screen);
                 Assert.DoesNotContain("AID_PartiallyCompletedBar", screen);
                 Assert.Contains("Trip 2001", screen);
+                // ... End stops it: the next duty sends no position while the Settings switch reads off.
+                Steps(app, "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
+                Assert.Null(_server.NextLine("Position of 2001", 8000));
             }
         }
 
