@@ -57,9 +57,10 @@ namespace TransApp.Tests
                 var screen = app.Do("tap AID_HamburgerMenu_Btn");
                 screen = app.Do("tap " + Holder(screen, "Monthly tender offers"));
                 Assert.Contains("== CarrierMonthlyTendersPage ==", screen);
-                Assert.Contains("[AID_Landing_Delivered] label: Tenders", screen);
                 Assert.Contains("No monthly tender offers", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005.AddMonths(-1)));
-                Assert.Contains("label: Trip 2002", PickMonth(app, "AID_MonthPicker", "AID_YearPicker", ServerStandIn.SeedDate("2026-12-20")));
+                screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", ServerStandIn.SeedDate("2026-12-20"));
+                Assert.Contains("[AID_Landing_Delivered] label: Tenders", screen);
+                Assert.Contains("label: Trip 2002", screen);
                 screen = PickMonth(app, "AID_MonthPicker", "AID_YearPicker", load1005);
                 screen = app.Do("tap " + Holder(screen, "Load 1005"));
                 Assert.Contains("== CarrierLoadDetailsPage ==", screen);
