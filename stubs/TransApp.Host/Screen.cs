@@ -180,7 +180,7 @@ namespace TransApp.Host
             {
                 return;
             }
-            var line = Describe(element) ?? (IsTappable(element) ? "tappable" : null);
+            var line = Describe(element) ?? (IsTappable(element) ? "tappable" : null) ?? Icon(element);
             if (line != null)
             {
                 Add(element, depth++, line);
@@ -363,6 +363,11 @@ namespace TransApp.Host
                     return null;
             }
         }
+
+        /// <summary>An image that the app names by an AutomationId of its own (a status icon), shown once.</summary>
+        private string Icon(Element element) =>
+            element is Image || element is CachedImage ? (string.IsNullOrEmpty(element.AutomationId) || _ids.ContainsKey(element.AutomationId) ? null
+                : "image: " + Source(element is Image image ? image.Source : ((CachedImage)element).Source)) : null;
 
         private static string Source(ImageSource source) =>
             (source as FileImageSource)?.File ?? (source as UriImageSource)?.Uri?.ToString() ?? (source as EmbeddedResourceImageSource)?.Uri?.OriginalString ?? source?.GetType().Name;

@@ -85,14 +85,14 @@ namespace TransApp.Tests
             using (var app = Register("TRANSPUSH"))
             {
                 var home = LogIn(app, "carrier1", "Carry#2026");
-                var bell = Regex.Match(home, @"\[(\w+)\] tappable\r?\n +\[\w+\] label: 2\r?\n");
+                var bell = Regex.Match(home, @"\[(\w+)\] tappable\r?\n(?: +\[\w+\] image: .*\n)? +\[\w+\] label: 2\r?\n");
                 Assert.True(bell.Success, home);
                 var list = app.Do("tap " + bell.Groups[1].Value);
                 Assert.Contains("== NotificationsPage ==", list);
                 Assert.Contains("Trip 2002 is tendered to Northwind Haulage.", list);
                 Assert.Contains("[AID_Load1006_Accept] button", app.Do("tap " + Id(list, "Load 1006 is tendered to Northwind Haulage.")));
                 app.Do("back");
-                Assert.Matches(@"\] tappable\r?\n +\[\w+\] label: 1\r?\n", app.Do("back"));
+                Assert.Matches(@"\] tappable\r?\n(?: +\[\w+\] image: .*\n)? +\[\w+\] label: 1\r?\n", app.Do("back"));
             }
         }
 

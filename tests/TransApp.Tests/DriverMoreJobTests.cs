@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace TransApp.Tests
@@ -86,6 +87,11 @@ namespace TransApp.Tests
                 Steps(app, "tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"), "toggle AID_Settings_GeoLocation", "back");
                 Steps(app, "locate 40.30 -86.70", "tap AID_Accepted_Card1", "tap AID_TripDetail_StartDuty", "answer Confirm");
                 Assert.NotNull(_server.NextLine("Position of 1003 from DRV001: 40.3 -86.7", 30000));
+                // Positions taken offline are kept, and reach the server once online, each with its own coordinates.
+                Steps(app, "offline", "locate 40.00 -86.40");
+                Thread.Sleep(2500);
+                Steps(app, "locate 39.95 -86.35", "online");
+                Assert.NotNull(_server.NextLine("Position of 1003 from DRV001: 40 -86.4", 30000));
                 Steps(app, "tap AID_Nav_More", "tap My assignments");
                 app.Do("tap " + Holder(app.Do("tap AID_HamburgerMenu_Btn"), "Settings"));
                 Assert.Contains("switch: off", app.Do("toggle AID_Settings_GeoLocation"));

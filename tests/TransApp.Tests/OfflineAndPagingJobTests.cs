@@ -37,7 +37,7 @@ namespace TransApp.Tests
                 app.Do("back");
                 app.Do("tap AID_Nav_Activity");
                 var screen = app.Do("tap ACTIVITY");
-                Assert.Matches(@"In progress\n\[AID_Nav_DriverName\] label: BREAK\n", screen);
+                Assert.Matches(@"In progress\n(?:\[\w+\] image: .*\n)?\[AID_Nav_DriverName\] label: BREAK\n", screen);
             }
         }
 

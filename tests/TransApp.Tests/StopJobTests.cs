@@ -128,12 +128,34 @@ namespace TransApp.Tests
             {
                 Steps(app, "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_Checkout",
                     "tap AID_EndAssignment_End", "answer OK", "tap AID_PartiallyCompletedBar");
-                // The stop left with its POD pending shows its own status.
-                Assert.Contains("[10] label: Pending", app.Do("tap 2"));
+                // The stop left with its POD pending reads Completed to the driver, with the pending icon.
+                var screen = app.Do("tap 2");
+                Assert.Contains("[10] label: Completed", screen);
+                Assert.Contains("[AID_StopNextIcon2] image: resource://TransApp.Resources.alert.svg", screen);
                 Steps(app, "tap 9", "tap AID_Summary_POD", "tap AID_Processing_POD");
                 Assert.Contains("All pending tasks are completed", app.Do("tap AID_Summary_Done"));
                 Assert.DoesNotContain("Load 1003", app.Do("answer OK"));
                 Assert.DoesNotContain("AID_PartiallyCompletedBar", app.Do("back"));
+                Assert.Contains("\"status\":\"Completed\"", ServersAnswer("load/getLoadDetails/1003"));
+            }
+        }
+
+        [Fact]
+        public void D18_TheTeamPartnerFinishesThePendingPodForTheWholeStop()
+        {
+            using (var app = Delivering())
+            {
+                Steps(app, "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept", "tap AID_Summary_Checkout",
+                    "tap AID_EndAssignment_End", "answer OK");
+            }
+            // driver2 (POD_STOP_LEVEL) marks one POD code for the stop, off duty, on a device of its own.
+            using (var app = new HostProcess(_server.Url, _device + "-2"))
+            {
+                Steps(app, "type 2 TRANSDEMO", "tap 3", "type txtUsername driver2", "type txtPassword Drive#2026", "tap btnLogin",
+                    "tap AID_PartiallyCompletedBar", "tap 2", "tap 9", "tap AID_Summary_POD", "tap AID_Processing_POD", "tap 5", "tap AID_POD_Continue",
+                    "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept");
+                Assert.Contains("All pending tasks are completed", app.Do("tap AID_Summary_Done"));
+                Assert.Contains("\"PodCode\":\"PARTIAL\"", ServersAnswer("stop/getStopDetails/10032"));
                 Assert.Contains("\"status\":\"Completed\"", ServersAnswer("load/getLoadDetails/1003"));
             }
         }

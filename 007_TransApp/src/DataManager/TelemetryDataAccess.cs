@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using BrariNor.Xamarin.Core.Analytics;
 using TransApp.DataManager.Interfaces;
@@ -10,9 +11,8 @@ using Xamarin.Essentials;
 namespace TransApp.DataManager
 {
     /// <summary>
-    /// The on-duty driver's positions: kept in TelemetryTable, and sent with Config.PostTelemetryData
-    /// (based at the transport API). A sent position moves the upload timestamps on and clears the
-    /// kept ones.
+    /// The on-duty driver's positions: kept in TelemetryTable, and each sent with Config.PostTelemetryData
+    /// (based at the transport API). A sent position moves the upload timestamps on and is cleared.
     /// </summary>
     public class TelemetryDataAccess : ITelemetryDataAccess
     {
@@ -53,18 +53,23 @@ namespace TransApp.DataManager
                 }
 
                 var onDuty = App.OnDutyLoad;
-                var time = location.Timestamp.ToUniversalTime();
-                // The device knows no vehicle of its own, so Vehicle stays empty.
-                var url = string.Format(CultureInfo.InvariantCulture, Config.PostTelemetryData, App.URL,
-                    onDuty?.EntityType, onDuty?.EntityID, Uri.EscapeDataString(App.UserPersonaData?.CarrierDescription ?? string.Empty),
-                    string.Empty, App.UserPersonaData?.EntityCode, location.Latitude, location.Longitude,
-                    Uri.EscapeDataString(time.ToString("o", CultureInfo.InvariantCulture)));
-                var response = await App.APIManager.PostDataObjectAndGetHTTPResnponseAsync<object>(null, url);
-                if (response?.IsSuccessStatusCode == true)
+                // Each kept position goes in its own call, oldest first; a sent one is cleared.
+                foreach (var row in (await GetAllData()).OrderBy(r => DateTimeOffset.Parse(r.Timestamp, CultureInfo.InvariantCulture)))
                 {
+                    var time = DateTimeOffset.Parse(row.Timestamp, CultureInfo.InvariantCulture);
+                    // The device knows no vehicle of its own, so Vehicle stays empty.
+                    var url = string.Format(CultureInfo.InvariantCulture, Config.PostTelemetryData, App.URL,
+                        onDuty?.EntityType, onDuty?.EntityID, Uri.EscapeDataString(App.UserPersonaData?.CarrierDescription ?? string.Empty),
+                        string.Empty, App.UserPersonaData?.EntityCode, row.Latitude, row.Longitude,
+                        Uri.EscapeDataString(time.ToString("o", CultureInfo.InvariantCulture)));
+                    var response = await App.APIManager.PostDataObjectAndGetHTTPResnponseAsync<object>(null, url);
+                    if (response?.IsSuccessStatusCode != true)
+                    {
+                        return;
+                    }
                     App.SharedPreferences.Set(Config.LastUploadedTimestamp, time.ToString(), false);
                     App.SharedPreferences.Set(Config.LastSuccessfulUploadedTimestamp, time.ToString(), false);
-                    await DeleteAllData();
+                    await App.DbService.DeleteAsync(row);
                 }
             }
             catch (Exception ex)

@@ -408,7 +408,10 @@ namespace TransApp.Model
                     case "Completed":
                         return TransportResource.Rx("Completed");
                     case "Pending":
-                        return TransportResource.Rx("Pending");
+                        // Drivers see "Pending" as completed, matching StopDisplayStatus and
+                        // StatusBackgroundIcon; App.UserPersonaData must be set before this is
+                        // read.
+                        return App.UserPersonaData.UserType == "Driver" ? TransportResource.Rx("Completed"): TransportResource.Rx("Pending");
                     case "Current":
                         return TransportResource.Rx("Current");
                     case "Dropped":

@@ -111,7 +111,7 @@ namespace TransApp.ViewModels
                 {
                     EntityType = "Stop",
                     ShipmentsList = null,
-                    StopID = Config.OnDutyStop?.StopID,
+                    StopID = CurrentStop?.StopID,
                     StopLevelExceptionCode = SelectedException?.Code,
                     UserID = App.UserPersonaData?.EntityCode,
                 };
