@@ -54,9 +54,9 @@ namespace TransApp.DataManager
 
                 var onDuty = App.OnDutyLoad;
                 // Each kept position goes in its own call, oldest first; a sent one is cleared.
-                foreach (var row in (await GetAllData()).OrderBy(r => DateTimeOffset.Parse(r.Timestamp, CultureInfo.InvariantCulture)))
+                var kept = (await GetAllData()).Select(r => (row: r, time: DateTimeOffset.Parse(r.Timestamp, CultureInfo.InvariantCulture)));
+                foreach (var (row, time) in kept.OrderBy(k => k.time))
                 {
-                    var time = DateTimeOffset.Parse(row.Timestamp, CultureInfo.InvariantCulture);
                     // The device knows no vehicle of its own, so Vehicle stays empty.
                     var url = string.Format(CultureInfo.InvariantCulture, Config.PostTelemetryData, App.URL,
                         onDuty?.EntityType, onDuty?.EntityID, Uri.EscapeDataString(App.UserPersonaData?.CarrierDescription ?? string.Empty),
