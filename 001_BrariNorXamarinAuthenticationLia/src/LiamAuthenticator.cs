@@ -84,18 +84,26 @@ namespace BrariNor.Xamarin.Authentication.Liam
             }
             catch (MsalUiRequiredException)
             {
-                // The interactive attempt is not inside this try, so any exception it throws
-                // reaches the caller instead of being placed on the response.
-                var authResult = await AuthenticationClient
-                                      .AcquireTokenInteractive(authConfiguration.Scopes)
-                                      .WithPrompt(Prompt.ForceLogin)
-                                      .WithParentActivityOrWindow(LiamInitilizer.RootViewController)
-                                      .WithUseEmbeddedWebView(authConfiguration.UseEmbeddedWebView)
-                                      .ExecuteAsync()
-                                      .ConfigureAwait(true);
+                // The interactive attempt has its own try, so any exception it throws is placed
+                // on the response instead of reaching the caller.
+                try
+                {
+                    var authResult = await AuthenticationClient
+                                          .AcquireTokenInteractive(authConfiguration.Scopes)
+                                          .WithPrompt(Prompt.ForceLogin)
+                                          .WithParentActivityOrWindow(LiamInitilizer.RootViewController)
+                                          .WithUseEmbeddedWebView(authConfiguration.UseEmbeddedWebView)
+                                          .ExecuteAsync()
+                                          .ConfigureAwait(true);
 
-                liamAuthResponse.AuthenticationResult = authResult;
-                return liamAuthResponse;
+                    liamAuthResponse.AuthenticationResult = authResult;
+                    return liamAuthResponse;
+                }
+                catch (Exception ex)
+                {
+                    liamAuthResponse.Exception = ex;
+                    return liamAuthResponse;
+                }
             }
             catch (MsalException ex)
             {
@@ -142,6 +150,10 @@ namespace BrariNor.Xamarin.Authentication.Liam
             try
             {
                 var preferences = IocHelper.Resolve<IBYPlatformServices>();
+                if (AuthenticationClient == null)
+                {
+                    CreateClient();
+                }
                 var accounts = await AuthenticationClient.GetAccountsAsync();
                 // Accounts are removed one at a time and the cache is re-read after each removal,
                 // until it is empty.
@@ -164,8 +176,7 @@ namespace BrariNor.Xamarin.Authentication.Liam
             }
             catch (Exception ex)
             {
-                // Logout never throws; any failure, including a null AuthenticationClient, is only
-                // written to the console.
+                // Logout never throws; any failure is only written to the console.
                 System.Console.WriteLine("Logout Exception:: " + ex.Message);
 
             }
