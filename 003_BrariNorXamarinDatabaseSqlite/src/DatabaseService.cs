@@ -76,9 +76,9 @@ namespace BrariNor.Xamarin.Database.Sqlite
         /// Closes whichever connection the core service returns, not one created or owned by this
         /// class.
         /// </summary>
-        public async void Dispose()
+        public void Dispose()
         {
-            await (await DBService.GetDatabaseConnection()).CloseAsync();
+            Task.Run(async () => await (await DBService.GetDatabaseConnection()).CloseAsync()).GetAwaiter().GetResult();
         }
 
         public async Task<int> InsertBulkAsync<TRow>(IList<TRow> rows) where TRow : new()
