@@ -80,6 +80,8 @@ namespace LorleVo.ChartControl
                     // Any of these properties rebuilds all entries and replaces the chart object.
                     // Changes to an existing Source collection's contents do not trigger this.
                     CreateNewChart();
+                    if (Linegrid.Height > 0)
+                        Linegrid_SizeChanged(Linegrid, EventArgs.Empty);
                     break;
 
                 case "ChartWidthRequest":
@@ -132,7 +134,7 @@ namespace LorleVo.ChartControl
                                                             : SkiaSharp.SKColor.Parse(Theme.BaseControl
                                                                   .BaseTheme[
                                                                       RaltaVo.CardColorBrightness]),
-                                                ValueLabelColor = entry.TextColor != Xamarin.Forms.Color.Default
+                                                ValueLabelColor = entry.ValueLabelColor != Xamarin.Forms.Color.Default
                                                                   ? SkiaSharp.SKColor.Parse(ColorHelper.GetHexStringWithAlpha(
                                                                                             entry.ValueLabelColor, string.Empty))
                                                                   : SkiaSharp.SKColor.Parse(Theme.BaseControl
@@ -176,7 +178,7 @@ namespace LorleVo.ChartControl
                                                      ? SkiaSharp.SKColor.Parse(ColorHelper.GetHexStringWithAlpha(
                                                                                entry.TextColor, string.Empty))
                                                      : newEntry.Color;
-                            newEntry.ValueLabelColor = entry.TextColor != Xamarin.Forms.Color.Default
+                            newEntry.ValueLabelColor = entry.ValueLabelColor != Xamarin.Forms.Color.Default
                                                            ? SkiaSharp.SKColor.Parse(ColorHelper.GetHexStringWithAlpha(
                                                                                      entry.ValueLabelColor, string.Empty))
                                                            : newEntry.Color;
