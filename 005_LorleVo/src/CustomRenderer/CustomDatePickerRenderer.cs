@@ -286,14 +286,14 @@ namespace LorleVo.CustomRenderer
                 _dialog.DismissEvent += _dialog_DismissEvent;
             }
 
-            // An unset minimum (DateTime.MinValue) is skipped. Otherwise the limit is milliseconds
-            // since 1970-01-01; for example 1970-01-02 gives 86,400,000.
+            // An unset minimum (DateTime.MinValue) is skipped. Otherwise the local date is turned into
+            // milliseconds since 1970-01-01 UTC; for example 1970-01-02 in a UTC zone gives 86,400,000.
             if (Element.MinimumDate != default(DateTime))
-                _dialog.DatePicker.MinDate = (long)(Element.MinimumDate - new DateTime(1970, 1, 1)).TotalMilliseconds;
+                _dialog.DatePicker.MinDate = (long)(Element.MinimumDate.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
 
             // DateTime.MaxValue means no upper limit, so MaxDate is only set below it.
             if (Element.MaximumDate != DateTime.MaxValue)
-                _dialog.DatePicker.MaxDate = (long)(Element.MaximumDate - new DateTime(1970, 1, 1)).TotalMilliseconds;
+                _dialog.DatePicker.MaxDate = (long)(Element.MaximumDate.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
 
             // When a nullable date exists it overrides the start position taken from Date.
             if (Element.NullableDate != null && Element.NullableDate != default(DateTime))
