@@ -16,6 +16,8 @@ namespace LorleVo.CustomRenderer {
     /// </summary>
     public class CustomEditorRenderer : EditorRenderer
     {
+        private Android.Text.InputTypes savedInputType;
+
         public static void Initialize() { Console.WriteLine("Initializing Custom Renderer"); }
 
         public CustomEditorRenderer(Context context) : base(context)
@@ -31,6 +33,8 @@ namespace LorleVo.CustomRenderer {
                 this.Control.Background = new ColorDrawable(Android.Graphics.Color.Transparent);
                 
                 this.Control.SetPadding(0, 0, 0, 0);
+                if (this.Control.InputType != Android.Text.InputTypes.Null)
+                    savedInputType = this.Control.InputType;
             }
 
             if (Element != null)
@@ -60,6 +64,11 @@ namespace LorleVo.CustomRenderer {
                         imm.HideSoftInputFromWindow(Control.WindowToken, 0);
                     }
                     );
+                }
+                else if (Control.InputType == Android.Text.InputTypes.Null)
+                {
+                    Control.InputType = savedInputType;
+                    Control.ShowSoftInputOnFocus = true;
                 }
             }
             catch (Exception ex)
