@@ -31,7 +31,7 @@ namespace LorleVo.CustomRenderer
         {
             base.OnElementChanged(e);
             customSlider = (CustomSlider)e.NewElement;
-            if (Control != null)
+            if (Control != null && customSlider != null)
             {
                 // At attach time this stores the raw pixel bound of the default thumb. Later
                 // updates store dp instead.
