@@ -350,10 +350,9 @@ namespace LorleVo.SolneTra
 
                 var childrenMenu = stackLayout.Children;
 
-                // An empty stack (no icon and no label) ends the handler here. Later tabs are then
-                // not recoloured, and neither the command nor the event fires.
+                // An empty stack (no icon and no label) has nothing to recolour, so it is skipped.
                 if (childrenMenu == null || childrenMenu.Count == 0)
-                    return;
+                    continue;
 
                 foreach (View view in childrenMenu)
                 {
