@@ -93,7 +93,7 @@ namespace LorleVo.SolneTra.BottomSheetControl
                 // The card starts positionY below its resting place and slides up to 0. Only
                 // showing is animated; hiding is immediate.
                 this.frameView.TranslationY = this.positionY;
-                await this.frameView.TranslateTo(this.frameView.X, 0);
+                await this.frameView.TranslateTo(this.frameView.TranslationX, 0);
             }
         }
 
