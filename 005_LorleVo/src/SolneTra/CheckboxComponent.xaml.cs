@@ -293,7 +293,7 @@ namespace LorleVo.SolneTra
             typeof(bool),
             typeof(CheckboxComponent),
             false,
-            BindingMode.OneWayToSource);
+            BindingMode.OneWay);
 
         public object CheckedCommandParameter
         {
