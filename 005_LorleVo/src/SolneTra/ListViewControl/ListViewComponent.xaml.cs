@@ -116,7 +116,7 @@ namespace LorleVo.SolneTra.ListViewControl
             var items = ItemsSource as System.Collections.ICollection;
             // -1, the default, turns the "load more" check off entirely, and the return comes
             // before the collection is touched.
-            if (RemainingItemsThreshold == -1) return;
+            if (RemainingItemsThreshold == -1 || items == null) return;
             if (RemainingItemsThreshold == 0)
             {
                 // A threshold of 0 fires only when the last row appears.
