@@ -137,7 +137,7 @@ namespace LorleVo.SolneTra
         {
             // The fade is started without being awaited, so ButtonClicked fires at once rather
             // than after the 250 ms fade.
-            Task.Run(async () => await ControlTouchEffect(OutlineFrame).ConfigureAwait(false));
+            Device.BeginInvokeOnMainThread(async () => await ControlTouchEffect(OutlineFrame));
             ButtonClicked?.Invoke(this, args);
         }
 
