@@ -37,6 +37,7 @@ namespace LorleVo.SolneTra.PopupMenuButton
 
 			if (base.ViewGroup != null)
 			{
+				base.ViewGroup.Click -= Control_Click;
 				base.ViewGroup.Click += Control_Click;
 
 				CreatePopup();
