@@ -95,7 +95,7 @@ namespace LorleVo.SolneTra
                 returnType: typeof(bool),
                 declaringType: typeof(RadioComponent),
                 defaultValue: default(bool),
-                defaultBindingMode: BindingMode.OneWayToSource);
+                defaultBindingMode: BindingMode.OneWay);
 
         public static readonly BindableProperty TextTypeProperty =
         BindableProperty.Create(
