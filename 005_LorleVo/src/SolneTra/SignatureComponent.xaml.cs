@@ -99,6 +99,7 @@ namespace LorleVo.SolneTra
         private void ClearSignature_Tapped(object sender, EventArgs e)
         {
             signaturePad.Clear();
+            this.Signature = null;
         }
         public string Signature
         {
