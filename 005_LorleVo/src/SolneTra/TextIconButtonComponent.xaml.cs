@@ -110,7 +110,7 @@ namespace LorleVo.SolneTra
                 {
                     LeadingImage = new BYSvgCachedImage
                     {
-                        ImageColor = IsReadOnly == true ? LorleVo.Utils.Extensions.ToFormsColor(RaltaVo.DisabledColor) : this.Color
+                        ImageColor = IsReadOnly == true ? LorleVo.Utils.Extensions.ToFormsColor(RaltaVo.DisabledColor) : IconFillColor
                         , HeightRequest = IconHeightRequest
                         , WidthRequest = IconWidthRequest
                         , VerticalOptions = LayoutOptions.Center
