@@ -466,16 +466,17 @@ namespace TransApp
                 // token sends the user to the login page.
                 if (!string.IsNullOrEmpty(SharedPreferences.Get("AccessToken", string.Empty)))
                 {
-                    // This blocks until the saved user name is restored, the labels are loaded, a
-                    // new access token is requested and the persona is fetched. No page is pushed
+                    // This waits, without blocking the UI thread, until the saved user name is
+                    // restored, the labels are loaded, a new access token is requested and the
+                    // persona is fetched. No page is pushed
                     // here when a saved token exists, so the next screen is left to those calls.
-                    Task.Run(async () =>
+                    await Task.Run(async () =>
                     {
                         Config.LoggedInUserName = SharedPreferences.Get("UserName", string.Empty, true);
                         await UpdateLocalizationStrings(platformServices);
                         IocHelper.Resolve<IApiManager>()?.GenerateNewAccessToken();
                         IocHelper.Resolve<LoginViewModel>()?.GetLoggedInUserPersona(Config.LoggedInUserName).Wait();
-                    }).Wait();
+                    });
                 }
                 else
                 {
