@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TransApp.Model;
@@ -5,19 +6,19 @@ using TransApp.Model;
 namespace TransApp.DataManager
 {
     /// <summary>
-    /// OTP login calls; values are joined straight into the query string without URL encoding.
+    /// OTP login calls; values are URL encoded into the query string.
     /// </summary>
     public class AuthenticationDataAccess : Interfaces.IAuthenticationDataAccess
     {
         public async Task<HttpResponseMessage> GetOTP(string customerEmail, string mobileNumber, string userId)
         {
 
-            return await App.APIManager.PostDataObjectAsync<object, HttpResponseMessage>(null, Config.GetOTP + "?emailCustomer=" + customerEmail + "&mobileNumber=" + mobileNumber + "&userId=" + userId);
+            return await App.APIManager.PostDataObjectAsync<object, HttpResponseMessage>(null, Config.GetOTP + "?emailCustomer=" + WebUtility.UrlEncode(customerEmail) + "&mobileNumber=" + WebUtility.UrlEncode(mobileNumber) + "&userId=" + WebUtility.UrlEncode(userId));
         }
 
         public async Task<bool> VerifyOTP(string otp, string userId)
         {
-            var response = await App.APIManager.PostDataObjectAsync<object, BaseResponseModel>(null, Config.VerifyOTP + "?otp=" + otp + "&userId=" + userId);
+            var response = await App.APIManager.PostDataObjectAsync<object, BaseResponseModel>(null, Config.VerifyOTP + "?otp=" + WebUtility.UrlEncode(otp) + "&userId=" + WebUtility.UrlEncode(userId));
             
             // Any Info other than the literal "invalid" counts as verified; a null response
             // throws.
