@@ -175,8 +175,8 @@ namespace TransApp.DataManager
         public async Task<ApiResponse> PostEndDriverActivity(string ActivityCode, string latitude, string longitude,
             string reportedDate, string odometer, string TripId, string LoadId, string StopId, string City, string State, string CountryCode, int Id = 0)
         {
-            // Id selects the local mirror entry to end when offline and must match an existing
-            // one, or the end branch throws and null is returned.
+            // Id selects the local mirror entry to end when offline; if none matches, only the
+            // queued row is kept.
             return await ExecuteActionFromAPI(null, null, ActivityCode, null, null, latitude, longitude, odometer, TripId, LoadId, StopId, City, State, CountryCode, reportedDate, Config.PostEndDriverActivity, Id);
         }
 
@@ -320,9 +320,13 @@ namespace TransApp.DataManager
                         }
                         else if (Url == Config.PostUpdateDriverActivity)
                         {
-                            // Update replaces the entry with this Id by a new ended one; this
-                            // assumes the list exists.
+                            // Update replaces the entry with this Id by a new ended one, creating
+                            // the list if needed.
                             item.Id = Id;
+                            if (logLocalList == null)
+                            {
+                                logLocalList = new System.Collections.Generic.List<ActivityLogLocalDataModel>();
+                            }
                             item.IsEnded = true;
                             logLocalList.Remove(logLocalList.FirstOrDefault(x => x.Id == Id));
                             logLocalList.Add(item);
@@ -331,12 +335,15 @@ namespace TransApp.DataManager
                         {
                             // End keeps the original entry, stamps the reported date as its end
                             // and moves it to the back of the list.
-                            var srcItem = logLocalList.FirstOrDefault(x => x.Id == Id);
-                            logLocalList.Remove(srcItem);
-                            srcItem.Id = Id;
-                            srcItem.EndDate = ReportedDate;
-                            srcItem.IsEnded = true;
-                            logLocalList.Add(srcItem);
+                            var srcItem = logLocalList?.FirstOrDefault(x => x.Id == Id);
+                            if (srcItem != null)
+                            {
+                                logLocalList.Remove(srcItem);
+                                srcItem.Id = Id;
+                                srcItem.EndDate = ReportedDate;
+                                srcItem.IsEnded = true;
+                                logLocalList.Add(srcItem);
+                            }
                         }
                     }
                     else
