@@ -293,7 +293,7 @@ namespace TransApp.DataManager
             url = url.Remove(url.Length - 1, 1);
 
             // The body is null; the IDs travel only in the query string.
-            return await PostRequestAndGetHTTPResponse<string[], HttpResponseMessage>(null, url.ToString());
+            return await App.APIManager.PostDataObjectAndGetHTTPResnponseAsync<string[]>(null, url.ToString());
         }
 
         public async Task<UpdatePCAssignmentsResponse> UpdatePartiallyCompletedAssignment(string entityId, string entityType)
