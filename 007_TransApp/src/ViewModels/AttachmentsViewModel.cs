@@ -84,8 +84,9 @@ namespace TransApp.ViewModels
             Config.FileDataList = new List<FileData>();
             SelectClearLabelText = TransportResource.Rx("SELECT");
             IsDeleteModeEnabled = false;
-            // The handler is added again on every load. Opening the page more than once attaches
-            // OnFilesSelected several times.
+            // The handler is removed before it is added again on every load, so OnFilesSelected
+            // stays attached only once however often the page is opened.
+            App.FilesSelectedEvent -= OnFilesSelected;
             App.FilesSelectedEvent += OnFilesSelected;
             // The call is not awaited, so the title and back button are shown before the
             // attachments finish loading.
