@@ -19,8 +19,8 @@ namespace TransApp.ViewModels.CarrierPersona
     public class CarrierStopDetailsViewModel : CarrierAndEmployeeStopDetailsBaseViewModel
     {
         /// <summary>
-        /// Static event: every constructed instance subscribes, and the handlers are never removed
-        /// here, so each raise reaches all subscribed instances.
+        /// Static event: every constructed instance subscribes, and removes its handler once its
+        /// popup has been built.
         /// </summary>
         public static event EventHandler<string> LoadMorePopupEvent;
 
@@ -67,6 +67,7 @@ namespace TransApp.ViewModels.CarrierPersona
             {
                 //Set Only when needed. 
                 LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                LoadMorePopupEvent -= LoadMorePopup;
             }
 
             await CheckStopSectionsVisibility();
