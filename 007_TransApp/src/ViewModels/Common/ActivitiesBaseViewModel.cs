@@ -134,18 +134,22 @@ namespace TransApp.ViewModels.Common
 
             // Reverse geocoding needs a network, so offline the city, state and country fields
             // keep their previous values.
-            if (Location != null && App.IsConnected)
+            try
             {
-                var placemarks = await _geoLocationService?.GetPlacemarksAsync(Location.Latitude, Location.Longitude);
-                if (placemarks != null && placemarks.Count()> 0)
+                if (Location != null && App.IsConnected)
                 {
-                    // Only the first placemark is used; its sub-admin area is stored as the city.
-                    var placemark = placemarks.FirstOrDefault();
-                    city = placemark?.SubAdminArea;
-                    state = placemark?.AdminArea;
-                    countryName = placemark?.CountryName;
+                    var placemarks = await _geoLocationService?.GetPlacemarksAsync(Location.Latitude, Location.Longitude);
+                    if (placemarks != null && placemarks.Count()> 0)
+                    {
+                        // Only the first placemark is used; its sub-admin area is stored as the city.
+                        var placemark = placemarks.FirstOrDefault();
+                        city = placemark?.SubAdminArea;
+                        state = placemark?.AdminArea;
+                        countryName = placemark?.CountryName;
+                    }
                 }
             }
+            catch (System.Exception exception) { _logWriter?.LogException(exception, null); }
         }
         /// <summary>
         /// Id defaults to 0 and is passed to the post unchanged.
