@@ -24,8 +24,8 @@ namespace TransApp.ViewModels.Common
     {
         #region - Instances -
         /// <summary>
-        /// Holds file bytes keyed by file name for as long as this view model lives. The first
-        /// bytes stored for a name are reused for every later pick with that same name.
+        /// Holds file bytes keyed by file name for as long as this view model lives. The bytes
+        /// are read again from each picked file whenever the list is rebuilt.
         /// </summary>
         private readonly Dictionary<string, byte[]> tempFileData = new Dictionary<string, byte[]>();
         public TrackCommand AddAttachmentsClicked { get; set; }
@@ -330,9 +330,9 @@ namespace TransApp.ViewModels.Common
                     Config.FileDataList.Add(fileData);
                 }
                 
-                // The comparison below is case-sensitive, so ".PDF" or ".DOCX" map to Image. So
-                // does any other extension, ".txt" included.
-                var fileExtension = Path.GetExtension(fileData.FileName);  //.txt  .doc .PDF    .png .jpg ...
+                // The extension is compared in lower case. Any other extension, ".txt" included,
+                // maps to Image.
+                var fileExtension = Path.GetExtension(fileData.FileName)?.ToLowerInvariant();  //.txt  .doc .PDF    .png .jpg ...
                 var type = AttachmentFileType.Image;
                 if (fileExtension == ".doc" || fileExtension == ".docx")
                 {
@@ -343,9 +343,9 @@ namespace TransApp.ViewModels.Common
                     type = AttachmentFileType.PDFDocument;
                 }
                 
-                // Only the type of the file just picked is applied, and it is applied to the whole
-                // accumulated FileDataList. No path list is passed, so Config.FilePaths becomes
-                // null.
+                // The type of the file just picked is recorded on the model, and each file in the
+                // accumulated FileDataList is labelled by its own extension. No path list is
+                // passed, so Config.FilePaths becomes null.
                 attachModel = PrepareAttachmentsModel(clientAttachmentModel.AttachmentEntityType, clientAttachmentModel.AttachmentEntityCode
                     , null, MediaOption.FILE_EXPLORER, type, Config.FileDataList);
                 UpdateClientSideAttachmentModel(attachModel);
@@ -445,14 +445,20 @@ namespace TransApp.ViewModels.Common
                 IsTitleVisible = false;
                 // The last item in the list carries the add-attachment tile. It is hidden while
                 // items are being marked for deletion.
-                AttachmentList[AttachmentList.Count - 1].IsAddAttachVisible = false;
+                if (AttachmentList != null && AttachmentList.Count > 0)
+                {
+                    AttachmentList[AttachmentList.Count - 1].IsAddAttachVisible = false;
+                }
             }
             else
             {
                 IsBackVisible = true;
                 IsCancelVisible = false;
                 IsTitleVisible = true;
-                AttachmentList[AttachmentList.Count - 1].IsAddAttachVisible = true;
+                if (AttachmentList != null && AttachmentList.Count > 0)
+                {
+                    AttachmentList[AttachmentList.Count - 1].IsAddAttachVisible = true;
+                }
             }
 
             // Entering or leaving select mode always clears every mark.
@@ -545,12 +551,14 @@ namespace TransApp.ViewModels.Common
 
         private void DeleteFromConfigPath(BaseEntityAttachmentModel item)
         {
-            // FileData picks are not path-based, so deleting one of them does not remove it from
-            // Config.FileDataList or from tempFileData.
+            // FileData picks are not path-based, so they are removed from Config.FileDataList and
+            // from tempFileData by file name.
             if (Config.FilePaths != null && Config.FilePaths.Contains(item.FilePath))
             {
                 Config.FilePaths?.Remove(item.FilePath);
             }
+            Config.FileDataList?.RemoveAll(f => f.FileName == item.FilePath);
+            tempFileData.Remove(item.FilePath);
         }
 
         /// <summary>
@@ -621,10 +629,7 @@ namespace TransApp.ViewModels.Common
                     {
                         foreach (var content in fileDataList)
                         {
-                            if (!tempFileData.ContainsKey(content.FileName))
-                            {
-                                tempFileData.Add(content.FileName, content.DataArray);
-                            }
+                            tempFileData[content.FileName] = content.DataArray;
                             if (tempFileData[content.FileName] != null && tempFileData[content.FileName].Length > 0)
                             {
                                 attachments.Add(new BaseEntityAttachmentModel()
@@ -634,7 +639,7 @@ namespace TransApp.ViewModels.Common
                                     EntityType = _entityType,
                                     File = tempFileData[content.FileName],
                                     IsSelectedForDelete = false,
-                                    FileType = attachmentFileType
+                                    FileType = GetAttachmentFileType(content.FileName)
                                 });
                             }
                         }
@@ -653,6 +658,20 @@ namespace TransApp.ViewModels.Common
             {
                 GenericHelper.LogExceptionInAppCenter(ex);
             }
+        }
+
+        private static AttachmentFileType GetAttachmentFileType(string fileName)
+        {
+            var fileExtension = Path.GetExtension(fileName)?.ToLowerInvariant();
+            if (fileExtension == ".doc" || fileExtension == ".docx")
+            {
+                return AttachmentFileType.WordDocument;
+            }
+            if (fileExtension == ".pdf")
+            {
+                return AttachmentFileType.PDFDocument;
+            }
+            return AttachmentFileType.Image;
         }
 
         public ObservableCollection<BaseEntityAttachmentModel> AttachmentList
@@ -834,7 +853,7 @@ namespace TransApp.ViewModels.Common
                     Config.FileDataList.Add(fileData);
                 }
 
-                var fileExtension = Path.GetExtension(fileData.FileName);  //.txt  .doc .PDF    .png .jpg ...
+                var fileExtension = Path.GetExtension(fileData.FileName)?.ToLowerInvariant();  //.txt  .doc .PDF    .png .jpg ...
                 var type = AttachmentFileType.Image;
                 if (fileExtension == ".doc" || fileExtension == ".docx")
                 {
