@@ -1,6 +1,7 @@
 using BrariNor.Xamarin.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -814,13 +815,15 @@ namespace TransApp.ViewModels.Common
                 {
                     ShowAlert(TransportResource.Rx("Failed"), TransportResource.Rx("Failed_to_decline"), TransportResource.Rx("Ok"));
                 }
-                // IsBusy is cleared only on this path; when an exception is thrown the busy state
-                // stays set.
+                // IsBusy is cleared here, and also in the catch below when an exception is
+                // thrown.
                 IsBusy = false;
             }
             catch (Exception ex)
             {
                 _logWriter.LogException(ex, null);
+                IsBusy = false;
+                ShowAlert(TransportResource.Rx("Failed"), TransportResource.Rx("Failed_to_decline"), TransportResource.Rx("Ok"));
             }
         }
 
@@ -852,8 +855,8 @@ namespace TransApp.ViewModels.Common
                     if (placemark != null)
                     {
                         // The busy indicator is dropped before the confirmation dialog so it does
-                        // not cover the dialog. If no location or placemark is found, IsBusy stays
-                        // true.
+                        // not cover the dialog. If no location or placemark is found, IsBusy is
+                        // cleared after this block.
                         if (IsBusy)
                         {
                             IsBusy = false;
@@ -869,6 +872,7 @@ namespace TransApp.ViewModels.Common
 
                     }
                 }
+                IsBusy = false;
             }
             catch (FeatureNotSupportedException fnsEx)
             {
@@ -910,8 +914,8 @@ namespace TransApp.ViewModels.Common
                     eventCode = Config.LocationEventCode,
                     entityID = Config.CurrentLoadOrTripId,
                     entityType = Config.CurrentLoadType,
-                    latitude = (location as Location)?.Latitude.ToString(),
-                    longitude = (location as Location)?.Longitude.ToString(),
+                    latitude = (location as Location)?.Latitude.ToString(CultureInfo.InvariantCulture),
+                    longitude = (location as Location)?.Longitude.ToString(CultureInfo.InvariantCulture),
                     userId = App.UserPersonaData?.EntityCode,
                     updatedDateTime = Utils.SendStandardDateTime(DateTime.Now)
                 };
