@@ -920,6 +920,7 @@ namespace TransApp.ViewModels.Common
                 if (!App.IsConnected)
                 {
                     App.DisplayNotConnectedAlert();
+                    IsStopDetailPageRefreshing = false;
                     return;
                 }
                 await GetPageDataAsync(CurrentStop.StopID);
@@ -1018,8 +1019,11 @@ namespace TransApp.ViewModels.Common
             IsDockAvailable = true;
             // Both dates are taken from AppointmentDetails while the dock ID comes from
             // DockCommitmentDetails, so this branch reads both objects.
-            DockStartDateTime = Utils.ConvertDateTime(CurrentStop.AppointmentDetails.AppointmentStartDateTime);
-            DockEndDateTime = Utils.ConvertDateTime(CurrentStop.AppointmentDetails.AppointmentEndDateTime);
+            if (CurrentStop.AppointmentDetails != null)
+            {
+                DockStartDateTime = Utils.ConvertDateTime(CurrentStop.AppointmentDetails.AppointmentStartDateTime);
+                DockEndDateTime = Utils.ConvertDateTime(CurrentStop.AppointmentDetails.AppointmentEndDateTime);
+            }
             DockName = CurrentStop.DockCommitmentDetails.DockID;
             // A duration is shown only when both converted times are non-blank. If either is
             // blank, AppointmentDuration keeps its previous value.
@@ -1442,7 +1446,7 @@ namespace TransApp.ViewModels.Common
             {
                 App.DisplayNotConnectedAlert();
             }
-            else if (TaskStatusModel == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.ProofProcessing.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
+            else if (TaskStatusModel?.Data == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.ProofProcessing.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
             {
                 await NavigateToProcessingStop();
 
@@ -1469,7 +1473,7 @@ namespace TransApp.ViewModels.Common
             {
                 App.DisplayNotConnectedAlert();
             }
-            else if (TaskStatusModel == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.CompletePick.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
+            else if (TaskStatusModel?.Data == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.CompletePick.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
             {
                 var navParams = new Dictionary<string, object> { { "Stop", CurrentStop }, { "TenderStatus", TenderOpeartionalStatus }, { "PageTitle", TransportResource.Rx("Confirm_PickUp") } };
 
@@ -1510,7 +1514,7 @@ namespace TransApp.ViewModels.Common
                 App.DisplayNotConnectedAlert();
             }
 
-            else if (TaskStatusModel == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.CompleteDrop.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
+            else if (TaskStatusModel?.Data == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.CompleteDrop.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
             {
                 var navParams = new Dictionary<string, object> { { "Stop", CurrentStop }, { "TenderStatus", TenderOpeartionalStatus }, { "PageTitle", TransportResource.Rx("ConfirmDelivery") } };
 
@@ -1523,7 +1527,7 @@ namespace TransApp.ViewModels.Common
                     await App.navigationService.PushAsync(Resolve<EmployeeConfirmDeliveryPage>(), navParams);
                 }
             }
-            else if (TaskStatusModel == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.PodStatus.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
+            else if (TaskStatusModel?.Data == null || !TaskStatusModel.Data.TaskStatus.Where(t => t.TaskName.Equals(CarrierStopDetailsTaskType.PodStatus.ToString(), StringComparison.OrdinalIgnoreCase)).Select(a => a.IsComplete).FirstOrDefault())
             {
                 var navParams = new Dictionary<string, object> { { "Stop", CurrentStop }, { "TenderStatus", TenderOpeartionalStatus }, { "PageTitle", TransportResource.Rx("Mark_POD") } };
 
@@ -1594,6 +1598,7 @@ namespace TransApp.ViewModels.Common
 
                 Config.CurrentStop = currentProcessingStop;
                 CurrentStop = currentProcessingStop;
+                GetBottomAttachmentsPopup();
 
                 // The stored navigation parameters are updated so later reads of "Stop" see the
                 // stop now on screen.
@@ -1656,8 +1661,8 @@ namespace TransApp.ViewModels.Common
                     IsBusy = true;
                     RefreshStopDetailPage.Execute(null);
                     IsBusy = false;
-                    // The attachment options view is created only once per view model, tied to the
-                    // stop ID current at that moment.
+                    // The attachment options view is created here on first arrival and rebuilt
+                    // when moving to another stop.
                     if (BottomAttachmentsView == null)
                     {
                         GetBottomAttachmentsPopup();
@@ -1772,6 +1777,7 @@ namespace TransApp.ViewModels.Common
                 var currentProcessingStop = StopsList.ElementAt(CurrentStopIndex);
                 Config.CurrentStop = currentProcessingStop;
                 CurrentStop = currentProcessingStop;
+                GetBottomAttachmentsPopup();
 
                 var navParams = parameter as Dictionary<string, object>;
                 if (navParams != null && navParams.ContainsKey("Stop"))
