@@ -104,10 +104,9 @@ namespace TransApp.ViewModels.Common
                                 var imageBytes = bytesData;
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
-                                    // A null array makes the left side null, and null != 0 is
-                                    // true, so this guard passes null bytes through; only a
-                                    // non-null empty array is skipped.
-                                    if (imageBytes?.Length != 0)
+                                    // A null or empty array is skipped, so no image is built
+                                    // from it.
+                                    if (imageBytes != null && imageBytes.Length != 0)
                                     {
                                         var driverPic = ImageSource.FromStream(() => new MemoryStream(imageBytes));
                                         item.DriverPic = driverPic;
