@@ -280,6 +280,10 @@ namespace TransApp.ViewModels.Common
                     break;
             }
 
+            if (_model == null)
+            {
+                return;
+            }
             // The keys here are the ones CreateDockCommitmentBaseViewModel.NavigatedTo checks for
             // edit mode. Renaming either key would make the edit open as a new commitment.
             var parameter = new Dictionary<string, object> {
@@ -425,10 +429,20 @@ namespace TransApp.ViewModels.Common
                         // options allow "UPDATE". Done is shown exactly when editing is not.
                         OnEdit = isEdit && App.UserPersonaData.ServerParameters.DOCK_COMMITMENT_OPTIONS.Contains("UPDATE");
                         ShowDoneButton = !OnEdit;
-                        // Dock details load on a background thread without being awaited, so bound
-                        // properties and alerts are set off the UI thread, and any exception is
-                        // not observed here.
-                        Task.Run(async () => { await GetDockDetails(); });
+                        // Dock details load on the UI thread without being awaited; any exception
+                        // is logged and the busy state is cleared.
+                        Device.BeginInvokeOnMainThread(async () =>
+                        {
+                            try
+                            {
+                                await GetDockDetails();
+                            }
+                            catch (Exception loadEx)
+                            {
+                                IsBusy = false;
+                                _logWriter?.LogException(loadEx);
+                            }
+                        });
 
                     }
                     catch (Exception ex)
