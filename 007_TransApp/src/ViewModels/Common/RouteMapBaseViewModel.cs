@@ -318,8 +318,8 @@ namespace TransApp.ViewModels.Common
 
         /// <summary>
         /// Expects a Dictionary&lt;string, object&gt; holding "CarrierDataModel" (a
-        /// CarrierDetailModel) and "LoadType" ("Load" or "Trip"). Loading and pin setup run off the
-        /// UI thread, and IsBusy is cleared when they finish.
+        /// CarrierDetailModel) and "LoadType" ("Load" or "Trip"). Loading runs off the UI thread,
+        /// pin setup runs on the main thread, and IsBusy is cleared when they finish.
         /// </summary>
         public override void NavigatedTo(object parameter = null)
         {
@@ -340,8 +340,11 @@ namespace TransApp.ViewModels.Common
                 Task.Run(() =>
                 {
                     LoadPageData(pageVm, loadType);
-                    SetUpInfo();
-                    IsBusy = false;
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                    {
+                        SetUpInfo();
+                        IsBusy = false;
+                    });
                 });
             }
         }
