@@ -420,7 +420,7 @@ namespace TransApp.ViewModels.Common
                 };
 
                 // Only the network call sits between these IsBusy lines; if that call throws,
-                // IsBusy stays true.
+                // the catch clears IsBusy.
                 IsBusy = true;
                 System.Net.Http.HttpResponseMessage httpResponse = null;
                 if (isCreate)
@@ -465,6 +465,7 @@ namespace TransApp.ViewModels.Common
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 _logWriter.LogException(ex);
                 ShowAlert(TransportResource.Rx("Failed"), TransportResource.Rx("Something_Went_Wrong"), TransportResource.Rx("Ok"));
             }
