@@ -804,7 +804,7 @@ namespace TransApp.ViewModels.Common
                 {
                     // A reference number list that is already set, for example read back from the
                     // local database, is not replaced by the one from the server.
-                    ReferenceNumbersList = CurrentStopShipmentDetails.ReferenceNumbersList;
+                    ReferenceNumbersList = CurrentStopShipmentDetails?.ReferenceNumbersList;
                 }
                 IsRefNumListVisible = (ReferenceNumbersList != null && ReferenceNumbersList.Count > 0);
                 ShipmentElementList = new ObservableCollection<ShipmentElement>(CurrentStopShipmentDetails?.ShipmentElements?.ToList() ?? new List<ShipmentElement>());
@@ -1141,10 +1141,9 @@ namespace TransApp.ViewModels.Common
 
             if (CheckAndDisplayErrorAsync())
             {
+                // Edit mode is left only after a passing validation and a completed save; on
+                // failure the user stays in edit mode to correct the values.
                 await SaveToDbAsync();
-                // Edit mode is left only after a passing validation; on failure the user stays in
-                // edit mode to correct the values.
-                InEditMode = false;
             }
         }
 
@@ -1234,9 +1233,8 @@ namespace TransApp.ViewModels.Common
                     }
                     else
                     {
-                        // Convert.ToDecimal throws on text that is not a number, which is not
-                        // caught in this method.
-                        return Convert.ToDecimal(r?.ReferenceNumberValue) < 0;
+                        // Text that is not a number is rejected together with negative values.
+                        return !decimal.TryParse(r?.ReferenceNumberValue, out var damagedValue) || damagedValue < 0;
                     }
                 }))
                 {
@@ -1326,9 +1324,12 @@ namespace TransApp.ViewModels.Common
             catch (Exception ex)
             {
                 _logWriter.LogException(ex, null);
+                ShowAlert(TransportResource.Rx(LanguageManager.Failed),
+                    TransportResource.Rx(LanguageManager.Something_Went_Wrong),
+                    TransportResource.Rx(LanguageManager.Ok));
+                return;
             }
-            // The edit controls are switched off even when the save threw, since the exception is
-            // only logged here.
+            // The edit controls are switched off only when the save completed without an exception.
             ShowToast(toastMessage);
             IsNavBarVisible = true;
             IsEditShipmentVisible = true;
@@ -1340,6 +1341,7 @@ namespace TransApp.ViewModels.Common
             IsExceptionPodCodeEnable = false;
             IsPodCodeEntryEnable = false;
             PodCodeEntryTextColor = App.PrimaryVariantColor;
+            InEditMode = false;
         }
 
         /// <summary>
