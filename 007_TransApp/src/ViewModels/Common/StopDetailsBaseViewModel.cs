@@ -544,6 +544,12 @@ namespace TransApp.ViewModels.Common
                             ShowAlert(TransportResource.Rx(Constant.Failed), TransportResource.Rx(Constant.Something_Went_Wrong), TransportResource.Rx(Constant.Ok));
                         }
                     }
+                    else
+                    {
+                        IsBusy = false;
+                        IsProcessingStopPageRefreshing = false;
+                        ShowAlert(TransportResource.Rx(Constant.Failed), TransportResource.Rx(Constant.Something_Went_Wrong), TransportResource.Rx(Constant.Ok));
+                    }
                 }
                 else
                 {
@@ -551,11 +557,17 @@ namespace TransApp.ViewModels.Common
                     // screens read the stop being processed.
                     Config.ProcessingStop = CurrentProcessingStop = await _stopDetailsDataAccess.GetProcessingStops(stopId);
 
-                    // A null online result leaves the busy flags unchanged, since
-                    // SetProcessingStopPageData is not called.
+                    // A null online result clears the busy flags and shows the generic
+                    // failure alert.
                     if (CurrentProcessingStop != null)
                     {
                         await SetProcessingStopPageData(CurrentProcessingStop, stopId);
+                    }
+                    else
+                    {
+                        IsBusy = false;
+                        IsProcessingStopPageRefreshing = false;
+                        ShowAlert(TransportResource.Rx(Constant.Failed), TransportResource.Rx(Constant.Something_Went_Wrong), TransportResource.Rx(Constant.Ok));
                     }
                 }
             }
@@ -627,7 +639,7 @@ namespace TransApp.ViewModels.Common
                 // The status is requested online for the processing stop; its PodStatus decides
                 // between the POD and Done buttons.
                 var taskStatusResponse = await GetTaskStatusOfStop(App.UserPersonaData?.EntityCode, Config.CurrentLoadOrTripId, Config.CurrentLoadType, stopId);
-                IsPODButtonVisible = GenericHelper.AreEqual(taskStatusResponse.PodStatus, Constant.Pending);
+                IsPODButtonVisible = taskStatusResponse != null && GenericHelper.AreEqual(taskStatusResponse.PodStatus, Constant.Pending);
                 IsDoneButtonVisible = !IsPODButtonVisible;
             }
 
