@@ -53,21 +53,29 @@ namespace TransApp.ViewModels.Common
                 // flag is cleared inside the task, not after it.
                 Task.Run(async () =>
                   {
-                      List<CustomPin> pins = new List<CustomPin>();
-                      // Only the current stop is pinned, so the map shows a single red pin
-                      // labelled and addressed with the stop title.
-                      var pickUpLocation = new CustomPin
-                      {
-                          Label = currentStopLocation.title,
-                          Address = currentStopLocation.title,
-                          Position = new Position((double)currentStopLocation.Lat, (double)currentStopLocation.Lon),
-                          PinIconColor = Color.Red
-                      };
-                      pins.Add(pickUpLocation);
+                    try
+                    {
+                        List<CustomPin> pins = new List<CustomPin>();
+                        // Only the current stop is pinned, so the map shows a single red pin
+                        // labelled and addressed with the stop title.
+                        var pickUpLocation = new CustomPin
+                        {
+                            Label = currentStopLocation.title,
+                            Address = currentStopLocation.title,
+                            Position = new Position((double)currentStopLocation.Lat, (double)currentStopLocation.Lon),
+                            PinIconColor = Color.Red
+                        };
+                        pins.Add(pickUpLocation);
 
-                      var map = await CustomMaps.GetMap(pins);
-                      MapView = map;
-                      IsBusy = false;
+                        var map = await CustomMaps.GetMap(pins);
+                        MapView = map;
+                        IsBusy = false;
+                    }
+                    catch (System.Exception taskEx)
+                    {
+                        logWriter.WriteError(taskEx, true, nameof(ShowMapLocations));
+                        IsBusy = false;
+                    }
                   });
             }
             catch (System.Exception ex)
