@@ -114,9 +114,9 @@ namespace TransApp.ViewModels.Common
             if (data != null)
             {
                 IsBusy = true;
-                // The load runs off the UI thread; LoadID and TitleText are set from inside the
-                // task, and GetCharges runs even when no LoadID was passed.
-                System.Threading.Tasks.Task.Run(async () =>
+                // The load is queued on the UI thread; LoadID and TitleText are set from inside it,
+                // and GetCharges runs even when no LoadID was passed.
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                 {
                     if (data.ContainsKey("LoadID"))
                     {
