@@ -52,22 +52,27 @@ namespace TransApp.ViewModels.EmployeePersona
                 IsBusy = !IsBusy;
             }
 
-            CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
-            CurrentStop.DisplayStatus = stopStatus;
-            SetAddressFields();
-            // The more popup is built only on the first load, while Popup is still null.
-            if (Popup == null )
+            try
             {
-                LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
-            }            
-            await CheckStopSectionsVisibility();                   
-            ShipmentsCount = GetShipmentsCount(CurrentStop);
-            SetDockCommitmentSectionVisibility();           
-            InitAllProperties(CurrentStop);
-
-            if (IsBusy)
+                CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
+                CurrentStop.DisplayStatus = stopStatus;
+                SetAddressFields();
+                // The more popup is built only on the first load, while Popup is still null.
+                if (Popup == null )
+                {
+                    LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                }            
+                await CheckStopSectionsVisibility();                   
+                ShipmentsCount = GetShipmentsCount(CurrentStop);
+                SetDockCommitmentSectionVisibility();           
+                InitAllProperties(CurrentStop);
+            }
+            finally
             {
-                IsBusy = !IsBusy;
+                if (IsBusy)
+                {
+                    IsBusy = !IsBusy;
+                }
             }
         }
 
