@@ -118,6 +118,7 @@ namespace TransApp.ViewModels.EmployeePersona
             // Config is switched to this trip with type "Trip", replacing any load id set by a
             // load-level accept or decline.
             Config.CurrentLoadOrTrip.TripID = loadOrTripId;
+            Config.CurrentLoadOrTripId = loadOrTripId;
             Config.CurrentLoadType = "Trip";
             _loadOrTripId = loadOrTripId;
             _acceptedOrTenderedTrip = Config.CarrierTripDetailType;
