@@ -29,6 +29,7 @@ namespace TransApp.ViewModels
         private ShipmentDetailsViewModel _shipmentDetailsViewModel;
         private TripDetailsBaseViewModel _tripDetailViewModel;
         private OnDutyViewModel _onDutyViewModel;
+        private string _proofShipmentId;
         #endregion
 
         #region Public Properties
@@ -238,12 +239,18 @@ namespace TransApp.ViewModels
         }
 
         /// <summary>
-        /// Only the view model matching entityType is assigned; the others keep whatever they held
-        /// from an earlier call, and the delete and stop-detail methods test them in a fixed order
-        /// (stop, shipment, trip), so a stale reference can take precedence.
+        /// All entity references are cleared first and only the one matching entityType is
+        /// assigned, so the delete and stop-detail methods, which test them in a fixed order
+        /// (stop, shipment, trip), see only the current entity.
         /// </summary>
         protected override void GetCorrespondingViewModel(object PageViewModel, AttachmentEntityType entityType)
         {
+            DriverStopDetailViewModel = null;
+            DriverShipmentDetailsViewModel = null;
+            TripDetailViewModel = null;
+            OnDutyViewModel = null;
+            ShipmentModel = null;
+
             switch (entityType)
             {
                 case AttachmentEntityType.STOP:
@@ -471,11 +478,11 @@ namespace TransApp.ViewModels
                     };
 
                     LoadEntityAttachementsPageData(model, AttachmentEntityType.PROESSINGSTOP_SHIPMENT);
-                    // The attach-options panel is built only once per view model instance, so it
-                    // keeps the entity id it was first built with even when the page is reopened
-                    // for another shipment.
-                    if (ShipmentBottomAttachmentsView == null)
+                    // The attach-options panel is rebuilt when missing or when the page is
+                    // reopened for another shipment.
+                    if (ShipmentBottomAttachmentsView == null || _proofShipmentId != shipmentId)
                     {
+                        _proofShipmentId = shipmentId;
                         GetBottomAttachmentsPopup_ForShipment(true, shipmentId);
                     }
                     RefreshShipmentAttachmentsPage.Execute(null);
