@@ -377,11 +377,11 @@ namespace TransApp.ViewModels
                 // entity has neither, the previous OnDutyStop stays.
                 if (onDutyEntity.HasUpcomingStop)
                 {
-                    Config.OnDutyStop = Config.StopsList.FirstOrDefault(t => t.StopID == onDutyEntity.UpcomingStop?.StopID);
+                    Config.OnDutyStop = Config.StopsList?.FirstOrDefault(t => t.StopID == onDutyEntity.UpcomingStop?.StopID);
                 }
                 else if (onDutyEntity.HasCurrentStop)
                 {
-                    Config.OnDutyStop = Config.StopsList.FirstOrDefault(t => t.StopID == onDutyEntity.CurrentStop?.StopID);
+                    Config.OnDutyStop = Config.StopsList?.FirstOrDefault(t => t.StopID == onDutyEntity.CurrentStop?.StopID);
                 }
 
                 App.IsDriverOnDuty = IsDriverOnDuty = true;
