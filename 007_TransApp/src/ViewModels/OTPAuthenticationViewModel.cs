@@ -102,7 +102,7 @@ namespace TransApp.ViewModels
             {
                 string[] EmailArray = Email.Split('@');
                 OTPEmail = new string('*', EmailArray[0].Length);
-                OTPEmail = OTPEmail + "@" + EmailArray[1];
+                OTPEmail = OTPEmail + (EmailArray.Length > 1 ? "@" + EmailArray[1] : "");
             }
         }
 
