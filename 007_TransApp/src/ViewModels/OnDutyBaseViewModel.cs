@@ -51,9 +51,9 @@ namespace TransApp.ViewModels
                 }
                 RelatedDrivers _rltedDriversResponse = await _onDutyPageDataAccess.GetRelatedDrivers();
                 RelatedDrivers = _rltedDriversResponse?.data?.allDrivers;
-                // If the response carries no driver list, RelatedDrivers is null and the foreach
-                // throws.
-                foreach (var item in RelatedDrivers)
+                // If the response carries no driver list, RelatedDrivers is null and no photos
+                // are loaded.
+                foreach (var item in RelatedDrivers ?? new List<AllDrivers>())
                 {
                     if (item != null)
                     {
