@@ -80,16 +80,22 @@ namespace TransApp.ViewModels
         {
             var driverInfo = await _onDutyPageDataAccess.GetOnDutyEntityDetails(passiveDriver);
             // The swap is sent only when the incoming driver has an on-duty load and no current
-            // stop. Otherwise the method returns silently and IsBusy stays as it was.
+            // stop. Otherwise the busy state is cleared and an error alert is shown.
             if (driverInfo != null && driverInfo.HasOnDutyLoad && !driverInfo.HasCurrentStop)
             {
                 RelatedDriverApiResponse response = await _onDutyPageDataAccess.SwapDrivers(activeDriver, passiveDriver, currentLocation);
                 // The driver list is refreshed only when the server message equals the configured
-                // success text. The success alert still shows either way.
+                // success text. Otherwise an error alert is shown instead of the success alert.
                 if (response != null && response.message == Config.DriverSwapSuccess)
                 {
                     await GetRelatedDrivers();
                     IsDriverStatusChanged = true;
+                }
+                else
+                {
+                    IsBusy = false;
+                    ShowAlert(TransportResource.Rx("Message"), TransportResource.Rx("Something_Went_Wrong"), TransportResource.Rx("Ok"));
+                    return;
                 }
                 IsBusy = false;
                 var continueToOnDuty = await App.displayService.ShowOkAlert(TransportResource.Rx("Success"), TransportResource.Rx("SwapSuccess_Message"), null, TransportResource.Rx("Ok"));
@@ -98,6 +104,11 @@ namespace TransApp.ViewModels
                 {
                     await RemoveAllPages_And_NavigateToOnDutyPage();
                 }
+            }
+            else
+            {
+                IsBusy = false;
+                ShowAlert(TransportResource.Rx("Message"), TransportResource.Rx("Something_Went_Wrong"), TransportResource.Rx("Ok"));
             }
         }
 
