@@ -63,25 +63,33 @@ namespace TransApp.ViewModels
         private void GetPageDataAsync()
         {
             // Runs on a background task and is not awaited, so callers return before the data
-            // arrives and any exception inside the task is not observed by them.
+            // arrives; an exception inside the task is logged there and clears the busy flag.
             Task.Run(async () =>
             {
-                var loadOrTrip = await GetLoadOrTripDetailsById();
-                if (loadOrTrip != null)
+                try
                 {
-                    // Data is only applied when the result carries a load or trip ID; otherwise
-                    // the previous stops stay on screen.
-                    if (!string.IsNullOrEmpty(loadOrTrip.LoadID) || !string.IsNullOrEmpty(loadOrTrip.TripID))
+                    var loadOrTrip = await GetLoadOrTripDetailsById();
+                    if (loadOrTrip != null)
                     {
-                        IsBusy = true;
-                        GetPageData(loadOrTrip);
-                        Disable_DockIcons_InSkipDelivery(LoadOrTripDetails?.Stops);
-                        // Stops are stored in Config as well because stop taps look them up there
-                        // rather than in this view model.
-                        Config.StopsList = StopsList = LoadOrTripDetails.Stops;
-                        await GetStopLocationCoOrdiantes();
-                        IsBusy = false;
+                        // Data is only applied when the result carries a load or trip ID; otherwise
+                        // the previous stops stay on screen.
+                        if (!string.IsNullOrEmpty(loadOrTrip.LoadID) || !string.IsNullOrEmpty(loadOrTrip.TripID))
+                        {
+                            IsBusy = true;
+                            GetPageData(loadOrTrip);
+                            Disable_DockIcons_InSkipDelivery(LoadOrTripDetails?.Stops);
+                            // Stops are stored in Config as well because stop taps look them up there
+                            // rather than in this view model.
+                            Config.StopsList = StopsList = LoadOrTripDetails.Stops;
+                            await GetStopLocationCoOrdiantes();
+                            IsBusy = false;
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    IsBusy = false;
+                    _logWriter?.LogException(ex, null);
                 }
             });
         }
