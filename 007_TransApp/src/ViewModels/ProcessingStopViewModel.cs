@@ -571,6 +571,8 @@ namespace TransApp.ViewModels
                 else if (_serverParam?.POD_STATUS_TRIGGER == Config.POD_STOP_LEVEL)
                 {
                     await App.navigationService.PushAsync(IocHelper.Resolve<PodExceptionCodesPage>());
+                    IsBusy = false;
+                    return;
                 }
                 // A "PickDrop" stop still has a pickup half after the drop. The rest of this
                 // branch decides whether to stay on this page for it.
