@@ -182,12 +182,9 @@ namespace TransApp.ViewModels
                 EntityType = (AttachmentEntityType)data["EntityType"];
                 StopId = data["StopId"]?.ToString();
                 Model = data["ProcessingStopModel"] as ProcessingStopModel;
-                // The sheet is built once, so later navigations keep the first entity type and id
-                // for attachments.
-                if (BottomAttachmentsView == null)
-                {
-                    GetBottomAttachmentsPopup(EntityType, EntityId);
-                }
+                // The sheet is rebuilt on each navigation, so attachments use the current entity
+                // type and id.
+                GetBottomAttachmentsPopup(EntityType, EntityId);
             }
         }
         /// <summary>
