@@ -29,7 +29,7 @@ namespace TransApp.ViewModels
 
             // An existing selection is kept; otherwise the first code is shown filled and
             // selected.
-            if (SelectedException == null && PodExceptionCodes[0] != null)
+            if (SelectedException == null && PodExceptionCodes.Count > 0 && PodExceptionCodes[0] != null)
             {
                 PodExceptionCodes[0].BackgroundColor = Helper.GenericHelper.GetHexString((Color)Application.Current.Resources["SkyBlueGradientColor"]);
                 PodExceptionCodes[0].IconPath = Helper.ImageConstants.Radio_Filled;
