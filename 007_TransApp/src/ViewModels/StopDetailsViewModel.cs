@@ -202,7 +202,7 @@ namespace TransApp.ViewModels
                     IsBusy = true;
                 }
                 Stop stop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
-                // IsBusy is cleared only on the online path; the offline path never sets it.
+                // IsBusy is cleared once the fetch returns; the offline path clears it after its lookup.
                 IsBusy = false;
                 CurrentStop = stop;
             }
@@ -211,23 +211,21 @@ namespace TransApp.ViewModels
                 if (App.OnDutyAssignmentDetails.StopDetails?.Count > 0)
                 {
                     Stop stop = App.OnDutyAssignmentDetails.StopDetails.FirstOrDefault(x => x.StopID == stopId);
-                    CurrentStop = stop;
+                    CurrentStop = stop ?? CurrentStop;
                 }
             }
+            IsBusy = false;
 
             SetAddressFields();
             // CurrentStop must be non-null here. Offline, a stop ID missing from the on-duty stop
-            // list leaves it null through FirstOrDefault.
+            // list keeps the stop already shown.
             CurrentStop.DisplayStatus = stopStatus;
             ShipmentsCount = GetShipmentsCount(CurrentStop);
             SetDockCommitmentSectionVisibility();
             InitAllProperties(CurrentStop);
-            // The bottom menu is built only on the first load for this instance. Later refreshes
-            // keep the items chosen from the stop status at that time.
-            if (Popup is null)
-            {
-                LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
-            }
+            // The bottom menu is rebuilt on every load so its items follow the status of the
+            // stop shown.
+            LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
         }
 
         private void InitAllProperties(Stop CurrentStop)
@@ -333,6 +331,7 @@ namespace TransApp.ViewModels
                 var stop = StopsList.ElementAt(CurrentStopIndex - 1);
                 Config.CurrentStop = stop;
                 CurrentStop = stop;
+                GetBottomAttachmentsPopup();
                 RefreshStopDetailPage.Execute(CurrentStop.StopID);
                 // The index has not been decremented yet, so it already equals the new stop's
                 // 1-based position. Example: from index 3 the label reads "3 / N" and the index
@@ -354,6 +353,7 @@ namespace TransApp.ViewModels
                 var stop = StopsList.ElementAt(CurrentStopIndex);
                 Config.CurrentStop = stop;
                 CurrentStop = stop;
+                GetBottomAttachmentsPopup();
                 RefreshStopDetailPage.Execute(CurrentStop.StopID);
                 // The label is 1-based, while CurrentStopIndex is 0-based.
                 StopsCount = string.Format("{0} / {1} {2}", CurrentStopIndex + 1, StopsList?.Count, TransportResource.Rx("Stops"));
@@ -406,8 +406,8 @@ namespace TransApp.ViewModels
                 // opacity.
                 PreviousIconOpacity = (CurrentStopIndex + 1) <= 1 ? DisabledOpacity : EnabledOpacity;
                 NextIconOpacity = (CurrentStopIndex + 1) >= StopsList.Count ? DisabledOpacity : EnabledOpacity;
-                // The attachment options view is built once and keeps the stop ID of the first
-                // stop shown.
+                // The attachment options view is built here once and rebuilt whenever the shown
+                // stop changes.
                 if (BottomAttachmentsView is null)
                 {
                     GetBottomAttachmentsPopup();
