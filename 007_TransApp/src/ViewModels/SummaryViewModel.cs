@@ -126,8 +126,16 @@ namespace TransApp.ViewModels
                 // visibility flags that SetTaskStatus sets.
                 Task.Run(async () =>
                 {
-                    await SetTaskStatus();
-                    SetSeperatorVisibility();
+                    try
+                    {
+                        await SetTaskStatus();
+                        SetSeperatorVisibility();
+                    }
+                    catch (Exception ex)
+                    {
+                        IsBusy = false;
+                        _logWriter?.LogException(ex);
+                    }
                 });
                 IsBusy = false;
             }
@@ -230,11 +238,17 @@ namespace TransApp.ViewModels
                     var attachment = offlineAttachments.FirstOrDefault(x => x.EntityCode == _currentStop.StopID);
                     if (attachment?.Category == AttachmentCategory.POD_IMG || attachment?.Category == AttachmentCategory.POD_FILE)
                     {
-                        TaskStatusModel.Proofprocessing = "complete";
+                        if (TaskStatusModel != null)
+                        {
+                            TaskStatusModel.Proofprocessing = "complete";
+                        }
 
-                        var onDutyTaskStatus = await App.DbService?.GetAsync<TaskStatusTable>(int.Parse(Config.OnDutyStop?.StopID));
-                        onDutyTaskStatus.ProofProcessing = "complete";
-                        await App.DbService?.UpdateAsync<TaskStatusTable>(onDutyTaskStatus);
+                        var stopTaskStatus = await App.DbService?.GetAsync<TaskStatusTable>(int.Parse(_currentStop.StopID));
+                        if (stopTaskStatus != null)
+                        {
+                            stopTaskStatus.ProofProcessing = "complete";
+                            await App.DbService?.UpdateAsync<TaskStatusTable>(stopTaskStatus);
+                        }
                     }
                 }
             }
@@ -270,7 +284,7 @@ namespace TransApp.ViewModels
             // The Checkout button stays only while check-out is still "PENDING". This must be set
             // before SetVisibilityToCheckOutButton, which shows Confirm exactly when Checkout is
             // hidden.
-            IsCheckoutButtonVisible = _serverParam.STOP_CONFIRMATION_WORKFLOW != "QUICK_CONFIRM" && GenericHelper.AreEqual(TaskStatusModel.Checkout, "PENDING");
+            IsCheckoutButtonVisible = _serverParam.STOP_CONFIRMATION_WORKFLOW != "QUICK_CONFIRM" && GenericHelper.AreEqual(TaskStatusModel?.Checkout, "PENDING");
 
             // For partially completed driver we have to show only Done button.
             if (App.IsPartiallyCompletedWorkFlow)
