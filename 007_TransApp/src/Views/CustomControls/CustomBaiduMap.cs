@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -101,8 +102,8 @@ namespace TransApp.Views.CustomControls
                 {
                     Points = new ObservableCollection<Coordinate>()
                     {
-                        new Coordinate(double.Parse(coords[0].Split(',')[1]), double.Parse(coords[0].Split(',')[0])),
-                        new Coordinate(double.Parse(coords[1].Split(',')[1]), double.Parse(coords[1].Split(',')[0]))
+                        new Coordinate(double.Parse(coords[0].Split(',')[1], CultureInfo.InvariantCulture), double.Parse(coords[0].Split(',')[0], CultureInfo.InvariantCulture)),
+                        new Coordinate(double.Parse(coords[1].Split(',')[1], CultureInfo.InvariantCulture), double.Parse(coords[1].Split(',')[0], CultureInfo.InvariantCulture))
                     },
                     Width = 10,
                     Color = Xamarin.Forms.Color.Purple
@@ -112,7 +113,7 @@ namespace TransApp.Views.CustomControls
                 Polylines.Add(polyline);
                 for (int i = 2; i < coords.Count; i++)
                 {
-                    polyline.Points.Add(new Coordinate(double.Parse(coords[i].Split(',')[1]), double.Parse(coords[i].Split(',')[0])));
+                    polyline.Points.Add(new Coordinate(double.Parse(coords[i].Split(',')[1], CultureInfo.InvariantCulture), double.Parse(coords[i].Split(',')[0], CultureInfo.InvariantCulture)));
                 }
             }
             catch (Exception ex)
@@ -132,13 +133,13 @@ namespace TransApp.Views.CustomControls
             var waypoints = mapPins;
             StringBuilder urlBuilder = new StringBuilder();
             urlBuilder.Append("https://api.map.baidu.com/direction/v2/driving?origin=");
-            urlBuilder.Append(firstPin.Position.Latitude);
+            urlBuilder.Append(firstPin.Position.Latitude.ToString(CultureInfo.InvariantCulture));
             urlBuilder.Append(",");
-            urlBuilder.Append(firstPin.Position.Longitude);
+            urlBuilder.Append(firstPin.Position.Longitude.ToString(CultureInfo.InvariantCulture));
             urlBuilder.Append("&destination=");
-            urlBuilder.Append(lastPin.Position.Latitude);
+            urlBuilder.Append(lastPin.Position.Latitude.ToString(CultureInfo.InvariantCulture));
             urlBuilder.Append(",");
-            urlBuilder.Append(lastPin.Position.Longitude);
+            urlBuilder.Append(lastPin.Position.Longitude.ToString(CultureInfo.InvariantCulture));
             urlBuilder.Append("&Alternatives=0&Coord_type=bd09II&Ret_coordtype=bd09II&ak=");
             urlBuilder.Append(Config.BaiduMapDirectionKey);
             urlBuilder.Append("&waypoints=");
@@ -146,9 +147,9 @@ namespace TransApp.Views.CustomControls
             {
                 foreach (var item in waypoints)
                 {
-                    urlBuilder.Append(item.Position.Latitude);
+                    urlBuilder.Append(item.Position.Latitude.ToString(CultureInfo.InvariantCulture));
                     urlBuilder.Append(",");
-                    urlBuilder.Append(item.Position.Longitude);
+                    urlBuilder.Append(item.Position.Longitude.ToString(CultureInfo.InvariantCulture));
                     // Every waypoint, including the last, ends with "|".
                     urlBuilder.Append("|");
                 }
