@@ -517,7 +517,7 @@ namespace TransApp.Views.EmployeePersona
             Preferences.Set("BoxHeaderKey", ReferenceCodeValue);
             if (!IsFromHISTORYDetail)
             {
-                BuildViewBoxes(BoxDetailResponse[0], 0);
+                BuildViewBoxes(BoxDetailResponse[0], ShipmentCounter);
             }
             else
             {
