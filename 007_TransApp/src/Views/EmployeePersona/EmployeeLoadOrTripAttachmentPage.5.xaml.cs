@@ -287,29 +287,37 @@ namespace TransApp.Views.EmployeePersona
             }
             catch (UnauthorizedAccessException unauthorizedException)
             {
-                // The token has not expired yet, so the call is retried once without logging in
-                // again.
-                if (DateTime.UtcNow < _viewModel.AccessTokenExpireOn)
+                try
                 {
-                    await _viewModel.FetchAttachmentDocument();
-                }
-                else if (await LoginService.CheckInternetConnectivity())
-                {
-                    // This starts as true, so logins other than public cloud go straight to a
-                    // refetch. Only a public-cloud login tries to log in again first.
-                    var isSuccessfulLogin = true;
-                    if (LoginService.CheckIfPublicCloudLogin())
-                        isSuccessfulLogin = await LoginService.SetForLoginPublicCloud();
-
-                    // A refetch happens only after a successful login. A failed login takes the
-                    // user back to the previous page.
-                    if (isSuccessfulLogin)
+                    // The token has not expired yet, so the call is retried once without logging in
+                    // again.
+                    if (DateTime.UtcNow < _viewModel.AccessTokenExpireOn)
+                    {
                         await _viewModel.FetchAttachmentDocument();
+                    }
+                    else if (await LoginService.CheckInternetConnectivity())
+                    {
+                        // This starts as true, so logins other than public cloud go straight to a
+                        // refetch. Only a public-cloud login tries to log in again first.
+                        var isSuccessfulLogin = true;
+                        if (LoginService.CheckIfPublicCloudLogin())
+                            isSuccessfulLogin = await LoginService.SetForLoginPublicCloud();
+
+                        // A refetch happens only after a successful login. A failed login takes the
+                        // user back to the previous page.
+                        if (isSuccessfulLogin)
+                            await _viewModel.FetchAttachmentDocument();
+                        else
+                            await _viewModel.navigationService.GoBack();
+                    }
                     else
-                        await _viewModel.navigationService.GoBack();
+                        new OnBoardingService().LogOff(_viewModel.PageName, unauthorizedException);
                 }
-                else
-                    new OnBoardingService().LogOff(_viewModel.PageName, unauthorizedException);
+                catch (Exception)
+                {
+                    // A failure during the retry takes the user back to the previous page.
+                    await _viewModel.navigationService.GoBack();
+                }
             }
             catch (Exception ex)
             {
