@@ -48,7 +48,7 @@ namespace TransApp.Views.EmployeePersona
                 selectedFrame.BorderColor = Color.FromHex("#00A9E0");
                 selectedFrame.HasShadow = true;
 
-                if (this.previousSelectedFrame != null)
+                if (this.previousSelectedFrame != null && this.previousSelectedFrame != selectedFrame)
                 {
                     // A black border at 10% opacity with no shadow marks a slot as not selected.
                     this.previousSelectedFrame.BorderColor = Color.FromRgba(0, 0, 0, 0.10f);
