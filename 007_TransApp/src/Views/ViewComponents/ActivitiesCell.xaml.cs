@@ -99,7 +99,7 @@ namespace TransApp.Views.ViewComponents
             if (bindable is ActivitiesCell cell && newValue != null)
             {
                 string activityTime = (string)newValue;
-                if (cell.EndDate == null)
+                if (string.IsNullOrEmpty(cell.EndDate))
                 {
                     // ParseExact throws FormatException when the text does not match
                     // Config.DateTimeApiFormat. With DateTimeStyles.None the result has Kind
