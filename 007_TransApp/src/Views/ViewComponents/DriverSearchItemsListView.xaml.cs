@@ -279,15 +279,15 @@ namespace TransApp.Views.ViewComponents
             try
             {
                 string headerText = string.Empty;
-                // This matches the literal words "Trip" and "Load", not their localized forms. A
-                // null entity throws here and ends in the catch block.
-                if (loadOrTripId.Contains("Trip"))
+                // This matches the localized words for "Trip" and "Load". A null entity throws here
+                // and ends in the catch block.
+                if (loadOrTripId.Contains(TransportResource.Rx("Trip")))
                 {
                     headerText = TransportResource.Rx("TripDetail_CompletedTrip_PageTitle");
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip.TripID;
                     Config.CurrentLoadType = "Trip";
                 }
-                else if (loadOrTripId.Contains("Load"))
+                else if (loadOrTripId.Contains(TransportResource.Rx("Load")))
                 {
                     headerText = TransportResource.Rx("TripDetail_CompletedLoad_PageTitle");
                     Config.CurrentLoadOrTripId = selectedLoadOrTrip.LoadID;
