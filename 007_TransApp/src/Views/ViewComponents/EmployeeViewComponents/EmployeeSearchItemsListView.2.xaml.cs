@@ -8,8 +8,17 @@ namespace TransApp.Views.ViewComponents.EmployeeViewComponents
 {
     public partial class EmployeeSearchItemsListView : ContentView
     {
-        public ICommand LoadItemsCommand { get; set; }
-        public ICommand DetailsCommand {get; set; }
+        public ICommand LoadItemsCommand
+        {
+            get => (ICommand)GetValue(LoadItemsCommandProperty);
+            set => SetValue(LoadItemsCommandProperty, value);
+        }
+
+        public ICommand DetailsCommand
+        {
+            get => (ICommand)GetValue(DetailsCommandProperty);
+            set => SetValue(DetailsCommandProperty, value);
+        }
 
         public IEnumerable ItemsSource
         {
