@@ -118,7 +118,9 @@ namespace TransApp.Droid
             // missing camera or storage permission is not asked for again here.
             if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Android.Content.PM.Permission.Granted)
             {
-                ActivityCompat.RequestPermissions(this, new String[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessBackgroundLocation, Android.Manifest.Permission.Camera, Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage }, 0);
+                ActivityCompat.RequestPermissions(this, Build.VERSION.SdkInt >= BuildVersionCodes.R
+                    ? new String[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.Camera, Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage }
+                    : new String[] { Android.Manifest.Permission.AccessFineLocation, Android.Manifest.Permission.AccessBackgroundLocation, Android.Manifest.Permission.Camera, Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage }, 0);
             }
         }
 
@@ -132,7 +134,15 @@ namespace TransApp.Droid
             }
             else
             {
-                RequestPermissions(new[]
+                RequestPermissions(Build.VERSION.SdkInt >= BuildVersionCodes.R
+                ? new[]
+                {
+                Android.Manifest.Permission.ReadExternalStorage,
+                Android.Manifest.Permission.WriteExternalStorage,
+                Android.Manifest.Permission.Camera,
+                Android.Manifest.Permission.AccessFineLocation
+            }
+                : new[]
                 {
                 Android.Manifest.Permission.ReadExternalStorage,
                 Android.Manifest.Permission.WriteExternalStorage,
