@@ -58,24 +58,30 @@ namespace TransApp.ViewModels.CarrierPersona
             var stopStatus = CurrentStop.DisplayStatus;
             if (!IsBusy)
                 IsBusy = !IsBusy;
-            CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
-            CurrentStop.DisplayStatus = stopStatus;
-            SetAddressFields();
-
-            // The popup is built only once, when PopupView has not yet been set.
-            if (PopupView == null)
+            try
             {
-                //Set Only when needed. 
-                LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
-                LoadMorePopupEvent -= LoadMorePopup;
-            }
+                CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
+                CurrentStop.DisplayStatus = stopStatus;
+                SetAddressFields();
 
-            await CheckStopSectionsVisibility();
-            ShipmentsCount = GetShipmentsCount(CurrentStop);
-            SetDockCommitmentSectionVisibility();
-            InitAllProperties(CurrentStop);
-            // Busy is cleared only if still set, matching the guarded set at the start.
-            if (IsBusy) IsBusy = !IsBusy;
+                // The popup is built only once, when PopupView has not yet been set.
+                if (PopupView == null)
+                {
+                    //Set Only when needed. 
+                    LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                    LoadMorePopupEvent -= LoadMorePopup;
+                }
+
+                await CheckStopSectionsVisibility();
+                ShipmentsCount = GetShipmentsCount(CurrentStop);
+                SetDockCommitmentSectionVisibility();
+                InitAllProperties(CurrentStop);
+            }
+            finally
+            {
+                // Busy is cleared only if still set, matching the guarded set at the start.
+                if (IsBusy) IsBusy = !IsBusy;
+            }
         }
 
         public override void NavigatedTo(object parameter = null)
