@@ -14,15 +14,15 @@ namespace TransApp.ViewModels.EmployeePersona
     public class EmployeeStopDetailsViewModel : CarrierAndEmployeeStopDetailsBaseViewModel
     {
         /// <summary>
-        /// Static event: every instance subscribes, and each raise reaches every subscribed
-        /// instance.
+        /// Static event: every instance subscribes, and removes its handler once its popup has
+        /// been built.
         /// </summary>
         public static event EventHandler<string> LoadMorePopupEvent;
         public EmployeeStopDetailsViewModel(IStopDetailsDataAccess stopDetailsDataAccess, IOnDutyDataAccess onDutyDataAccess) : base(stopDetailsDataAccess, onDutyDataAccess)
         {
             InitializeStopDetailsPageCommands();           
             IsBusy = false;
-            // Instances subscribe in the constructor and are never unsubscribed here.
+            // Instances subscribe in the constructor and unsubscribe after the first load.
             LoadMorePopupEvent += LoadMorePopup;
         }
 
@@ -61,6 +61,7 @@ namespace TransApp.ViewModels.EmployeePersona
                 if (Popup == null )
                 {
                     LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                    LoadMorePopupEvent -= LoadMorePopup;
                 }            
                 await CheckStopSectionsVisibility();                   
                 ShipmentsCount = GetShipmentsCount(CurrentStop);
