@@ -99,6 +99,7 @@ namespace TransApp.ViewModels.CarrierPersona
             // Config is shared state that other pages read, so it is set before the awaited fetch
             // and before any page can be opened from here.
             Config.CurrentLoadOrTrip.TripID = loadOrTripId;
+            Config.CurrentLoadOrTripId = loadOrTripId;
             Config.CurrentLoadType = "Trip";
             _loadOrTripId = loadOrTripId;
             // The tendered or accepted choice comes from Config, not from a parameter; any value
