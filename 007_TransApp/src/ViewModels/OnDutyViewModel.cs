@@ -395,8 +395,8 @@ namespace TransApp.ViewModels
                 {
                     driverCode = App.UserPersonaData?.EntityCode,
                     eventCode = "CURL",
-                    latitude = deviceLocation?.Latitude.ToString(),
-                    longitude = deviceLocation?.Longitude.ToString(),
+                    latitude = deviceLocation?.Latitude.ToString(CultureInfo.InvariantCulture),
+                    longitude = deviceLocation?.Longitude.ToString(CultureInfo.InvariantCulture),
                     entityID = Config.OnDutyLoadOrTripId,
                     entityType = Config.CurrentLoadType,
                     userId = App.UserPersonaData?.EntityCode,

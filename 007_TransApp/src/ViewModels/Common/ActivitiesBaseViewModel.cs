@@ -110,8 +110,8 @@ namespace TransApp.ViewModels.Common
                 Location = await _geoLocationService?.GetCurrentLocation();
                 // The "F" format keeps two decimals, so these strings are rounded and shown text
                 // only; place name lookup uses the full Location values instead.
-                Latitude = Location?.Latitude.ToString("F");
-                Longitude = Location?.Longitude.ToString("F");
+                Latitude = Location?.Latitude.ToString("F", System.Globalization.CultureInfo.InvariantCulture);
+                Longitude = Location?.Longitude.ToString("F", System.Globalization.CultureInfo.InvariantCulture);
                 // Place names are looked up only once a position was found.
                 if(Location!=null)
                     GetPlacemarksByLocation();
