@@ -18,6 +18,7 @@ namespace LorleVo.CustomRenderer {
     {
         public static void Initialize() { Console.WriteLine("Initializing Custom Renderer"); }
         private Context _context;
+        private Android.Text.InputTypes savedInputType;
 
         public CustomEntryRenderer(Context context) : base(context)
         {
@@ -33,6 +34,8 @@ namespace LorleVo.CustomRenderer {
                 Control.Background = new ColorDrawable(Android.Graphics.Color.Transparent);
 
                 Control.SetPadding(0, 0, 0, 0);
+                if (Control.InputType != Android.Text.InputTypes.Null)
+                    savedInputType = Control.InputType;
             }
 
             if (Element != null)
@@ -114,6 +117,11 @@ namespace LorleVo.CustomRenderer {
                         imm.HideSoftInputFromWindow(Control.WindowToken, 0);
                     }
                     );
+                }
+                else if (Control.InputType == Android.Text.InputTypes.Null)
+                {
+                    Control.InputType = savedInputType;
+                    Control.ShowSoftInputOnFocus = true;
                 }
             }
             catch (Exception e1)
