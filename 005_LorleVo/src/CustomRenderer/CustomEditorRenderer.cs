@@ -60,6 +60,8 @@ namespace LorleVo.CustomRenderer {
                     Control.InputType = Android.Text.InputTypes.Null;
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (Control == null)
+                            return;
                         InputMethodManager imm = (InputMethodManager)Platform.CurrentActivity.GetSystemService(Context.InputMethodService);
                         imm.HideSoftInputFromWindow(Control.WindowToken, 0);
                     }
