@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -27,14 +26,6 @@ namespace TransApp.Tests
             return app;
         }
 
-        private string Photo()
-        {
-            Directory.CreateDirectory(_device);
-            var file = Path.Combine(_device, "proof.jpg");
-            File.WriteAllBytes(file, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
-            return file;
-        }
-
         [Fact]
         public void K6_StopDetailsStepThroughTheStopsAndShowTheContact()
         {
@@ -45,6 +36,10 @@ namespace TransApp.Tests
                 Assert.Contains("[AID_StopDetail_StopName] label: Corner Stores Peoria", screen);
                 Assert.Contains("[AID_StopDetail_StopType] label: Drop", screen);
                 Assert.Contains("[AID_StopDetail_Shipments] label: 1", screen);
+                // A photo attached from here goes to the stop shown.
+                Steps(app, "tap AID_StopDetail_Attach", "photo " + Photo());
+                Assert.Contains("[AID_Attachments_EntityCode] label: 20012", app.Do("tap AID_Attach_Camera"));
+                app.Do("back");
                 screen = app.Do("tap AID_StopDetail_Previous");
                 Assert.Contains("[AID_StopDetail_StopName] label: Cold Springs Bottling", screen);
                 Assert.Contains("[AID_StopDetail_Shipments] label: 2", screen);

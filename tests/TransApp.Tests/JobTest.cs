@@ -27,6 +27,15 @@ namespace TransApp.Tests
             return app;
         }
 
+        /// <summary>A photo file for the host's camera, in the device folder.</summary>
+        protected string Photo()
+        {
+            Directory.CreateDirectory(_device);
+            var file = Path.Combine(_device, "proof.jpg");
+            File.WriteAllBytes(file, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            return file;
+        }
+
         /// <summary>What the server answers driver1 at the path, asked with a sign-in of its own.</summary>
         protected string ServersAnswer(string path)
         {

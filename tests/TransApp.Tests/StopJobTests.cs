@@ -172,6 +172,11 @@ namespace TransApp.Tests
                 // The stop has the seeded dock commitment DC-1.
                 Assert.Contains("[AID_StopDetail_Location] label: Indianapolis, IN, US", screen);
                 Assert.Contains("[AID_StopDetail_Dock] label: IND-D1", screen);
+                // The More menu and the attach options follow the stop shown.
+                Assert.Contains("[Skip delivery] label: Skip delivery", app.Do("tap AID_Nav_More"));
+                Steps(app, "tap AID_Popup_Close", "tap AID_StopDetail_Attach", "photo " + Photo());
+                Assert.Contains("[AID_Attachments_EntityCode] label: 10032", app.Do("tap AID_Attach_Camera"));
+                app.Do("back");
                 // The stop's shipments list opens a shipment.
                 screen = app.Do("tap AID_StopDetail_Shipments");
                 Assert.Contains("[AID_ShipmentDetail_ShipmentNumber] label: 5005", app.Do("tap " + IdOf(screen, "label: 5005")));
