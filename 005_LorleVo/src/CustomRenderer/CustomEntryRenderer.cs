@@ -18,6 +18,7 @@ namespace LorleVo.CustomRenderer {
     {
         public static void Initialize() { Console.WriteLine("Initializing Custom Renderer"); }
         private Context _context;
+        private Android.Text.InputTypes savedInputType;
 
         public CustomEntryRenderer(Context context) : base(context)
         {
@@ -33,6 +34,8 @@ namespace LorleVo.CustomRenderer {
                 Control.Background = new ColorDrawable(Android.Graphics.Color.Transparent);
 
                 Control.SetPadding(0, 0, 0, 0);
+                if (Control.InputType != Android.Text.InputTypes.Null)
+                    savedInputType = Control.InputType;
             }
 
             if (Element != null)
@@ -108,10 +111,17 @@ namespace LorleVo.CustomRenderer {
                     Control.InputType = Android.Text.InputTypes.Null;
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (Control == null)
+                            return;
                         InputMethodManager imm = (InputMethodManager)Platform.CurrentActivity.GetSystemService(Context.InputMethodService);
                         imm.HideSoftInputFromWindow(Control.WindowToken, 0);
                     }
                     );
+                }
+                else if (Control.InputType == Android.Text.InputTypes.Null)
+                {
+                    Control.InputType = savedInputType;
+                    Control.ShowSoftInputOnFocus = true;
                 }
             }
             catch (Exception e1)

@@ -19,8 +19,8 @@ namespace TransApp.ViewModels.CarrierPersona
     public class CarrierStopDetailsViewModel : CarrierAndEmployeeStopDetailsBaseViewModel
     {
         /// <summary>
-        /// Static event: every constructed instance subscribes, and the handlers are never removed
-        /// here, so each raise reaches all subscribed instances.
+        /// Static event: every constructed instance subscribes, and removes its handler once its
+        /// popup has been built.
         /// </summary>
         public static event EventHandler<string> LoadMorePopupEvent;
 
@@ -58,23 +58,30 @@ namespace TransApp.ViewModels.CarrierPersona
             var stopStatus = CurrentStop.DisplayStatus;
             if (!IsBusy)
                 IsBusy = !IsBusy;
-            CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
-            CurrentStop.DisplayStatus = stopStatus;
-            SetAddressFields();
-
-            // The popup is built only once, when PopupView has not yet been set.
-            if (PopupView == null)
+            try
             {
-                //Set Only when needed. 
-                LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
-            }
+                CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
+                CurrentStop.DisplayStatus = stopStatus;
+                SetAddressFields();
 
-            await CheckStopSectionsVisibility();
-            ShipmentsCount = GetShipmentsCount(CurrentStop);
-            SetDockCommitmentSectionVisibility();
-            InitAllProperties(CurrentStop);
-            // Busy is cleared only if still set, matching the guarded set at the start.
-            if (IsBusy) IsBusy = !IsBusy;
+                // The popup is built only once, when PopupView has not yet been set.
+                if (PopupView == null)
+                {
+                    //Set Only when needed. 
+                    LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                    LoadMorePopupEvent -= LoadMorePopup;
+                }
+
+                await CheckStopSectionsVisibility();
+                ShipmentsCount = GetShipmentsCount(CurrentStop);
+                SetDockCommitmentSectionVisibility();
+                InitAllProperties(CurrentStop);
+            }
+            finally
+            {
+                // Busy is cleared only if still set, matching the guarded set at the start.
+                if (IsBusy) IsBusy = !IsBusy;
+            }
         }
 
         public override void NavigatedTo(object parameter = null)

@@ -14,15 +14,15 @@ namespace TransApp.ViewModels.EmployeePersona
     public class EmployeeStopDetailsViewModel : CarrierAndEmployeeStopDetailsBaseViewModel
     {
         /// <summary>
-        /// Static event: every instance subscribes, and each raise reaches every subscribed
-        /// instance.
+        /// Static event: every instance subscribes, and removes its handler once its popup has
+        /// been built.
         /// </summary>
         public static event EventHandler<string> LoadMorePopupEvent;
         public EmployeeStopDetailsViewModel(IStopDetailsDataAccess stopDetailsDataAccess, IOnDutyDataAccess onDutyDataAccess) : base(stopDetailsDataAccess, onDutyDataAccess)
         {
             InitializeStopDetailsPageCommands();           
             IsBusy = false;
-            // Instances subscribe in the constructor and are never unsubscribed here.
+            // Instances subscribe in the constructor and unsubscribe after the first load.
             LoadMorePopupEvent += LoadMorePopup;
         }
 
@@ -52,22 +52,28 @@ namespace TransApp.ViewModels.EmployeePersona
                 IsBusy = !IsBusy;
             }
 
-            CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
-            CurrentStop.DisplayStatus = stopStatus;
-            SetAddressFields();
-            // The more popup is built only on the first load, while Popup is still null.
-            if (Popup == null )
+            try
             {
-                LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
-            }            
-            await CheckStopSectionsVisibility();                   
-            ShipmentsCount = GetShipmentsCount(CurrentStop);
-            SetDockCommitmentSectionVisibility();           
-            InitAllProperties(CurrentStop);
-
-            if (IsBusy)
+                CurrentStop = await _stopDetailsDataAccess.GetStopDetailsByStopId(stopId);
+                CurrentStop.DisplayStatus = stopStatus;
+                SetAddressFields();
+                // The more popup is built only on the first load, while Popup is still null.
+                if (Popup == null )
+                {
+                    LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+                    LoadMorePopupEvent -= LoadMorePopup;
+                }            
+                await CheckStopSectionsVisibility();                   
+                ShipmentsCount = GetShipmentsCount(CurrentStop);
+                SetDockCommitmentSectionVisibility();           
+                InitAllProperties(CurrentStop);
+            }
+            finally
             {
-                IsBusy = !IsBusy;
+                if (IsBusy)
+                {
+                    IsBusy = !IsBusy;
+                }
             }
         }
 
