@@ -236,7 +236,7 @@ namespace TransApp.ViewModels.Common
                 {
                     Label = TransportResource.Rx("RouteMap_Origin"),
                     Address = originLocation.title,
-                    Position = new Xamarin.Forms.Maps.Position((double)originLocation.Lat, (double)originLocation.Lon),
+                    Position = new Xamarin.Forms.Maps.Position(originLocation.Lat, originLocation.Lon),
                     PinIconColor = Xamarin.Forms.Color.Green
                 });
 
@@ -252,7 +252,7 @@ namespace TransApp.ViewModels.Common
                         {
                             Label = _location.title,
                             Address = _location.title,
-                            Position = new Xamarin.Forms.Maps.Position((double)_location.Lat, (double)_location.Lon),
+                            Position = new Xamarin.Forms.Maps.Position(_location.Lat, _location.Lon),
                             PinIconColor = Xamarin.Forms.Color.Blue
                         });
                     }
@@ -263,7 +263,7 @@ namespace TransApp.ViewModels.Common
                 {
                     Label = TransportResource.Rx("RouteMap_Destination"),
                     Address = destinationLocation.title,
-                    Position = new Xamarin.Forms.Maps.Position((double)destinationLocation.Lat, (double)destinationLocation.Lon),
+                    Position = new Xamarin.Forms.Maps.Position(destinationLocation.Lat, destinationLocation.Lon),
                     PinIconColor = Xamarin.Forms.Color.Red
                 });
 

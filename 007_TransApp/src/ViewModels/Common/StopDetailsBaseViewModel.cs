@@ -683,7 +683,7 @@ namespace TransApp.ViewModels.Common
 
             // A null AppointmentSet counts as false; the OR keeps the appointment section visible
             // once set.
-            IsDockAppointmentVisible = IsDockAppointmentVisible || (bool)(CurrentStop.AppointmentSet != null && (bool)CurrentStop.AppointmentSet);
+            IsDockAppointmentVisible = IsDockAppointmentVisible || (CurrentStop.AppointmentSet != null && (bool)CurrentStop.AppointmentSet);
 
             if (IsDockAppointmentVisible && CurrentStop.AppointmentDetails != null)
             {

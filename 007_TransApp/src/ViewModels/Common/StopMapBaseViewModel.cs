@@ -62,7 +62,7 @@ namespace TransApp.ViewModels.Common
                         {
                             Label = currentStopLocation.title,
                             Address = currentStopLocation.title,
-                            Position = new Position((double)currentStopLocation.Lat, (double)currentStopLocation.Lon),
+                            Position = new Position(currentStopLocation.Lat, currentStopLocation.Lon),
                             PinIconColor = Color.Red
                         };
                         pins.Add(pickUpLocation);
