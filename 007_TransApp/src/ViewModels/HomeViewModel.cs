@@ -323,10 +323,8 @@ namespace TransApp.ViewModels
                 var ondutyData = await App.DbService?.GetAsync<DataManager.LocalDB.Tables.OndutyEntityTable>(Convert.ToInt32(Config.OnDutyLoadOrTripId));
                 if (ondutyData != null && !string.IsNullOrEmpty(ondutyData.EntityID))
                 {
-                    var upcomingStopTable = await App.DbService.GetAllAsync<DataManager.LocalDB.Tables.UpcomingStopTable>();
-                    var upcomingStop = upcomingStopTable;
-                    var currentStopTable = await App.DbService.GetAllAsync<DataManager.LocalDB.Tables.CurrentStopTable>();
-                    var currentStop = currentStopTable;
+                    var upcomingStop = await App.DbService.GetAllAsync<DataManager.LocalDB.Tables.UpcomingStopTable>();
+                    var currentStop = await App.DbService.GetAllAsync<DataManager.LocalDB.Tables.CurrentStopTable>();
                     // An upcoming stop takes precedence over a current stop, and only the first
                     // stored row of each table is used. The stop is resolved against
                     // Config.StopsList as last filled while online.

@@ -90,11 +90,10 @@ namespace TransApp.ViewModels
                 // The key spelling "intiatedDate" is sent as-is and must match what the server
                 // expects.
                 jobj.Add("intiatedDate", Utils.SendStandardDateTime(DateTime.Now));
-                var jsonObj = jobj;
                 var obj = new OfflineTransactionTable()
                 {
                     ApiUrl = Config.StopCheckIn,
-                    JsonDataObject = jsonObj.ToString(),
+                    JsonDataObject = jobj.ToString(),
                     MethodType = APIMethodType.PostDataObjectAndGetHTTPResnponseAsync
                 };
 

@@ -1589,12 +1589,10 @@ namespace TransApp.ViewModels.Common
 
         private void ShowPreviousStopDetails()
         {
-            var stopList = StopsList;
-
             // Index 0 is the first stop, so there is nothing before it to move to.
             if (CurrentStopIndex > 0)
             {
-                var currentProcessingStop = stopList.ElementAt(CurrentStopIndex - 1);
+                var currentProcessingStop = StopsList.ElementAt(CurrentStopIndex - 1);
 
                 Config.CurrentStop = currentProcessingStop;
                 CurrentStop = currentProcessingStop;

@@ -101,14 +101,13 @@ namespace TransApp.ViewModels.Common
                                 // The image is built later from this array, so each time the
                                 // stream factory runs it wraps the same bytes in a fresh
                                 // MemoryStream.
-                                var imageBytes = bytesData;
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
                                     // A null or empty array is skipped, so no image is built
                                     // from it.
-                                    if (imageBytes != null && imageBytes.Length != 0)
+                                    if (bytesData != null && bytesData.Length != 0)
                                     {
-                                        var driverPic = ImageSource.FromStream(() => new MemoryStream(imageBytes));
+                                        var driverPic = ImageSource.FromStream(() => new MemoryStream(bytesData));
                                         item.DriverPic = driverPic;
                                     }
                                 });

@@ -538,9 +538,8 @@ namespace TransApp.ViewModels.Common
                     // A non-empty commitment id means an existing booking is being changed.
                     OnEdit = !string.IsNullOrEmpty(docCmtdId);
 
-                    var currentStop = stop;
-                    Config.CurrentStop = currentStop;
-                    CurrentStop = currentStop;
+                    Config.CurrentStop = stop;
+                    CurrentStop = stop;
                     StopsList = Config.StopsList;
 
                     if (CurrentStop != null && StopsList != null && StopsList.Count > 0)
