@@ -16,7 +16,7 @@ namespace TransApp.Tests
         [Fact]
         public void ThemeHoldsAColourForEveryKey()
         {
-            foreach (RaltaVo key in Enum.GetValues(typeof(RaltaVo)))
+            foreach (ThemeColor key in Enum.GetValues(typeof(ThemeColor)))
             {
                 Assert.True(BaseControl.BaseTheme.ContainsKey(key), key.ToString());
                 Assert.NotEqual(Color.Default, Color.FromHex(BaseControl.BaseTheme[key]));
@@ -28,7 +28,7 @@ namespace TransApp.Tests
         {
             var converter = new ByThemeColorConverter();
 
-            Assert.Equal(Color.FromHex(BaseControl.BaseTheme[RaltaVo.ErrorColor]), converter.Convert(RaltaVo.ErrorColor, typeof(Color), null, null));
+            Assert.Equal(Color.FromHex(BaseControl.BaseTheme[ThemeColor.ErrorColor]), converter.Convert(ThemeColor.ErrorColor, typeof(Color), null, null));
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace LorleVo.ChartControl
             label1.Text = NumberFormatHelper.GetFormattedNumber(x * 4);
             // The label colour is read from the theme on every resize, so a theme change shows up
             // after the next layout pass.
-            label5.TextColor = label4.TextColor = label3.TextColor = label2.TextColor = label1.TextColor = Xamarin.Forms.Color.FromHex(Theme.BaseControl.BaseTheme[RaltaVo.CardColorBrightness]);
+            label5.TextColor = label4.TextColor = label3.TextColor = label2.TextColor = label1.TextColor = Xamarin.Forms.Color.FromHex(Theme.BaseControl.BaseTheme[ThemeColor.CardColorBrightness]);
         }
 
         protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
@@ -133,13 +133,13 @@ namespace LorleVo.ChartControl
                                                                                       entry.TextColor, string.Empty))
                                                             : SkiaSharp.SKColor.Parse(Theme.BaseControl
                                                                   .BaseTheme[
-                                                                      RaltaVo.CardColorBrightness]),
+                                                                      ThemeColor.CardColorBrightness]),
                                                 ValueLabelColor = entry.ValueLabelColor != Xamarin.Forms.Color.Default
                                                                   ? SkiaSharp.SKColor.Parse(ColorHelper.GetHexStringWithAlpha(
                                                                                             entry.ValueLabelColor, string.Empty))
                                                                   : SkiaSharp.SKColor.Parse(Theme.BaseControl
                                                                         .BaseTheme[
-                                                                            RaltaVo.CardColorBrightness]),
+                                                                            ThemeColor.CardColorBrightness]),
                                                 Label = entry.Label,
                                                 ValueLabel = ChartType == ChartType.Bar
                                                              ? " "
@@ -198,7 +198,7 @@ namespace LorleVo.ChartControl
                                                   Entries = entries,
                                                   LabelTextSize = 40,
                                                   LabelColor = SkiaSharp.SKColor.Parse(Theme.BaseControl.BaseTheme[
-                                                      RaltaVo.CardColorBrightness]),
+                                                      ThemeColor.CardColorBrightness]),
                                                   BackgroundColor = SkiaSharp.SKColor.Parse("#00FFFFFF")
                                               };
                         break;
@@ -210,7 +210,7 @@ namespace LorleVo.ChartControl
                                                   LabelTextSize = 40,
                                                   HoleRadius = 0,
                                                   LabelColor = SkiaSharp.SKColor.Parse(Theme.BaseControl.BaseTheme[
-                                                      RaltaVo.CardColorBrightness]),
+                                                      ThemeColor.CardColorBrightness]),
                                                   BackgroundColor = SkiaSharp.SKColor.Parse("#00FFFFFF")
                                               };
                         break;
@@ -254,7 +254,7 @@ namespace LorleVo.ChartControl
                                                   LabelTextSize = 40,
                                                   BarAreaAlpha = 0,
                                                   LabelColor = SkiaSharp.SKColor.Parse(Theme.BaseControl.BaseTheme[
-                                                      RaltaVo.CardColorBrightness]),
+                                                      ThemeColor.CardColorBrightness]),
                                                   LabelOrientation = Orientation.Horizontal,
                                                   PointMode = PointMode.Circle,
                                                   ValueLabelOrientation = Orientation.Horizontal,

@@ -41,7 +41,7 @@ namespace LorleVo.CustomRenderer
             shapePaint.StrokeJoin = Paint.Join.Round;
             shapePaint.AntiAlias = true;
             // The fill uses the theme's card colour so the pointer matches the tooltip bubble.
-            shapePaint.Color = Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]).ToAndroid();
+            shapePaint.Color = Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]).ToAndroid();
             shapePaint.SetStyle(Paint.Style.Fill);
             canvas.DrawPath(path, shapePaint);
         }

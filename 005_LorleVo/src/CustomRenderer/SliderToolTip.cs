@@ -31,8 +31,8 @@ namespace LorleVo.CustomRenderer
                 // or the casts throw.
                 var drawable = (LayerDrawable)ACore.GetDrawable(context, Resource.Drawable.ToolTipBg);
                 GradientDrawable background = (GradientDrawable)drawable.FindDrawableByLayerId(Resource.Id.first_shapes);
-                background.SetColor(Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]).ToAndroid());
-                background.SetStroke(1, Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]).ToAndroid());
+                background.SetColor(Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]).ToAndroid());
+                background.SetStroke(1, Xamarin.Forms.Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]).ToAndroid());
                 // Setting the background by resource id loads the drawable again, so the
                 // recoloured instance above is used only if the resource state is shared.
                 Control.SetBackgroundResource(Resource.Drawable.ToolTipBg);

@@ -226,7 +226,7 @@ namespace LorleVo.SolneTra
         }
 
         public static readonly BindableProperty BarBackgroundColorProperty
-            = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(BottomNavigationBarComponent), RaltaVo.BottomAppBarColor.ToFormsColor(), BindingMode.TwoWay);
+            = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(BottomNavigationBarComponent), ThemeColor.BottomAppBarColor.ToFormsColor(), BindingMode.TwoWay);
 
         public Color InactiveColor
         {
@@ -235,7 +235,7 @@ namespace LorleVo.SolneTra
         }
 
         public static readonly BindableProperty InactiveColorProperty
-            = BindableProperty.Create(nameof(InactiveColor), typeof(Color), typeof(BottomNavigationBarComponent), RaltaVo.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
+            = BindableProperty.Create(nameof(InactiveColor), typeof(Color), typeof(BottomNavigationBarComponent), ThemeColor.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
 
         public Color ActiveColor
         {
@@ -244,7 +244,7 @@ namespace LorleVo.SolneTra
         }
 
         public static readonly BindableProperty ActiveColorProperty
-            = BindableProperty.Create(nameof(ActiveColor), typeof(Color), typeof(BottomNavigationBarComponent), RaltaVo.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
+            = BindableProperty.Create(nameof(ActiveColor), typeof(Color), typeof(BottomNavigationBarComponent), ThemeColor.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
 
         public double FontSize
         {
@@ -271,7 +271,7 @@ namespace LorleVo.SolneTra
         }
 
         public static readonly BindableProperty BadgeIconColorProperty
-            = BindableProperty.Create(nameof(BadgeIconColor), typeof(Color), typeof(BottomNavigationBarComponent), RaltaVo.ErrorColor.ToFormsColor(), BindingMode.TwoWay);
+            = BindableProperty.Create(nameof(BadgeIconColor), typeof(Color), typeof(BottomNavigationBarComponent), ThemeColor.ErrorColor.ToFormsColor(), BindingMode.TwoWay);
 
         public Color BadgeTextColor
         {
@@ -280,7 +280,7 @@ namespace LorleVo.SolneTra
         }
 
         public static readonly BindableProperty BadgeTextColorProperty
-            = BindableProperty.Create(nameof(BadgeTextColor), typeof(Color), typeof(BottomNavigationBarComponent), RaltaVo.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
+            = BindableProperty.Create(nameof(BadgeTextColor), typeof(Color), typeof(BottomNavigationBarComponent), ThemeColor.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
 
         public int SelectedIndex
         {

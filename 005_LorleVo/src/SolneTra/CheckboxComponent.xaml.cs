@@ -36,8 +36,8 @@ namespace LorleVo.SolneTra
             if (IsReadOnly)
             {
                 checkbox.IsEnabled = false;
-                checkbox.Color = Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]);
-                labelComponent.TextColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]);
+                checkbox.Color = Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]);
+                labelComponent.TextColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]);
                 // Return early so the disabled colour is not overwritten by the checked or hint
                 // colours below.
                 return;
@@ -46,10 +46,10 @@ namespace LorleVo.SolneTra
             checkbox.IsEnabled = true;
             // An unchecked box shows the theme hint colour, and the Color property applies only
             // while checked.
-            checkbox.Color = IsChecked ? Color : Color.FromHex(BaseControl.BaseTheme[RaltaVo.HintColor]);
+            checkbox.Color = IsChecked ? Color : Color.FromHex(BaseControl.BaseTheme[ThemeColor.HintColor]);
             // This resets the label to the theme colour on every state change, replacing any
             // TextColor set earlier.
-            labelComponent.TextColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]);
+            labelComponent.TextColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]);
             
         }
 
@@ -97,7 +97,7 @@ namespace LorleVo.SolneTra
         {
             // The asterisk always takes the theme error colour, whatever TextColor or Color are
             // set to.
-            MandatoryLabel.TextColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.ErrorColor]);
+            MandatoryLabel.TextColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.ErrorColor]);
             MandatoryLabel.IsVisible = IsMandatory;
         }
 
@@ -226,7 +226,7 @@ namespace LorleVo.SolneTra
             nameof(TextColor),
             typeof(Color),
             typeof(CheckboxComponent),
-            Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]),
+            Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]),
             BindingMode.OneWay,
             propertyChanged: (bindable, _, newval) =>
             {
@@ -253,7 +253,7 @@ namespace LorleVo.SolneTra
             nameof(Color),
             typeof(Color),
             typeof(CheckboxComponent),
-            RaltaVo.PrimaryColor.ToFormsColor(),
+            ThemeColor.PrimaryColor.ToFormsColor(),
             BindingMode.OneWay);
 
         public TextType TextType

@@ -65,15 +65,15 @@ namespace LorleVo.SolneTra
 
         public static readonly BindableProperty IconFillColorProperty =
          BindableProperty.Create(nameof(IconFillColor),
-             typeof(RaltaVo), typeof(DropdownButtonComponent),RaltaVo.AccentColorBrightness);
+             typeof(ThemeColor), typeof(DropdownButtonComponent),ThemeColor.AccentColorBrightness);
 
         public static readonly BindableProperty ColorProperty =
          BindableProperty.Create(nameof(Color),
-             typeof(RaltaVo), typeof(DropdownButtonComponent), RaltaVo.AccentColor);
+             typeof(ThemeColor), typeof(DropdownButtonComponent), ThemeColor.AccentColor);
 
         public static readonly BindableProperty TextColorProperty =
          BindableProperty.Create(nameof(TextColor),
-             typeof(RaltaVo), typeof(DropdownButtonComponent), RaltaVo.AccentColorBrightness);
+             typeof(ThemeColor), typeof(DropdownButtonComponent), ThemeColor.AccentColorBrightness);
 
         /// <summary>
         /// No default value is given, so the command is null until one is bound.
@@ -141,21 +141,21 @@ namespace LorleVo.SolneTra
             set => SetValue(HeaderTextProperty, value);
         }
 
-        public RaltaVo IconFillColor
+        public ThemeColor IconFillColor
         {
-            get => (RaltaVo)GetValue(IconFillColorProperty);
+            get => (ThemeColor)GetValue(IconFillColorProperty);
             set => SetValue(IconFillColorProperty, value);
         }
 
-        public RaltaVo Color
+        public ThemeColor Color
         {
-            get => (RaltaVo)GetValue(ColorProperty);
+            get => (ThemeColor)GetValue(ColorProperty);
             set => SetValue(ColorProperty, value);
         }
 
-        public RaltaVo TextColor
+        public ThemeColor TextColor
         {
-            get => (RaltaVo)GetValue(TextColorProperty);
+            get => (ThemeColor)GetValue(TextColorProperty);
             set => SetValue(TextColorProperty, value);
         }
 

@@ -36,7 +36,7 @@ namespace LorleVo.SolneTra
 
             // Seeds both colours with the same theme colour the XAML gives the label, so leaving
             // read-only restores a defined colour even if neither was ever set.
-            IconFillColor = TextColor = Color.FromHex(Theme.BaseControl.BaseTheme[RaltaVo.ButtonColorBrightness]);
+            IconFillColor = TextColor = Color.FromHex(Theme.BaseControl.BaseTheme[ThemeColor.ButtonColorBrightness]);
         }
 
         protected override void OnPropertyChanged(string propertyName = null)
@@ -80,15 +80,15 @@ namespace LorleVo.SolneTra
             }
             else if (propertyName == "IsReadOnly")
             {
-                CentralLabel.TextColor = IsReadOnly ? Color.FromHex(Theme.BaseControl.BaseTheme[RaltaVo.HintColor]) : TextColor;
-                ButtonOutlineFrame.BackgroundColor = IsReadOnly ? RaltaVo.DisabledColor.ToFormsColor() : Color;
+                CentralLabel.TextColor = IsReadOnly ? Color.FromHex(Theme.BaseControl.BaseTheme[ThemeColor.HintColor]) : TextColor;
+                ButtonOutlineFrame.BackgroundColor = IsReadOnly ? ThemeColor.DisabledColor.ToFormsColor() : Color;
                 // Disabling the frame also stops its tap recognizer, so no click or command fires
                 // while read-only.
                 ButtonOutlineFrame.IsEnabled = !IsReadOnly;
 
                 if (LeadingImage is not null)
                 {
-                    LeadingImage.ImageColor = IsReadOnly ? Color.FromHex(Theme.BaseControl.BaseTheme[RaltaVo.HintColor]) : IconFillColor;
+                    LeadingImage.ImageColor = IsReadOnly ? Color.FromHex(Theme.BaseControl.BaseTheme[ThemeColor.HintColor]) : IconFillColor;
                 }
             }
             else if (propertyName == "IsAllCaps")
@@ -143,7 +143,7 @@ namespace LorleVo.SolneTra
                 {
                     LeadingImage = new BaseControls.BYSvgCachedImage
                     {
-                        ImageColor = IsReadOnly ? RaltaVo.HintColor.ToFormsColor() : IconFillColor,
+                        ImageColor = IsReadOnly ? ThemeColor.HintColor.ToFormsColor() : IconFillColor,
                         HeightRequest = IconHeightRequest,
                         WidthRequest = IconWidthRequest,
                         VerticalOptions = LayoutOptions.Center,

@@ -24,7 +24,7 @@ namespace LorleVo.SolneTra
         public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(double), typeof(ImageCaptureComponent), 200d, BindingMode.TwoWay);
         public static readonly BindableProperty ImageDataProperty = BindableProperty.Create(nameof(ImageData), typeof(ImageData), typeof(ImageCaptureComponent), null, BindingMode.TwoWay);
         public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(ImageCaptureComponent), Aspect.AspectFit, BindingMode.TwoWay);
-        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(ImageCaptureComponent), RaltaVo.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(ImageCaptureComponent), ThemeColor.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
         public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(ImageCaptureComponent), Color.Transparent, BindingMode.TwoWay);
         public static readonly BindableProperty PlaceholderIconProperty = BindableProperty.Create(nameof(PlaceholderIcon), typeof(string), typeof(ImageCaptureComponent), null, BindingMode.TwoWay);
         public static readonly BindableProperty AutoCaptureProperty = BindableProperty.Create(nameof(AutoCapture), typeof(bool), typeof(ImageCaptureComponent), false, BindingMode.TwoWay);

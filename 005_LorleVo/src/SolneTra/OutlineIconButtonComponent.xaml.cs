@@ -42,7 +42,7 @@ namespace LorleVo.SolneTra
         public OutlineIconButtonComponent()
         {
             InitializeComponent();
-            IconFillColor = TextColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.ButtonColor]);
+            IconFillColor = TextColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.ButtonColor]);
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
@@ -68,13 +68,13 @@ namespace LorleVo.SolneTra
             {
                 // Read-only greys the caption, border and icon with the theme's disabled colour.
                 // Leaving read-only restores Color, not TextColor.
-                CentralLabel.TextColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]) : Color;
-                OutlineFrame.BorderColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]) : Color;
+                CentralLabel.TextColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]) : Color;
+                OutlineFrame.BorderColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]) : Color;
                 // Disabling the frame also stops its tap recognizer, so neither the command nor
                 // ButtonClicked runs while read-only.
                 OutlineFrame.IsEnabled = !IsReadOnly;
                 if (LeadingImage != null)
-                    LeadingImage.ImageColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]) : Color;
+                    LeadingImage.ImageColor = IsReadOnly ? Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]) : Color;
             }
             else if (propertyName == nameof(IsAllCaps))
                 CentralLabel.TextTransform = IsAllCaps ? TextTransform.Uppercase : TextTransform.Default;
@@ -111,7 +111,7 @@ namespace LorleVo.SolneTra
                 {
                     LeadingImage = new BYSvgCachedImage
                     {
-                        ImageColor = IsReadOnly ? LorleVo.Utils.Extensions.ToFormsColor(RaltaVo.DisabledColor) : Color,
+                        ImageColor = IsReadOnly ? LorleVo.Utils.Extensions.ToFormsColor(ThemeColor.DisabledColor) : Color,
                         HeightRequest = IconHeightRequest,
                         WidthRequest = IconWidthRequest,
                         VerticalOptions = LayoutOptions.Center,

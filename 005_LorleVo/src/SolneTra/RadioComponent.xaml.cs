@@ -37,7 +37,7 @@ namespace LorleVo.SolneTra
                 propertyName: "TextColor",
 	            returnType: typeof(Color),
 	            declaringType: typeof(RadioComponent),
-                defaultValue: Color.FromHex(BaseControl.BaseTheme[RaltaVo.CardColorBrightness]),
+                defaultValue: Color.FromHex(BaseControl.BaseTheme[ThemeColor.CardColorBrightness]),
                 defaultBindingMode:BindingMode.OneWay);
 
 		public static readonly BindableProperty FontSizeProperty =
@@ -53,7 +53,7 @@ namespace LorleVo.SolneTra
                 propertyName: "Color",
 	            returnType: typeof(Color),
 	            declaringType: typeof(RadioComponent),
-                defaultValue: RaltaVo.PrimaryColor.ToFormsColor(),
+                defaultValue: ThemeColor.PrimaryColor.ToFormsColor(),
                 defaultBindingMode: BindingMode.OneWay);
 
 		public static readonly BindableProperty CheckedChangedCommandProperty =
@@ -139,13 +139,13 @@ namespace LorleVo.SolneTra
             if (IsReadOnly)
             {
                 RadioImage.IsEnabled = false;
-                RadioImage.ImageColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]);
+                RadioImage.ImageColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]);
                 return;
             }
 
             RadioImage.IsEnabled = true;
             // An unchecked circle uses the theme hint color, and a checked one uses Color.
-            RadioImage.ImageColor = IsChecked ? Color : Color.FromHex(BaseControl.BaseTheme[RaltaVo.HintColor]);
+            RadioImage.ImageColor = IsChecked ? Color : Color.FromHex(BaseControl.BaseTheme[ThemeColor.HintColor]);
         }
 
         protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)

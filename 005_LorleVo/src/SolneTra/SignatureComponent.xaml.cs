@@ -28,10 +28,10 @@ namespace LorleVo.SolneTra
         /// TwoWay, so a view model bound to Signature receives the base64 PNG after each stroke.
         /// </summary>
         public static readonly BindableProperty SignatureProperty = BindableProperty.Create("Signature", typeof(string), typeof(SignatureComponent), null, BindingMode.TwoWay);
-        public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(SignatureComponent), RaltaVo.CardColor.ToFormsColor(), BindingMode.TwoWay);
+        public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(SignatureComponent), ThemeColor.CardColor.ToFormsColor(), BindingMode.TwoWay);
         public static readonly BindableProperty BorderColorProperty = BindableProperty.Create("BorderColor", typeof(Color), typeof(SignatureComponent), Color.LightGray, BindingMode.TwoWay);
-        public static readonly BindableProperty StrokeColorProperty = BindableProperty.Create("StrokeColor", typeof(Color), typeof(SignatureComponent), RaltaVo.PrimaryColorDark.ToFormsColor(), BindingMode.TwoWay);
-        public static readonly BindableProperty SignatureLineColorProperty = BindableProperty.Create("SignatureLineColor", typeof(Color), typeof(SignatureComponent), RaltaVo.HintColor.ToFormsColor(), BindingMode.TwoWay);
+        public static readonly BindableProperty StrokeColorProperty = BindableProperty.Create("StrokeColor", typeof(Color), typeof(SignatureComponent), ThemeColor.PrimaryColorDark.ToFormsColor(), BindingMode.TwoWay);
+        public static readonly BindableProperty SignatureLineColorProperty = BindableProperty.Create("SignatureLineColor", typeof(Color), typeof(SignatureComponent), ThemeColor.HintColor.ToFormsColor(), BindingMode.TwoWay);
         public static readonly BindableProperty CaptionTextProperty = BindableProperty.Create("CaptionText", typeof(string), typeof(SignatureComponent), null, BindingMode.TwoWay);
         public static readonly BindableProperty PromptTextProperty = BindableProperty.Create("PromptText", typeof(string), typeof(SignatureComponent), null, BindingMode.TwoWay);
         /// <summary>

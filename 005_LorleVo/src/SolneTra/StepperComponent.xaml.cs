@@ -174,8 +174,8 @@ namespace LorleVo.SolneTra
                 // Read-only disables typing here and greys both icons. The tap handlers check
                 // IsReadOnly themselves.
                 QuantityLabel.IsReadOnly = IsReadOnly;
-                MinusImage.ImageColor = IsReadOnly ? Enums.RaltaVo.DisabledColor.ToFormsColor() : Enums.RaltaVo.PrimaryColor.ToFormsColor();
-                PlusImage.ImageColor = IsReadOnly ? Enums.RaltaVo.DisabledColor.ToFormsColor() : Enums.RaltaVo.PrimaryColor.ToFormsColor();
+                MinusImage.ImageColor = IsReadOnly ? Enums.ThemeColor.DisabledColor.ToFormsColor() : Enums.ThemeColor.PrimaryColor.ToFormsColor();
+                PlusImage.ImageColor = IsReadOnly ? Enums.ThemeColor.DisabledColor.ToFormsColor() : Enums.ThemeColor.PrimaryColor.ToFormsColor();
             }
             else if (propertyName == "IsMaxQtyVisible" || propertyName == "BorderColor" || propertyName == "BackgroundColor")
             {

@@ -66,7 +66,7 @@ namespace LorleVo.SolneTra
                 IsVisible = false
             };
             Grid.SetColumn(HeaderLabel, 1);
-            HeaderLabel.SetBinding(Label.TextColorProperty, new Binding(".", converter: colorConverter, source: RaltaVo.HintColor));
+            HeaderLabel.SetBinding(Label.TextColorProperty, new Binding(".", converter: colorConverter, source: ThemeColor.HintColor));
             HeaderLabel.SetBinding(Label.TextProperty, new Binding("HeaderText", source: this));
             HeaderLabel.Margin = Device.RuntimePlatform == Device.Android
                 ? new Thickness(0, -3, 0, 0)
@@ -114,8 +114,8 @@ namespace LorleVo.SolneTra
             };
             Grid.SetColumn(EntryField, 1);
             EntryField.SetBinding(Entry.TextProperty, new Binding("Text", source: this));
-            EntryField.SetBinding(Entry.PlaceholderColorProperty, new Binding(".", converter: colorConverter, source: RaltaVo.HintColor));
-            EntryField.SetBinding(Entry.TextColorProperty, new Binding(".", converter: colorConverter, source: RaltaVo.CardColorBrightness));
+            EntryField.SetBinding(Entry.PlaceholderColorProperty, new Binding(".", converter: colorConverter, source: ThemeColor.HintColor));
+            EntryField.SetBinding(Entry.TextColorProperty, new Binding(".", converter: colorConverter, source: ThemeColor.CardColorBrightness));
             EntryField.HorizontalOptions = LayoutOptions.FillAndExpand;
             EntryField.ClearButtonVisibility = ClearButtonVisibility.WhileEditing;
             EntryField.SetBinding(InputView.KeyboardProperty, new Binding("KeyboardType", converter: keyboardTypeConverter, source: this));
@@ -132,7 +132,7 @@ namespace LorleVo.SolneTra
                 VerticalOptions = LayoutOptions.End,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            BottomBorder.SetBinding(VisualElement.BackgroundColorProperty, new Binding(".", converter: colorConverter, source: RaltaVo.HintColor));
+            BottomBorder.SetBinding(VisualElement.BackgroundColorProperty, new Binding(".", converter: colorConverter, source: ThemeColor.HintColor));
             Grid.SetRow(BottomBorder, 1);
             Grid.SetColumn(BottomBorder, 0);
             Grid.SetColumnSpan(BottomBorder, 2);
@@ -183,7 +183,7 @@ namespace LorleVo.SolneTra
             };
             Grid.SetColumn(CharacterHelperLabel, 1);
             CharacterHelperLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("CounterLabelIsEnforced", source: this));
-            CharacterHelperLabel.SetBinding(Label.TextColorProperty, new Binding(".", converter: colorConverter, source: RaltaVo.HintColor));
+            CharacterHelperLabel.SetBinding(Label.TextColorProperty, new Binding(".", converter: colorConverter, source: ThemeColor.HintColor));
             CharacterHelperLabel.VerticalTextAlignment = TextAlignment.Center;
             CharacterHelperLabel.HorizontalOptions = LayoutOptions.EndAndExpand;
             CharacterHelperLabel.SetBinding(Element.AutomationIdProperty, CreateAutomationIdBinding("counter_text"));

@@ -26,7 +26,7 @@ namespace LorleVo.SolneTra
             // Runs after InitializeComponent because the property-changed handlers write to
             // CentralLabel and OutlineFrame. The chained assignment raises both the TextColor and
             // IconFillColor cases.
-            IconFillColor = TextColor = Color.FromHex(BaseControl.BaseTheme[RaltaVo.ButtonColor]);
+            IconFillColor = TextColor = Color.FromHex(BaseControl.BaseTheme[ThemeColor.ButtonColor]);
         }
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
@@ -55,11 +55,11 @@ namespace LorleVo.SolneTra
                     break;
                 case "IsReadOnly":
                     // On leaving read-only, the label and icon take Color, not TextColor.
-                    CentralLabel.TextColor = IsReadOnly == true ? Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]) : this.Color;
+                    CentralLabel.TextColor = IsReadOnly == true ? Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]) : this.Color;
                     // A disabled frame stops taps from reaching its gesture recognizers.
                     OutlineFrame.IsEnabled = !IsReadOnly;
                     if (LeadingImage != null)
-                        LeadingImage.ImageColor = IsReadOnly == true ? Color.FromHex(BaseControl.BaseTheme[RaltaVo.DisabledColor]) : this.Color;
+                        LeadingImage.ImageColor = IsReadOnly == true ? Color.FromHex(BaseControl.BaseTheme[ThemeColor.DisabledColor]) : this.Color;
                     break;
                 case "Color":
                     if (IsReadOnly == false)
@@ -110,7 +110,7 @@ namespace LorleVo.SolneTra
                 {
                     LeadingImage = new BYSvgCachedImage
                     {
-                        ImageColor = IsReadOnly == true ? LorleVo.Utils.Extensions.ToFormsColor(RaltaVo.DisabledColor) : IconFillColor
+                        ImageColor = IsReadOnly == true ? LorleVo.Utils.Extensions.ToFormsColor(ThemeColor.DisabledColor) : IconFillColor
                         , HeightRequest = IconHeightRequest
                         , WidthRequest = IconWidthRequest
                         , VerticalOptions = LayoutOptions.Center

@@ -9,7 +9,7 @@ namespace LorleVo.Utils
         /// <summary>
         /// The theme's colour for the key.
         /// </summary>
-        public static Color ToFormsColor(this RaltaVo color)
+        public static Color ToFormsColor(this ThemeColor color)
         {
             return Color.FromHex(BaseControl.BaseTheme[color]);
         }

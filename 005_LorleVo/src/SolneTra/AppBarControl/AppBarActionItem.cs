@@ -57,7 +57,7 @@ namespace LorleVo.SolneTra.AppBarControl
         /// </summary>
         public static readonly BindableProperty BadgeBackgroundColorProperty =
            BindableProperty.Create(nameof(BadgeBackgroundColor), typeof(Color), typeof(AppBarActionItem),
-           ((RaltaVo)RaltaVo.ErrorColor).ToFormsColor(), defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
+           ((ThemeColor)ThemeColor.ErrorColor).ToFormsColor(), defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
 
         public Color BadgeBackgroundColor
         {
@@ -72,7 +72,7 @@ namespace LorleVo.SolneTra.AppBarControl
         /// </summary>
         public static readonly BindableProperty BageTextColorProperty =
            BindableProperty.Create(nameof(BageTextColor), typeof(Color), typeof(AppBarActionItem),
-           ((RaltaVo)RaltaVo.PrimaryColorBrightness).ToFormsColor(), defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
+           ((ThemeColor)ThemeColor.PrimaryColorBrightness).ToFormsColor(), defaultBindingMode: BindingMode.TwoWay, propertyChanged: null);
 
         public Color BageTextColor
         {

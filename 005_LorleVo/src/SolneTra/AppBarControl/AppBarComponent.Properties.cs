@@ -277,23 +277,23 @@ namespace LorleVo.SolneTra.AppBarControl
                                                                                                                     typeof(AppBarComponent));
 
                 /// <summary>
-                /// The default is taken from RaltaVo once, when the static field is initialized.
-                /// Later changes to RaltaVo.PrimaryColorBrightness do not reach bars that still use
+                /// The default is taken from ThemeColor once, when the static field is initialized.
+                /// Later changes to ThemeColor.PrimaryColorBrightness do not reach bars that still use
                 /// the default.
                 /// </summary>
-                public static readonly BindableProperty TitleColorProperty = BindableProperty.Create(nameof(TitleColor), typeof(Color), typeof(AppBarComponent), RaltaVo.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
+                public static readonly BindableProperty TitleColorProperty = BindableProperty.Create(nameof(TitleColor), typeof(Color), typeof(AppBarComponent), ThemeColor.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
 
                 /// <summary>
                 /// This uses the same brightness default as the main title, so both lines start in
                 /// one color unless one is bound separately.
                 /// </summary>
-                public static readonly BindableProperty SecondaryTitleColorProperty = BindableProperty.Create(nameof(SecondaryTitleColor), typeof(Color), typeof(AppBarComponent), RaltaVo.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
+                public static readonly BindableProperty SecondaryTitleColorProperty = BindableProperty.Create(nameof(SecondaryTitleColor), typeof(Color), typeof(AppBarComponent), ThemeColor.PrimaryColorBrightness.ToFormsColor(), BindingMode.TwoWay);
 
                 /// <summary>
                 /// This is resolved once, at type initialization, in the same way as the title
                 /// color defaults.
                 /// </summary>
-                public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(AppBarComponent), RaltaVo.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
+                public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(AppBarComponent), ThemeColor.PrimaryColor.ToFormsColor(), BindingMode.TwoWay);
 
                 /// <summary>
                 /// The default is an empty string rather than null, so bindings that format or

@@ -28,7 +28,7 @@ namespace LorleVo.SolneTra.BottomSheetControl
                propertyName: "Color",
                returnType: typeof(Color),
                declaringType: typeof(BottomSheetComponent),
-               defaultValue: Color.FromHex(BaseControl.BaseTheme[Enums.RaltaVo.CardColor]),
+               defaultValue: Color.FromHex(BaseControl.BaseTheme[Enums.ThemeColor.CardColor]),
                defaultBindingMode: BindingMode.TwoWay);
 
         double positionY;

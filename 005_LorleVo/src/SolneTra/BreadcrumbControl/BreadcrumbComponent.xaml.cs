@@ -30,11 +30,11 @@ namespace LorleVo.SolneTra.BreadcrumbControl
         /// </summary>
         public static readonly BindableProperty ColorProperty =
             BindableProperty.Create("Color", typeof(Color), typeof(BreadcrumbComponent),
-                Color.FromHex(LorleVo.Theme.BaseControl.BaseTheme[Enums.RaltaVo.PrimaryColor]));
+                Color.FromHex(LorleVo.Theme.BaseControl.BaseTheme[Enums.ThemeColor.PrimaryColor]));
 
         public static readonly BindableProperty TextColorProperty =
             BindableProperty.Create("TextColor", typeof(Color), typeof(BreadcrumbComponent),
-                Color.FromHex(LorleVo.Theme.BaseControl.BaseTheme[Enums.RaltaVo.PrimaryColorBrightness]));
+                Color.FromHex(LorleVo.Theme.BaseControl.BaseTheme[Enums.ThemeColor.PrimaryColorBrightness]));
 
         public static readonly BindableProperty SelectedIndexProperty =
             BindableProperty.Create("SelectedIndex", typeof(int), typeof(BreadcrumbComponent), 0);

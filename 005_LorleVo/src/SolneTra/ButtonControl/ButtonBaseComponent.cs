@@ -46,7 +46,7 @@ namespace LorleVo.SolneTra.ButtonControl
             BindableProperty.Create(nameof(IconWidthRequest), typeof(double), typeof(ButtonBaseComponent), 24d);
 
         public static readonly BindableProperty ColorProperty =
-            BindableProperty.Create(nameof(Color), typeof(Color), typeof(ButtonBaseComponent), RaltaVo.ButtonColor.ToFormsColor());
+            BindableProperty.Create(nameof(Color), typeof(Color), typeof(ButtonBaseComponent), ThemeColor.ButtonColor.ToFormsColor());
 
         public static readonly BindableProperty TappedCommandProperty =
             BindableProperty.Create(nameof(TappedCommand), typeof(ICommand), typeof(ButtonBaseComponent), null);

@@ -12,15 +12,15 @@ namespace LorleVo.SolneTra.CircleAvatarControl
     {
         public static readonly BindableProperty RadiusProperty = BindableProperty.Create(nameof(Radius), typeof(float), typeof(CircleAvatarComponent), 20f, BindingMode.TwoWay);
 
-        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[RaltaVo.PrimaryColorLight]), BindingMode.TwoWay);
+        public static readonly BindableProperty ColorProperty = BindableProperty.Create(nameof(Color), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[ThemeColor.PrimaryColorLight]), BindingMode.TwoWay);
 
-        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[RaltaVo.PrimaryColorLight]), BindingMode.TwoWay);
+        public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[ThemeColor.PrimaryColorLight]), BindingMode.TwoWay);
 
         public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(CircleAvatarComponent), null, BindingMode.TwoWay);
 
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(CircleAvatarComponent), string.Empty, BindingMode.TwoWay);
 
-        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[RaltaVo.PrimaryColorBrightness]), BindingMode.TwoWay);
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(CircleAvatarComponent), Color.FromHex(BaseControl.BaseTheme[ThemeColor.PrimaryColorBrightness]), BindingMode.TwoWay);
 
         public static readonly BindableProperty FontSizeProperty = BindableProperty.Create(nameof(FontSize), typeof(double), typeof(CircleAvatarComponent), (double)20, BindingMode.TwoWay);
 

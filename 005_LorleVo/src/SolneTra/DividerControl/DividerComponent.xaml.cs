@@ -33,7 +33,7 @@ namespace LorleVo.SolneTra.DividerControl
         /// default.
         /// </summary>
         public static readonly BindableProperty ColorProperty =
-            BindableProperty.Create(nameof(Color), typeof(Color), typeof(DividerComponent), Color.FromHex(BaseControl.BaseTheme[RaltaVo.DividerColor]), BindingMode.TwoWay);
+            BindableProperty.Create(nameof(Color), typeof(Color), typeof(DividerComponent), Color.FromHex(BaseControl.BaseTheme[ThemeColor.DividerColor]), BindingMode.TwoWay);
         public object Context { get; set; }
         public Action ValidateForm { get; set; }
         public DividerComponent()

@@ -3,7 +3,7 @@ namespace LorleVo.Enums
     /// <summary>
     /// Theme color enum values
     /// </summary>
-    public enum RaltaVo
+    public enum ThemeColor
     {
         /// <summary>
         /// Primary color
