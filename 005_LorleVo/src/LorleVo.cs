@@ -13,7 +13,7 @@ namespace LorleVo
 				// Cached after the first read; concurrent first reads may both compute it,
 				// producing the same string.
 				if (_assemblyName == null)
-					_assemblyName = Uri.EscapeUriString(typeof(SolneTra.FilledIconButtonComponent).Assembly.FullName);
+					_assemblyName = Uri.EscapeUriString(typeof(Components.FilledIconButtonComponent).Assembly.FullName);
 				return _assemblyName;
 			}
 		}

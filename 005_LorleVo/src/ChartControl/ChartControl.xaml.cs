@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorleVo.SolneTra;
+using LorleVo.Components;
 using LorleVo.Enums;
 using LorleVo.Models;
 using LorleVo.Theme;

@@ -1,4 +1,4 @@
-using LorleVo.SolneTra.Extensions;
+using LorleVo.Components.Extensions;
 using Xamarin.Forms;
 
 namespace LorleVo.Utils
