@@ -330,18 +330,7 @@ namespace TransApp.ViewModels.Common
                     Config.FileDataList.Add(fileData);
                 }
                 
-                // The extension is compared in lower case. Any other extension, ".txt" included,
-                // maps to Image.
-                var fileExtension = Path.GetExtension(fileData.FileName)?.ToLowerInvariant();  //.txt  .doc .PDF    .png .jpg ...
-                var type = AttachmentFileType.Image;
-                if (fileExtension == ".doc" || fileExtension == ".docx")
-                {
-                    type = AttachmentFileType.WordDocument;
-                }
-                else if (fileExtension == ".pdf")
-                {
-                    type = AttachmentFileType.PDFDocument;
-                }
+                var type = GetAttachmentFileType(fileData.FileName);
                 
                 // The type of the file just picked is recorded on the model, and each file in the
                 // accumulated FileDataList is labelled by its own extension. No path list is
@@ -660,6 +649,10 @@ namespace TransApp.ViewModels.Common
             }
         }
 
+        /// <summary>
+        /// The extension is compared in lower case. Any other extension, ".txt" included, maps to
+        /// Image.
+        /// </summary>
         private static AttachmentFileType GetAttachmentFileType(string fileName)
         {
             var fileExtension = Path.GetExtension(fileName)?.ToLowerInvariant();
@@ -853,16 +846,7 @@ namespace TransApp.ViewModels.Common
                     Config.FileDataList.Add(fileData);
                 }
 
-                var fileExtension = Path.GetExtension(fileData.FileName)?.ToLowerInvariant();  //.txt  .doc .PDF    .png .jpg ...
-                var type = AttachmentFileType.Image;
-                if (fileExtension == ".doc" || fileExtension == ".docx")
-                {
-                    type = AttachmentFileType.WordDocument;
-                }
-                else if (fileExtension == ".pdf")
-                {
-                    type = AttachmentFileType.PDFDocument;
-                }
+                var type = GetAttachmentFileType(fileData.FileName);
                 // Config.FilePaths is passed along as well. When the picked file maps to Image and
                 // that list holds paths, the path branch is used instead of FileDataList.
                 UpdateAttachmentsList(Config.FilePaths, type, Config.FileDataList);
