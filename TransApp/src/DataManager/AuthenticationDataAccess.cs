@@ -20,9 +20,9 @@ namespace TransApp.DataManager
         {
             var response = await App.APIManager.PostDataObjectAsync<object, BaseResponseModel>(null, Config.VerifyOTP + "?otp=" + WebUtility.UrlEncode(otp) + "&userId=" + WebUtility.UrlEncode(userId));
             
-            // Any Info other than the literal "invalid" counts as verified; a null response
-            // throws.
-            return (response.Info == "invalid")? false : true;
+            // Only an Info of "valid" counts as verified; "invalid", any other text, a null Info
+            // or no answer does not.
+            return response?.Info == "valid";
         }
     }
 }
