@@ -117,13 +117,12 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     if (registrationResponseData == null)
                     {
                         // If no registration has been stored, KeepDataInMemory leaves
-                        // registrationResponseData null and the next line throws a
-                        // NullReferenceException. The ?.-guarded getters below return null in that
-                        // case instead.
+                        // registrationResponseData null, and this getter, like the others, returns
+                        // null.
                         KeepDataInMemory();
                     }
 
-                    _BaseAPIUrl = registrationResponseData.BaseURI;
+                    _BaseAPIUrl = registrationResponseData?.BaseURI;
                 }
                 return _BaseAPIUrl;
             }
@@ -138,7 +137,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _ThemeData = registrationResponseData.Theme;
+                    _ThemeData = registrationResponseData?.Theme;
                 }
                 return _ThemeData;
             }
@@ -170,7 +169,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _CustomerID = registrationResponseData.CustomerId;
+                    _CustomerID = registrationResponseData?.CustomerId;
                 }
                 return _CustomerID;
             }
@@ -236,7 +235,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _analytics = registrationResponseData.AnalyticsConfigurations;
+                    _analytics = registrationResponseData?.AnalyticsConfigurations;
                 }
                 return _analytics;
             }
@@ -248,9 +247,9 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
             {
                 if (string.IsNullOrWhiteSpace(_AccesToken))
                 {
-                    // This blocks the calling thread on an async call; on the UI thread that can
-                    // deadlock if the token call resumes on the same context.
-                    _AccesToken = GetAccessToken().Result;
+                    // The token call runs on the thread pool, so the wait here does not hold the
+                    // context that the call resumes on (on the UI thread that would deadlock).
+                    _AccesToken = Task.Run(GetAccessToken).Result;
                 }
 
                 return _AccesToken;
@@ -267,7 +266,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _features = registrationResponseData.FeatureConfigurations;
+                    _features = registrationResponseData?.FeatureConfigurations;
                 }
                 return _features;
             }
@@ -283,7 +282,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _appConfiguration = registrationResponseData.AppConfigurations;
+                    _appConfiguration = registrationResponseData?.AppConfigurations;
                 }
                 return _appConfiguration;
             }
@@ -299,7 +298,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _screenConfigurations = registrationResponseData.ScreenConfigurations;
+                    _screenConfigurations = registrationResponseData?.ScreenConfigurations;
                 }
                 return _screenConfigurations;
             }
@@ -446,7 +445,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _AuthConfiguration = registrationResponseData.AuthConfiguration;
+                    _AuthConfiguration = registrationResponseData?.AuthConfiguration;
                 }
 
                 return _AuthConfiguration;
@@ -466,7 +465,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                         KeepDataInMemory();
                     }
 
-                    _CpsTimestamp = registrationResponseData.Updated;
+                    _CpsTimestamp = registrationResponseData?.Updated ?? DateTime.MinValue;
                 }
                 return _CpsTimestamp;
             }
@@ -482,7 +481,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _GenericKeys = registrationResponseData.GenericConfigurations;
+                    _GenericKeys = registrationResponseData?.GenericConfigurations;
                 }
 
                 return _GenericKeys;
@@ -515,7 +514,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _CustomerLogoUrl = registrationResponseData.CustomerLogo;
+                    _CustomerLogoUrl = registrationResponseData?.CustomerLogo;
                 }
 
                 return _CustomerLogoUrl;
@@ -532,7 +531,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                     {
                         KeepDataInMemory();
                     }
-                    _workflowConfiguration = registrationResponseData.WorkflowConfigurations;
+                    _workflowConfiguration = registrationResponseData?.WorkflowConfigurations;
                 }
                 return _workflowConfiguration;
             }
@@ -561,7 +560,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
                         KeepDataInMemory();
                     }
 
-                    _pushConfiguration = registrationResponseData.PushConfigurations;
+                    _pushConfiguration = registrationResponseData?.PushConfigurations;
                 }
                 return _pushConfiguration;
             }
@@ -602,8 +601,7 @@ namespace BrariNor.Xamarin.Core.BYPlatformServices
         public void KeepDataInMemory()
         {
             // Read the stored registration JSON back into memory. If the key is empty the model
-            // stays null, and getters that dereference registrationResponseData without a null
-            // check will then throw.
+            // stays null, and the getters return null (CpsTimestamp returns DateTime.MinValue).
             var jsonData = _prefrencesService.Get("REGISTRATION_DATA", string.Empty, true);
             if (!string.IsNullOrEmpty(jsonData))
             {

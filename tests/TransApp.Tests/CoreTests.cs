@@ -87,6 +87,9 @@ namespace TransApp.Tests
                 "{\"Code\":\"ACME\",\"BaseURI\":\"http://transport.test/api/\",\"Theme\":{\"PrimaryColor\":\"#123456\"},\"Langs\":{\"LangId\":\"7\",\"LangCode\":\"en-US\"}}");
             var services = CreatePlatformServices(server);
             services.CustomerKey = " acme ";
+            // Before a registration is stored, its values read as null.
+            Assert.Null(services.ApiBaseUrl);
+            Assert.Null(services.AppTheme);
 
             var response = await services.PerformRegistration();
 
