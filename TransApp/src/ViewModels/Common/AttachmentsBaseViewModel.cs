@@ -526,7 +526,7 @@ namespace TransApp.ViewModels.Common
             {
                 if (!IsDeleteModeEnabled)
                 {
-                    tempObs.LastOrDefault(x => x.IsAddAttachVisible = true);
+                    tempObs[tempObs.Count - 1].IsAddAttachVisible = true;
                 }
                 AttachmentList = new ObservableCollection<BaseEntityAttachmentModel>(tempObs);
             }
@@ -639,7 +639,7 @@ namespace TransApp.ViewModels.Common
                 // other error is logged, and the list is likewise left unchanged.
                 if (attachments.Count > 0)
                 {
-                    attachments.LastOrDefault(x => x.IsAddAttachVisible = true);
+                    attachments[attachments.Count - 1].IsAddAttachVisible = true;
                     AttachmentList = new ObservableCollection<BaseEntityAttachmentModel>(attachments);
                 }
             }
