@@ -61,6 +61,26 @@ namespace TransApp.Tests
         }
 
         [Fact]
+        public void D12_TheActualsOfAStopWhosePodWaitsOutlastThePodOfTheNextStop()
+        {
+            using (var app = SignIn("driver1", "Drive#2026"))
+            {
+                string[] Deliver(string pallets) => new[] { "tap AID_OnDuty_Arrive", "tap AID_CheckIn", "tap AID_DockIn_StartDelivery", "tap AID_Drop_ViewDetails1",
+                    "tap AID_ShipmentDetail_Edit", "type AID_ShipmentDetail_Pallets " + pallets, "tap AID_AttachNav_Delete", "back",
+                    "tap AID_Processing_CompleteDelivery", "sign 10,10 50,50 90,20", "tap AID_SignAuth_Accept" };
+                Steps(app, "locate 41.59 -87.34", "tap AID_Accepted_Card2", "tap AID_TripDetail_StartDuty", "answer Confirm", "tap AID_OnDuty_Arrive", "tap AID_CheckIn",
+                    "tap AID_DockIn_StartPickup", "tap AID_Processing_CompletePickup", "tap AID_Summary_Checkout");
+                // Trip 2001: stop 20012 is left with its POD pending, and stop 20013's POD is marked first.
+                Steps(app, Deliver("9"));
+                Steps(app, "tap AID_Summary_Checkout");
+                Steps(app, Deliver("7"));
+                Steps(app, "tap AID_Summary_POD", "tap AID_Processing_POD", "tap AID_Summary_Checkout", "tap AID_EndAssignment_End", "answer OK",
+                    "tap AID_PartiallyCompletedBar", "tap 2", "tap 7", "tap AID_Summary_POD", "tap AID_Processing_POD");
+                Assert.Contains("\"ReceivedPallets\":\"9\"", ServersAnswer("shipment/shipmentDetail?shipmentID=SH-5006"));
+            }
+        }
+
+        [Fact]
         public void D13_TheStopPodCodeGoesWithTheDelivery()
         {
             // driver2 delivers with one POD code for the whole stop (POD_STOP_LEVEL).

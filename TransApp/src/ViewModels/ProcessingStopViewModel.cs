@@ -552,12 +552,11 @@ namespace TransApp.ViewModels
                         HttpResponseMessage response = await _onDutyPageDataAccess.UpdatePodStatus(updatePodStatusModel);
                         if (response != null && response.IsSuccessStatusCode)
                         {
-                            // After a successful upload, the entire quantities table is cleared,
-                            // not just this stop's rows. This happens only when the current stop
-                            // had rows.
+                            // After a successful upload, this stop's quantity rows are deleted;
+                            // rows stored for other stops stay.
                             if (currentStopShipments?.Count > 0)
                             {
-                                await Task.Run(async () => { return (await App.DbService?.DeleteAllAsync<ShipmentQuantitiesTable>()); });
+                                await Task.Run(async () => { return (await Task.WhenAll(currentStopShipments.Select(row => App.DbService.DeleteAsync(row)))).Sum(); });
                             }
                         }
                     }

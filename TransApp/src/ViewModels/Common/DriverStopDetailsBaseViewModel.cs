@@ -432,14 +432,12 @@ namespace TransApp.ViewModels.Common
                     responseMessage = await UpdateShipmentPODStatus_Offline(input);
                 if (responseMessage != null && responseMessage.IsSuccessStatusCode)
                 {
-                    // On success this clears the entire ShipmentQuantitiesTable, not just this
-                    // stop's rows. It only does so when this stop had rows. For example, with 3
-                    // rows for this stop and 5 for others, all 8 are deleted.
+                    // On success this stop's rows are deleted; rows stored for other stops stay.
                     if (currentStopShipments?.Count > 0)
                     {
                         _ = await Task.Run(async () =>
                         {
-                            return await App.DbService?.DeleteAllAsync<ShipmentQuantitiesTable>();
+                            return (await Task.WhenAll(currentStopShipments.Select(row => App.DbService.DeleteAsync(row)))).Sum();
                         });
                     }
                     // In a partially completed workflow the driver goes back to the previous
