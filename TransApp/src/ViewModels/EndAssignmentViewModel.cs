@@ -225,12 +225,11 @@ namespace TransApp.ViewModels
 
         /// <summary>
         /// Answering Yes to the skipped-stops warning cancels the end; only No goes on to end the
-        /// assignment. This reads Entity.Stops directly, so it relies on a refresh having filled
-        /// them.
+        /// assignment. With no entity or stop list yet, no stop counts as skipped.
         /// </summary>
         async Task OnEndAssignmentClicked()
         {
-            if (Entity.Stops.Any((stop) => stop.DisplayStatus == "Skipped"))
+            if (Entity?.Stops?.Any((stop) => stop.DisplayStatus == "Skipped") == true)
             {
                 if (await ShowYesOrNoAlert(TransportResource.Rx("EndAssignment_SkippedDeliveries"), TransportResource.Rx("EndAssignment_OneOrMoreSkipped"), TransportResource.Rx("Yes"), TransportResource.Rx("No")))
                     return;
