@@ -147,6 +147,9 @@ namespace TransApp.Tests
                 screen = Steps(app, "tap AID_StopDetail_ViewDock", "tap AID_Nav_Delete", "answer CONFIRM");
                 Assert.Contains("[AID_StopDetail_CreateDock] button:", screen);
                 Assert.Contains("\"DockCommitmentDetails\":null", ServersAnswer("stop/getStopDetails/10031"));
+                // The More menu still follows the stop shown, after Done made stop pages of its own.
+                Steps(app, "tap AID_StopDetail_Next");
+                Assert.Contains("[Skip delivery] label: Skip delivery", app.Do("tap AID_Nav_More"));
             }
         }
 

@@ -65,10 +65,6 @@ namespace TransApp.ViewModels
             PreviousClicked = new TrackCommand(this, OnShowPreviousStopDetails);
             RefreshStopDetailPage = new TrackCommand(this, PullToRefreshStopDetailPage);
             NavBarMoreClicked = new TrackCommand(this, OnNavBarMoreClicked);
-            // The event is static, so each instance's handler runs whenever any instance raises
-            // it. Each handler fills the menu of the view model passed as sender, not of its own
-            // instance.
-            LoadMorePopupEvent += LoadMorePopup;
         }
 
         internal void LoadMorePopup(object viewModel, string stopType)
@@ -224,8 +220,11 @@ namespace TransApp.ViewModels
             SetDockCommitmentSectionVisibility();
             InitAllProperties(CurrentStop);
             // The bottom menu is rebuilt on every load so its items follow the status of the
-            // stop shown.
+            // stop shown. The event is static, so an instance is subscribed only while it raises
+            // it, and only its own handler fills its menu.
+            LoadMorePopupEvent += LoadMorePopup;
             LoadMorePopupEvent?.Invoke(this, CurrentStop?.StopType);
+            LoadMorePopupEvent -= LoadMorePopup;
         }
 
         private void InitAllProperties(Stop CurrentStop)
