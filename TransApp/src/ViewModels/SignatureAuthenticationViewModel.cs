@@ -104,10 +104,13 @@ namespace TransApp.ViewModels
                     isUploaded = true;
                     var stopId = Config.OnDutyStop != null ? Config.OnDutyStop.StopID : Config.CurrentStop.StopID;
                     // TaskStatusTable is keyed by the numeric stop ID, so StopID must parse as an
-                    // int. A missing row leaves data null and the next line throws.
+                    // int. A missing row is left as it is; the signature is queued all the same.
                     var data = await App.DbService?.GetAsync<TaskStatusTable>(int.Parse(stopId));
-                    data.Authentication = "complete";
-                    await App.DbService?.UpdateAsync<TaskStatusTable>(data);
+                    if (data != null)
+                    {
+                        data.Authentication = "complete";
+                        await App.DbService?.UpdateAsync<TaskStatusTable>(data);
+                    }
                 }
             }
             // The offline path counts as success once the transaction is queued, so the driver

@@ -281,13 +281,17 @@ namespace TransApp.ViewModels
                     TaskStatusTable stopStatus = await App.DbService?.GetAsync<TaskStatusTable>(int.Parse(stopId));
 
                     // Marks the local task status so the next offline read of this stop sees the
-                    // step done. stopId must parse as an int, or int.Parse throws.
-                    if (GenericHelper.AreEqual(CurrentStop.StopType, "Pick"))
-                        stopStatus.StartPickup = "complete";
-                    else
-                        stopStatus.StartDelivery = "complete";
+                    // step done. stopId must parse as an int, or int.Parse throws; a missing row is
+                    // left as it is.
+                    if (stopStatus != null)
+                    {
+                        if (GenericHelper.AreEqual(CurrentStop.StopType, "Pick"))
+                            stopStatus.StartPickup = "complete";
+                        else
+                            stopStatus.StartDelivery = "complete";
 
-                    await App.DbService?.UpdateAsync(stopStatus);
+                        await App.DbService?.UpdateAsync(stopStatus);
+                    }
                     
 
                     await NavigateToProcessingStopPage();
