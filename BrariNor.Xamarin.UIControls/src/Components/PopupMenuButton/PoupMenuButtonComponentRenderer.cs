@@ -138,7 +138,7 @@ namespace LorleVo.Components.PopupMenuButton
 				try
 				{
 
-					if (menuItem.IconSourceType == IconType.ImageSource)
+					if (menuItem.IconSourceType == IconType.Png)
 					{
 						var icon = menuItem.IconSource;
 						// Cuts at the first dot: "edit.png" gives "edit", "a.b.png" gives "a".
